@@ -1,0 +1,25 @@
+using System;
+using System.Runtime.CompilerServices;
+
+namespace HAL.TransferClient.Interfaces.Events
+{
+    public class ExchangeDataObjectEventArgs
+    {
+        public IExchangeDataObject ExchangeDataObject { get; private set; }
+        public ExchangeStatus ExchangeStatus { get; private set; }
+        public Object NativeExchangeDataObject { get; private set; }
+
+        public int ExchangeProgress { get; }
+        public Guid ExchangeRequestId { get; }
+        public byte[] Result { get; }
+
+
+        public ExchangeDataObjectEventArgs(IExchangeDataObject exchangeObject, ExchangeStatus exchangeStatus, Object nativeExchangeStatus, byte[] result)
+        {
+            ExchangeDataObject = exchangeObject;
+            ExchangeStatus = exchangeStatus;
+            NativeExchangeDataObject = nativeExchangeStatus;
+            Result = result;
+        }
+    }
+}

@@ -1,0 +1,7 @@
+namespace UTIL.Crypto.Hashing
+{
+    public interface IHashEngine
+    {
+        byte[] ComputeHash(byte[] data);
+    }
+}

@@ -1,0 +1,7 @@
+namespace UTIL.Cypher
+{
+    public enum AsymetricAlgorithm
+    {
+        RSA
+    }
+}

@@ -1,0 +1,11 @@
+using System;
+
+namespace UTIL.DependencyService
+{
+	internal class DependencyInfo
+	{
+		public bool IsSingleton;
+		public object SingletonInstance;
+		public Type Dependency;
+	}
+}

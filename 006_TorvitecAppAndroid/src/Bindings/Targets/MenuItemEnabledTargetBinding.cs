@@ -1,0 +1,36 @@
+using System;
+using Android.Views;
+using Torvitec.App.Android.Exceptions;
+using Torvitec.Core;
+using MvvmCross.Binding;
+using MvvmCross.Binding.Bindings.Target;
+using MvvmCross.Binding.Bindings.Target.Construction;
+
+namespace Torvitec.App.Android.Bindings.Targets
+{
+    /// <summary>
+    /// One-way binding of a bool to the enabled state of a single menu item.
+    /// </summary>
+    public class MenuItemEnabledTargetBinding : MvxConvertingTargetBinding
+    {
+        public MenuItemEnabledTargetBinding(IMenuItem menuItem)
+            : base(menuItem)
+        {
+            menuItem.NotNull(nameof(menuItem));
+        }
+
+        public override MvxBindingMode DefaultMode => MvxBindingMode.OneWay;
+
+        public override Type TargetValueType => typeof(bool);
+
+        /// <summary>
+        /// A null value throws on the unboxing cast, so the source must always supply a bool.
+        /// </summary>
+        protected override void SetValueImpl(object target, object value)
+        {
+            var menuItem = (IMenuItem)target;
+            
+            menuItem.SetEnabled((bool)value);
+        }
+    }
+}

@@ -1,0 +1,1109 @@
+using Torvitec.App.Core.BlueConnect.Api.Devices.Mocking.Configuration;
+using Torvitec.App.Core.Exceptions;
+using Torvitec.App.Core.Menuconcept;
+using SAL.BlueConnect.API;
+using SAL.BlueConnect.API.Devices;
+using SAL.BlueConnect.API.Devices.BluetoothDevice;
+using SAL.BlueConnect.API.Devices.BluetoothDevice.Interfaces;
+using SAL.BlueConnect.API.Devices.BlueControlEvent;
+using SAL.BlueConnect.API.Devices.Info;
+using SAL.BlueConnect.API.Devices.Info.DeviceData;
+using SAL.BlueConnect.API.Devices.Info.DeviceData.DeviceService;
+using SAL.BlueConnect.API.Devices.Info.ServiceMaintenance;
+using SAL.BlueConnect.API.Devices.Info.ServiceMaintenance.Interfaces;
+using SAL.BlueConnect.API.Devices.Info.ServiceMaintenance.ServiceError;
+using SAL.BlueConnect.API.Keys;
+using SAL.BlueConnect.IO.Router;
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Linq;
+using System.Reflection;
+using UTIL.Bluetooth;
+using UTIL.Extensions;
+using UTIL.StateReportHandling;
+
+namespace Torvitec.App.Core.BlueConnect.Api.Devices.Mocking
+{
+    /// <summary>
+    /// Base class for all mock devices
+    /// </summary>
+    public abstract class BaseMockDevice : IMockDevice
+    {
+        /// <summary>
+        /// Each instance copies this value only when it is created. Changing it later affects
+        /// devices created afterwards, not existing ones.
+        /// </summary>
+        public static TimeSpan DefaultExecuteSequenceEventDelay { get; set; } = TimeSpan.FromSeconds(5);
+
+        private int batteryPercentage;
+
+        private bool isCharging = true;
+
+        protected BaseMockDevice(Guid deviceId)
+        {
+            DeviceId = deviceId;
+            // The default advertisement is 20 bytes of 0xFF. The simulation methods write into it
+            // at indexes 8 to 11, so a shorter array passed to the other constructor would fail
+            // there.
+            var advertisement = new byte[20];
+            for (int i = 0; i < advertisement.Length; i++)
+            {
+                advertisement[i] = 0xFF;
+            }
+
+            ServiceState = new ServiceState(advertisement);
+            // GrantedChannels is abstract and is read here during base construction, before any
+            // derived constructor body runs. An override must not depend on fields that a derived
+            // constructor sets.
+            GrantedActions = new List<DeviceAction>
+            {
+            DeviceAction.DeviceLog,
+            DeviceAction.SetDeviceTime,
+            DeviceAction.GetDeviceTime,
+            DeviceAction.GetBlockedUsers,
+            DeviceAction.AddUser,
+            DeviceAction.RemoveUser,
+            DeviceAction.GetSoftwareVersion,
+            DeviceAction.NextSign,
+            DeviceAction.GetMenuHistory,
+            DeviceAction.PreviousSign,
+            DeviceAction.SetProperties,
+            DeviceAction.GetProperties,
+            DeviceAction.Channel1,
+            DeviceAction.GetServiceInformation,
+            DeviceAction.GetServiceErrors,
+            }.Concat(GrantedChannels).ToList();
+
+            // GenerateMockProperties is virtual and also runs during base construction, so
+            // overrides are subject to the same restriction on derived state.
+            Properties = GenerateMockProperties();
+        }
+
+        /// <summary>
+        /// Unlike the parameterless variant, this uses the caller's advertisement as given, so its
+        /// byte layout has to match what the simulation methods expect.
+        /// </summary>
+        protected BaseMockDevice(Guid deviceId, byte[] advertisement)
+        {
+            DeviceId = deviceId;
+            ServiceState = new ServiceState(advertisement);
+            GrantedActions = new List<DeviceAction>
+            {
+            DeviceAction.DeviceLog,
+            DeviceAction.SetDeviceTime,
+            DeviceAction.GetDeviceTime,
+            DeviceAction.GetBlockedUsers,
+            DeviceAction.AddUser,
+            DeviceAction.RemoveUser,
+            DeviceAction.GetSoftwareVersion,
+            DeviceAction.NextSign,
+            DeviceAction.GetMenuHistory,
+            DeviceAction.PreviousSign,
+            DeviceAction.SetProperties,
+            DeviceAction.GetProperties,
+            DeviceAction.Channel1,
+            DeviceAction.GetServiceInformation,
+            DeviceAction.GetServiceErrors,
+            }.Concat(GrantedChannels).ToList();
+
+            Properties = GenerateMockProperties();
+        }
+
+        public Guid DeviceId { get; }
+
+        public Guid InternalId { get; set; }
+
+        public bool IsConnected { get; set; } = false;
+
+        /// <summary>
+        /// Raises the signal strength changed event
+        /// </summary>
+        public void RaiseSignalStrengthChanged() => OnSignalStrengthChanged?.Invoke(this, SignalStrength);
+
+        /// <summary>
+        /// Simulates the Door State and then Raises the Broadcast Changed event.
+        /// </summary>
+        protected void SimulateDoorStateAndRaiseBroadCastChanged()
+        {
+            // Set Up
+            var data = ServiceState.Data.Data;
+            // data[9] carries the position doubled, so halving it gives 0..127. For example, 40
+            // becomes 20.
+            var position = (byte)data[9] / 2;
+
+            // Set Position
+            var positionState = PositionState.OtherPosition;
+            // A position of 100 or more leaves this at 0, so the simulated door wraps back to
+            // Closed on the next step instead of running past fully open.
+            byte tempPosition = 0;
+            if (position < 100)
+            {
+                // Each call moves the door 10 units. Starting from 20 this gives 30, which is a
+                // VentilationPosition; from 95 it gives 105, which is OpenEx.
+                tempPosition = (byte)(position + 10);
+            }
+
+            // The arms are checked top to bottom, so 0 is Closed before any range test applies.
+            // Values 1..19 and 31..99 fall through to OtherPosition.
+            positionState = tempPosition switch
+            {
+                0 => PositionState.Closed,
+                >= 100 => PositionState.OpenEx,
+                >= 20 and <= 30 => PositionState.VentilationPosition,
+                _ => PositionState.OtherPosition,
+            };
+
+            // The position state is written first because the bit merge below reads it back from
+            // data[8].
+            data[8] = (byte)positionState;
+
+            // Only the low four bits of the position state survive the merge, so a state value
+            // above 15 would be truncated.
+            var bytesFrom8 = new BitArray(new byte[] { data[8] });
+            // Only the low four bits of the engine's low byte are used. They land in the upper
+            // nibble of data[8].
+            var bytesFrom48 = new BitArray(new byte[] { BitConverter.GetBytes((ushort)Engine.DeviceEngine)[0] });
+            // Layout of data[8] after the merge: bits 0-3 hold the position state and bits 4-7
+            // hold the engine.
+            var finalBytes = new BitArray(8);
+            finalBytes.Set(0, bytesFrom8.Get(0));
+            finalBytes.Set(1, bytesFrom8.Get(1));
+            finalBytes.Set(2, bytesFrom8.Get(2));
+            finalBytes.Set(3, bytesFrom8.Get(3));
+            finalBytes.Set(4, bytesFrom48.Get(0));
+            finalBytes.Set(5, bytesFrom48.Get(1));
+            finalBytes.Set(6, bytesFrom48.Get(2));
+            finalBytes.Set(7, bytesFrom48.Get(3));
+            data[8] = finalBytes.ConvertToByte();
+
+
+            // Stored doubled again so the next call's halving round-trips. The maximum is 109 * 2
+            // = 218, which still fits in a byte.
+            data[9] = (byte)(tempPosition * 2);
+
+            // Simulate ServiceState Change
+            data[10] = 0x01;
+
+            // Add Light State
+            data = AddLightState(data, positionState);
+
+            // A new ServiceState is built from the edited bytes before the event fires, so
+            // listeners read the updated position.
+            ServiceState = new ServiceState(data);
+            OnBroadCastChanged?.Invoke(this, EventArgs.Empty);
+        }
+
+        /// <summary>
+        /// Raises the Device disconnected event
+        /// </summary>
+        public void RaiseDeviceDisconnected() => OnDeviceDisconnected?.Invoke(this, EventArgs.Empty);
+
+        /// <summary>
+        /// Simulates the Battery of the device and then Raises the Broadcast Changed event.
+        /// </summary>
+        protected void SimulateBatteryStatus()
+        {
+            // Simulate Charging or Discharging
+            var data = ServiceState.Data.Data;
+
+            // The battery moves 10 points per call and bounces between 0 and 100. It starts at 0
+            // and charging: 0, 10, ..., 100, then it switches to discharging and goes 90, ..., 0,
+            // and switches back.
+            if (isCharging)
+            {
+                // Charging
+                int batteryCharge = 10;
+                batteryPercentage += batteryCharge;
+                // The clamp matters only if the step stops dividing 100 evenly. It also keeps the
+                // value within the 7 bits written below.
+                if (batteryPercentage >= 100)
+                {
+                    batteryPercentage = 100;
+                    isCharging = false;  // Switch to discharging
+                }
+            }
+            else
+            {
+                // Discharging
+                int batteryDischarge = 10;
+                // Discharging mirrors charging: the value is clamped at 0 and the direction flips
+                // back to charging.
+                batteryPercentage -= batteryDischarge;
+                if (batteryPercentage <= 0)
+                {
+                    batteryPercentage = 0;
+                    isCharging = true;  // Switch to charging
+                }
+            }
+
+            // Update byte 11 based on the current battery percentage and charging state
+            BitArray newBits = new BitArray(new byte[] { data[11] });
+
+            // Set the bits for the battery percentage (first 7 bits)
+            // The last bit is for the charging state (1 for charging, 0 for discharging)
+            for (int i = 0; i < 7; i++)
+            {
+                // Bits 0-6 hold the percentage, which allows values up to 127. Since 100 is the
+                // maximum, the value never overflows into the charging bit.
+                newBits.Set(i, (batteryPercentage & (1 << i)) != 0);
+            }
+
+            // Set the 8th bit (last bit) to indicate charging state
+            newBits.Set(7, isCharging);
+
+            // Convert BitArray back to byte and update the byte array
+            data[11] = newBits.ConvertToByte();
+
+            // Update the ServiceState with the new byte array
+            ServiceState = new ServiceState(data);
+
+            OnBroadCastChanged?.Invoke(this, EventArgs.Empty);
+        }
+
+        public int SignalStrength { get; set; }
+
+        private IBluetoothService _bluetoothService;
+
+        public DeviceProperties Properties { get; }
+
+        /// <summary>
+        /// This is initialised from the static default at construction. ExecuteSequenceEvent uses
+        /// this value instead of Delayed.
+        /// </summary>
+        public System.TimeSpan ExecuteSequenceEventDelay { get; set; } = DefaultExecuteSequenceEventDelay;
+
+        public virtual string SoftwareVersionControlUnit { get; set; } = "EE001780-07.aa";
+
+        public virtual string SoftwareVersionDisplay { get; set; } = "EE001682-03.aa";
+
+        public string SapManufacturingNumber { get; set; } = "Demo-Steuerung";
+
+        protected MenuChangedInformer MenuChangedInformer { get; } = new MenuChangedInformer();
+
+        /// <summary>
+        /// Tests may use <see cref="DelayedExecution.Zero"/> as the delay of this
+        /// test device to prevent any delay of the callbacks.
+        /// </summary>
+        public DelayedExecution Delayed { get; set; } = new DelayedExecution();
+
+        /// <summary>
+        /// Each menu number maps to a set holding one value. Menus 12 and 13 are not included, so a
+        /// filtered request for them finds no entry in this table.
+        /// </summary>
+        protected virtual DeviceProperties GenerateMockProperties()
+        {
+            // A fresh set is created for every entry, so changing one menu's set never affects
+            // another.
+            SortedSet<short> V(short value) => new SortedSet<short>() { value };
+            var properties = new DeviceProperties
+            {
+                [1] = V(1010),
+                [2] = V(2019),
+                [3] = V(101),
+                [4] = V(0),
+                [5] = V(1),
+                [6] = V(2),
+                [7] = V(20),
+                [8] = V(150),
+                [9] = V(0),
+                [10] = V(1),
+                [11] = V(0),
+                [14] = V(0),
+                [15] = V(0),
+                [16] = V(0),
+                [17] = V(0),
+                [18] = V(0),
+                [19] = V(0),
+                [20] = V(0),
+                [21] = V(0),
+                [22] = V(0),
+                [23] = V(1),
+                [24] = V(1),
+                [25] = V(10),
+                [26] = V(13),
+                [27] = V(0),
+                [28] = V(0),
+                [29] = V(11),
+                [30] = V(6),
+                [31] = V(6),
+                [32] = V(6),
+                [33] = V(0),
+                [34] = V(0),
+                [35] = V(0),
+                [36] = V(0),
+                [37] = V(0),
+                [38] = V(0),
+                [39] = V(0),
+                [40] = V(0),
+                [41] = V(0),
+                [42] = V(1),
+                [43] = V(1),
+                [44] = V(2),
+                [45] = V(1),
+                [46] = V(1),
+                [47] = V(0),
+                [48] = V(0),
+                [49] = V(0),
+                [50] = V(0),
+                [51] = V(1200),
+                [52] = V(1800),
+                [53] = V(0),
+                [54] = V(0),
+                [55] = V(900),
+                [56] = V(1100),
+                [57] = V(0),
+                [58] = V(0),
+                [59] = V(0),
+                [60] = V(0),
+                [61] = V(0)
+            };
+
+            return properties;
+        }
+
+        /// <summary>
+        /// The menu concept is looked up from the product class and product ID in the current
+        /// advertisement, together with the control unit software version. It therefore depends on
+        /// ServiceState being set.
+        /// </summary>
+        protected virtual DeviceProperties GetPropertiesFromMenuConcept()
+        {
+            var productId = ServiceState.Data.SerialNumber.ProductID;
+            var productClass = ServiceState.Data.SerialNumber.ProductClass;
+            var softwareVersion = SoftwareVersionControlUnit;
+            var deviceSettings = new DeviceSettingsManager();
+            var deviceSetting = deviceSettings.GetMenuConceptForSoftwareVersion(softwareVersion, productClass, productId);
+            return deviceSetting.AsDevicePropertiesWithDefaultValues();
+
+        }
+
+        /// <summary>
+        /// Adds the LightState of false to our advertisement.
+        /// To implement a specifc device test, inherit from BaseMockDevice.
+        /// Then override this Method and add the lightState bool to your advertisement and return the advertisement.
+        /// </summary>
+        /// <param name="advertisement"></param>
+        /// <param name="positionState"></param>
+        /// <returns></returns>
+        protected virtual byte[] AddLightState(byte[] advertisement, PositionState positionState) => advertisement;
+
+        public IBluetoothService BluetoothService
+        {
+            // When no service has been assigned, the mock itself acts as the Bluetooth service.
+            // Assigning null restores that behaviour.
+            get => _bluetoothService ?? this;
+            set => _bluetoothService = value;
+        }
+
+        /// <summary>
+        /// The product class defaults to 0x03, the same class that Product maps to the ST570
+        /// family.
+        /// </summary>
+        public static IServiceErrorData NewServiceError(byte mainGroup, byte subGroup, ServiceErrorCategory errorCategory, DateTime timeStamp, byte priority, byte productClass = 0x03)
+        {
+            return ServiceErrorDataFactory.CreateServiceErrorData(new ServiceErrorStorage
+            {
+                MainGroupError = mainGroup,
+                SubGroupError = subGroup,
+                Priority = priority
+            },
+                errorCategory,
+                timeStamp,
+                productClass);
+        }
+
+        public event Action<DeviceConnectedParameter> OnDeviceConnected;
+
+        public event EventHandler OnDeviceDisconnected;
+
+        public event EventHandler<ErrorEventArgs> OnDeviceConnectionFailed;
+
+        public event EventHandler OnBroadCastChanged;
+
+        public event EventHandler OnBatteryStatusChanged;
+
+        public event EventHandler OnBluetoothServiceChanged;
+
+        public event EventHandler<int> OnSignalStrengthChanged;
+
+        public event EventHandler OnDeviceIdChanged;
+
+        public event Action<IBluetoothService, DeviceCommand, ErrorReport> OnErrorOccured;
+
+        public event EventHandler<IBlueControlDeviceError> OnBlueControlDeviceErrorEvent;
+
+        public event EventHandler<IBlueControlDriveDirection> OnBlueControlDeviceDirectionEvent;
+
+        public event EventHandler<IBlueControlSystemInfo> OnBlueControlSystemInfoEvent;
+
+        public event EventHandler<SequenceEventState> OnBlueControlSequenceEventStateChanged;
+
+        public ServiceMode DeviceMode { get; set; }
+
+        public List<DeviceAction> GrantedActions { get; }
+
+        public abstract List<DeviceAction> GrantedChannels { get; }
+
+        public virtual bool IsWeltario { get; }
+
+        public virtual bool IsNorm { get; }
+
+        public virtual bool IsIndustry { get; }
+
+        public Dictionary<DeviceAction, string> NameForChannel { get; }
+
+        public ServiceState ServiceState { get; set; }
+
+        public EngineType Engine { get; set; }
+
+        public bool IsTeached { get; set; }
+
+        public virtual void AddObserver(IBluetoothServiceObserver bluetoothServiceObserver)
+        {
+        }
+
+        public virtual void RemoveObserver(IBluetoothServiceObserver bluetoothServiceObserver)
+        {
+        }
+
+        public virtual Product Product
+        {
+            get
+            {
+                // A device without a ServiceState reports product 0 rather than throwing.
+                if (ServiceState == null)
+                    return 0;
+
+                switch (ServiceState.Data.SerialNumber.ProductClass)
+                {
+                    case 1:
+                        return (0);
+                    case 2:
+                        if (ServiceState.Data.SerialNumber.ProductID == 1)
+                            return (Product.ST560Basic);
+                        else if (ServiceState.Data.SerialNumber.ProductID == 2)
+                            return (Product.ST560Premium);
+                        else if (ServiceState.Data.SerialNumber.ProductID == 33)
+                            return (Product.ST560Iso);
+                        else
+                            return (Product.ST560Unknown);
+                    case 3:
+                        // Membership in the shared ST560 ID list is tested before ID 17, so the
+                        // list takes precedence if it ever contains 17.
+                        if (DeviceClassConstants.ST560ProductIDs.Contains(ServiceState.Data.SerialNumber.ProductID))
+                            return (Product.ST570ST561);
+                        else if (ServiceState.Data.SerialNumber.ProductID == 17)
+                            return (Product.ST570ST621);
+                        else
+                            return (Product.ST570Unknown);
+                    default:
+                        return (0);
+                }
+            }
+        }
+
+        /// <summary>
+        /// This goes through the same reflection path as SendCommand failures, so the command's own
+        /// failure handlers run.
+        /// </summary>
+        public virtual void RaiseErrorEvent(DeviceCommand deviceCommand, ErrorReport error) => DispatchCommandFailed(deviceCommand, error);
+
+        public virtual void RefreshProperties(
+            Action<IBluetoothService, DeviceProperties> callback = null,
+            Action<DeviceCommand, ErrorReport> errorOccurred = null,
+            List<byte> selectedDeviceProperties = null)
+        {
+            // The properties are resolved when the call is made, not when the callback fires. A
+            // SetPropertiesForDevice issued in between is not reflected here.
+            var loadedProperties = FilterDeviceProperties(selectedDeviceProperties);
+            // SucceedBehaviour is read when the call is made, so changing Behaviour during the
+            // delay does not alter the outcome of a request that is already queued.
+            Delayed.ExecuteConditional(SucceedBehaviour, () =>
+            {
+                callback?.Invoke(this, loadedProperties);
+            }, () =>
+            {
+                Dispatch(errorOccurred, DeviceAction.GetProperties);
+            });
+        }
+
+        public virtual void SendCommand(params DeviceCommand[] commands)
+        {
+            // Unlike the other methods, the outcome is decided inside the delayed action and
+            // separately for each command. A Behaviour change during the delay therefore does
+            // affect this batch.
+            Delayed.Execute(() =>
+            {
+                foreach (var command in commands)
+                {
+                    if (SucceedBehaviour)
+                    {
+                        DispatchCommandComplete(command);
+                    }
+                    else
+                    {
+                        DispatchCommandFailed(command, NewError(IORouterResult.Error, "Command failed"));
+                    }
+                }
+            });
+        }
+
+        public virtual void SetDeviceTime(Action<IBluetoothService> setDeviceTimeExecuted = null, Action<DeviceCommand, ErrorReport> errorOccured = null)
+        {
+            Delayed.ExecuteConditional(SucceedBehaviour, () =>
+            {
+                setDeviceTimeExecuted?.Invoke(this);
+            }, () =>
+            {
+                Dispatch(errorOccured, DeviceAction.SetDeviceTime);
+            });
+        }
+
+        public virtual void SetDOPNumber(string dopNumber, Action<IBluetoothService> callback = null, Action<DeviceCommand, ErrorReport> errorOccurred = null)
+        {
+            Delayed.ExecuteConditional(SucceedBehaviour, () =>
+            {
+                callback?.Invoke(this);
+            }, () =>
+            {
+                Dispatch(errorOccurred, DeviceAction.DopNumber);
+            });
+        }
+
+        public virtual void GetRootNames(Action<IBluetoothService, List<string>> callback = null, Action<DeviceCommand, ErrorReport> errorOccurred = null)
+        {
+            Delayed.ExecuteConditional(SucceedBehaviour, () =>
+            {
+                callback?.Invoke(this, new List<string>());
+            }, () =>
+            {
+                Dispatch(errorOccurred, DeviceAction.GetRootNames);
+            });
+        }
+
+        public virtual void GetMenuHistory(Action<IBluetoothService, List<IServicePropertyHistory>> callback = null, Action<DeviceCommand, ErrorReport> errorOccurred = null)
+        {
+            Delayed.ExecuteConditional(SucceedBehaviour, () =>
+            {
+                callback?.Invoke(this, new List<IServicePropertyHistory>());
+            }, () =>
+            {
+                Dispatch(errorOccurred, DeviceAction.GetRootNames);
+            });
+        }
+
+        public virtual void ExecuteSignalButton(DisplayButton button, Action<IBluetoothService> callback = null, Action<DeviceCommand, ErrorReport> errorOccurred = null)
+        {
+            Delayed.ExecuteConditional(SucceedBehaviour, () =>
+            {
+                callback?.Invoke(this);
+            }, () =>
+            {
+                Dispatch(errorOccurred, DeviceAction.ExecuteSignalButton);
+            });
+        }
+
+        public void GetSerialNumber(Action<IBluetoothService, string> callback = null, SoftwareVersion softwareVersion = SoftwareVersion.ControlUnit, Action<DeviceCommand, ErrorReport> errorOccurred = null)
+        {
+            Delayed.ExecuteConditional(SucceedBehaviour, () =>
+            {
+                callback?.Invoke(this, "42");
+            }, () =>
+            {
+                Dispatch(errorOccurred, DeviceAction.GetSerialNumber);
+            });
+        }
+
+        public virtual void GetProductionDataDisplay(Action<IBluetoothService, ProductionData> callback = null, Action<DeviceCommand, ErrorReport> errorOccurred = null)
+        {
+            Delayed.ExecuteConditional(SucceedBehaviour, () =>
+            {
+                callback?.Invoke(this, new ProductionData(1, 1, 20, 1, 1, "1337"));
+            }, () =>
+            {
+                Dispatch(errorOccurred, DeviceAction.GetDisplayNumbers);
+            });
+        }
+
+        public virtual void GetProductionDataControlUnit(Action<IBluetoothService, ProductionData> callback = null, Action<DeviceCommand, ErrorReport> errorOccurred = null)
+        {
+            Delayed.ExecuteConditional(SucceedBehaviour, () =>
+            {
+                callback?.Invoke(this, new ProductionData(2, 1, 20, 1, 1, "1337"));
+            }, () =>
+            {
+                Dispatch(errorOccurred, DeviceAction.GetControlUnitNumbers);
+            });
+        }
+
+        public virtual void GetEENumberForControlUnit(Action<IBluetoothService, string> callback = null, Action<DeviceCommand, ErrorReport> errorOccurred = null)
+        {
+            Delayed.ExecuteConditional(SucceedBehaviour, () =>
+            {
+                callback?.Invoke(this, "🗿");
+            }, () =>
+            {
+                Dispatch(errorOccurred, DeviceAction.GetEE_ControlUnit);
+            });
+        }
+
+        public virtual void GetDailyRides(Action<IBluetoothService, List<IDailyRides>> callback = null, Action<DeviceCommand, ErrorReport> errorOccurred = null)
+        {
+            Delayed.ExecuteConditional(SucceedBehaviour, () =>
+            {
+                callback?.Invoke(this, new List<IDailyRides>());
+            }, () =>
+            {
+                Dispatch(errorOccurred, DeviceAction.GetDailyRides);
+            });
+        }
+
+        public void GetSAPManufacturerNumber(Action<IBluetoothService, string> callback = null, SoftwareVersion softwareVersion = SoftwareVersion.ControlUnit, Action<DeviceCommand, ErrorReport> errorOccurred = null)
+        {
+            Delayed.ExecuteConditional(SucceedBehaviour, () =>
+            {
+                callback?.Invoke(this, SapManufacturingNumber);
+            }, () =>
+            {
+                Dispatch(errorOccurred, DeviceAction.GetSapManufacturerNumber);
+            });
+        }
+
+        public void SetPropertiesForDevice(AuthenticationKey key, SortedDictionary<byte, SortedSet<short>> properties, Action<DeviceCommand> onPropertiesSetSucceeded = null, Action<DeviceCommand, ErrorReport> errorOccured = null)
+        {
+            // The old values are copied before they are overwritten so the change notification can
+            // compare old and new.
+            var oldProperties = new SortedDictionary<byte, SortedSet<short>>(Properties);
+            // The new values are stored right away, before the delay and whatever its outcome.
+            // Menus not listed in the argument keep their values.
+            foreach (var (menuNumber, values) in properties)
+            {
+                Properties[menuNumber] = values;
+            }
+
+            Delayed.ExecuteConditional(SucceedBehaviour, () =>
+            {
+                // Listeners are told about the change only on success, and only after the delay.
+                MenuChangedInformer.NotifyMenusChanged(oldProperties, properties);
+                onPropertiesSetSucceeded?.Invoke(DeviceCommand.SetProperties(DeviceAction.SetProperties));
+            }, () =>
+            {
+                Dispatch(errorOccured, DeviceAction.SetProperties);
+            });
+        }
+
+        public virtual void ExecuteSequenceEvent(byte menuNumber, short menuValue, Action<IBluetoothService, SequenceEventState> sequenceEventState = null, Action<DeviceCommand, ErrorReport> errorOccurred = null)
+        {
+            // This uses its own delay instead of Delayed, so setting Delayed to zero in tests does
+            // not shorten sequence events.
+            new DelayedExecution(ExecuteSequenceEventDelay).ExecuteConditional(SucceedBehaviour, () =>
+            {
+                MenuChangedInformer.NotifySequenceEventStarted(menuNumber, menuValue);
+                // The callback runs before the event, so the caller's own handler sees Started
+                // before other subscribers do.
+                sequenceEventState?.Invoke(this, SequenceEventState.Started);
+                OnBlueControlSequenceEventStateChanged?.Invoke(this, SequenceEventState.Started);
+            }, () =>
+            {
+                Dispatch(errorOccurred, DeviceAction.ExecuteSequenceEvent);
+            });
+        }
+
+        public virtual void StartInitialStartUp(Action<IBluetoothService, DeviceProperties> callback = null, Action<DeviceCommand, ErrorReport> errorOccurred = null)
+        {
+            Delayed.ExecuteConditional(SucceedBehaviour, () =>
+            {
+                callback?.Invoke(this, new DeviceProperties());
+            }, () =>
+            {
+                Dispatch(errorOccurred, DeviceAction.InitialStart);
+            });
+        }
+
+        public virtual void StartServiceMaintenance(Action<IBluetoothService> callback = null, Action<DeviceCommand, ErrorReport> errorOccurred = null)
+        {
+            Delayed.ExecuteConditional(SucceedBehaviour, () =>
+            {
+                callback?.Invoke(this);
+            }, () =>
+            {
+                Dispatch(errorOccurred, DeviceAction.ServiceMaintenance);
+            });
+        }
+
+        /// <summary>
+        /// On failure this reports InvalidArgument through the plain error callback, not through
+        /// Dispatch, because there is no DeviceCommand to attach.
+        /// </summary>
+        public void Connect(Action<IDevice, DeviceConnectedParameter> connectionSucceeded = null, Action<ErrorReport> errorOccured = null)
+        {
+            Delayed.ExecuteConditional(SucceedBehaviour, () =>
+            {
+                connectionSucceeded?.Invoke(this, ConnectedParameter);
+            }, () =>
+            {
+                errorOccured?.Invoke(NewError(IORouterResult.InvalidArgument, "Failed to connect"));
+            });
+        }
+
+        public void ContinueInitialStartUp(Action<IBluetoothService, DeviceProperties, byte, short> callback = null, Action<DeviceCommand, ErrorReport> errorOccurred = null)
+        {
+            byte[] buf = new byte[1];
+            // The random byte is passed as the short argument, so callers receive a value from 0
+            // to 255.
+            new Random().NextBytes(buf);
+
+            Delayed.ExecuteConditional(SucceedBehaviour, () =>
+            {
+                callback?.Invoke(this, new DeviceProperties(), 0x00, buf[0]);
+            }, () =>
+            {
+                Dispatch(errorOccurred, DeviceAction.ContinueInitialStart);
+            });
+        }
+
+        public void ContinueServiceMaintenance(Action<IBluetoothService, byte, short> callback = null, Action<DeviceCommand, ErrorReport> errorOccurred = null)
+        {
+            byte[] buf = new byte[1];
+            new Random().NextBytes(buf);
+
+            Delayed.ExecuteConditional(SucceedBehaviour, () =>
+            {
+                callback?.Invoke(this, 0x00, buf[0]);
+            }, () =>
+            {
+                Dispatch(errorOccurred, DeviceAction.ContinueServiceMaintenance);
+            });
+        }
+
+        /// <summary>
+        /// The finaliser is suppressed before Dispose(true) runs, following the standard dispose
+        /// pattern. The base implementation releases nothing.
+        /// </summary>
+        public void Dispose()
+        {
+            GC.SuppressFinalize(this);
+            Dispose(true);
+        }
+
+        /// <param name="disposing">true, to release both managed and unmanaged resources; false, to release only unmanaged resources</param>
+        protected virtual void Dispose(bool disposing) { }
+
+        public virtual void ExecuteChannel(DeviceAction Channel, AuthenticationKey key, Action<IBluetoothService> channelExecuted = null, Action<DeviceCommand, ErrorReport> errorOccured = null)
+        {
+            Delayed.ExecuteConditional(SucceedBehaviour, () =>
+            {
+                channelExecuted?.Invoke(this);
+            }, () =>
+            {
+                Dispatch(errorOccured, Channel);
+            });
+        }
+
+        /// <summary>
+        /// This takes no error callback and ignores Behaviour, so it completes after the delay even
+        /// when failure is configured.
+        /// </summary>
+        public virtual void FactoryReset(Action<IBluetoothService> callback = null)
+        {
+            Delayed.Execute(() =>
+            {
+                callback?.Invoke(this);
+            });
+        }
+
+        public virtual void FinishInitialStartUp(Action<IBluetoothService> callback = null, Action<DeviceCommand, ErrorReport> errorOccurred = null)
+        {
+            Delayed.ExecuteConditional(SucceedBehaviour, () =>
+            {
+                callback?.Invoke(this);
+            }, () =>
+            {
+                Dispatch(errorOccurred, DeviceAction.FinishInitialStart);
+            });
+        }
+
+        public virtual void FinishServiceMaintenance(Action<IBluetoothService> callback = null, Action<DeviceCommand, ErrorReport> errorOccurred = null)
+        {
+            Delayed.ExecuteConditional(SucceedBehaviour, () =>
+            {
+                callback?.Invoke(this);
+            }, () =>
+            {
+                Dispatch(errorOccurred, DeviceAction.FinishServiceMaintenance);
+            });
+        }
+
+        public virtual void GetAdminUser(Action<IBluetoothService, List<string>> callback = null, Action<DeviceCommand, ErrorReport> errorOccured = null)
+        {
+            Delayed.ExecuteConditional(SucceedBehaviour, () =>
+            {
+                callback?.Invoke(this, new List<string>());
+            }, () =>
+            {
+                Dispatch(errorOccured, DeviceAction.GetRootNames);
+            });
+        }
+
+        public virtual void GetBlockedUser(Action<IBluetoothService, BlockedUsers> callback = null, Action<DeviceCommand, ErrorReport> errorOccured = null)
+        {
+            Delayed.ExecuteConditional(SucceedBehaviour, () =>
+            {
+                callback?.Invoke(this, new BlockedUsers());
+            }, () =>
+            {
+                Dispatch(errorOccured, DeviceAction.GetBlockedUsers);
+            });
+        }
+
+        public virtual void GetDeviceLogList(Action<IBluetoothService, DeviceLog> callback = null, Action<DeviceCommand, ErrorReport> errorOccured = null)
+        {
+            Delayed.ExecuteConditional(SucceedBehaviour, () =>
+            {
+                callback?.Invoke(this, GetDeviceLogEntries());
+            }, () =>
+            {
+                Dispatch(errorOccured, DeviceAction.DeviceLog);
+            });
+        }
+
+        public void GetDeviceTime(Action<DateTime, short> OnDeviceTimeReceived, Action<DeviceCommand, ErrorReport> errorOccured = null)
+        {
+            Delayed.ExecuteConditional(SucceedBehaviour, () =>
+            {
+                OnDeviceTimeReceived(DateTime.Now, 0);
+            }, () =>
+            {
+                Dispatch(errorOccured, DeviceAction.GetDeviceTime);
+            });
+        }
+
+        public virtual void GetDOPNumber(Action<IBluetoothService, string> callback = null, Action<DeviceCommand, ErrorReport> errorOccurred = null)
+        {
+            Delayed.ExecuteConditional(SucceedBehaviour, () =>
+            {
+                callback?.Invoke(this, string.Empty);
+            }, () =>
+            {
+                Dispatch(errorOccurred, DeviceAction.GetDOPNumber);
+            });
+        }
+
+        /// <summary>
+        /// A successful disconnect fires OnDeviceDisconnected, just as RaiseDeviceDisconnected
+        /// does, but only after the delay.
+        /// </summary>
+        public void Disconnect(Action<ErrorReport> errorOccurred = null)
+        {
+            Delayed.ExecuteConditional(SucceedBehaviour, () =>
+            {
+                OnDeviceDisconnected?.Invoke(this, EventArgs.Empty);
+            }, () =>
+            {
+                errorOccurred?.Invoke(NewError(IORouterResult.InvalidArgument, "Failed to disconnect"));
+            });
+        }
+
+        public virtual void GetServiceData(Action<IBluetoothService, List<IServiceData>> callback = null, Action<DeviceCommand, ErrorReport> errorOccurred = null)
+        {
+            Delayed.ExecuteConditional(SucceedBehaviour, () =>
+            {
+                callback?.Invoke(this, new List<IServiceData>());
+            }, () =>
+            {
+                Dispatch(errorOccurred, DeviceAction.GetServiceInformation);
+            });
+        }
+
+        public virtual void GetServiceDoorCyclesSinceMaintenance(Action<IBluetoothService, List<IServiceMaintenanceData>> callback = null, Action<DeviceCommand, ErrorReport> errorOccurred = null)
+        {
+            Delayed.ExecuteConditional(SucceedBehaviour, () =>
+            {
+                callback?.Invoke(this, new List<IServiceMaintenanceData>());
+            }, () =>
+            {
+                Dispatch(errorOccurred, DeviceAction.GetDoorCyclesSinceService);
+            });
+        }
+
+        public virtual void GetServiceDoorCyclesSinceReset(Action<IBluetoothService, List<IServiceFactoryReset>> callback = null, Action<DeviceCommand, ErrorReport> errorOccurred = null)
+        {
+            Delayed.ExecuteConditional(SucceedBehaviour, () =>
+            {
+                callback?.Invoke(this, new List<IServiceFactoryReset>());
+            }, () =>
+            {
+                Dispatch(errorOccurred, DeviceAction.GetDoorCyclesSinceReset);
+            });
+        }
+
+        public virtual void GetServiceErrors(Action<IBluetoothService, List<IServiceErrorData>> callback = null, Action<DeviceCommand, ErrorReport> errorOccurred = null)
+        {
+            Delayed.ExecuteConditional(SucceedBehaviour, () =>
+            {
+                callback?.Invoke(this, new List<IServiceErrorData>());
+            }, () =>
+            {
+                Dispatch(errorOccurred, DeviceAction.GetServiceErrors);
+            });
+        }
+
+        public virtual void GetSoftwareVersion(SoftwareVersion softwareVersion = SoftwareVersion.Nr, Action<string> OnSoftwareVersionReceived = null, Action<DeviceCommand, ErrorReport> errorOccured = null)
+        {
+            // Nr and ControlUnit both map to the control unit version. Any other value returns the
+            // manufacturing number.
+            string version = softwareVersion switch
+            {
+                SoftwareVersion.Display => SoftwareVersionDisplay,
+                SoftwareVersion.ControlUnit => SoftwareVersionControlUnit,
+                SoftwareVersion.Nr => SoftwareVersionControlUnit,
+                _ => SapManufacturingNumber
+            };
+
+            Delayed.ExecuteConditional(SucceedBehaviour, () =>
+            {
+                OnSoftwareVersionReceived?.Invoke(version);
+            }, () =>
+            {
+                Dispatch(errorOccured, DeviceAction.GetSoftwareVersion);
+            });
+        }
+
+        /// <summary>
+        /// A null filter returns the live Properties instance itself, so a caller that modifies the
+        /// result also changes the device's state. A filtered result is a new container whose value
+        /// sets are still shared with Properties.
+        /// </summary>
+        protected virtual DeviceProperties FilterDeviceProperties(List<byte> filter)
+        {
+            DeviceProperties properties;
+            if (filter == null)
+            {
+                properties = Properties;
+            }
+            else
+            {
+                properties = new DeviceProperties();
+                foreach (var i in filter)
+                {
+                    properties[i] = Properties[i];
+                }
+            }
+            return properties;
+        }
+
+        /// <summary>
+        /// Simulate Device Logs
+        /// </summary>
+        /// <returns></returns>
+        protected virtual DeviceLog GetDeviceLogEntries()
+        {
+            var deviceLog = new DeviceLog();
+            // The entries are added in a fixed order with identical timestamps, so consumers see
+            // them in insertion order.
+            var data = "0100010001".HexToArray();
+
+            // Doppeltes Einspeichern, Anzahl wegen "operations" im Verlauf entscheidend
+
+            var item = new DeviceLogEntry(LogTag.OperationO, DateTime.Now, data);
+            deviceLog.Add(item);
+            data = "0100010001".HexToArray();
+            item = new DeviceLogEntry(LogTag.OperationC, DateTime.Now, data);
+            deviceLog.Add(item);
+            data = "0100FF0100110103FF".HexToArray();
+            item = new DeviceLogEntry(LogTag.ReferenceRun, DateTime.Now, data);
+            deviceLog.Add(item);
+            data = "0100FF0100110103FF".HexToArray();
+            item = new DeviceLogEntry(LogTag.ReferenceRun, DateTime.Now, data);
+            deviceLog.Add(item);
+            data = "0100FF010001".HexToArray();
+            item = new DeviceLogEntry(LogTag.Learned, DateTime.Now, data);
+            deviceLog.Add(item);
+            data = "010001000002".HexToArray();
+            item = new DeviceLogEntry(LogTag.Learned, DateTime.Now, data);
+            deviceLog.Add(item);
+            data = "010001000001".HexToArray();
+            item = new DeviceLogEntry(LogTag.Learned, DateTime.Now, data);
+            deviceLog.Add(item);
+            data = "0100021BD1102B1BD1102B".HexToArray();
+            item = new DeviceLogEntry(LogTag.Operation, DateTime.Now, data);
+            deviceLog.Add(item);
+            data = "01000117D1102B17D1102B".HexToArray();
+            item = new DeviceLogEntry(LogTag.Operation, DateTime.Now, data);
+            deviceLog.Add(item);
+            data = "010050BD92C7BFD0102B".HexToArray();
+            item = new DeviceLogEntry(LogTag.Signaling, DateTime.Now, data);
+            deviceLog.Add(item);
+            data = new byte[] { 0x01, 0x00 };
+            item = new DeviceLogEntry(LogTag.Motion, DateTime.Now, data);
+            deviceLog.Add(item);
+
+            return deviceLog;
+        }
+
+        /// <summary>
+        /// This is built again on every read, so it reflects the Engine, DeviceMode and version
+        /// values current at connect time.
+        /// </summary>
+        private DeviceConnectedParameter ConnectedParameter =>
+            new DeviceConnectedParameter(Engine, DeviceMode, SoftwareVersionControlUnit, SoftwareVersionDisplay);
+
+        protected void OnBlueControlSystemInfo(IBlueControlSystemInfo systemInfo)
+        {
+            OnBlueControlSystemInfoEvent?.Invoke(this, systemInfo);
+        }
+
+        public CallbackBehaviour Behaviour { get; set; }
+
+        /// <summary>
+        /// Any Behaviour other than Succeed counts as failure, including a default or unset value.
+        /// </summary>
+        protected bool SucceedBehaviour => Behaviour == CallbackBehaviour.Succeed;
+
+        protected virtual ErrorReport NewError(IORouterResult code = IORouterResult.Error, string message = "Command failed") =>
+            ErrorMocking.NewError(code, message);
+
+        /// <summary>
+        /// Without a callback the error is dropped quietly, not raised.
+        /// </summary>
+        protected static void Dispatch(Action<DeviceCommand, ErrorReport> errorOccurred, DeviceAction action)
+        {
+            if (errorOccurred != null)
+                ErrorMocking.Dispatch(errorOccurred, action);
+        }
+
+        /// <summary>
+        /// The method name is matched by reflection exactly as spelled here. Renaming the private
+        /// method on DeviceCommand breaks this only at run time.
+        /// </summary>
+        private static void DispatchCommandComplete(DeviceCommand command)
+        {
+            InvokePrivateDeviceCommandMethod("dispatchComandComplete", command);
+        }
+
+        private static void DispatchCommandFailed(DeviceCommand command, ErrorReport error)
+        {
+            InvokePrivateDeviceCommandMethod("dispatchCommandFailed", command, new[] { error });
+        }
+
+        private static void InvokePrivateDeviceCommandMethod(string methodName, DeviceCommand command, object[] parameters = null)
+        {
+            var commandType = typeof(DeviceCommand);
+            // Only non-public instance methods are searched. A static, public or overloaded method
+            // with this name would be missed or make the lookup ambiguous.
+            var method = commandType.GetMethod(methodName, BindingFlags.NonPublic | BindingFlags.Instance);
+            if (method == null)
+            {
+                // A missing method fails loudly here instead of leaving a command that never
+                // completes.
+                throw new InvalidImplementationException($"Unable to find private method {methodName} at {nameof(DeviceCommand)} class");
+            }
+
+            // Exceptions thrown inside the invoked method reach the caller wrapped in a
+            // TargetInvocationException.
+            method.Invoke(command, parameters);
+        }
+
+    }
+}

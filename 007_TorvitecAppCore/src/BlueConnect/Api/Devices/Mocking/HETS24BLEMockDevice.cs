@@ -1,0 +1,31 @@
+using SAL.BlueConnect.API.Devices;
+using System;
+using System.Collections.Generic;
+
+namespace Torvitec.App.Core.BlueConnect.Api.Devices.Mocking
+{
+    public class HETS24BLEMockDevice : BaseMockDevice
+    {
+        public HETS24BLEMockDevice(Guid deviceId) : base(deviceId)
+        {
+            Engine = EngineType.HETBLE;
+        }
+
+        /// <summary>
+        /// Marks this mock as a WELTARIO device; only light toggling and learning are granted as
+        /// channels.
+        /// </summary>
+        public override bool IsWeltario => true;
+
+        /// <summary>
+        /// A new list is built on every read, so changes by a caller are not kept.
+        /// </summary>
+        public override List<DeviceAction> GrantedChannels => new List<DeviceAction>
+        {
+            DeviceAction.ToggleLight,
+            DeviceAction.StartLearning,
+        };
+
+        public override String SoftwareVersionControlUnit => "EE001813-00.bf";
+    }
+}

@@ -1,0 +1,42 @@
+using System;
+
+namespace Torvitec.BleApp.Core.Exceptions
+{
+    /// <summary>
+    ///     This Exception gets thrown when the platform contacts not can be loaded.
+    /// </summary>
+    public class ContactsLoadingFailedException : Exception
+    {
+        #region Constructors
+
+        /// <summary>
+        ///     Initializes a new instance of the <see cref="ContactsLoadingFailedException" /> class.
+        ///     Use this non parameterless constructor for a special variation.
+        /// </summary>		
+        public ContactsLoadingFailedException()
+        {
+        }
+
+        /// <summary>
+        ///     Initializes a new instance of the <see cref="ContactsLoadingFailedException" /> class.
+        ///     Use this non parameterless constructor for a common exception.
+        /// </summary>
+        /// <param name="message">The exception message to appear in the alert dialog to the user.</param>
+        public ContactsLoadingFailedException(string message) : base(message)
+        {
+        }
+
+        /// <summary>
+        ///     Initializes a new instance of the <see cref="ContactsLoadingFailedException" /> class.
+        ///     Use this non parameterless constructor for a common exception.
+        /// </summary>
+        /// <param name="message">The exception message.</param>
+        /// <param name="innerException">The inner exception that has been caught before.</param>
+        public ContactsLoadingFailedException(string message, Exception innerException) : base(message,
+                                                                                               innerException)
+        {
+        }
+
+        #endregion
+    }
+}

@@ -1,0 +1,28 @@
+using Torvitec.Core;
+using System.Collections.Generic;
+using System.Linq;
+
+namespace Torvitec.BleApp.Core.Localization
+{
+    /// <summary>
+    /// Provides static methods for creating translation keys.
+    /// </summary>
+    public static class StringKey
+    {
+        private const string Separator = "_";
+
+        /// <summary>
+        /// Parts are joined as given with "_", so empty or null parts give doubled separators, e.g.
+        /// ("a", "", "b") becomes "a__b".
+        /// </summary>
+        public static string Combine(params string[] parts)
+        {
+            return string.Join(Separator, parts);
+        }
+
+        public static string Combine(IEnumerable<string> parts)
+        {
+            return string.Join(Separator, parts);
+        }
+    }
+}

@@ -1,0 +1,19 @@
+using System;
+using Torvitec.BleApp.Core.Backup;
+
+namespace Torvitec.BleApp.Core.Messages
+{
+	/// <summary>
+	/// Success depends on the constructor used: the result form succeeds, the exception form fails.
+	/// </summary>
+	public class BackupRestoreFinishedMessage : BaseBackupFinishedMessage
+	{
+		public BackupRestoreFinishedMessage(object sender, OperationResult result) : base(sender, result)
+		{
+		}
+
+		public BackupRestoreFinishedMessage(object sender, Exception exception) : base(sender, exception)
+		{
+		}
+	}
+}

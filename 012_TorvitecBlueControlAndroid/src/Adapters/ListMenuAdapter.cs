@@ -1,0 +1,28 @@
+using System;
+using Android.Runtime;
+using eu.obratix.customers.torvitec.bluecontrol;
+using Torvitec.App.Android.Adapters;
+using Torvitec.App.Android.ViewHolders;
+using MvvmCross.Platforms.Android.Binding.BindingContext;
+
+namespace Torvitec.BlueControl.Android.Adapters
+{
+    /// <summary>
+    /// Adds no behaviour; it gives the menu list its own adapter type.
+    /// </summary>
+    public class ListMenuAdapter : RecyclerAdapter
+    {
+        public ListMenuAdapter(IMvxAndroidBindingContext bindingContext) 
+            : base(bindingContext)
+        {
+        }
+
+        /// <summary>
+        /// Needed by the runtime to wrap an existing Java instance.
+        /// </summary>
+        public ListMenuAdapter(IntPtr javaReference, JniHandleOwnership transfer) 
+            : base(javaReference, transfer)
+        {
+        }
+    }
+}

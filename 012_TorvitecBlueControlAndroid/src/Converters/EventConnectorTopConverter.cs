@@ -1,0 +1,26 @@
+using System;
+using System.Globalization;
+using Torvitec.BlueControl.Core.ServiceAndMaintenance.EventFeed;
+using MvvmCross.Converters;
+
+namespace Torvitec.BlueControl.Android.Converters
+{
+    /// <summary>
+    /// Shows the connector above an event only for the Second and Last positions, mirroring the
+    /// bottom converter.
+    /// </summary>
+    public class EventConnectorTopConverter : MvxValueConverter<Position, bool>
+    {
+        protected override bool Convert(Position value, Type targetType, object parameter, CultureInfo culture)
+        {
+            switch (value)
+            {
+                case Position.Second:
+                case Position.Last:
+                    return true;
+                default:
+                    return false;
+            }
+        }
+    }
+}

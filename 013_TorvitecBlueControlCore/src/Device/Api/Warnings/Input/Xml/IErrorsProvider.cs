@@ -1,0 +1,14 @@
+using System.Collections.Generic;
+using System.Threading.Tasks;
+using Torvitec.App.Core.Model;
+
+namespace Torvitec.BlueControl.Core.Device.Api.Warnings.Input.Xml
+{
+    /// <summary>
+    /// Yields the main errors for a given control.
+    /// </summary>
+    public interface IErrorsProvider
+    {
+        Task<IEnumerable<MainError>> ErrorsFor(Control control);
+    }
+}

@@ -1,0 +1,48 @@
+using System;
+using System.Threading.Tasks;
+using Acr.UserDialogs;
+using Torvitec.BlueControl.Core.Views.Alert;
+using Torvitec.Core;
+using MvvmCross.Navigation;
+using MvvmCross.Presenters.Hints;
+
+namespace Torvitec.BlueControl.Core.Extensions
+{
+    public static class IMvxNavigationServiceExtensions
+    {
+        /// <summary>
+        /// Pops the navigation stack back to the given view model, then disposes the optional
+        /// handle, for example to close a loading dialog.
+        /// </summary>
+        public static async Task PopTo(this IMvxNavigationService navigationService, Type viewModelType,
+            IDisposable disposable = null, bool animate = true)
+        {
+            Guard.NotNull(viewModelType, nameof(viewModelType));
+            Guard.NotNull(navigationService, nameof(navigationService));
+
+            var closePresentationHint = new MvxPopPresentationHint(viewModelType, animate);
+
+            await navigationService.ChangePresentation(closePresentationHint)
+                                   .ConfigureAwait(false);
+
+            disposable?.Dispose();
+        }
+
+        public static IDisposable ShowAlert(this IMvxNavigationService navigationService, string title, string message)
+        {
+            var config = new AlertConfig
+                         {
+                             Title   = title,
+                             Message = message
+                         };
+
+            var viewModel = new AlertViewModel(navigationService);
+            viewModel.Prepare(config);
+
+            navigationService.Navigate(viewModel);
+
+            // Disposing the returned handle closes the alert; Navigate is not awaited.
+            return new DisposableAction(() => navigationService.Close(viewModel));
+        }
+    }
+}

@@ -1,0 +1,19 @@
+using Torvitec.Core;
+using MvvmCross.Localization;
+
+namespace Torvitec.BlueControl.Core.Extensions.MvvmCross.LanguageBinder
+{
+    public static class MxvLanguageBinderExtensions
+    {
+        public static string GetPluralizedText(this IMvxLanguageBinder languageBinder, int count, PluralisationSettings settings, params object[] args)
+        {
+            Guard.NotNull(languageBinder, nameof(languageBinder));
+            Guard.NotNull(settings, nameof(settings));
+
+            // The count is passed as the first format argument, so the text can show it as well as
+            // choose by it.
+            var key = settings.Evaluate(count);
+            return languageBinder.GetText(key, count, args);
+        }
+    }
+}

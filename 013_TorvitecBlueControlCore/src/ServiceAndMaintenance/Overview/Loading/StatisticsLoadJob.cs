@@ -1,0 +1,122 @@
+using System.Collections.Generic;
+using System.Globalization;
+using System.Linq;
+using System.Threading;
+using System.Threading.Tasks;
+using Torvitec.App.Core.BlueConnect.Api.Devices;
+using Torvitec.App.Core.ViewModels;
+using Torvitec.BlueControl.Core.Localization;
+using Torvitec.BlueControl.Core.Loading;
+using Torvitec.BlueControl.Core.ServiceAndMaintenance.Builders;
+using Torvitec.BlueControl.Core.Device.Api.Data;
+using Torvitec.Core;
+using IServiceData = SAL.BlueConnect.API.Devices.Info.ServiceMaintenance.Interfaces.IServiceData;
+using ServiceType = SAL.BlueConnect.API.Devices.Info.ServiceMaintenance.Interfaces.ServiceType;
+
+namespace Torvitec.BlueControl.Core.ServiceAndMaintenance.Overview.Loading
+{
+	/// <summary>
+	/// Reads the service data from the device and turns it into the statistics section of the
+	/// overview.
+	/// </summary>
+	public class StatisticsLoadJob : ContentLoadJob<OverviewType, BaseItemViewModel>
+	{
+		private readonly IStatisticsSectionBuilder _builder;
+
+		public StatisticsLoadJob(IAsyncDevice device, IStatisticsSectionBuilder builder)
+			: base(device)
+		{
+			Guard.NotNull(builder, nameof(builder));
+			_builder = builder;
+		}
+
+		protected override OverviewType LoadedType => OverviewType.Statistics;
+
+		/// <summary>
+		/// uint.MaxValue is treated as "no value" and shown as the unknown text instead of
+		/// 4294967295.
+		/// </summary>
+		private static string CheckForMaxInteger(uint value)
+			=> value != uint.MaxValue ? value.ToString(CultureInfo.InvariantCulture) : Strings.CommonUnknownValue;
+
+		private static string TryGetStringOrDefault(
+			IDictionary<ServiceType, IServiceData> data,
+			ServiceType type)
+		{
+			Guard.NotNull(data, nameof(data));
+
+			if (!data.TryGetValue(type, out var value))
+			{
+				return Strings.CommonUnknownValue;
+			}
+
+			return CheckForMaxInteger(value.Value);
+		}
+
+		/// <summary>
+		/// A missing entry yields 0, so a missing interval becomes a zero TimeSpan rather than an
+		/// unknown marker.
+		/// </summary>
+		private static uint TryGetValueOrDefault(
+			IDictionary<ServiceType, IServiceData> data,
+			ServiceType type)
+		{
+			Guard.NotNull(data, nameof(data));
+			return data.TryGetValue(type, out var value) ? value.Value : 0;
+		}
+
+		/// <inheritdoc/>
+		public override async Task<IReadOnlyList<BaseItemViewModel>> LoadAsync(
+			CancellationToken cancellationToken = default)
+		{
+			var statistics = await LoadFromDeviceAsync().ConfigureAwait(false);
+			return _builder.Build(Device, statistics);
+		}
+
+		private async Task<DeviceStatistics> LoadFromDeviceAsync()
+		{
+			// ToDictionary throws if the device reports the same service type twice.
+			var serviceData = (await Device.GetServiceDataAsync()
+				.ConfigureAwait(false))
+				.ToDictionary(sd => sd.ServiceType, sd => sd);
+
+			// The four door cycle entries use the indexer, so a missing one throws
+			// KeyNotFoundException and fails the whole load, unlike the optional entries below.
+			var motorDoorCycles = new DoorOperatingCyclesInformation(
+				serviceData[ServiceType.DoorCyclesMotorOpening].Value,
+				serviceData[ServiceType.DoorCyclesMotorClosing].Value);
+
+			var manualDoorCycles = new DoorOperatingCyclesInformation(
+				serviceData[ServiceType.DoorCyclesManualOpening].Value,
+				serviceData[ServiceType.DoorCyclesManualClosing].Value);
+
+			var operatingHours = new OperatingHoursInformation(
+				TryGetStringOrDefault(serviceData, ServiceType.OperatingHoursMotorOpen),
+				TryGetStringOrDefault(serviceData, ServiceType.OperatingHoursMotorClose));
+
+			uint inspection = TryGetValueOrDefault(serviceData, ServiceType.IntervalInspection);
+			uint maintenance = TryGetValueOrDefault(serviceData, ServiceType.IntervalMaintenance);
+			// Interval values are seconds; for example 86400 becomes a one day interval.
+			var inspectionInterval = System.TimeSpan.FromSeconds(inspection);
+			var maintenanceInterval = System.TimeSpan.FromSeconds(maintenance);
+
+			string doorType = TryGetStringOrDefault(serviceData, ServiceType.DoorType);
+			string serialNumberLine1 = TryGetStringOrDefault(serviceData, ServiceType.SerialNumberLine1);
+			string serialNumberLine2 = TryGetStringOrDefault(serviceData, ServiceType.SerialNumberLine2);
+			string serialNumberLine3 = TryGetStringOrDefault(serviceData, ServiceType.SerialNumberLine3);
+			string serialNumberLine4 = TryGetStringOrDefault(serviceData, ServiceType.SerialNumberLine4);
+
+			return new DeviceStatistics(
+				manualDoorCycles,
+				motorDoorCycles,
+				operatingHours,
+				inspectionInterval,
+				maintenanceInterval,
+				doorType,
+				serialNumberLine1,
+				serialNumberLine2,
+				serialNumberLine3,
+				serialNumberLine4);
+		}
+	}
+}
