@@ -94,7 +94,7 @@ namespace UTIL.Logging
                 string formattedMessage = buildMessage(level, message, caller, lineNumber);
                 // The tag is always the literal "TAG"; the level is passed on so the console can
                 // use it.
-                console.WriteLine(TAG: "TAG", formattedMessage, level);
+                console.WriteLine(tag: "TAG", formattedMessage, level);
             }
         }
 
