@@ -2,6 +2,7 @@ using PAL.Streaming;
 using System;
 using System.Collections.Generic;
 using UTIL.StateReportHandling;
+using ErrorEventArgs = UTIL.StateReportHandling.ErrorEventArgs;
 
 namespace PAL.QueueHandling
 {

@@ -1,5 +1,5 @@
 using System;
-using HAL.Util.Helper;
+using UTIL.Helper;
 
 namespace HAL.DbManager.Interfaces
 {

@@ -105,6 +105,7 @@ namespace HAL.TransferClient.Http
             {
                 if (ListContainsHost(DiscoveredDevices, url)) continue;
                 var exchangeDevice = CreateDevice(url);
+                DiscoveredDevices.Add(exchangeDevice);
                 OnDeviceDiscovered.Invoke(this, new ExchangeDeviceDiscoveredEventArgs(exchangeDevice));
                 exchangeDevice.DiscoverExchangeDataObjects(url);
             }

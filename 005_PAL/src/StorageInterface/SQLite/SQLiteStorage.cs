@@ -39,7 +39,7 @@ namespace PAL.StorageInterface.SQLite
     {
       // The metaDataTable argument goes to the DbManager; this class itself always writes its
       // metadata to SQLITE_STORAGE_MASTER_TABLE.
-      _dbManager = HAL.DbManager.Interfaces.DbManager.CreateDbManager(DbManagerType.SQLITE3, dbConection, metaDataTable);
+      _dbManager = HAL.DbManager.Interfaces.DbManager.CreateDbManager(DbManagerType.SQLite, dbConection, metaDataTable);
       // Must run before any CreateTable or UpdateTable, because both insert rows into the metadata
       // table.
       CreateSqliteStorageMetadata();
@@ -77,7 +77,7 @@ namespace PAL.StorageInterface.SQLite
 
       // RowID is added after the caller's fields, so a caller field named RowID is overwritten
       // with Guid here. Its metadata row below records string as the type.
-      fields["RowID"] = DbValueType.Guid;
+      fields["RowID"] = DbValueType.PrimaryKeyValue;
 
       var rowIdField = new SortedDictionary<string, DbValue>();
       rowIdField["TableName"]  = _dbManager.CreateDbValue(name);
@@ -171,7 +171,7 @@ namespace PAL.StorageInterface.SQLite
       {
         // Values not named in the switches fall back to NO_ACTION.
         ACTION actionType = ACTION.NO_ACTION;
-        ACTIONTYPE onType   = ACTIONTYPE.NO_ACTION;
+        ACTIONTYPE onType   = ACTIONTYPE.NO_ACTION_TYPE;
         switch (item.Action)
         {
           case ONACTION.DELETE:
@@ -188,8 +188,8 @@ namespace PAL.StorageInterface.SQLite
         }
         switch (item.ActionType)
         {
-          case ONACTIONTYPE.NO_ACTION:
-            onType = ACTIONTYPE.NO_ACTION;
+          case ONACTIONTYPE.NO_ACTION_TYPE:
+            onType = ACTIONTYPE.NO_ACTION_TYPE;
             break;
           case ONACTIONTYPE.CASCADE:
             onType = ACTIONTYPE.CASCADE;
@@ -450,25 +450,25 @@ namespace PAL.StorageInterface.SQLite
             switch (item.Value.DbValueType)
             {
               //  Reference type
-              case DbValueType.Blob:
+              case DbValueType.BlobValue:
                 returnRecord.Set(item.Key, item.Value.GetValue<byte[]>());
                 break;
 
               //  numeric
-              case DbValueType.Date:
+              case DbValueType.DateTimeValue:
                 DateTime temp = DateTime.MinValue;
                 // A value that cannot be parsed becomes DateTime.MinValue.
                 DateTime.TryParse(item.Value.GetValue<string>(), out temp);
                 returnRecord.Set(item.Key, temp);//datetime
                 break;
-              case DbValueType.Double:
+              case DbValueType.DoubleValue:
                 returnRecord.Set(item.Key, item.Value.GetValue<Double>());//double or float/decimal
                 break;
-              case DbValueType.Int:
+              case DbValueType.IntValue:
                 returnRecord.Set(item.Key, item.Value.GetValue<int>());//int or short or byte
                 break;
               //  string
-              case DbValueType.String:
+              case DbValueType.StringValue:
                 returnRecord.Set(item.Key, item.Value.GetValue<string>()); //char
                 break;
               //  object
@@ -525,9 +525,9 @@ namespace PAL.StorageInterface.SQLite
     {
       //Create SQLite Metadata Table
       var metaTableFields = new Dictionary<string, DbValueType>();
-      metaTableFields.Add("TableName",  DbValueType.String); //See: https://de.wikipedia.org/wiki/Datenbankschema#Metadatenbank
-      metaTableFields.Add("ColumnName", DbValueType.String);
-      metaTableFields.Add("DataType",   DbValueType.String);
+      metaTableFields.Add("TableName",  DbValueType.StringValue); //See: https://de.wikipedia.org/wiki/Datenbankschema#Metadatenbank
+      metaTableFields.Add("ColumnName", DbValueType.StringValue);
+      metaTableFields.Add("DataType",   DbValueType.StringValue);
 
       // Called on every start. The DbManager's CreateTable is relied on not to fail or wipe an
       // existing table; the result is ignored.
@@ -535,7 +535,7 @@ namespace PAL.StorageInterface.SQLite
 
       //Create SQLite Versioning Table
       metaTableFields.Clear();
-      metaTableFields.Add("Version", DbValueType.Int);
+      metaTableFields.Add("Version", DbValueType.IntValue);
       // Creates the version table, but no version row is ever written here.
       _dbManager.CreateTable(SQLITE_STORAGE_VERSION_TABLE, metaTableFields, null);
     }

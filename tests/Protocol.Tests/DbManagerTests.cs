@@ -1,0 +1,44 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using HAL.DbManager.Interfaces;
+
+public class DbManagerTests
+{
+    [Fact]
+    public void SQLiteManager_RoundTripsARowThroughItsOwnStatements()
+    {
+        var path = Path.Combine(Path.GetTempPath(), "hal-" + Guid.NewGuid() + ".db");
+        var db = DbManager.CreateDbManager(DbManagerType.SQLite, path, "storage_master");
+        Assert.Equal(ConnectionState.OPEN, db.ConnectionState);
+        Assert.Same(db, DbManager.GetSQLiteDbManager(path));
+
+        Assert.True(db.CreateTable("keys", new Dictionary<string, DbValueType>
+        {
+            ["RowID"] = DbValueType.PrimaryKeyValue, ["Name"] = DbValueType.StringValue,
+            ["Count"] = DbValueType.IntValue, ["Data"] = DbValueType.BlobValue,
+        }));
+        Assert.True(db.hasTable("keys"));
+        Assert.Equal(1, db.GenerateAndExecuteInsertStatement("keys", new Dictionary<string, DbValue>
+        {
+            ["RowID"] = db.CreateDbValue("a"), ["Name"] = db.CreateDbValue("O'Brien"),
+            ["Count"] = db.CreateDbValue(3), ["Data"] = db.CreateDbValue(new byte[] { 1, 2 }),
+        }));
+        var where = new Dictionary<string, DbValue> { ["RowID"] = db.CreateDbValue("a") };
+        Assert.Equal(1, db.GenerateAndExecuteUpdateStatement("keys", new Dictionary<string, DbValue> { ["Count"] = db.CreateDbValue(4) }, where));
+
+        // a failing statement reports -1 and releases the connection for the next one
+        Assert.Equal(-1, db.ExecuteStatement("INSERT INTO missing VALUES (1)"));
+
+        var selectAll = db.GenerateSelectStatement("keys", new List<string> { "*" });
+        var row = Assert.Single(db.ArrayDictForSql(selectAll));
+        Assert.Equal("O'Brien", row["Name"].GetValue<string>());
+        Assert.Equal(4, row["Count"].GetValue<int>());
+        Assert.Equal(new byte[] { 1, 2 }, row["Data"].GetValue<byte[]>());
+
+        Assert.Equal(1, db.ExecuteStatement(db.GenerateDeleteStatement("keys", where)));
+        Assert.Empty(db.ArrayDictForSql(selectAll));
+        Assert.True(DbManager.CloseConnection(path));
+        Assert.Equal(ConnectionState.CLOSED, db.ConnectionState);
+    }
+}
