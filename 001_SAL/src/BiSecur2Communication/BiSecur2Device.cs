@@ -121,7 +121,7 @@ namespace SAL.BiSecur2Communication
                      .Start(
                          handler => _remoteDevice.OnConnected += handler,
                          () => _remoteDevice.Connect(Baudrate),
-                         handler => _remoteDevice.OnConnected -= handler);
+                         handler => _remoteDevice.OnConnected -= handler, CancellationToken.None);
 
             return true;
         }
@@ -148,7 +148,7 @@ namespace SAL.BiSecur2Communication
                      .Start(
                          handler => _remoteDevice.OnDisconnected += handler,
                          () => disConnected = true,
-                         handler => _remoteDevice.OnDisconnected -= handler);
+                         handler => _remoteDevice.OnDisconnected -= handler, CancellationToken.None);
 
             return disConnected;
         }

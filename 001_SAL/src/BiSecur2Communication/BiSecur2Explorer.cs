@@ -57,7 +57,7 @@ namespace SAL.BiSecur2Communication
                             _remoteDevices.Clear();
                             _remoteDeviceController.StartDiscovery();
                         },
-                        handler => _remoteDeviceController.OnDiscoverFinished -= handler);
+                        handler => _remoteDeviceController.OnDiscoverFinished -= handler, System.Threading.CancellationToken.None);
             
             return _remoteDevices.ToArray();
         }

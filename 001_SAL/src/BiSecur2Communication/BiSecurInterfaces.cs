@@ -1,4 +1,3 @@
-using BC.HermesPipeline.Phone.Devices.BTDevice.Device;
 using SAL.BlueConnect.API.Devices.BluetoothDevice;
 using System;
 using System.ComponentModel;

@@ -1,5 +1,3 @@
-using BC.HermesPipeline.Phone.Devices.BTDevice.Device;
-using BC_2.LoxoneProtocol.API.Devices.Config;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using SAL.BiSecur2Communication.JSON;

@@ -14,7 +14,6 @@ using SAL.BlueConnect.Cache;
 using SAL.BlueConnect.IO.Router;
 using UTIL.Bluetooth;
 using UTIL.StateReportHandling;
-using UTIL.StateReportHandling.Resources;
 
 namespace SAL.BlueConnect.API.Devices
 {

@@ -8,7 +8,6 @@ using SAL.BlueConnect.Cache;
 using SAL.BlueConnect.IO.Router;
 using PAL.RemoteDevices;
 using UTIL.StateReportHandling;
-using UTIL.Structures.ByteArrayLog;
 
 namespace SAL.BlueConnect.API.Devices
 {

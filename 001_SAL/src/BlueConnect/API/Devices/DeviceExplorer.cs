@@ -18,7 +18,6 @@ using SAL.BlueConnect.Cache;
 using SAL.BlueConnect.Helper;
 using PAL.TransferStream;
 using SAL.BlueConnect.IO.Signed;
-using UTIL.Tools;
 using UTIL.Bluetooth;
 using UTIL.StateReportHandling;
 

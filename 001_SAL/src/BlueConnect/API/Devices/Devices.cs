@@ -26,6 +26,14 @@ namespace SAL.BlueConnect.API.Devices
         /// </summary>
         ENABLE_NOTIFICATIONS = 0x00,
 
+        /// <summary>
+        /// Router-only actions without IO service: a sequence opening with AUTHENTICATE gets no
+        /// ENABLE_NOTIFICATIONS put in front; DELAY sends nothing and waits for the next notification.
+        /// </summary>
+        AUTHENTICATE = 0x02,
+
+        DELAY = 0x03,
+
         REGISTER_ROOT = 0x00010001,
 
         /// <summary>

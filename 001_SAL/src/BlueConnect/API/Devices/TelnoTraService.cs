@@ -321,7 +321,7 @@ namespace SAL.BlueConnect.API.Devices
             // reports NotSupported through errorOccured only and is never sent.
             if (!GrantedChannels.Contains(Channel))
             {
-                errorOccured?.Invoke(cmd, new ErrorReport((int)ErrorCode.NotSupported, $"Channel {Channel.ToString()} not supported"));
+                errorOccured?.Invoke(cmd, new ErrorReport(ErrorCodes.ApplicationError.ChannelNotSupported, $"Channel {Channel.ToString()} not supported"));
                 return;
             }
             SendCommandsForObserver(new[] {cmd});      

@@ -6,8 +6,8 @@ namespace SAL.BlueConnect.API.Keys
     public enum KeyType
     {
         /// <summary>
-        /// Implicit values from 0 to 7 in declaration order. UNKNOWN is last, so adding a type
-        /// before it changes UNKNOWN's number.
+        /// Implicit values from 0 to 8 in declaration order. TIME_CLOCK_KEY comes after UNKNOWN,
+        /// so the numbers stored before it stay the same.
         /// </summary>
         ROOT_KEY,
         USER_KEY,
@@ -16,6 +16,7 @@ namespace SAL.BlueConnect.API.Keys
         ACCESS_CODE_KEY,
         ROOT_ACCESS_KEY,
         PUBLIC_REGISTRATION_KEY,
-        UNKNOWN
+        UNKNOWN,
+        TIME_CLOCK_KEY
     }
 }

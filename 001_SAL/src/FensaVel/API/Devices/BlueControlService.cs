@@ -2,15 +2,15 @@ using System;
 using System.Collections.Generic;
 using System.ComponentModel;
 using PAL.RemoteDevices;
-using SAL.FensaVel.API.Devices.BlueControlEvent;
-using SAL.FensaVel.API.Devices.BluetoothDevice.Interfaces;
-using SAL.FensaVel.Cache;
-using SAL.FensaVel.API.Devices.Info.ServiceMaintenance.Interfaces;
-using SAL.FensaVel.API.Devices.Info.ServiceMaintenance;
-using SAL.FensaVel.API.Devices.Info;
+using SAL.BlueConnect.API.Devices.BlueControlEvent;
+using SAL.BlueConnect.API.Devices.BluetoothDevice.Interfaces;
+using SAL.BlueConnect.Cache;
+using SAL.BlueConnect.API.Devices.Info.ServiceMaintenance.Interfaces;
+using SAL.BlueConnect.API.Devices.Info.ServiceMaintenance;
+using SAL.BlueConnect.API.Devices.Info;
 using UTIL.StateReportHandling;
 
-namespace SAL.FensaVel.API.Devices
+namespace SAL.BlueConnect.API.Devices
 {
     public sealed class BlueControlService : BaseBluetoothService
     {
@@ -420,24 +420,24 @@ namespace SAL.FensaVel.API.Devices
         /// </summary>
         private void HandleDeviceEvents(object sender, PropertyChangedEventArgs e)
         {
-            if (e.PropertyName == nameof(BlueControlDeviceCache.DriveType))
+            if (e.PropertyName == nameof(IOCache.DriveType))
             {
                 var ev = new BlueControlDriveDirectionEventArgs(Cache.DriveType);
                 OnBlueControlDeviceDirectionEvent?.Invoke(this, ev);
             }
-            else if (e.PropertyName == nameof(BlueControlDeviceCache.ErrorEvent))
+            else if (e.PropertyName == nameof(IOCache.ErrorEvent))
             {
                 // Both values are read from the cache's current ErrorEvent when the notification
                 // arrives.
                 var ev = new BlueControlDeviceErrorEventArgs(Cache.ErrorEvent.errorId, Cache.ErrorEvent.remainingTime);
                 OnBlueControlDeviceErrorEvent?.Invoke(this, ev);
             }
-            else if (e.PropertyName == nameof(BlueControlDeviceCache.SystemInfo))
+            else if (e.PropertyName == nameof(IOCache.SystemInfo))
             {
                 var ev = new BlueControlSystemInfoArgs(Cache.SystemInfo.Item1, Cache.SystemInfo.Item2);
                 OnBlueControlSystemInfoEvent?.Invoke(this, ev);
             }
-            else if (e.PropertyName == nameof(BlueControlDeviceCache.SequenceEventState))
+            else if (e.PropertyName == nameof(IOCache.SequenceEventState))
             {
                 OnBlueControlSequenceEventStateChanged?.Invoke(this, Cache.SequenceEventState);
             }

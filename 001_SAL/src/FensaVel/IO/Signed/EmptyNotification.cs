@@ -1,8 +1,8 @@
 using System.IO;
 using PAL.RemoteDevices;
-using SAL.FensaVel.Cache;
+using SAL.BlueConnect.Cache;
 
-namespace SAL.FensaVel.IO.Signed
+namespace SAL.BlueConnect.IO.Signed
 {
     internal class EmptyNotification : SignedNotificationBase
     {

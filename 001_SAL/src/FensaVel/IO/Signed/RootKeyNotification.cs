@@ -2,11 +2,11 @@ using System;
 using System.IO;
 using UTIL.Helper;
 using PAL.RemoteDevices;
-using SAL.FensaVel.API;
-using SAL.FensaVel.Cache;
-using SAL.FensaVel.API.Keys;
+using SAL.BlueConnect.API;
+using SAL.BlueConnect.Cache;
+using SAL.BlueConnect.API.Keys;
 
-namespace SAL.FensaVel.IO.Signed
+namespace SAL.BlueConnect.IO.Signed
 {
     internal class RootKeyNotification : SignedNotificationBase
     {

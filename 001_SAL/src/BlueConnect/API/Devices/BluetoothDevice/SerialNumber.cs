@@ -35,9 +35,9 @@ namespace SAL.BlueConnect.API.Devices.BluetoothDevice
 
                 Dictionary<byte, List<byte>> productIds = new Dictionary<byte, List<byte>>
                 {
-                    { (byte)DEVICE_CATEGORY_CODE.WELTARIO, DeviceClassConstants.WELTARIOProductIDs },
-                    { (byte)DEVICE_CATEGORY_CODE.NORM, DeviceClassConstants.NormProductIDs },
-                    { (byte)DEVICE_CATEGORY_CODE.INDUSTRY, DeviceClassConstants.IndustryProductIDs}
+                    { (byte)DeviceClassConstants.WELTARIO_CLASS, DeviceClassConstants.WELTARIOProductIDs },
+                    { (byte)DeviceClassConstants.NORM_CLASS, DeviceClassConstants.NormProductIDs },
+                    { (byte)DeviceClassConstants.INDUSTRIE_CLASS, DeviceClassConstants.IndustryProductIDs}
                 };
 
                 foreach (KeyValuePair<byte, List<byte>> pairs in productIds)

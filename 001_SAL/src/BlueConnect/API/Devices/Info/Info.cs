@@ -1,6 +1,3 @@
-using BC.HermesPipeline.Phone.Protocol;
-using BC.HermesPipeline.Phone.Protocol.Commands.BT;
-using PortableCrypto.Serialize.Attributes;
 using SAL.BlueConnect.API.Devices.Config;
 
 

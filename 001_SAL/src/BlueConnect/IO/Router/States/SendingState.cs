@@ -1,13 +1,9 @@
 using SAL.BlueConnect.API.Devices;
 using SAL.BlueConnect.IO.Encrypted;
-using SAL.BlueConnect.IO.SpecialCommands;
-using SAL.BlueConnect.IO.Unencrypted;
 using UTIL.Logging;
 using UTIL.StateMachine;
 using System;
 using PAL.RemoteDevices;
-using SAL.BlueConnect.API.Keychain;
-using SAL.BlueConnect.IO.Base;
 using UTIL.Timer;
 
 namespace SAL.BlueConnect.IO.Router.States

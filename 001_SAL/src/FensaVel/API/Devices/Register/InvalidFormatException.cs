@@ -5,7 +5,7 @@ using System.Runtime.Serialization;
 
 #endregion
 
-namespace SAL.FensaVel.API.Devices.Register
+namespace SAL.BlueConnect.API.Devices.Register
 {
     [Serializable]
     public sealed class InvalidFormatException : FormatException

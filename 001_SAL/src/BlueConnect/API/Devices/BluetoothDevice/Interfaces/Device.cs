@@ -1,18 +1,3 @@
-using BC.HermesPipeline.Phone.Devices;
-using BC.TelnoTrae.Phone.Callbacks;
-using BC.TelnoTrae.Phone.Devices;
-using BC.TelnoTrae.Phone.Protocol.Command;
-using BC.TelnoTrae.Phone.Services;
-using BC.TelnoTrae.Phone.Utils;
-using BC.TelnoTrae.Phone.Versions;
-using BC.HermesPipeline.Phone.Devices.BTDevice.Device;
-using BC_2.LoxoneProtocol.API.Devices.Config;
-using PortableCrypto.Crypto.HermesKey;
-using PortableCrypto.Crypto.KeyTypes;
-using PortableCrypto.Crypto.Parameter;
-using PortableCrypto.Crypto.Types;
-using PortableCrypto.Crypto.Types.BaudRate;
-using PortableCrypto.Serialize;
 using SAL.BlueConnect.API.Devices.BlueControlEvent;
 using SAL.BlueConnect.API.Devices.BluetoothDevice.Interfaces;
 using SAL.BlueConnect.API.Devices.Config;
@@ -20,13 +5,10 @@ using SAL.BlueConnect.API.Devices.Info;
 using SAL.BlueConnect.API.Devices.Info.DeviceData;
 using SAL.BlueConnect.API.Devices.Info.ServiceMaintenance.Interfaces;
 using SAL.BlueConnect.API.Keys;
-using SAL.BlueConnect.API.Keys.Event;
-using SAL.BlueConnect.BluetoothHandler;
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;
 using UTIL.StateReportHandling;
-using UTIL.StateReportHandling.Interfaces;
 
 namespace SAL.BlueConnect.API.Devices.BluetoothDevice.Interfaces
 {

@@ -1,14 +1,6 @@
-using BC.TelnoTrae.Phone.Versions;
-using BC.HermesPipeline.Phone.Devices;
-using BC.HermesPipeline.Phone.Devices.BTDevice.Device;
-using BC.HermesPipeline.Phone.Exceptions;
-using BC.HermesPipeline.Phone.Utils;
-using BC_2.LoxoneProtocol.API.Devices.Config;
-using PortableCrypto.Serialize;
 using SAL.BlueConnect.API.Keys;
 using System;
 using UTIL.StateReportHandling;
-using UTIL.StateReportHandling.Interfaces;
 
 
 namespace SAL.BlueConnect.API.Devices.BluetoothDevice.Interfaces

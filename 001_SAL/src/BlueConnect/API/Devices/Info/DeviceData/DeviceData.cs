@@ -88,9 +88,9 @@ namespace SAL.BlueConnect.API.Devices.Info.DeviceData
         /// <returns></returns>
         public static DeviceData CreateDeviceData(byte[] data, DataType type)
         {
-            // Only COMPLETE_LOCAL_NAME payloads are parsed as advertisement data; all other types
+            // Only BLE_ADVERTISEMENT payloads are parsed as advertisement data; all other types
             // yield an empty object.
-            if (type == DataType.COMPLETE_LOCAL_NAME)
+            if (type == DataType.BLE_ADVERTISEMENT)
             {
                 return new BLEAdvertisementData(data, type);
             }

@@ -42,7 +42,7 @@ namespace SAL.BlueConnect.IO.BlueControl.reader.Notifications
                                 reader.ReadByte()
                             );
 
-                        Cache.ErrorEvent = errorEvent;
+                        Cache.ErrorEvent = errorEvent.ToValueTuple();
 
                         break;
 

@@ -151,7 +151,7 @@ namespace SAL.BlueConnect.IO.Router.States.BlueControl
 
                 var io = context.Router.IoServiceById(ioId);
 
-                if (Log.CanLog(LogLevel.Verbose))
+                if (Log.CanLog(LogLevel.VERBOSE))
                 {
                     var temp = new byte[buffer.Length];
                     buffer.Read(temp, 0, (int)buffer.Length);

@@ -4,7 +4,6 @@ using System.IO;
 using PAL.RemoteDevices;
 using PAL.Streaming;
 using SAL.BlueConnect.Cache;
-using UTIL.Collections;
 using UTIL.StateReportHandling;
 
 namespace SAL.BlueConnect.IO.Signed.reader.Notifications

@@ -103,6 +103,16 @@ namespace SAL.BlueConnect.API.Devices.Info.DeviceData.DeviceService
         public bool AlertContact { get; protected set; }
 
         /// <summary>
+        /// If the light is on (devices with a light output, e.g. SilentDrive).
+        /// </summary>
+        public bool LightOn { get; protected set; }
+
+        /// <summary>
+        /// Charge state of the emergency battery (devices with one, e.g. SilentDrive).
+        /// </summary>
+        public BatteryState BatteryState { get; protected set; }
+
+        /// <summary>
         /// ServiceProduct
         /// </summary>
         /// <param name="deviceClass">device class of the device</param>

@@ -40,8 +40,8 @@ namespace SAL.BlueConnect.API.Devices.Info.DeviceData.DeviceService.Products
             OpeningProgressState /= 2f;
 
             var loadingByte = data[6];
-            MaintenanceRequired = GetBitFromByte(loadingByte, 1);
-            LightOn = GetBitFromByte(loadingByte, 2);
+            MaintenanceRequired = DeviceData.GetBitFromByte(loadingByte, 1);
+            LightOn = DeviceData.GetBitFromByte(loadingByte, 2);
 
             // Byte 7 packs charging flag and charge level; BatteryState splits them.
             BatteryState = new BatteryState(data[7]);
