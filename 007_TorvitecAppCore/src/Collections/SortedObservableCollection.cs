@@ -36,7 +36,7 @@ namespace Torvitec.App.Core.Collections
         {
             // Descending order swaps the operands instead of negating the result. Changing
             // SortingType does not re-sort existing items; only later comparisons use it.
-            if(SortingType == SortingDirection.Asc)
+            if(SortingType == SortingDirection.Ascending)
                 return x.CompareTo(y);
             return y.CompareTo(x);
         }

@@ -3,7 +3,6 @@ using System.Text.Json.Serialization;
 
 using Torvitec.App.Core.Models.DiagnosticModels;
 using Torvitec.Core;
-using Torvitec.App.Core.Models.SharedModels;
 using MvvmCross.Localization;
 using MvvmCross;
 

@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
 using SAL.BlueConnect.API.Devices;
-using SAL.BlueConnect.API.Devices.EngineType;
+using static SAL.BlueConnect.API.Devices.EngineType;
 using SAL.BlueConnect.API.Devices.Info;
 
 namespace Torvitec.App.Core.Interfaces

@@ -8,6 +8,8 @@ namespace Torvitec.App.Core.Interfaces
     /// </summary>
     public interface IApplianceUserConfiguration
     {
+        bool SendNotifications { get; set; }
+        bool VibrateOnNotification { get; set; }
         DiagnosticsDataSetModel DiagnosticsDataSetModel { get; set; }
         /// <summary>
         /// Product type derived from this configuration.

@@ -13,8 +13,8 @@ namespace Torvitec.App.Core.Reflection
 
         public EmbeddedResource(string name, Assembly assembly)
         {
-            Guard.NotNull(name);
-            Guard.NotNull(assembly);
+            Guard.NotNull(name, nameof(name));
+            Guard.NotNull(assembly, nameof(assembly));
 
             Name = name;
             Assembly = assembly;

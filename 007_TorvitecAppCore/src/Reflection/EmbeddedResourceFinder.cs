@@ -25,14 +25,14 @@ namespace Torvitec.App.Core.Reflection
         /// </summary>
         public EmbeddedResourceFinder InAssembly(Assembly assembly)
         {
-            Guard.NotNull(assembly);
+            Guard.NotNull(assembly, nameof(assembly));
 
             return new EmbeddedResourceFinder(_assemblies.Add(assembly), _fileExtensions);
         }
 
         public EmbeddedResourceFinder WithFileExtension(string fileExtension)
         {
-            Guard.NotNull(fileExtension);
+            Guard.NotNull(fileExtension, nameof(fileExtension));
 
             return new EmbeddedResourceFinder(_assemblies, _fileExtensions.Add(fileExtension));
         }

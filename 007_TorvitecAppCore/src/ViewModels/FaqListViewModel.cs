@@ -32,14 +32,14 @@ public class FaqListViewModel : PageViewModel<FaqListParameter>
 
     public FaqListViewModel(IMvxExtendedNavigationService navigationService)
     {
-        Guard.NotNull(navigationService);
+        Guard.NotNull(navigationService, nameof(navigationService));
         _navigationService = navigationService;
     }
 
     public override void Prepare(FaqListParameter parameter)
     {
         base.Prepare(parameter);
-        Guard.NotNull(parameter);
+        Guard.NotNull(parameter, nameof(parameter));
         Title = parameter.Title;
         var finder = EmbeddedResource.Finder.InAssembly(parameter.Assembly);
         _assembly = parameter.Assembly;
@@ -48,7 +48,7 @@ public class FaqListViewModel : PageViewModel<FaqListParameter>
 
     public void Prepare(EmbeddedResourceFinder finder)
     {
-        Guard.NotNull(finder);
+        Guard.NotNull(finder, nameof(finder));
 
         // The culture is read before GetLocalizedHtmlResource, which builds the file name from it;
         // a German culture, for example, gives "index-de.html".

@@ -4,6 +4,7 @@ using System.Collections.ObjectModel;
 using System.Drawing;
 using System.Windows.Input;
 using Torvitec.App.Core.Models.ViewModelParameters;
+using Torvitec.App.Core.Navigation;
 using Torvitec.Core;
 using Torvitec.Core.Linq;
 using MvvmCross;
@@ -125,7 +126,7 @@ public class OnboardingViewModel : PageViewModel<OnboardingViewModelParameter>, 
 
     public override void Prepare(OnboardingViewModelParameter parameter)
     {
-        Guard.NotNull(parameter);
+        Guard.NotNull(parameter, nameof(parameter));
         base.Prepare(parameter);
 
         Title = parameter.ScreenTitle;

@@ -52,8 +52,8 @@ public class PackageInfoListViewModel : PageViewModel<PackageInfoListParameter>
 
     public PackageInfoListViewModel(IMvxExtendedNavigationService navigationService, IMvxIoCProvider iocProvider)
     {
-        Guard.NotNull(navigationService);
-        Guard.NotNull(iocProvider);
+        Guard.NotNull(navigationService, nameof(navigationService));
+        Guard.NotNull(iocProvider, nameof(iocProvider));
         _navigationService = navigationService;
         _iocProvider = iocProvider;
 
@@ -65,7 +65,7 @@ public class PackageInfoListViewModel : PageViewModel<PackageInfoListParameter>
     public override void Prepare(PackageInfoListParameter parameter)
     {
         base.Prepare(parameter);
-        Guard.NotNull(parameter);
+        Guard.NotNull(parameter, nameof(parameter));
         Title = parameter.Title;
 
         var finder = EmbeddedResource.Finder.InAssembly(parameter.Assembly);
@@ -74,7 +74,7 @@ public class PackageInfoListViewModel : PageViewModel<PackageInfoListParameter>
 
     public void Prepare(EmbeddedResourceFinder finder)
     {
-        Guard.NotNull(finder);
+        Guard.NotNull(finder, nameof(finder));
 
         _resourceFinder = finder;
 
@@ -129,7 +129,7 @@ public class PackageInfoListViewModel : PageViewModel<PackageInfoListParameter>
 
     private Task TriggerItemSelected(PackageInfoViewModel viewModel)
     {
-        Guard.NotNull(viewModel);
+        Guard.NotNull(viewModel, nameof(viewModel));
         return _navigationService.Navigate(viewModel);
     }
 

@@ -93,8 +93,8 @@ public class PackageInfoViewModel : PageViewModel
 
     public PackageInfoViewModel(EmbeddedResourceFinder resourceFinder, PackageInfo packageInfo)
     {
-        Guard.NotNull(resourceFinder);
-        Guard.NotNull(packageInfo);
+        Guard.NotNull(resourceFinder, nameof(resourceFinder));
+        Guard.NotNull(packageInfo, nameof(packageInfo));
         _resourceFinder = resourceFinder;
         _packageInfo = packageInfo;
         Title = packageInfo?.PackageName;

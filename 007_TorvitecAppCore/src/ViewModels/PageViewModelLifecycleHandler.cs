@@ -147,7 +147,7 @@ public sealed class PageViewModelLifecycleHandler<TParameter> : PageViewModelLif
 
     public void Prepare(TParameter parameter)
     {
-        Guard.NotNull(parameter);
+        Guard.NotNull(parameter, nameof(parameter));
         _cacheableParameter = parameter;
     }
 

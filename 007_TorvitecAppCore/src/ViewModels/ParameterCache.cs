@@ -22,7 +22,7 @@ public class ParameterCache : IParameterCache
 		
     public string Store(object sender, object parameter)
     {
-        Guard.NotNull(parameter);
+        Guard.NotNull(parameter, nameof(parameter));
 
         // The key is the sender's hash code as invariant digits, e.g. 43942917 gives "43942917".
         // Storing again for the same sender overwrites the entry.
@@ -34,7 +34,7 @@ public class ParameterCache : IParameterCache
 
     public object? Retrieve(string key)
     {
-        Guard.NotNull(key);
+        Guard.NotNull(key, nameof(key));
 
         // An unknown key yields null.
         _cachedParameters.TryGetValue(key, out var parameter);
@@ -44,7 +44,7 @@ public class ParameterCache : IParameterCache
 
     public bool Delete(string key)
     {
-        Guard.NotNull(key);
+        Guard.NotNull(key, nameof(key));
 
         return _cachedParameters.Remove(key);
     }

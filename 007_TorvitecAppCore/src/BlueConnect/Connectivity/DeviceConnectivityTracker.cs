@@ -1,6 +1,5 @@
 using Torvitec.App.Core.BlueConnect.Api;
 using Torvitec.App.Core.Calendar;
-using Torvitec.App.Core.Connectivity;
 using Torvitec.App.Core.Services;
 using Torvitec.App.Core.Timers;
 using Torvitec.Core;

@@ -52,22 +52,22 @@ namespace Torvitec.App.Core.BlueConnect.Logging
             // The tag is dropped, so only the message reaches the logger.
             switch (level)
             {
-                case LogLevel.Trace:
+                case LogLevel.VERBOSE:
                     _logger.LogTrace(message);
                     break;
-                case LogLevel.Debug:
+                case LogLevel.DEBUG:
                     _logger.LogDebug(message);
                     break;
-                case LogLevel.Info:
+                case LogLevel.INFO:
                     _logger.LogInformation(message);
                     break;
-                case LogLevel.Warn:
+                case LogLevel.WARN:
                     _logger.LogWarning(message);
                     break;
-                case LogLevel.Error:
+                case LogLevel.ERROR:
                     _logger.LogError(message);
                     break;
-                case LogLevel.Fatal:
+                case LogLevel.WTF:
                     _logger.LogCritical(message);
                     break;
                 default:

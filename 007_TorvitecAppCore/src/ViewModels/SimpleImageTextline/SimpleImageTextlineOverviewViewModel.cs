@@ -45,7 +45,7 @@ public class SimpleImageTextlineOverviewViewModel : PageViewModel<SimpleImageTex
 
     public SimpleImageTextlineOverviewViewModel(IMvxExtendedNavigationService navigationService)
     {
-        Guard.NotNull(navigationService);
+        Guard.NotNull(navigationService, nameof(navigationService));
         _navigationService = navigationService;
     }
 

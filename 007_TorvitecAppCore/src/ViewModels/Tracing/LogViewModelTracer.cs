@@ -14,7 +14,7 @@ public class LogViewModelTracer : BaseViewModelTracer
 
     public LogViewModelTracer(ILogger logger)
     {
-        Guard.NotNull(logger);
+        Guard.NotNull(logger, nameof(logger));
         _logger = logger;
     }
 

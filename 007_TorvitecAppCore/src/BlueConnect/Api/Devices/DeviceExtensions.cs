@@ -5,10 +5,8 @@ using Torvitec.App.Core.BlueConnect.Api.Devices.Mocking;
 using Torvitec.App.Core.BlueConnect.Api.Model;
 using Torvitec.App.Core.Exceptions;
 using Torvitec.App.Core.Interfaces;
-using Torvitec.App.Core.Interfaces.Core;
 using Torvitec.Core;
 using Torvitec.Core.Diagnostics;
-using Torvitec.Core.Extensions;
 using Torvitec.Core.Threading.Tasks;
 using Microsoft.AppCenter.Crashes;
 using MvvmCross;
@@ -19,6 +17,7 @@ using SAL.BlueConnect.API.Devices.BluetoothDevice;
 using SAL.BlueConnect.API.Devices.BluetoothDevice.Interfaces;
 using SAL.BlueConnect.API.Devices.Info;
 using SAL.BlueConnect.API.Devices.Info.ServiceMaintenance.Interfaces;
+using UTIL.Bluetooth;
 using SAL.BlueConnect.API.Keys;
 using System;
 using System.Collections.Generic;
@@ -58,26 +57,28 @@ namespace Torvitec.App.Core.BlueConnect.Api.Devices
 
         public static DeviceKind GetKindOfDevice(this IDevice device)
         {
+            // The library reports a SilentDrive 2 under the RollMatic 2 product; its product id
+            // tells it apart.
+            if (device.BluetoothService.ServiceState?.Data?.SerialNumber is { ProductClass: DeviceClassConstants.NORM_CLASS, ProductID: DeviceClassConstants.SILENTDRIVE_2 })
+                return DeviceKind.SilentDrive2;
+
             switch (device.BluetoothService.Product)
             {
                 // Unknown and any product not listed fall back to HETSBT, so new products never
                 // throw here.
                 default:
-                case Product.Unknown:
-                case Product.MA4Autark:
+                case Product.WELTARIO_BLE:
                     return DeviceKind.HETSBT;
-                case Product.MA4:
+                case Product.SUPRAMATIC_4:
                     return DeviceKind.SupraMatic4;
-                case Product.MA4BlueExtension:
+                case Product.SUPRAMATIC_4_2:
                     return DeviceKind.SupraMatic4;
-                case Product.RollMatic:
+                case Product.ROLLMATIC_2:
                     return DeviceKind.RollMatic2;
-                case Product.ST545:
+                case Product.ST_545:
                     return DeviceKind.ST545;
-                case Product.ST560:
+                case Product.ST_560:
                     return DeviceKind.ST560;
-                case Product.SilentDrive:
-                    return DeviceKind.SilentDrive2;
             }
         }
 
@@ -408,10 +409,10 @@ namespace Torvitec.App.Core.BlueConnect.Api.Devices
                 (_, maintenanceData, c) => c.TrySetResult(maintenanceData));
         }
 
-        public static Task<string> GetSAPManufacturerNumberAsync(this IDevice device, SoftwareVersion softwareVersion = SoftwareVersion.Door)
+        public static Task<string> GetSAPManufacturerNumberAsync(this IDevice device, SoftwareVersion softwareVersion = SoftwareVersion.CONTROL_UNIT)
         {
             // The software version selects which hardware part the number is read from; it
-            // defaults to the door.
+            // defaults to the door's control unit.
             return TaskFromCallbackPatternFactory.CallWithStandardError<IBluetoothService, string, string>(
                 (s, e) => device.BluetoothService.GetSAPManufacturerNumber(s, softwareVersion, e),
                 (b, sapNumber, c) => c.TrySetResult(sapNumber));

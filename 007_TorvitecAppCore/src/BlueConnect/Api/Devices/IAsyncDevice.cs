@@ -3,7 +3,7 @@ using System.Threading.Tasks;
 using SAL.BlueConnect.API.Devices.Info.ServiceMaintenance.Interfaces;
 using System.Collections.Generic;
 using System;
-using SAL.BlueConnect.API.Devices.EngineType;
+using static SAL.BlueConnect.API.Devices.EngineType;
 using SAL.BlueConnect.API.Devices.BluetoothDevice.Interfaces;
 using Torvitec.App.Core.BlueConnect.Api.Devices.Connection;
 using Torvitec.BlueControl.Core.DeviceApi.Data;
@@ -83,7 +83,7 @@ namespace Torvitec.App.Core.BlueConnect.Api.Devices
 
 		Task<IReadOnlyList<IServiceMaintenanceData>> GetLatestMaintenanceTimesAsync();
 		bool IsTeached();
-		Task<string> GetSAPManufacturerNumber(SoftwareVersion softwareVersion = SoftwareVersion.ControlSoftware);
+		Task<string> GetSAPManufacturerNumber(SoftwareVersion softwareVersion = SoftwareVersion.CONTROL_UNIT);
 		Engine GetDeviceEngine();
 	}
 }

@@ -289,7 +289,7 @@ namespace Torvitec.App.Core.BlueConnect.Api.Devices.Mocking
             _device.GetAdminUser(callback, errorOccured);
         }
 
-        public virtual void GetSoftwareVersion(SoftwareVersion softwareVersion = SoftwareVersion.None, 
+        public virtual void GetSoftwareVersion(SoftwareVersion softwareVersion = SoftwareVersion.DEFAULT, 
             Action<string> OnSoftwareVersionReceived = null,
             Action<DeviceCommand, ErrorReport> errorOccured = null)
         {
@@ -402,7 +402,7 @@ namespace Torvitec.App.Core.BlueConnect.Api.Devices.Mocking
         /// Unlike most requests, the software version comes second and defaults to
         /// VersionInstallation. Named arguments keep call sites working if the order changes.
         /// </summary>
-        public virtual void GetSerialNumber(Action<IBluetoothService, string> callback = null, SoftwareVersion softwareVersion = SoftwareVersion.VersionInstallation, Action<DeviceCommand, ErrorReport> errorOccurred = null)
+        public virtual void GetSerialNumber(Action<IBluetoothService, string> callback = null, SoftwareVersion softwareVersion = SoftwareVersion.CONTROL_UNIT, Action<DeviceCommand, ErrorReport> errorOccurred = null)
         {
             _device.GetSerialNumber(callback, softwareVersion, errorOccurred);
         }
@@ -430,7 +430,7 @@ namespace Torvitec.App.Core.BlueConnect.Api.Devices.Mocking
         /// <summary>
         /// Takes its parameters in the same order and with the same default as GetSerialNumber.
         /// </summary>
-        public virtual void GetSAPManufacturerNumber(Action<IBluetoothService, string> callback = null, SoftwareVersion softwareVersion = SoftwareVersion.VersionInstallation, Action<DeviceCommand, ErrorReport> errorOccurred = null)
+        public virtual void GetSAPManufacturerNumber(Action<IBluetoothService, string> callback = null, SoftwareVersion softwareVersion = SoftwareVersion.CONTROL_UNIT, Action<DeviceCommand, ErrorReport> errorOccurred = null)
         {
             _device.GetSAPManufacturerNumber(callback, softwareVersion, errorOccurred);
         }

@@ -52,27 +52,27 @@ namespace Torvitec.App.Core.BlueConnect.Api.Devices.Mocking
                 advertisement[i] = 0xFF;
             }
 
-            ServiceState = new ServiceState(advertisement);
+            ServiceState = new ServiceState(advertisement, DataType.BLE_ADVERTISEMENT);
             // GrantedChannels is abstract and is read here during base construction, before any
             // derived constructor body runs. An override must not depend on fields that a derived
             // constructor sets.
             GrantedActions = new List<DeviceAction>
             {
-            DeviceAction.DeviceLog,
-            DeviceAction.SetDeviceTime,
-            DeviceAction.GetDeviceTime,
-            DeviceAction.GetBlockedUsers,
-            DeviceAction.AddUser,
-            DeviceAction.RemoveUser,
-            DeviceAction.GetSoftwareVersion,
-            DeviceAction.NextSign,
-            DeviceAction.GetMenuHistory,
-            DeviceAction.PreviousSign,
-            DeviceAction.SetProperties,
-            DeviceAction.GetProperties,
-            DeviceAction.Channel1,
-            DeviceAction.GetServiceInformation,
-            DeviceAction.GetServiceErrors,
+            DeviceAction.GET_LOG,
+            DeviceAction.SET_CLOCK,
+            DeviceAction.GET_CLOCK,
+            DeviceAction.GET_BLOCKLIST,
+            DeviceAction.SET_REGISTER_KEY,
+            DeviceAction.BLOCK_USER,
+            DeviceAction.SOFTWARE_VERSION,
+            DeviceAction.BLUECONTROL_SIGNAL,
+            DeviceAction.BLUECONTROL_READ_MENU_HISTORY,
+            DeviceAction.BLUECONTROL_SIGNAL,
+            DeviceAction.SET_PROPERTIES,
+            DeviceAction.GET_PROPERTIES,
+            DeviceAction.CHANNEL_1,
+            DeviceAction.READ_SERVICE_DATA,
+            DeviceAction.READ_SERVICE_ERRORS,
             }.Concat(GrantedChannels).ToList();
 
             // GenerateMockProperties is virtual and also runs during base construction, so
@@ -87,24 +87,24 @@ namespace Torvitec.App.Core.BlueConnect.Api.Devices.Mocking
         protected BaseMockDevice(Guid deviceId, byte[] advertisement)
         {
             DeviceId = deviceId;
-            ServiceState = new ServiceState(advertisement);
+            ServiceState = new ServiceState(advertisement, DataType.BLE_ADVERTISEMENT);
             GrantedActions = new List<DeviceAction>
             {
-            DeviceAction.DeviceLog,
-            DeviceAction.SetDeviceTime,
-            DeviceAction.GetDeviceTime,
-            DeviceAction.GetBlockedUsers,
-            DeviceAction.AddUser,
-            DeviceAction.RemoveUser,
-            DeviceAction.GetSoftwareVersion,
-            DeviceAction.NextSign,
-            DeviceAction.GetMenuHistory,
-            DeviceAction.PreviousSign,
-            DeviceAction.SetProperties,
-            DeviceAction.GetProperties,
-            DeviceAction.Channel1,
-            DeviceAction.GetServiceInformation,
-            DeviceAction.GetServiceErrors,
+            DeviceAction.GET_LOG,
+            DeviceAction.SET_CLOCK,
+            DeviceAction.GET_CLOCK,
+            DeviceAction.GET_BLOCKLIST,
+            DeviceAction.SET_REGISTER_KEY,
+            DeviceAction.BLOCK_USER,
+            DeviceAction.SOFTWARE_VERSION,
+            DeviceAction.BLUECONTROL_SIGNAL,
+            DeviceAction.BLUECONTROL_READ_MENU_HISTORY,
+            DeviceAction.BLUECONTROL_SIGNAL,
+            DeviceAction.SET_PROPERTIES,
+            DeviceAction.GET_PROPERTIES,
+            DeviceAction.CHANNEL_1,
+            DeviceAction.READ_SERVICE_DATA,
+            DeviceAction.READ_SERVICE_ERRORS,
             }.Concat(GrantedChannels).ToList();
 
             Properties = GenerateMockProperties();
@@ -133,7 +133,7 @@ namespace Torvitec.App.Core.BlueConnect.Api.Devices.Mocking
             var position = (byte)data[9] / 2;
 
             // Set Position
-            var positionState = PositionState.OtherPosition;
+            var positionState = PositionState.INTERMEDIATE_POSITION;
             // A position of 100 or more leaves this at 0, so the simulated door wraps back to
             // Closed on the next step instead of running past fully open.
             byte tempPosition = 0;
@@ -148,10 +148,10 @@ namespace Torvitec.App.Core.BlueConnect.Api.Devices.Mocking
             // Values 1..19 and 31..99 fall through to OtherPosition.
             positionState = tempPosition switch
             {
-                0 => PositionState.Closed,
-                >= 100 => PositionState.OpenEx,
-                >= 20 and <= 30 => PositionState.VentilationPosition,
-                _ => PositionState.OtherPosition,
+                0 => PositionState.CLOSED,
+                >= 100 => PositionState.OPEN,
+                >= 20 and <= 30 => PositionState.VENTILATION_POSITION,
+                _ => PositionState.INTERMEDIATE_POSITION,
             };
 
             // The position state is written first because the bit merge below reads it back from
@@ -190,7 +190,7 @@ namespace Torvitec.App.Core.BlueConnect.Api.Devices.Mocking
 
             // A new ServiceState is built from the edited bytes before the event fires, so
             // listeners read the updated position.
-            ServiceState = new ServiceState(data);
+            ServiceState = new ServiceState(data, DataType.BLE_ADVERTISEMENT);
             OnBroadCastChanged?.Invoke(this, EventArgs.Empty);
         }
 
@@ -256,7 +256,7 @@ namespace Torvitec.App.Core.BlueConnect.Api.Devices.Mocking
             data[11] = newBits.ConvertToByte();
 
             // Update the ServiceState with the new byte array
-            ServiceState = new ServiceState(data);
+            ServiceState = new ServiceState(data, DataType.BLE_ADVERTISEMENT);
 
             OnBroadCastChanged?.Invoke(this, EventArgs.Empty);
         }
@@ -481,22 +481,22 @@ namespace Torvitec.App.Core.BlueConnect.Api.Devices.Mocking
                         return (0);
                     case 2:
                         if (ServiceState.Data.SerialNumber.ProductID == 1)
-                            return (Product.ST560Basic);
+                            return (Product.SUPRAMATIC_4);
                         else if (ServiceState.Data.SerialNumber.ProductID == 2)
-                            return (Product.ST560Premium);
+                            return (Product.SUPRAMATIC_4_2);
                         else if (ServiceState.Data.SerialNumber.ProductID == 33)
-                            return (Product.ST560Iso);
+                            return (Product.ROLLMATIC_2);
                         else
-                            return (Product.ST560Unknown);
+                            return (Product.ROLLMATIC_2);
                     case 3:
                         // Membership in the shared ST560 ID list is tested before ID 17, so the
                         // list takes precedence if it ever contains 17.
                         if (DeviceClassConstants.ST560ProductIDs.Contains(ServiceState.Data.SerialNumber.ProductID))
-                            return (Product.ST570ST561);
+                            return (Product.ST_560);
                         else if (ServiceState.Data.SerialNumber.ProductID == 17)
-                            return (Product.ST570ST621);
+                            return (Product.ST_560_DOCK_LEVELLER);
                         else
-                            return (Product.ST570Unknown);
+                            return (Product.ST_545);
                     default:
                         return (0);
                 }
@@ -524,7 +524,7 @@ namespace Torvitec.App.Core.BlueConnect.Api.Devices.Mocking
                 callback?.Invoke(this, loadedProperties);
             }, () =>
             {
-                Dispatch(errorOccurred, DeviceAction.GetProperties);
+                Dispatch(errorOccurred, DeviceAction.GET_PROPERTIES);
             });
         }
 
@@ -543,7 +543,7 @@ namespace Torvitec.App.Core.BlueConnect.Api.Devices.Mocking
                     }
                     else
                     {
-                        DispatchCommandFailed(command, NewError(IORouterResult.Error, "Command failed"));
+                        DispatchCommandFailed(command, NewError(IORouterResult.FAILED_ACTION_SEQ, "Command failed"));
                     }
                 }
             });
@@ -556,7 +556,7 @@ namespace Torvitec.App.Core.BlueConnect.Api.Devices.Mocking
                 setDeviceTimeExecuted?.Invoke(this);
             }, () =>
             {
-                Dispatch(errorOccured, DeviceAction.SetDeviceTime);
+                Dispatch(errorOccured, DeviceAction.SET_CLOCK);
             });
         }
 
@@ -567,7 +567,7 @@ namespace Torvitec.App.Core.BlueConnect.Api.Devices.Mocking
                 callback?.Invoke(this);
             }, () =>
             {
-                Dispatch(errorOccurred, DeviceAction.DopNumber);
+                Dispatch(errorOccurred, DeviceAction.BLUECONTROL_WRITE_DOP_NUMBER);
             });
         }
 
@@ -578,7 +578,7 @@ namespace Torvitec.App.Core.BlueConnect.Api.Devices.Mocking
                 callback?.Invoke(this, new List<string>());
             }, () =>
             {
-                Dispatch(errorOccurred, DeviceAction.GetRootNames);
+                Dispatch(errorOccurred, DeviceAction.ROOT_NAMES);
             });
         }
 
@@ -589,7 +589,7 @@ namespace Torvitec.App.Core.BlueConnect.Api.Devices.Mocking
                 callback?.Invoke(this, new List<IServicePropertyHistory>());
             }, () =>
             {
-                Dispatch(errorOccurred, DeviceAction.GetRootNames);
+                Dispatch(errorOccurred, DeviceAction.ROOT_NAMES);
             });
         }
 
@@ -600,18 +600,18 @@ namespace Torvitec.App.Core.BlueConnect.Api.Devices.Mocking
                 callback?.Invoke(this);
             }, () =>
             {
-                Dispatch(errorOccurred, DeviceAction.ExecuteSignalButton);
+                Dispatch(errorOccurred, DeviceAction.BLUECONTROL_SIGNAL);
             });
         }
 
-        public void GetSerialNumber(Action<IBluetoothService, string> callback = null, SoftwareVersion softwareVersion = SoftwareVersion.ControlUnit, Action<DeviceCommand, ErrorReport> errorOccurred = null)
+        public void GetSerialNumber(Action<IBluetoothService, string> callback = null, SoftwareVersion softwareVersion = SoftwareVersion.CONTROL_UNIT, Action<DeviceCommand, ErrorReport> errorOccurred = null)
         {
             Delayed.ExecuteConditional(SucceedBehaviour, () =>
             {
                 callback?.Invoke(this, "42");
             }, () =>
             {
-                Dispatch(errorOccurred, DeviceAction.GetSerialNumber);
+                Dispatch(errorOccurred, DeviceAction.BLUECONTROL_READ_SERIAL_NUMBER);
             });
         }
 
@@ -622,7 +622,7 @@ namespace Torvitec.App.Core.BlueConnect.Api.Devices.Mocking
                 callback?.Invoke(this, new ProductionData(1, 1, 20, 1, 1, "1337"));
             }, () =>
             {
-                Dispatch(errorOccurred, DeviceAction.GetDisplayNumbers);
+                Dispatch(errorOccurred, DeviceAction.READ_PRODUCTION_DATA_DISPLAY);
             });
         }
 
@@ -633,7 +633,7 @@ namespace Torvitec.App.Core.BlueConnect.Api.Devices.Mocking
                 callback?.Invoke(this, new ProductionData(2, 1, 20, 1, 1, "1337"));
             }, () =>
             {
-                Dispatch(errorOccurred, DeviceAction.GetControlUnitNumbers);
+                Dispatch(errorOccurred, DeviceAction.READ_PRODUCTION_DATA_STRG);
             });
         }
 
@@ -644,7 +644,7 @@ namespace Torvitec.App.Core.BlueConnect.Api.Devices.Mocking
                 callback?.Invoke(this, "🗿");
             }, () =>
             {
-                Dispatch(errorOccurred, DeviceAction.GetEE_ControlUnit);
+                Dispatch(errorOccurred, DeviceAction.BLUECONTROL_EENUMBER_BUILDGROUP_CONTROL_UNIT);
             });
         }
 
@@ -655,18 +655,18 @@ namespace Torvitec.App.Core.BlueConnect.Api.Devices.Mocking
                 callback?.Invoke(this, new List<IDailyRides>());
             }, () =>
             {
-                Dispatch(errorOccurred, DeviceAction.GetDailyRides);
+                Dispatch(errorOccurred, DeviceAction.BLUECONTROL_READ_DAILY_RIDES);
             });
         }
 
-        public void GetSAPManufacturerNumber(Action<IBluetoothService, string> callback = null, SoftwareVersion softwareVersion = SoftwareVersion.ControlUnit, Action<DeviceCommand, ErrorReport> errorOccurred = null)
+        public void GetSAPManufacturerNumber(Action<IBluetoothService, string> callback = null, SoftwareVersion softwareVersion = SoftwareVersion.CONTROL_UNIT, Action<DeviceCommand, ErrorReport> errorOccurred = null)
         {
             Delayed.ExecuteConditional(SucceedBehaviour, () =>
             {
                 callback?.Invoke(this, SapManufacturingNumber);
             }, () =>
             {
-                Dispatch(errorOccurred, DeviceAction.GetSapManufacturerNumber);
+                Dispatch(errorOccurred, DeviceAction.BLUECONTROL_READ_SAP_MANUFACTURER_NUMBER_STRG);
             });
         }
 
@@ -686,10 +686,10 @@ namespace Torvitec.App.Core.BlueConnect.Api.Devices.Mocking
             {
                 // Listeners are told about the change only on success, and only after the delay.
                 MenuChangedInformer.NotifyMenusChanged(oldProperties, properties);
-                onPropertiesSetSucceeded?.Invoke(DeviceCommand.SetProperties(DeviceAction.SetProperties));
+                onPropertiesSetSucceeded?.Invoke(DeviceCommand.SetProperties(DeviceAction.SET_PROPERTIES, properties));
             }, () =>
             {
-                Dispatch(errorOccured, DeviceAction.SetProperties);
+                Dispatch(errorOccured, DeviceAction.SET_PROPERTIES);
             });
         }
 
@@ -702,11 +702,11 @@ namespace Torvitec.App.Core.BlueConnect.Api.Devices.Mocking
                 MenuChangedInformer.NotifySequenceEventStarted(menuNumber, menuValue);
                 // The callback runs before the event, so the caller's own handler sees Started
                 // before other subscribers do.
-                sequenceEventState?.Invoke(this, SequenceEventState.Started);
-                OnBlueControlSequenceEventStateChanged?.Invoke(this, SequenceEventState.Started);
+                sequenceEventState?.Invoke(this, SequenceEventState.RUNNING);
+                OnBlueControlSequenceEventStateChanged?.Invoke(this, SequenceEventState.RUNNING);
             }, () =>
             {
-                Dispatch(errorOccurred, DeviceAction.ExecuteSequenceEvent);
+                Dispatch(errorOccurred, DeviceAction.BLUECONTROL_START_SEQUENCE_EVENT);
             });
         }
 
@@ -717,7 +717,7 @@ namespace Torvitec.App.Core.BlueConnect.Api.Devices.Mocking
                 callback?.Invoke(this, new DeviceProperties());
             }, () =>
             {
-                Dispatch(errorOccurred, DeviceAction.InitialStart);
+                Dispatch(errorOccurred, DeviceAction.BLUECONTROL_START_INITIAL_START_UP);
             });
         }
 
@@ -728,7 +728,7 @@ namespace Torvitec.App.Core.BlueConnect.Api.Devices.Mocking
                 callback?.Invoke(this);
             }, () =>
             {
-                Dispatch(errorOccurred, DeviceAction.ServiceMaintenance);
+                Dispatch(errorOccurred, DeviceAction.BLUECONTROL_START_SERVICE_MAINTENANCE);
             });
         }
 
@@ -743,7 +743,7 @@ namespace Torvitec.App.Core.BlueConnect.Api.Devices.Mocking
                 connectionSucceeded?.Invoke(this, ConnectedParameter);
             }, () =>
             {
-                errorOccured?.Invoke(NewError(IORouterResult.InvalidArgument, "Failed to connect"));
+                errorOccured?.Invoke(NewError(IORouterResult.FAILED_TO_CONNECT, "Failed to connect"));
             });
         }
 
@@ -759,7 +759,7 @@ namespace Torvitec.App.Core.BlueConnect.Api.Devices.Mocking
                 callback?.Invoke(this, new DeviceProperties(), 0x00, buf[0]);
             }, () =>
             {
-                Dispatch(errorOccurred, DeviceAction.ContinueInitialStart);
+                Dispatch(errorOccurred, DeviceAction.BLUECONTROL_CONTINUE_INITIAL_START_UP);
             });
         }
 
@@ -773,7 +773,7 @@ namespace Torvitec.App.Core.BlueConnect.Api.Devices.Mocking
                 callback?.Invoke(this, 0x00, buf[0]);
             }, () =>
             {
-                Dispatch(errorOccurred, DeviceAction.ContinueServiceMaintenance);
+                Dispatch(errorOccurred, DeviceAction.BLUECONTROL_CONTINUE_SERVICE_MAINTENANCE);
             });
         }
 
@@ -820,7 +820,7 @@ namespace Torvitec.App.Core.BlueConnect.Api.Devices.Mocking
                 callback?.Invoke(this);
             }, () =>
             {
-                Dispatch(errorOccurred, DeviceAction.FinishInitialStart);
+                Dispatch(errorOccurred, DeviceAction.BLUECONTROL_STOP_INITIAL_START_UP);
             });
         }
 
@@ -831,7 +831,7 @@ namespace Torvitec.App.Core.BlueConnect.Api.Devices.Mocking
                 callback?.Invoke(this);
             }, () =>
             {
-                Dispatch(errorOccurred, DeviceAction.FinishServiceMaintenance);
+                Dispatch(errorOccurred, DeviceAction.BLUECONTROL_STOP_SERVICE_MAINTENANCE);
             });
         }
 
@@ -842,7 +842,7 @@ namespace Torvitec.App.Core.BlueConnect.Api.Devices.Mocking
                 callback?.Invoke(this, new List<string>());
             }, () =>
             {
-                Dispatch(errorOccured, DeviceAction.GetRootNames);
+                Dispatch(errorOccured, DeviceAction.ROOT_NAMES);
             });
         }
 
@@ -853,7 +853,7 @@ namespace Torvitec.App.Core.BlueConnect.Api.Devices.Mocking
                 callback?.Invoke(this, new BlockedUsers());
             }, () =>
             {
-                Dispatch(errorOccured, DeviceAction.GetBlockedUsers);
+                Dispatch(errorOccured, DeviceAction.GET_BLOCKLIST);
             });
         }
 
@@ -864,7 +864,7 @@ namespace Torvitec.App.Core.BlueConnect.Api.Devices.Mocking
                 callback?.Invoke(this, GetDeviceLogEntries());
             }, () =>
             {
-                Dispatch(errorOccured, DeviceAction.DeviceLog);
+                Dispatch(errorOccured, DeviceAction.GET_LOG);
             });
         }
 
@@ -875,7 +875,7 @@ namespace Torvitec.App.Core.BlueConnect.Api.Devices.Mocking
                 OnDeviceTimeReceived(DateTime.Now, 0);
             }, () =>
             {
-                Dispatch(errorOccured, DeviceAction.GetDeviceTime);
+                Dispatch(errorOccured, DeviceAction.GET_CLOCK);
             });
         }
 
@@ -886,7 +886,7 @@ namespace Torvitec.App.Core.BlueConnect.Api.Devices.Mocking
                 callback?.Invoke(this, string.Empty);
             }, () =>
             {
-                Dispatch(errorOccurred, DeviceAction.GetDOPNumber);
+                Dispatch(errorOccurred, DeviceAction.BLUECONTROL_READ_DOP_NUMBER);
             });
         }
 
@@ -901,7 +901,7 @@ namespace Torvitec.App.Core.BlueConnect.Api.Devices.Mocking
                 OnDeviceDisconnected?.Invoke(this, EventArgs.Empty);
             }, () =>
             {
-                errorOccurred?.Invoke(NewError(IORouterResult.InvalidArgument, "Failed to disconnect"));
+                errorOccurred?.Invoke(NewError(IORouterResult.FAILED_ACTION_SEQ, "Failed to disconnect"));
             });
         }
 
@@ -912,7 +912,7 @@ namespace Torvitec.App.Core.BlueConnect.Api.Devices.Mocking
                 callback?.Invoke(this, new List<IServiceData>());
             }, () =>
             {
-                Dispatch(errorOccurred, DeviceAction.GetServiceInformation);
+                Dispatch(errorOccurred, DeviceAction.READ_SERVICE_DATA);
             });
         }
 
@@ -923,7 +923,7 @@ namespace Torvitec.App.Core.BlueConnect.Api.Devices.Mocking
                 callback?.Invoke(this, new List<IServiceMaintenanceData>());
             }, () =>
             {
-                Dispatch(errorOccurred, DeviceAction.GetDoorCyclesSinceService);
+                Dispatch(errorOccurred, DeviceAction.BLUECONTROL_READ_MAINTENANCE_DATA);
             });
         }
 
@@ -934,7 +934,7 @@ namespace Torvitec.App.Core.BlueConnect.Api.Devices.Mocking
                 callback?.Invoke(this, new List<IServiceFactoryReset>());
             }, () =>
             {
-                Dispatch(errorOccurred, DeviceAction.GetDoorCyclesSinceReset);
+                Dispatch(errorOccurred, DeviceAction.BLUECONTROL_READ_FACTORY_RESET_DATA);
             });
         }
 
@@ -945,19 +945,19 @@ namespace Torvitec.App.Core.BlueConnect.Api.Devices.Mocking
                 callback?.Invoke(this, new List<IServiceErrorData>());
             }, () =>
             {
-                Dispatch(errorOccurred, DeviceAction.GetServiceErrors);
+                Dispatch(errorOccurred, DeviceAction.READ_SERVICE_ERRORS);
             });
         }
 
-        public virtual void GetSoftwareVersion(SoftwareVersion softwareVersion = SoftwareVersion.Nr, Action<string> OnSoftwareVersionReceived = null, Action<DeviceCommand, ErrorReport> errorOccured = null)
+        public virtual void GetSoftwareVersion(SoftwareVersion softwareVersion = SoftwareVersion.DEFAULT, Action<string> OnSoftwareVersionReceived = null, Action<DeviceCommand, ErrorReport> errorOccured = null)
         {
-            // Nr and ControlUnit both map to the control unit version. Any other value returns the
+            // DEFAULT and CONTROL_UNIT both map to the control unit version. Any other value returns the
             // manufacturing number.
             string version = softwareVersion switch
             {
-                SoftwareVersion.Display => SoftwareVersionDisplay,
-                SoftwareVersion.ControlUnit => SoftwareVersionControlUnit,
-                SoftwareVersion.Nr => SoftwareVersionControlUnit,
+                SoftwareVersion.DISPLAY => SoftwareVersionDisplay,
+                SoftwareVersion.CONTROL_UNIT => SoftwareVersionControlUnit,
+                SoftwareVersion.DEFAULT => SoftwareVersionControlUnit,
                 _ => SapManufacturingNumber
             };
 
@@ -966,7 +966,7 @@ namespace Torvitec.App.Core.BlueConnect.Api.Devices.Mocking
                 OnSoftwareVersionReceived?.Invoke(version);
             }, () =>
             {
-                Dispatch(errorOccured, DeviceAction.GetSoftwareVersion);
+                Dispatch(errorOccured, DeviceAction.SOFTWARE_VERSION);
             });
         }
 
@@ -994,6 +994,17 @@ namespace Torvitec.App.Core.BlueConnect.Api.Devices.Mocking
         }
 
         /// <summary>
+        /// The library builds log entries only from what a device sends, so simulated entries go
+        /// through that same constructor, by reflection as for the command methods below. Its
+        /// timestamp counts seconds from 2000-01-01 UTC.
+        /// </summary>
+        private static DeviceLogEntry NewLogEntry(LogTag logTag, DateTime timeStamp, byte[] data)
+        {
+            var seconds = (uint)(timeStamp.ToUniversalTime() - new DateTime(2000, 1, 1, 0, 0, 0, DateTimeKind.Utc)).TotalSeconds;
+            return (DeviceLogEntry)Activator.CreateInstance(typeof(DeviceLogEntry), BindingFlags.NonPublic | BindingFlags.Instance, null, new object[] { (ushort)logTag, seconds, data }, null);
+        }
+
+        /// <summary>
         /// Simulate Device Logs
         /// </summary>
         /// <returns></returns>
@@ -1006,37 +1017,37 @@ namespace Torvitec.App.Core.BlueConnect.Api.Devices.Mocking
 
             // Doppeltes Einspeichern, Anzahl wegen "operations" im Verlauf entscheidend
 
-            var item = new DeviceLogEntry(LogTag.OperationO, DateTime.Now, data);
+            var item = NewLogEntry(LogTag.RELAIS, DateTime.Now, data);
             deviceLog.Add(item);
             data = "0100010001".HexToArray();
-            item = new DeviceLogEntry(LogTag.OperationC, DateTime.Now, data);
+            item = NewLogEntry(LogTag.RELAIS, DateTime.Now, data);
             deviceLog.Add(item);
             data = "0100FF0100110103FF".HexToArray();
-            item = new DeviceLogEntry(LogTag.ReferenceRun, DateTime.Now, data);
+            item = NewLogEntry(LogTag.EXECUTED_ADMIN_ACTION, DateTime.Now, data);
             deviceLog.Add(item);
             data = "0100FF0100110103FF".HexToArray();
-            item = new DeviceLogEntry(LogTag.ReferenceRun, DateTime.Now, data);
+            item = NewLogEntry(LogTag.EXECUTED_ADMIN_ACTION, DateTime.Now, data);
             deviceLog.Add(item);
             data = "0100FF010001".HexToArray();
-            item = new DeviceLogEntry(LogTag.Learned, DateTime.Now, data);
+            item = NewLogEntry(LogTag.REGISTER_ROOT, DateTime.Now, data);
             deviceLog.Add(item);
             data = "010001000002".HexToArray();
-            item = new DeviceLogEntry(LogTag.Learned, DateTime.Now, data);
+            item = NewLogEntry(LogTag.REGISTER_ROOT, DateTime.Now, data);
             deviceLog.Add(item);
             data = "010001000001".HexToArray();
-            item = new DeviceLogEntry(LogTag.Learned, DateTime.Now, data);
+            item = NewLogEntry(LogTag.REGISTER_ROOT, DateTime.Now, data);
             deviceLog.Add(item);
             data = "0100021BD1102B1BD1102B".HexToArray();
-            item = new DeviceLogEntry(LogTag.Operation, DateTime.Now, data);
+            item = NewLogEntry(LogTag.RELAIS, DateTime.Now, data);
             deviceLog.Add(item);
             data = "01000117D1102B17D1102B".HexToArray();
-            item = new DeviceLogEntry(LogTag.Operation, DateTime.Now, data);
+            item = NewLogEntry(LogTag.RELAIS, DateTime.Now, data);
             deviceLog.Add(item);
             data = "010050BD92C7BFD0102B".HexToArray();
-            item = new DeviceLogEntry(LogTag.Signaling, DateTime.Now, data);
+            item = NewLogEntry(LogTag.IMPULS_WITH_CLOCK, DateTime.Now, data);
             deviceLog.Add(item);
             data = new byte[] { 0x01, 0x00 };
-            item = new DeviceLogEntry(LogTag.Motion, DateTime.Now, data);
+            item = NewLogEntry(LogTag.ACTION_REJECTED, DateTime.Now, data);
             deviceLog.Add(item);
 
             return deviceLog;
@@ -1061,7 +1072,7 @@ namespace Torvitec.App.Core.BlueConnect.Api.Devices.Mocking
         /// </summary>
         protected bool SucceedBehaviour => Behaviour == CallbackBehaviour.Succeed;
 
-        protected virtual ErrorReport NewError(IORouterResult code = IORouterResult.Error, string message = "Command failed") =>
+        protected virtual ErrorReport NewError(IORouterResult code = IORouterResult.FAILED_ACTION_SEQ, string message = "Command failed") =>
             ErrorMocking.NewError(code, message);
 
         /// <summary>

@@ -3,6 +3,8 @@ using System.Collections.Generic;
 using System.Linq;
 using SAL.BlueConnect.API.Devices.Info.ServiceMaintenance;
 using SAL.BlueConnect.API.Devices.Info.ServiceMaintenance.Interfaces;
+using SAL.BlueConnect.API.Devices.Info.ServiceMaintenance.ServiceError;
+using ServiceError = SAL.BlueConnect.API.Devices.Info.ServiceMaintenance.ServiceError;
 
 namespace Torvitec.App.Core.BlueConnect.Api.Devices.Mocking
 {

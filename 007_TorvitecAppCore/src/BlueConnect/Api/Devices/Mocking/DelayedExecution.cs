@@ -2,7 +2,7 @@ using System;
 using System.Threading.Tasks;
 using Torvitec.Core;
 
-namespace Torvitec.App.Core.BlueConnect.Api.Devices.Mocking
+namespace Torvitec.App.Core.BlueConnect.Api.Devices.Mocking.Configuration
 {
     /// <summary>
     /// Utility class for applying a delay when executing methods. 

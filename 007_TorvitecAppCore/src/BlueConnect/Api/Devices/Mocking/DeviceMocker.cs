@@ -23,8 +23,8 @@ namespace Torvitec.App.Core.BlueConnect.Api.Devices.Mocking
 
         public DeviceMocker(IMockDeviceFactoryRegistry mocks, IMockDeviceFactory factory)
         {
-            Guard.NotNull(mocks);
-            Guard.NotNull(factory);
+            Guard.NotNull(mocks, nameof(mocks));
+            Guard.NotNull(factory, nameof(factory));
             _factory = factory;
             // The identifier space is built from the registry's known tokens, so adding or
             // reordering tokens changes which identifiers map to which devices.
@@ -34,7 +34,7 @@ namespace Torvitec.App.Core.BlueConnect.Api.Devices.Mocking
         /// <inheritdoc />
         public bool IsMock(IDevice device)
         {
-            Guard.NotNull(device);
+            Guard.NotNull(device, nameof(device));
             return IsMock(device.DeviceId);
         }
 
@@ -54,7 +54,7 @@ namespace Torvitec.App.Core.BlueConnect.Api.Devices.Mocking
         {
             // Only the prefix is checked, case-insensitively; whether the rest parses is not
             // decided here.
-            Guard.NotNull(code);
+            Guard.NotNull(code, nameof(code));
             // Valid tokens start with 'mock'
             return code.StartsWith("mock", StringComparison.OrdinalIgnoreCase);
         }

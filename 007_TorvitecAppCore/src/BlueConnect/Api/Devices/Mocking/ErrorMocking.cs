@@ -1,5 +1,4 @@
 using Torvitec.Core;
-using Torvitec.Core.Extensions;
 using SAL.BlueConnect.API.Devices;
 using SAL.BlueConnect.API.Devices.BluetoothDevice.Interfaces;
 using SAL.BlueConnect.IO.Router;
@@ -17,7 +16,7 @@ namespace Torvitec.App.Core.BlueConnect.Api.Devices.Mocking
         /// <summary>
         /// Get an error report for the current state
         /// </summary>
-        public static ErrorReport NewError(IORouterResult code = IORouterResult.UnexpectedError,
+        public static ErrorReport NewError(IORouterResult code = IORouterResult.FAILED_ACTION_SEQ,
                                            string message = "Command failed")
         {
             // The enum is cast to its underlying int so both overloads build the report the same

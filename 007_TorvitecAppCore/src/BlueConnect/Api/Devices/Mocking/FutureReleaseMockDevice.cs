@@ -32,17 +32,17 @@ namespace Torvitec.App.Core.BlueConnect.Api.Devices.Mocking
         // Public Methods (1) 
 
         public override void GetSoftwareVersion(
-            SoftwareVersion softwareVersion = SoftwareVersion.SapManufacturingNumber,
+            SoftwareVersion softwareVersion = SoftwareVersion.DEFAULT,
             Action<string> OnSoftwareVersionReceived = null,
             Action<DeviceCommand, ErrorReport> errorOccured = null)
         {
             string version;
             switch (softwareVersion)
             {
-                case SoftwareVersion.Display:
+                case SoftwareVersion.DISPLAY:
                     version = FutureSoftwareVersionDisplay;
                     break;
-                case SoftwareVersion.ControlUnit:
+                case SoftwareVersion.CONTROL_UNIT:
                     version = FutureSoftwareVersionControlUnit;
                     break;
                 // Any other requested version type, including the default parameter, yields the

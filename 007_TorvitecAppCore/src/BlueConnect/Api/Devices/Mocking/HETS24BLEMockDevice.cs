@@ -22,8 +22,8 @@ namespace Torvitec.App.Core.BlueConnect.Api.Devices.Mocking
         /// </summary>
         public override List<DeviceAction> GrantedChannels => new List<DeviceAction>
         {
-            DeviceAction.ToggleLight,
-            DeviceAction.StartLearning,
+            DeviceAction.CHANNEL_2,
+            DeviceAction.CHANNEL_1,
         };
 
         public override String SoftwareVersionControlUnit => "EE001813-00.bf";

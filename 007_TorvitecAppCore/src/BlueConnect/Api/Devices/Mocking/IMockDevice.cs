@@ -1,5 +1,5 @@
 using Torvitec.App.Core.BlueConnect.Api.Devices.Mocking.Configuration;
-using Torvitec.App.Core.BlueConnect.Api.Devices.Mocking.Scenario;
+
 using SAL.BlueConnect.API.Devices.BluetoothDevice.Interfaces;
 
 namespace Torvitec.App.Core.BlueConnect.Api.Devices.Mocking

@@ -1,4 +1,5 @@
 using Torvitec.App.Core.BlueConnect.Api.Devices.Mocking;
+using Torvitec.App.Core.BlueConnect.Api.Devices.Mocking.Configuration;
 
 using Torvitec.Core;
 using SAL.BlueConnect.API.Devices;

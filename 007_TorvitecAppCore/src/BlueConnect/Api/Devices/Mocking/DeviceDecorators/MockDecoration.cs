@@ -286,7 +286,7 @@ public abstract class MockDecoration : SafeDisposable, IMockDevice
     _device.GetAdminUser(callback, errorOccured);
   }
 
-  public virtual void GetSoftwareVersion(SoftwareVersion softwareVersion = SoftwareVersion.Display,
+  public virtual void GetSoftwareVersion(SoftwareVersion softwareVersion = SoftwareVersion.DISPLAY,
                                          Action<string>? onSoftwareVersionReceived = null,
                                          Action<DeviceCommand, ErrorReport>? errorOccured = null)
   {
@@ -415,7 +415,7 @@ public abstract class MockDecoration : SafeDisposable, IMockDevice
   }
 
   public virtual void GetSerialNumber(Action<IBluetoothService, string>?  callback = null,
-                                      SoftwareVersion                     softwareVersion = SoftwareVersion.ControlUnit,
+                                      SoftwareVersion                     softwareVersion = SoftwareVersion.CONTROL_UNIT,
                                       Action<DeviceCommand, ErrorReport>? errorOccurred   = null)
   {
     _device.GetSerialNumber(callback, softwareVersion, errorOccurred);
@@ -447,7 +447,7 @@ public abstract class MockDecoration : SafeDisposable, IMockDevice
   }
 
   public virtual void GetSAPManufacturerNumber(Action<IBluetoothService, string>?  callback       = null,
-                                               SoftwareVersion                     softwareVersion = SoftwareVersion.ControlUnit,
+                                               SoftwareVersion                     softwareVersion = SoftwareVersion.CONTROL_UNIT,
                                                Action<DeviceCommand, ErrorReport>? errorOccurred   = null)
   {
     _device.GetSAPManufacturerNumber(callback, softwareVersion, errorOccurred);

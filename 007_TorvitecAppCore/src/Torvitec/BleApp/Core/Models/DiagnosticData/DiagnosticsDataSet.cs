@@ -148,7 +148,7 @@ namespace Torvitec.BleApp.Core.Models.DiagnosticData
         {
             foreach (var itemModel in baseDiagnosticsDataItemModel)
             {
-                if (itemModel.DiagnosticsDataType == DiagnosticsDataType.Error)
+                if (itemModel.DiagnosticsDataType == DiagnosticsDataType.Errors)
                 {
                     // Inserting at index 0 reverses the input order and puts new errors before
                     // older ones: input [A, B] on top of [C] gives [B, A, C].
@@ -180,34 +180,34 @@ namespace Torvitec.BleApp.Core.Models.DiagnosticData
                 _serviceData.Add(item);
                 switch (item.GetServiceType())
                 {
-                    case SAL.BlueConnect.API.Devices.Info.ServiceMaintenance.Interfaces.ServiceType.OperatingHours:
+                    case SAL.BlueConnect.API.Devices.Info.ServiceMaintenance.Interfaces.ServiceType.OPERATING_HOURS:
                         _operatingHours = item.GetServiceDataValue();
                         break;
-                    case SAL.BlueConnect.API.Devices.Info.ServiceMaintenance.Interfaces.ServiceType.DoorCyclesWirelss:
+                    case SAL.BlueConnect.API.Devices.Info.ServiceMaintenance.Interfaces.ServiceType.COMPLETE_DOOR_CYCLES:
                         _completeDoorCycles = item.GetServiceDataValue();
                         break;
-                    case SAL.BlueConnect.API.Devices.Info.ServiceMaintenance.Interfaces.ServiceType.DoorCyclesWirelssIncomplete:
+                    case SAL.BlueConnect.API.Devices.Info.ServiceMaintenance.Interfaces.ServiceType.INCOMPLETE_DOOR_CYCLES:
                         _incompleteDoorCycles = item.GetServiceDataValue();
                         break;
-                    case SAL.BlueConnect.API.Devices.Info.ServiceMaintenance.Interfaces.ServiceType.FactorySetup:
+                    case SAL.BlueConnect.API.Devices.Info.ServiceMaintenance.Interfaces.ServiceType.INITIAL_START_UP_TIMESTAMP:
                         _comissioning = item.GetTimestamp();
                         break;
-                    case SAL.BlueConnect.API.Devices.Info.ServiceMaintenance.Interfaces.ServiceType.LastFactoryReset:
+                    case SAL.BlueConnect.API.Devices.Info.ServiceMaintenance.Interfaces.ServiceType.FACTORY_RESET_TIMESTAMP:
                         _lastFactoryReset = item.GetTimestamp();
                         break;
-                    case SAL.BlueConnect.API.Devices.Info.ServiceMaintenance.Interfaces.ServiceType.FactoryReset:
+                    case SAL.BlueConnect.API.Devices.Info.ServiceMaintenance.Interfaces.ServiceType.FACTORY_RESET_COUNTER:
                         _factoryResetCounter = item.GetServiceDataValue();
                         break;
-                    case SAL.BlueConnect.API.Devices.Info.ServiceMaintenance.Interfaces.ServiceType.NumberOfForceLearningTrips:
+                    case SAL.BlueConnect.API.Devices.Info.ServiceMaintenance.Interfaces.ServiceType.RE_LEARNING_TRIP_FORCE_DOOR_CYCLES:
                         numberOfForceLearningTrips = item.GetServiceDataValue();
                         break;
-                    case SAL.BlueConnect.API.Devices.Info.ServiceMaintenance.Interfaces.ServiceType.LastForceLearningTrip:
+                    case SAL.BlueConnect.API.Devices.Info.ServiceMaintenance.Interfaces.ServiceType.RE_LEARNING_TRIP_FORCE_TIMESTAMP:
                         lastForceLearningTripTimestamp = item.GetTimestamp();
                         break;
-                    case SAL.BlueConnect.API.Devices.Info.ServiceMaintenance.Interfaces.ServiceType.NumberOfPosLearningTrips:
+                    case SAL.BlueConnect.API.Devices.Info.ServiceMaintenance.Interfaces.ServiceType.RE_LEARNING_TRIP_POSITION_DOOR_CYCLES:
                         numberOfPositionLearningTrips = item.GetServiceDataValue();
                         break;
-                    case SAL.BlueConnect.API.Devices.Info.ServiceMaintenance.Interfaces.ServiceType.LastPosLearningTrip:
+                    case SAL.BlueConnect.API.Devices.Info.ServiceMaintenance.Interfaces.ServiceType.RE_LEARNING_TRIP_POSITION_TIMESTAMP:
                         lastPositionLearningTripTimestamp = item.GetTimestamp();
                         break;
                     default:

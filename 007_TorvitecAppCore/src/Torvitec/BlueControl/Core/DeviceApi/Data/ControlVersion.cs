@@ -1,9 +1,8 @@
 using System;
 using System.Globalization;
 using System.Text.RegularExpressions;
-using Torvitec.App.Core.BlueConnect.Api.Devices.Exceptions;
+using Torvitec.BlueControl.Core.DeviceApi.Data.Exceptions;
 using Torvitec.Core;
-using Torvitec.Core.Conversion;
 
 namespace Torvitec.BlueControl.Core.DeviceApi.Data
 {

@@ -1,0 +1,25 @@
+using Torvitec.App.Core.Models.DiagnosticModels;
+
+namespace Torvitec.App.Core.DiagnosticModels
+{
+    /// <summary>
+    /// Base of all diagnostic data items; the texts and the representation are what the list
+    /// shows of an item.
+    /// </summary>
+    public abstract class BaseDiagnosticsDataItemModel
+    {
+        protected DiagnosticsDataType _diagnosticsDataType;
+
+        public BaseDiagnosticsDataItemModel(DiagnosticsDataType diagnosticsDataType) =>
+            _diagnosticsDataType = diagnosticsDataType;
+
+        public abstract string MainText { get; }
+
+        public abstract string DiscriptionText { get; }
+
+        public DiagnosticsDataType DiagnosticsDataType => _diagnosticsDataType;
+
+        public virtual DiagnosticsDataRepresentationType DiagnosticsDataRepresentationType =>
+            DiagnosticsDataRepresentationType.None;
+    }
+}

@@ -1,0 +1,333 @@
+// Stand-in for AndroidX AppCompat, Fragment, Core and Lifecycle: plain host objects; fragments
+// and the action bar keep what is set, nothing is drawn.
+using System;
+using System.Collections.Generic;
+using Android.Content;
+using Android.OS;
+using Android.Util;
+using Android.Views;
+
+namespace AndroidX.Fragment.App
+{
+    public class FragmentActivity : Android.App.Activity
+    {
+        public FragmentActivity() { }
+        public FragmentActivity(IntPtr javaReference, Android.Runtime.JniHandleOwnership transfer) : base(javaReference, transfer) { }
+        private FragmentManager _fragmentManager;
+        public FragmentManager SupportFragmentManager => _fragmentManager ??= new FragmentManager(this);
+    }
+
+    public class Fragment : Java.Lang.Object
+    {
+        public Fragment() { }
+        public Fragment(IntPtr javaReference, Android.Runtime.JniHandleOwnership transfer) : base(javaReference, transfer) { }
+
+        public FragmentActivity Activity { get; internal set; }
+        public Context Context => Activity;
+        public View View { get; internal set; }
+        public string Tag { get; internal set; }
+        private FragmentManager _childFragmentManager;
+        public FragmentManager ChildFragmentManager => _childFragmentManager ??= new FragmentManager(Activity);
+        public bool IsDetached => Activity == null;
+
+        public virtual void OnCreate(Bundle savedInstanceState) { }
+        public virtual View OnCreateView(LayoutInflater inflater, ViewGroup container, Bundle savedInstanceState) => null;
+        public virtual void OnViewCreated(View view, Bundle savedInstanceState) { }
+        public virtual void OnStart() { }
+        public virtual void OnResume() { }
+        public virtual void OnPause() { }
+        public virtual void OnStop() { }
+        public virtual void OnDestroy() { }
+        public string GetString(int resId) => Context?.GetString(resId);
+    }
+
+    public class DialogFragment : Fragment, IDialogInterface
+    {
+        public DialogFragment() { }
+        public DialogFragment(IntPtr javaReference, Android.Runtime.JniHandleOwnership transfer) : base(javaReference, transfer) { }
+
+        public Android.App.Dialog Dialog { get; private set; }
+        public bool Cancelable { get; set; } = true;
+        public virtual Android.App.Dialog OnCreateDialog(Bundle savedInstanceState) => new Android.App.Dialog(Activity);
+        public virtual void OnCancel(IDialogInterface dialog) { }
+        public virtual void Show(FragmentManager manager, string tag) { }
+        public virtual void Dismiss() { }
+        public void Cancel() => OnCancel(this);
+        void IDialogInterface.Dismiss() => Dismiss();
+    }
+
+    /// <summary>The fragments of a host activity; a committed add attaches the fragment and runs its creation.</summary>
+    public class FragmentManager : Java.Lang.Object
+    {
+        private readonly FragmentActivity _host;
+        private readonly List<Fragment> _fragments = new List<Fragment>();
+        internal FragmentManager(FragmentActivity host) { _host = host; }
+        private int _backStack;
+        public IList<Fragment> Fragments => _fragments.AsReadOnly();
+        public int BackStackEntryCount => _backStack;
+        public event EventHandler BackStackChanged;
+        public FragmentTransaction BeginTransaction() => new FragmentTransaction(this);
+        public Fragment FindFragmentByTag(string tag) => _fragments.Find(f => f.Tag == tag);
+        public bool PopBackStackImmediate()
+        {
+            if (_backStack == 0) return false;
+            _backStack--;
+            BackStackChanged?.Invoke(this, EventArgs.Empty);
+            return true;
+        }
+        internal void Add(Fragment fragment, string tag)
+        {
+            fragment.Tag = tag;
+            fragment.Activity = _host;
+            _fragments.Add(fragment);
+            fragment.OnCreate(null);
+            fragment.View = fragment.OnCreateView(LayoutInflater.From(_host), null, null);
+            if (fragment.View != null)
+                fragment.OnViewCreated(fragment.View, null);
+        }
+        internal void Remove(Fragment fragment) => _fragments.Remove(fragment);
+        internal void PushBackStack() { _backStack++; BackStackChanged?.Invoke(this, EventArgs.Empty); }
+    }
+
+    /// <summary>Records fragments as added or removed; nothing is shown.</summary>
+    public class FragmentTransaction : Java.Lang.Object
+    {
+        private readonly FragmentManager _manager;
+        private readonly List<Action> _operations = new List<Action>();
+        internal FragmentTransaction(FragmentManager manager) { _manager = manager; }
+        public FragmentTransaction Add(int containerViewId, Fragment fragment, string tag) { _operations.Add(() => _manager.Add(fragment, tag)); return this; }
+        public FragmentTransaction Add(Fragment fragment, string tag) { _operations.Add(() => _manager.Add(fragment, tag)); return this; }
+        public FragmentTransaction Replace(int containerViewId, Fragment fragment, string tag) { _operations.Add(() => _manager.Add(fragment, tag)); return this; }
+        public FragmentTransaction Remove(Fragment fragment) { _operations.Add(() => _manager.Remove(fragment)); return this; }
+        public FragmentTransaction AddToBackStack(string name) { _operations.Add(_manager.PushBackStack); return this; }
+        public int Commit() { foreach (var operation in _operations) operation(); return 0; }
+    }
+}
+
+namespace AndroidX.AppCompat.App
+{
+    public class AppCompatActivity : AndroidX.Fragment.App.FragmentActivity
+    {
+        public AppCompatActivity() { }
+        public AppCompatActivity(IntPtr javaReference, Android.Runtime.JniHandleOwnership transfer) : base(javaReference, transfer) { }
+
+        public ActionBar SupportActionBar { get; private set; }
+        public void SetSupportActionBar(AndroidX.AppCompat.Widget.Toolbar toolbar) => SupportActionBar = toolbar == null ? null : new ActionBar(toolbar);
+        public virtual bool OnSupportNavigateUp() { OnBackPressed(); return true; }
+    }
+
+    public class ActionBar : Java.Lang.Object
+    {
+        private readonly AndroidX.AppCompat.Widget.Toolbar _toolbar;
+        internal ActionBar(AndroidX.AppCompat.Widget.Toolbar toolbar) { _toolbar = toolbar; }
+        public string Title { get => _toolbar.Title; set => _toolbar.Title = value; }
+        public string Subtitle { get; set; }
+        public void SetDisplayHomeAsUpEnabled(bool showHomeAsUp) { }
+        public void SetDisplayShowHomeEnabled(bool showHome) { }
+        public void SetDisplayUseLogoEnabled(bool useLogo) { }
+        public void SetHomeAsUpIndicator(int resId) { }
+        public void SetHomeAsUpIndicator(Android.Graphics.Drawables.Drawable indicator) { }
+    }
+
+    public class AlertDialog : Android.App.Dialog
+    {
+        public AlertDialog(Context context) : base(context) { }
+
+        /// <summary>The dialog's buttons, one plain button per id.</summary>
+        public Android.Widget.Button GetButton(int whichButton) => FindViewById<Android.Widget.Button>(whichButton);
+
+        public class Builder : Java.Lang.Object
+        {
+            private readonly Context _context;
+            public Builder(Context context) { _context = context; }
+            public Builder(Context context, int themeResId) { _context = context; }
+            public Builder SetTitle(string title) => this;
+            public Builder SetSingleChoiceItems(string[] items, int checkedItem, EventHandler<DialogClickEventArgs> handler) => this;
+            public AlertDialog Create() => new AlertDialog(_context);
+            public AlertDialog Show() { var dialog = Create(); dialog.Show(); return dialog; }
+        }
+    }
+
+}
+
+namespace AndroidX.AppCompat.App
+{
+    public class AppCompatDialogFragment : AndroidX.Fragment.App.DialogFragment
+    {
+        public AppCompatDialogFragment() { }
+        public AppCompatDialogFragment(IntPtr javaReference, Android.Runtime.JniHandleOwnership transfer) : base(javaReference, transfer) { }
+    }
+}
+
+namespace AndroidX.AppCompat.Widget
+{
+    public class Toolbar : ViewGroup
+    {
+        public Toolbar(Context context) : base(context) { }
+        public Toolbar(Context context, IAttributeSet attrs) : base(context, attrs) { }
+        public string Title { get; set; }
+        public string Subtitle { get; set; }
+        public Android.Graphics.Drawables.Drawable NavigationIcon { get; set; }
+        public Android.Graphics.Drawables.Drawable OverflowIcon { get; set; }
+        public IMenu Menu { get; } = new Menu();
+        public event EventHandler<MenuItemClickEventArgs> MenuItemClick;
+        public event EventHandler<NavigationClickEventArgs> NavigationClick;
+        /// <summary>No menu resources are here: the menu's items appear when looked up by id.</summary>
+        public void InflateMenu(int resId) { }
+
+        public class MenuItemClickEventArgs : EventArgs
+        {
+            public MenuItemClickEventArgs(bool handled, IMenuItem item) { Handled = handled; Item = item; }
+            public bool Handled { get; set; }
+            public IMenuItem Item { get; }
+        }
+
+        public class NavigationClickEventArgs : EventArgs
+        {
+            public NavigationClickEventArgs(Android.Views.View view) { View = view; }
+            public Android.Views.View View { get; }
+        }
+    }
+
+    public class SearchView : Android.Widget.LinearLayout
+    {
+        public SearchView(Context context) : base(context) { }
+        public SearchView(Context context, IAttributeSet attrs) : base(context, attrs) { }
+        public event EventHandler<QueryTextChangeEventArgs> QueryTextChange;
+
+        public class QueryTextChangeEventArgs : EventArgs
+        {
+            public QueryTextChangeEventArgs(bool handled, string newText) { Handled = handled; NewText = newText; }
+            public bool Handled { get; set; }
+            public string NewText { get; }
+        }
+    }
+}
+
+namespace AndroidX.Lifecycle
+{
+    public interface ILifecycleObserver : Android.Runtime.IJavaObject { }
+
+    public class Lifecycle : Java.Lang.Object
+    {
+        /// <summary>Marks an observer method for a process lifecycle event.</summary>
+        public static class Event
+        {
+            [AttributeUsage(AttributeTargets.Method)] public sealed class OnStartAttribute : Attribute { }
+            [AttributeUsage(AttributeTargets.Method)] public sealed class OnStopAttribute : Attribute { }
+        }
+
+        private readonly List<ILifecycleObserver> _observers = new List<ILifecycleObserver>();
+        public void AddObserver(ILifecycleObserver observer) => _observers.Add(observer);
+    }
+
+    public class ProcessLifecycleOwner : Java.Lang.Object
+    {
+        private static readonly ProcessLifecycleOwner Instance = new ProcessLifecycleOwner();
+        public static ProcessLifecycleOwner Get() => Instance;
+        public Lifecycle Lifecycle { get; } = new Lifecycle();
+    }
+}
+
+namespace AndroidX.Core.App
+{
+    public static class NavUtils
+    {
+        public static Intent GetParentActivityIntent(Android.App.Activity sourceActivity) => null;
+        public static bool ShouldUpRecreateTask(Android.App.Activity sourceActivity, Intent targetIntent) => false;
+        public static void NavigateUpTo(Android.App.Activity sourceActivity, Intent upIntent) => sourceActivity.Finish();
+    }
+
+    public class TaskStackBuilder : Java.Lang.Object
+    {
+        private readonly Context _context;
+        private readonly List<Intent> _intents = new List<Intent>();
+        private TaskStackBuilder(Context context) { _context = context; }
+        public static TaskStackBuilder Create(Context context) => new TaskStackBuilder(context);
+        public TaskStackBuilder AddNextIntentWithParentStack(Intent nextIntent) { _intents.Add(nextIntent); return this; }
+        public void StartActivities() { foreach (var intent in _intents) _context.StartActivity(intent); }
+    }
+
+    public static class ActivityCompat
+    {
+        public interface IOnRequestPermissionsResultCallback : Android.Runtime.IJavaObject
+        {
+            void OnRequestPermissionsResult(int requestCode, string[] permissions, [Android.Runtime.GeneratedEnum] Android.Content.PM.Permission[] grantResults);
+        }
+    }
+}
+
+namespace AndroidX.Core.App
+{
+    /// <summary>Notifications as built; nothing is posted anywhere.</summary>
+    public static class NotificationCompat
+    {
+        public class Builder : Java.Lang.Object
+        {
+            public Builder(Context context) { }
+            public Builder(Context context, string channelId) { }
+            public Builder SetSmallIcon(int icon) => this;
+            public Builder SetContentTitle(string title) => this;
+            public Builder SetContentText(string text) => this;
+            public Builder SetPriority(int priority) => this;
+            public Builder SetAutoCancel(bool autoCancel) => this;
+            public Builder SetOnlyAlertOnce(bool onlyAlertOnce) => this;
+            public Builder SetContentIntent(Android.App.PendingIntent intent) => this;
+            public Builder SetStyle(Style style) => this;
+            public Builder SetOngoing(bool ongoing) => this;
+            public Builder SetVibrate(long[] pattern) => this;
+            public Builder SetSound(Android.Net.Uri sound) => this;
+            public Builder AddAction(Action action) => this;
+            public Android.App.Notification Build() => new Android.App.Notification();
+        }
+
+        public abstract class Style : Java.Lang.Object { }
+        public class BigTextStyle : Style { }
+
+        public class Action : Java.Lang.Object
+        {
+            public class Builder : Java.Lang.Object
+            {
+                public Builder(int icon, string title, Android.App.PendingIntent intent) { }
+                public Action Build() => new Action();
+            }
+        }
+    }
+
+    public class NotificationManagerCompat : Java.Lang.Object
+    {
+        private readonly Android.App.NotificationManager _manager;
+        private NotificationManagerCompat(Context context) { _manager = (Android.App.NotificationManager)context.GetSystemService(Context.NotificationService); }
+        public static NotificationManagerCompat From(Context context) => new NotificationManagerCompat(context);
+        /// <summary>The host has no notification settings that could switch them off.</summary>
+        public bool AreNotificationsEnabled() => true;
+        public void Notify(int id, Android.App.Notification notification) => _manager.Notify(id, notification);
+        public void CancelAll() { }
+    }
+}
+
+namespace AndroidX.Core.Content
+{
+    public static class ContextCompat
+    {
+        [return: Android.Runtime.GeneratedEnum]
+        public static Android.Content.PM.Permission CheckSelfPermission(Context context, string permission) => context.CheckSelfPermission(permission);
+        public static Android.Graphics.Drawables.Drawable GetDrawable(Context context, int id) => context.GetDrawable(id);
+    }
+}
+
+namespace AndroidX.Core.Content.Resources
+{
+    public static class ResourcesCompat
+    {
+        public static Android.Graphics.Drawables.Drawable GetDrawable(Android.Content.Res.Resources res, int id, Android.Content.Res.Resources.Theme theme) => res.GetDrawable(id);
+    }
+}
+
+namespace AndroidX.AppCompat.View.Menu
+{
+    public class MenuBuilder : Android.Views.Menu
+    {
+        public void SetOptionalIconsVisible(bool visible) { }
+    }
+}

@@ -1,0 +1,750 @@
+// Stand-in for Mono.Android's Android.App, Android.Content (with PM and Res) and Android.OS:
+// plain host objects. Members keep what is set and do nothing else; Instrumentation runs the
+// lifecycle entry points (OnCreate) that Android would call.
+using System;
+using System.Collections.Generic;
+using System.IO;
+using Android.Content;
+using Android.Content.PM;
+using Android.Content.Res;
+using Android.OS;
+using Android.Views;
+
+namespace Android.App
+{
+    public class Application : ContextWrapper
+    {
+        private readonly List<IActivityLifecycleCallbacks> _callbacks = new List<IActivityLifecycleCallbacks>();
+
+        public Application() { }
+        public Application(IntPtr javaReference, Runtime.JniHandleOwnership transfer) : base(javaReference, transfer) { }
+
+        /// <summary>The application that Instrumentation started last.</summary>
+        public static Context Context { get; internal set; }
+
+        public virtual void OnCreate() { }
+        public virtual void OnTerminate() { }
+
+        public void RegisterActivityLifecycleCallbacks(IActivityLifecycleCallbacks callback) => _callbacks.Add(callback);
+        public void UnregisterActivityLifecycleCallbacks(IActivityLifecycleCallbacks callback) => _callbacks.Remove(callback);
+
+        internal void DispatchActivityCreated(Activity activity, Bundle savedInstanceState)
+        {
+            foreach (var callback in _callbacks.ToArray())
+                callback.OnActivityCreated(activity, savedInstanceState);
+        }
+
+        public interface IActivityLifecycleCallbacks : Runtime.IJavaObject
+        {
+            void OnActivityCreated(Activity activity, Bundle savedInstanceState);
+            void OnActivityDestroyed(Activity activity);
+            void OnActivityPaused(Activity activity);
+            void OnActivityResumed(Activity activity);
+            void OnActivitySaveInstanceState(Activity activity, Bundle outState);
+            void OnActivityStarted(Activity activity);
+            void OnActivityStopped(Activity activity);
+        }
+    }
+
+    /// <summary>Calls the lifecycle entry points the way Android does when it starts a component.</summary>
+    public class Instrumentation : Java.Lang.Object
+    {
+        public void CallApplicationOnCreate(Application app)
+        {
+            Application.Context = app;
+            app.OnCreate();
+        }
+
+        /// <summary>An activity started without an intent gets the one that launches it.</summary>
+        public void CallActivityOnCreate(Activity activity, Bundle icicle)
+        {
+            activity.Intent ??= new Intent(activity, activity.GetType());
+            activity.OnCreate(icicle);
+        }
+    }
+
+    public class Activity : ContextThemeWrapper
+    {
+        private View _contentView;
+
+        public Activity() { }
+        public Activity(IntPtr javaReference, Runtime.JniHandleOwnership transfer) : base(javaReference, transfer) { }
+
+        public Application Application => Application.Context as Application;
+        public Intent Intent { get; set; }
+        public bool IsFinishing { get; private set; }
+        public Window Window { get; } = new Window();
+        public virtual MenuInflater MenuInflater => new MenuInflater();
+        public virtual LayoutInflater LayoutInflater => LayoutInflater.From(this);
+        public View CurrentFocus { get; set; }
+        public virtual string Title { get; set; }
+
+        /// <summary>The root the layout would be inflated into; it hands out one plain view per id.</summary>
+        private View ContentView => _contentView ??= new Widget.FrameLayout(this);
+
+        protected internal virtual void OnCreate(Bundle savedInstanceState)
+        {
+            Application?.DispatchActivityCreated(this, savedInstanceState);
+        }
+
+        public virtual void OnCreate(Bundle savedInstanceState, PersistableBundle persistentState) => OnCreate(savedInstanceState);
+        protected virtual void OnStart() { }
+        protected virtual void OnRestart() { }
+        protected virtual void OnResume() { }
+        protected virtual void OnPostResume() { }
+        protected virtual void OnPause() { }
+        protected virtual void OnStop() { }
+        protected virtual void OnDestroy() { }
+        protected virtual void OnNewIntent(Intent intent) { }
+        protected virtual void OnSaveInstanceState(Bundle outState) { }
+        public virtual void OnBackPressed() => Finish();
+        public virtual bool OnCreateOptionsMenu(IMenu menu) => true;
+        public virtual bool OnPrepareOptionsMenu(IMenu menu) => true;
+        public virtual bool OnOptionsItemSelected(IMenuItem item) => false;
+        public virtual void OnRequestPermissionsResult(int requestCode, string[] permissions, [Runtime.GeneratedEnum] Permission[] grantResults) { }
+        public virtual bool OnTouchEvent(MotionEvent e) => false;
+
+        public virtual void SetContentView(int layoutResID) => _contentView = new Widget.FrameLayout(this);
+        public virtual void SetContentView(View view) => _contentView = view;
+        public virtual T FindViewById<T>(int id) where T : View => ContentView.FindViewById<T>(id);
+        public View FindViewById(int id) => ContentView.FindViewById(id);
+
+        public virtual void Finish() => IsFinishing = true;
+        public void SetResult([Runtime.GeneratedEnum] Result resultCode) { }
+        public void SetResult([Runtime.GeneratedEnum] Result resultCode, Intent data) { }
+        public void SetFinishOnTouchOutside(bool finish) { }
+        public void RunOnUiThread(Action action) => action();
+        public void InvalidateOptionsMenu() { }
+    }
+
+    public enum Result { Canceled = 0, FirstUser = 1, Ok = -1 }
+
+    public class Service : ContextWrapper
+    {
+        public Service() { }
+        public Service(IntPtr javaReference, Runtime.JniHandleOwnership transfer) : base(javaReference, transfer) { }
+        public Application Application => Application.Context as Application;
+        public virtual void OnCreate() { }
+        public virtual void OnDestroy() { }
+        public virtual IBinder OnBind(Intent intent) => null;
+        [return: Runtime.GeneratedEnum]
+        public virtual StartCommandResult OnStartCommand(Intent intent, [Runtime.GeneratedEnum] StartCommandFlags flags, int startId) => StartCommandResult.Sticky;
+        public void StartForeground(int id, Notification notification) { }
+        public void StopForeground(bool removeNotification) { }
+        public void StopSelf() { }
+    }
+
+    public enum StartCommandResult { StickyCompatibility = 0, Sticky = 1, NotSticky = 2, RedeliverIntent = 3 }
+    [Flags] public enum StartCommandFlags { Redelivery = 1, Retry = 2 }
+
+    public enum Importance { Foreground = 100, ForegroundService = 125, Visible = 200, Service = 300, Cached = 400, Gone = 1000 }
+
+    public class ActivityManager : Java.Lang.Object
+    {
+        /// <summary>Fills in nothing: the process state stays as the info holds it.</summary>
+        public static void GetMyMemoryState(RunningAppProcessInfo outState) { }
+
+        public class RunningAppProcessInfo : Java.Lang.Object
+        {
+            public Importance Importance { get; set; }
+        }
+    }
+
+    public class Dialog : Java.Lang.Object, IDialogInterface
+    {
+        private readonly View _root;
+        public Dialog(Context context) { Context = context; _root = new Widget.FrameLayout(context); }
+        public Context Context { get; }
+        public Window Window { get; } = new Window();
+        public View CurrentFocus { get; set; }
+        public event EventHandler DismissEvent;
+        public event EventHandler ShowEvent;
+        public event EventHandler<DialogKeyEventArgs> KeyPress;
+        public virtual void Show() => ShowEvent?.Invoke(this, EventArgs.Empty);
+        public virtual void Dismiss() => DismissEvent?.Invoke(this, EventArgs.Empty);
+        public virtual void Cancel() => Dismiss();
+        public void SetContentView(View view) { }
+        public void SetTitle(string title) { }
+        public T FindViewById<T>(int id) where T : View => _root.FindViewById<T>(id);
+    }
+
+    public class DialogKeyEventArgs : EventArgs
+    {
+        public bool Handled { get; set; }
+        public Keycode KeyCode { get; set; }
+    }
+
+    public class AlertDialog : Dialog
+    {
+        public AlertDialog(Context context) : base(context) { }
+
+        /// <summary>The dialog's buttons, one plain button per id.</summary>
+        public Widget.Button GetButton(int whichButton) => FindViewById<Widget.Button>(whichButton);
+
+        public class Builder : Java.Lang.Object
+        {
+            private readonly Context _context;
+            public Builder(Context context) { _context = context; }
+            public Builder(Context context, int themeResId) { _context = context; }
+            public Builder SetTitle(string title) => this;
+            public Builder SetSingleChoiceItems(string[] items, int checkedItem, EventHandler<DialogClickEventArgs> handler) => this;
+            public AlertDialog Create() => new AlertDialog(_context);
+            public AlertDialog Show() { var dialog = Create(); dialog.Show(); return dialog; }
+        }
+    }
+
+    public class DatePickerDialog : AlertDialog
+    {
+        public DatePickerDialog(Context context, IOnDateSetListener listener, int year, int month, int dayOfMonth) : base(context) { DatePicker = new Widget.DatePicker(context); }
+        public Widget.DatePicker DatePicker { get; }
+
+        public interface IOnDateSetListener : Runtime.IJavaObject
+        {
+            void OnDateSet(Widget.DatePicker view, int year, int month, int dayOfMonth);
+        }
+    }
+
+    public class TimePickerDialog : AlertDialog
+    {
+        public TimePickerDialog(Context context, EventHandler<TimeSetEventArgs> callBack, int hourOfDay, int minute, bool is24HourView) : base(context) { }
+        public TimePickerDialog(Context context, IOnTimeSetListener listener, int hourOfDay, int minute, bool is24HourView) : base(context) { }
+
+        public interface IOnTimeSetListener : Runtime.IJavaObject
+        {
+            void OnTimeSet(Widget.TimePicker view, int hourOfDay, int minute);
+        }
+
+        public class TimeSetEventArgs : EventArgs
+        {
+            public TimeSetEventArgs(int hourOfDay, int minute) { HourOfDay = hourOfDay; Minute = minute; }
+            public int HourOfDay { get; }
+            public int Minute { get; }
+        }
+    }
+
+    public class PendingIntent : Java.Lang.Object
+    {
+        private PendingIntent(Intent intent) { Intent = intent; }
+        public Intent Intent { get; }
+        public static PendingIntent GetActivity(Context context, int requestCode, Intent intent, [Runtime.GeneratedEnum] PendingIntentFlags flags) => new PendingIntent(intent);
+        public static PendingIntent GetService(Context context, int requestCode, Intent intent, [Runtime.GeneratedEnum] PendingIntentFlags flags) => new PendingIntent(intent);
+        public static PendingIntent GetBroadcast(Context context, int requestCode, Intent intent, [Runtime.GeneratedEnum] PendingIntentFlags flags) => new PendingIntent(intent);
+    }
+
+    [Flags]
+    public enum PendingIntentFlags { OneShot = 0x40000000, NoCreate = 0x20000000, CancelCurrent = 0x10000000, UpdateCurrent = 0x08000000, Immutable = 0x04000000, Mutable = 0x02000000 }
+
+    /// <summary>A notification as built; nothing is posted anywhere.</summary>
+    public class Notification : Java.Lang.Object
+    {
+        public class Builder : Java.Lang.Object
+        {
+            public Builder(Context context, string channelId) { }
+            public Builder SetSmallIcon(int icon) => this;
+            public Builder SetContentTitle(string title) => this;
+            public Builder SetContentText(string text) => this;
+            public Builder SetPriority(int priority) => this;
+            public Builder SetAutoCancel(bool autoCancel) => this;
+            public Builder SetOnlyAlertOnce(bool onlyAlertOnce) => this;
+            public Builder SetContentIntent(PendingIntent intent) => this;
+            public Builder SetStyle(Style style) => this;
+            public Builder SetColor(int argb) => this;
+            public Builder SetColorized(bool colorize) => this;
+            public Notification Build() => new Notification();
+        }
+
+        public abstract class Style : Java.Lang.Object { }
+        public class BigTextStyle : Style { }
+    }
+
+    public enum NotificationPriority { Min = -2, Low = -1, Default = 0, High = 1, Max = 2 }
+
+    public class NotificationChannel : Java.Lang.Object
+    {
+        public NotificationChannel(string id, string name, [Runtime.GeneratedEnum] NotificationImportance importance) { Id = id; Name = name; Importance = importance; }
+        public string Id { get; }
+        public string Name { get; }
+        public NotificationImportance Importance { get; }
+        public string Description { get; set; }
+        public int LightColor { get; set; }
+        public NotificationVisibility LockscreenVisibility { get; set; }
+        public void EnableVibration(bool vibration) { }
+        public void SetShowBadge(bool showBadge) { }
+        public void SetSound(Net.Uri sound, Media.AudioAttributes audioAttributes) { }
+    }
+
+    public enum NotificationVisibility { Secret = -1, Private = 0, Public = 1 }
+
+    public enum NotificationImportance { None = 0, Min = 1, Low = 2, Default = 3, High = 4, Max = 5 }
+
+    /// <summary>Posts nothing: the host has no status bar.</summary>
+    public class NotificationManager : Java.Lang.Object
+    {
+        public void CreateNotificationChannel(NotificationChannel channel) { }
+        public void Notify(int id, Notification notification) { }
+        public void Cancel(int id) { }
+    }
+
+    [AttributeUsage(AttributeTargets.Class)]
+    public sealed class ActivityAttribute : Attribute
+    {
+        public string Label { get; set; }
+        public string Theme { get; set; }
+        public string Icon { get; set; }
+        public string Name { get; set; }
+        public bool MainLauncher { get; set; }
+        public bool Exported { get; set; }
+        public bool NoHistory { get; set; }
+        public bool ClearTaskOnLaunch { get; set; }
+        public bool ExcludeFromRecents { get; set; }
+        public Type ParentActivity { get; set; }
+        public ScreenOrientation ScreenOrientation { get; set; }
+        public LaunchMode LaunchMode { get; set; }
+        public ConfigChanges ConfigurationChanges { get; set; }
+    }
+
+    [AttributeUsage(AttributeTargets.Class | AttributeTargets.Assembly)]
+    public sealed class ApplicationAttribute : Attribute
+    {
+        public bool AllowBackup { get; set; }
+        public string Icon { get; set; }
+        public string RoundIcon { get; set; }
+        public string Label { get; set; }
+        public string Theme { get; set; }
+    }
+
+    [AttributeUsage(AttributeTargets.Class)]
+    public sealed class ServiceAttribute : Attribute
+    {
+        public bool Exported { get; set; }
+        public bool Enabled { get; set; }
+        public string Name { get; set; }
+    }
+
+    [AttributeUsage(AttributeTargets.Class | AttributeTargets.Assembly, AllowMultiple = true)]
+    public sealed class MetaDataAttribute : Attribute
+    {
+        public MetaDataAttribute(string name) { Name = name; }
+        public string Name { get; }
+        public string Value { get; set; }
+        public string Resource { get; set; }
+    }
+
+    [AttributeUsage(AttributeTargets.Class, AllowMultiple = true)]
+    public sealed class IntentFilterAttribute : Attribute
+    {
+        public IntentFilterAttribute(string[] actions) { Actions = actions; }
+        public string[] Actions { get; }
+        public string[] Categories { get; set; }
+        public string DataScheme { get; set; }
+        public string DataHost { get; set; }
+        public string DataPathPrefix { get; set; }
+    }
+}
+
+namespace Android.Content
+{
+    public abstract class Context : Java.Lang.Object
+    {
+        protected Context() { }
+        protected Context(IntPtr javaReference, Runtime.JniHandleOwnership transfer) { }
+
+        public const string WindowService = "window";
+        public const string VibratorService = "vibrator";
+        public const string LocationService = "location";
+        public const string InputMethodService = "input_method";
+        public const string BluetoothService = "bluetooth";
+        public const string NotificationService = "notification";
+
+        public abstract string PackageName { get; }
+        public abstract Resources Resources { get; }
+        public abstract PackageManager PackageManager { get; }
+        public abstract Java.IO.File FilesDir { get; }
+        public abstract AssetManager Assets { get; }
+        public abstract ContentResolver ContentResolver { get; }
+        public abstract Context ApplicationContext { get; }
+        public abstract Java.Lang.Object GetSystemService(string name);
+        public abstract void StartActivity(Intent intent);
+        public abstract Intent RegisterReceiver(BroadcastReceiver receiver, IntentFilter filter);
+        public abstract void UnregisterReceiver(BroadcastReceiver receiver);
+        public abstract ISharedPreferences GetSharedPreferences(string name, [Runtime.GeneratedEnum] FileCreationMode mode);
+        public abstract bool DeleteSharedPreferences(string name);
+        [return: Runtime.GeneratedEnum]
+        public abstract Permission CheckSelfPermission(string permission);
+
+        public string GetString(int resId) => Resources.GetString(resId);
+        public Graphics.Drawables.Drawable GetDrawable(int id) => Resources.GetDrawable(id);
+    }
+
+    /// <summary>
+    /// Every context of the process shares the one host: its files, preferences and system services
+    /// (one plain instance per service name).
+    /// </summary>
+    public class ContextWrapper : Context
+    {
+        private static readonly Host HostState = new Host();
+
+        public ContextWrapper() { }
+        public ContextWrapper(Context baseContext) { }
+        public ContextWrapper(IntPtr javaReference, Runtime.JniHandleOwnership transfer) : base(javaReference, transfer) { }
+
+        public override string PackageName => HostState.PackageName;
+        public override Resources Resources => HostState.Resources;
+        public override PackageManager PackageManager => HostState.PackageManager;
+        public override Java.IO.File FilesDir => HostState.Directory("files");
+        public override AssetManager Assets => HostState.Assets;
+        public override ContentResolver ContentResolver => HostState.ContentResolver;
+        public override Context ApplicationContext => App.Application.Context ?? this;
+        public override Java.Lang.Object GetSystemService(string name) => HostState.GetSystemService(name);
+        public override void StartActivity(Intent intent) => Console.WriteLine($"[android] start activity {intent}");
+        public override Intent RegisterReceiver(BroadcastReceiver receiver, IntentFilter filter) => null;
+        public override void UnregisterReceiver(BroadcastReceiver receiver) { }
+        public override ISharedPreferences GetSharedPreferences(string name, FileCreationMode mode) => HostState.Preferences(name);
+        public override bool DeleteSharedPreferences(string name) => HostState.DeletePreferences(name);
+
+        /// <summary>The host grants no runtime permission: no user is here to grant one.</summary>
+        public override Permission CheckSelfPermission(string permission) => Permission.Denied;
+
+        private sealed class Host
+        {
+            private readonly Dictionary<string, Java.Lang.Object> _services = new Dictionary<string, Java.Lang.Object>();
+            private readonly Dictionary<string, ISharedPreferences> _preferences = new Dictionary<string, ISharedPreferences>();
+
+            /// <summary>The running application's namespace stands for the package it was installed as.</summary>
+            public string PackageName => App.Application.Context?.GetType().Namespace?.ToLowerInvariant() ?? "app";
+            public Resources Resources { get; } = new Resources();
+            public PackageManager PackageManager { get; } = new PackageManager();
+            public AssetManager Assets { get; } = new AssetManager();
+            public ContentResolver ContentResolver { get; } = new ContentResolver();
+
+            public Java.IO.File Directory(string name)
+            {
+                var path = Path.Combine(Path.GetTempPath(), "android-host", PackageName, name);
+                System.IO.Directory.CreateDirectory(path);
+                return new Java.IO.File(path);
+            }
+
+            public Java.Lang.Object GetSystemService(string name)
+            {
+                lock (_services)
+                {
+                    if (!_services.TryGetValue(name, out var service))
+                    {
+                        service = name switch
+                        {
+                            WindowService => new WindowManager(),
+                            VibratorService => new Vibrator(),
+                            LocationService => new Locations.LocationManager(),
+                            InputMethodService => new Views.InputMethods.InputMethodManager(),
+                            BluetoothService => new Bluetooth.BluetoothManager(),
+                            NotificationService => new App.NotificationManager(),
+                            _ => null,
+                        };
+                        _services[name] = service;
+                    }
+                    return service;
+                }
+            }
+
+            public bool DeletePreferences(string name)
+            {
+                lock (_preferences) return _preferences.Remove(name);
+            }
+
+            public ISharedPreferences Preferences(string name)
+            {
+                lock (_preferences)
+                {
+                    if (!_preferences.TryGetValue(name, out var preferences))
+                        _preferences[name] = preferences = new SharedPreferences();
+                    return preferences;
+                }
+            }
+        }
+    }
+
+    public class ContextThemeWrapper : ContextWrapper
+    {
+        public ContextThemeWrapper() { }
+        public ContextThemeWrapper(IntPtr javaReference, Runtime.JniHandleOwnership transfer) : base(javaReference, transfer) { }
+        public virtual void SetTheme(int resid) { }
+    }
+
+    public class ComponentName : Java.Lang.Object
+    {
+        public ComponentName(Context context, Type type) { ClassName = type.FullName; PackageName = context?.PackageName; }
+        public string PackageName { get; }
+        public string ClassName { get; }
+    }
+
+    public enum FileCreationMode { Private = 0, Append = 32768 }
+
+    public class Intent : Java.Lang.Object
+    {
+        public const string ActionView = "android.intent.action.VIEW";
+        public const string CategoryDefault = "android.intent.category.DEFAULT";
+        public const string CategoryBrowsable = "android.intent.category.BROWSABLE";
+
+        private readonly List<string> _categories = new List<string>();
+
+        public Intent() { }
+        public Intent(string action) { Action = action; }
+        public Intent(Context packageContext, Type type) { Component = new ComponentName(packageContext, type); }
+
+        public string Action { get; set; }
+        public Net.Uri Data { get; set; }
+        public string Type { get; set; }
+        public ActivityFlags Flags { get; set; }
+        public ComponentName Component { get; set; }
+        public Bundle Extras { get; private set; }
+        public ICollection<string> Categories => _categories;
+
+        private Bundle EnsureExtras() => Extras ??= new Bundle();
+
+        public Intent SetAction(string action) { Action = action; return this; }
+        public Intent SetData(Net.Uri data) { Data = data; return this; }
+        public Intent SetFlags([Runtime.GeneratedEnum] ActivityFlags flags) { Flags = flags; return this; }
+        public Intent AddFlags([Runtime.GeneratedEnum] ActivityFlags flags) { Flags |= flags; return this; }
+        public void RemoveFlags([Runtime.GeneratedEnum] ActivityFlags flags) { Flags &= ~flags; }
+        public Intent AddCategory(string category) { _categories.Add(category); return this; }
+
+        public Intent PutExtra(string name, string value) { EnsureExtras().PutString(name, value); return this; }
+        public Intent PutExtra(string name, int value) { EnsureExtras().PutInt(name, value); return this; }
+        public string GetStringExtra(string name) => Extras?.GetString(name);
+        public int GetIntExtra(string name, int defaultValue) => Extras == null ? defaultValue : Extras.GetInt(name, defaultValue);
+
+        public override string ToString() => $"Intent {{ act={Action} dat={Data} cmp={Component?.ClassName} }}";
+    }
+
+    [Flags]
+    public enum ActivityFlags
+    {
+        NoHistory = 0x40000000, SingleTop = 0x20000000, NewTask = 0x10000000, MultipleTask = 0x08000000,
+        ClearTop = 0x04000000, ForwardResult = 0x02000000, PreviousIsTop = 0x01000000, ExcludeFromRecents = 0x00800000,
+        BroughtToFront = 0x00400000, ResetTaskIfNeeded = 0x00200000, LaunchedFromHistory = 0x00100000,
+        ClearWhenTaskReset = 0x00080000, NewDocument = 0x00080000, NoUserAction = 0x00040000, ReorderToFront = 0x00020000,
+        NoAnimation = 0x00010000, ClearTask = 0x00008000, TaskOnHome = 0x00004000, GrantReadUriPermission = 0x00000001,
+    }
+
+    public class IntentFilter : Java.Lang.Object
+    {
+        private readonly List<string> _actions = new List<string>();
+        public IntentFilter() { }
+        public IntentFilter(string action) { _actions.Add(action); }
+        public void AddAction(string action) => _actions.Add(action);
+    }
+
+    public abstract class BroadcastReceiver : Java.Lang.Object
+    {
+        protected BroadcastReceiver() { }
+        protected BroadcastReceiver(IntPtr javaReference, Runtime.JniHandleOwnership transfer) : base(javaReference, transfer) { }
+        public abstract void OnReceive(Context context, Intent intent);
+    }
+
+    [AttributeUsage(AttributeTargets.Class)]
+    public sealed class BroadcastReceiverAttribute : Attribute
+    {
+        public bool Enabled { get; set; }
+        public bool Exported { get; set; }
+        public string Name { get; set; }
+        public string Label { get; set; }
+    }
+
+    public interface IDialogInterface : Runtime.IJavaObject
+    {
+        void Cancel();
+        void Dismiss();
+    }
+
+    public class DialogClickEventArgs : EventArgs
+    {
+        public DialogClickEventArgs(int which) { Which = which; }
+        public int Which { get; }
+    }
+
+    public class ClipData : Java.Lang.Object { }
+
+    /// <summary>Content URIs are file paths on the host.</summary>
+    public class ContentResolver : Java.Lang.Object
+    {
+        public Stream OpenInputStream(Net.Uri uri) => File.OpenRead(uri.Path);
+    }
+
+    public interface ISharedPreferences : Runtime.IJavaObject
+    {
+        string GetString(string key, string defValue);
+        bool GetBoolean(string key, bool defValue);
+        int GetInt(string key, int defValue);
+        bool Contains(string key);
+        IDictionary<string, object> All { get; }
+        ISharedPreferencesEditor Edit();
+    }
+
+    public interface ISharedPreferencesEditor : Runtime.IJavaObject
+    {
+        ISharedPreferencesEditor PutString(string key, string value);
+        ISharedPreferencesEditor PutBoolean(string key, bool value);
+        ISharedPreferencesEditor PutInt(string key, int value);
+        ISharedPreferencesEditor Remove(string key);
+        ISharedPreferencesEditor Clear();
+        bool Commit();
+        void Apply();
+    }
+
+    /// <summary>Preferences kept in memory for the life of the process.</summary>
+    internal sealed class SharedPreferences : Java.Lang.Object, ISharedPreferences, ISharedPreferencesEditor
+    {
+        private readonly Dictionary<string, object> _values = new Dictionary<string, object>();
+        private T Get<T>(string key, T defValue) { lock (_values) return _values.TryGetValue(key, out var v) && v is T t ? t : defValue; }
+        private ISharedPreferencesEditor Put(string key, object value) { lock (_values) _values[key] = value; return this; }
+        public string GetString(string key, string defValue) => Get(key, defValue);
+        public bool GetBoolean(string key, bool defValue) => Get(key, defValue);
+        public int GetInt(string key, int defValue) => Get(key, defValue);
+        public bool Contains(string key) { lock (_values) return _values.ContainsKey(key); }
+        public IDictionary<string, object> All { get { lock (_values) return new Dictionary<string, object>(_values); } }
+        public ISharedPreferencesEditor Edit() => this;
+        public ISharedPreferencesEditor PutString(string key, string value) => Put(key, value);
+        public ISharedPreferencesEditor PutBoolean(string key, bool value) => Put(key, value);
+        public ISharedPreferencesEditor PutInt(string key, int value) => Put(key, value);
+        public ISharedPreferencesEditor Remove(string key) { lock (_values) _values.Remove(key); return this; }
+        public ISharedPreferencesEditor Clear() { lock (_values) _values.Clear(); return this; }
+        public bool Commit() => true;
+        public void Apply() { }
+    }
+}
+
+namespace Android.Content.PM
+{
+    public enum Permission { Denied = -1, Granted = 0 }
+
+    [Flags] public enum PackageInfoFlags { Activities = 1, MetaData = 128, Attributions = int.MinValue }
+
+    public enum ScreenOrientation { Unspecified = -1, Landscape = 0, Portrait = 1, User = 2, Behind = 3, Sensor = 4, Nosensor = 5, SensorLandscape = 6, SensorPortrait = 7, FullSensor = 10, Locked = 14 }
+
+    public enum LaunchMode { Multiple = 0, SingleTop = 1, SingleTask = 2, SingleInstance = 3 }
+
+    [Flags]
+    public enum ConfigChanges { Mcc = 1, Mnc = 2, Locale = 4, Touchscreen = 8, Keyboard = 16, KeyboardHidden = 32, Navigation = 64, Orientation = 128, ScreenLayout = 256, UiMode = 512, ScreenSize = 1024, SmallestScreenSize = 2048, Density = 4096, LayoutDirection = 8192, FontScale = 1073741824 }
+
+    public class PackageInfo : Java.Lang.Object
+    {
+        public string PackageName { get; set; }
+        public long FirstInstallTime { get; set; }
+    }
+
+    /// <summary>The host's package manager: it reports no system feature, so no Bluetooth LE.</summary>
+    public class PackageManager : Java.Lang.Object
+    {
+        public const string FeatureBluetoothLe = "android.hardware.bluetooth_le";
+
+        /// <summary>The app counts as installed when the process started.</summary>
+        private readonly long _installTime = DateTimeOffset.UtcNow.ToUnixTimeMilliseconds();
+
+        public bool HasSystemFeature(string name) => false;
+
+        public PackageInfo GetPackageInfo(string packageName, [Runtime.GeneratedEnum] PackageInfoFlags flags)
+            => new PackageInfo { PackageName = packageName, FirstInstallTime = _installTime };
+    }
+}
+
+namespace Android.Content.Res
+{
+    /// <summary>No resource table is here: every name is unknown (0) and every id has no value.</summary>
+    public class Resources : Java.Lang.Object
+    {
+        public Configuration Configuration { get; } = new Configuration();
+        public Util.DisplayMetrics DisplayMetrics { get; } = new Util.DisplayMetrics();
+        public int GetIdentifier(string name, string defType, string defPackage) => 0;
+        public string GetString(int id) => null;
+        public Graphics.Drawables.Drawable GetDrawable(int id) => new Graphics.Drawables.Drawable();
+        public int GetDimensionPixelSize(int id) => 0;
+        public bool GetBoolean(int id) => false;
+
+        public class Theme : Java.Lang.Object { }
+    }
+
+    [Flags] public enum UiMode { NightUndefined = 0, NightNo = 16, NightYes = 32, NightMask = 48 }
+    public enum Orientation { Undefined = 0, Portrait = 1, Landscape = 2 }
+
+    public class Configuration : Java.Lang.Object
+    {
+        public UiMode UiMode { get; set; } = UiMode.NightNo;
+        public Orientation Orientation { get; set; } = Orientation.Portrait;
+    }
+
+    /// <summary>Assets are the files under "Assets" beside the program.</summary>
+    public class AssetManager : Java.Lang.Object
+    {
+        public Stream Open(string fileName) => File.OpenRead(Path.Combine(AppContext.BaseDirectory, "Assets", fileName));
+    }
+}
+
+namespace Android.OS
+{
+    public class Bundle : Java.Lang.Object
+    {
+        private readonly Dictionary<string, object> _values = new Dictionary<string, object>();
+
+        public bool ContainsKey(string key) => _values.ContainsKey(key);
+        public void Clear() => _values.Clear();
+        public void Remove(string key) => _values.Remove(key);
+        public Java.Lang.Object Get(string key) => _values.TryGetValue(key, out var value) ? value as Java.Lang.Object : null;
+
+        private T Read<T>(string key, T defaultValue) => _values.TryGetValue(key, out var value) && value is T t ? t : defaultValue;
+        public void PutString(string key, string value) => _values[key] = value;
+        public void PutInt(string key, int value) => _values[key] = value;
+        public void PutBoolean(string key, bool value) => _values[key] = value;
+        public string GetString(string key) => Read<string>(key, null);
+        public int GetInt(string key) => Read(key, 0);
+        public int GetInt(string key, int defaultValue) => Read(key, defaultValue);
+        public bool GetBoolean(string key, bool defaultValue) => Read(key, defaultValue);
+    }
+
+    public class PersistableBundle : Java.Lang.Object { }
+
+    public class UserHandle : Java.Lang.Object { }
+
+    public interface IBinder : Runtime.IJavaObject { }
+
+    public enum BuildVersionCodes { Base = 1, Kitkat = 19, Lollipop = 21, M = 23, N = 24, O = 26, OMr1 = 27, P = 28, Q = 29, R = 30, S = 31, SV2 = 32, Tiramisu = 33, UpsideDownCake = 34 }
+
+    /// <summary>The host describes itself as a generic device on the newest API level the code knows.</summary>
+    public static class Build
+    {
+        public const string Unknown = "unknown";
+        public static string Fingerprint => "generic/host";
+        public static string Model => "host";
+        public static string Manufacturer => "host";
+        public static string Brand => "generic";
+        public static string Device => "generic";
+        public static string Product => "host";
+
+        public static class VERSION
+        {
+            public static BuildVersionCodes SdkInt => BuildVersionCodes.UpsideDownCake;
+        }
+    }
+
+    /// <summary>The host has no vibrator.</summary>
+    public class Vibrator : Java.Lang.Object
+    {
+        public bool HasVibrator => false;
+        public void Vibrate(long[] pattern, int repeat) { }
+        public void Vibrate(VibrationEffect vibe) { }
+    }
+
+    public class VibrationEffect : Java.Lang.Object
+    {
+        public static VibrationEffect CreateWaveform(long[] timings, int repeat) => new VibrationEffect();
+    }
+}
+
+namespace Java.IO
+{
+    public class File : Java.Lang.Object
+    {
+        public File(string path) { AbsolutePath = System.IO.Path.GetFullPath(path); }
+        public string AbsolutePath { get; }
+        public override string ToString() => AbsolutePath;
+    }
+}

@@ -1,0 +1,340 @@
+// Stand-in for MvvmCross.Platforms.Android.Views (with .Fragments, .ViewPager) and .Services:
+// activities and fragments that get their view model on OnCreate, from the navigation request the
+// presenter put in their intent (or the default request for their view model type), through the
+// core's view model loader, and pass the Android lifecycle on to it.
+using System;
+using System.Collections.Generic;
+using System.Runtime.CompilerServices;
+using Android.App;
+using Android.Content;
+using Android.OS;
+using Android.Views;
+using AndroidX.AppCompat.App;
+using AndroidX.Fragment.App;
+using MvvmCross.Binding.BindingContext;
+using MvvmCross.Platforms.Android.Binding.BindingContext;
+using MvvmCross.ViewModels;
+using MvvmCross.Views;
+using Fragment = AndroidX.Fragment.App.Fragment;
+
+namespace MvvmCross.Platforms.Android.Views.Base
+{
+    public class MvxEventSourceActivity : AppCompatActivity
+    {
+        protected MvxEventSourceActivity() { }
+        protected MvxEventSourceActivity(IntPtr javaReference, global::Android.Runtime.JniHandleOwnership transfer) : base(javaReference, transfer) { }
+    }
+}
+
+namespace MvvmCross.Platforms.Android.Views
+{
+    public interface IMvxAndroidView : IMvxView, IMvxBindingContextOwner
+    {
+    }
+
+    public interface IMvxFragmentView : IMvxView, IMvxBindingContextOwner
+    {
+    }
+
+    public interface IMvxAndroidViewModelLoader
+    {
+        IMvxViewModel Load(Intent intent, IMvxBundle savedState, Type viewModelTypeHint);
+    }
+
+    /// <summary>
+    /// Loads the view model for an activity's intent: the request the presenter put in it, or else
+    /// the default request for the view model type, through the core's view model loader.
+    /// </summary>
+    public class MvxAndroidViewModelLoader : IMvxAndroidViewModelLoader
+    {
+        private static readonly ConditionalWeakTable<Intent, MvxViewModelRequest> Requests = new ConditionalWeakTable<Intent, MvxViewModelRequest>();
+
+        /// <summary>The intent that starts the view for the request.</summary>
+        internal static Intent CreateIntent(Context context, Type viewType, MvxViewModelRequest request)
+        {
+            var intent = new Intent(context, viewType);
+            Requests.AddOrUpdate(intent, request);
+            return intent;
+        }
+
+        public IMvxViewModel Load(Intent intent, IMvxBundle savedState, Type viewModelTypeHint)
+        {
+            var request = intent != null && Requests.TryGetValue(intent, out var carried)
+                ? carried
+                : new MvxViewModelRequest(viewModelTypeHint);
+            return Mvx.IoCProvider.Resolve<IMvxViewModelLoader>().LoadViewModel(request, savedState);
+        }
+    }
+
+    /// <summary>Runs work at once on the calling thread, which stands for the UI thread here.</summary>
+    public class MvxAndroidMainThreadDispatcher : MvvmCross.Base.MvxMainThreadAsyncDispatcher
+    {
+    }
+
+    public class MvxActivity : Base.MvxEventSourceActivity, IMvxAndroidView
+    {
+        private static WeakReference<Activity> _current;
+
+        protected MvxActivity()
+        {
+            BindingContext = new MvxAndroidBindingContext(this, new MvxSimpleLayoutInflaterHolder(() => LayoutInflater));
+        }
+
+        protected MvxActivity(IntPtr javaReference, global::Android.Runtime.JniHandleOwnership transfer) : base(javaReference, transfer)
+        {
+            BindingContext = new MvxAndroidBindingContext(this, new MvxSimpleLayoutInflaterHolder(() => LayoutInflater));
+        }
+
+        /// <summary>The newest activity created here that is not finishing.</summary>
+        internal static Activity Current => _current != null && _current.TryGetTarget(out var activity) && !activity.IsFinishing ? activity : null;
+
+        public IMvxBindingContext BindingContext { get; set; }
+
+        public object DataContext
+        {
+            get => BindingContext.DataContext;
+            set => BindingContext.DataContext = value;
+        }
+
+        public IMvxViewModel ViewModel
+        {
+            get => DataContext as IMvxViewModel;
+            set
+            {
+                DataContext = value;
+                OnViewModelSet();
+            }
+        }
+
+        protected virtual void OnViewModelSet() { }
+
+        /// <summary>The type of view model this activity shows.</summary>
+        protected virtual Type ViewModelType => typeof(IMvxViewModel);
+
+        protected override void OnCreate(Bundle bundle)
+        {
+            base.OnCreate(bundle);
+            _current = new WeakReference<Activity>(this);
+            if (ViewModel == null)
+                ViewModel = Mvx.IoCProvider.Resolve<IMvxAndroidViewModelLoader>().Load(Intent, null, ViewModelType);
+            ViewModel?.ViewCreated();
+        }
+
+        protected override void OnStart()
+        {
+            base.OnStart();
+            ViewModel?.ViewAppearing();
+        }
+
+        protected override void OnResume()
+        {
+            base.OnResume();
+            _current = new WeakReference<Activity>(this);
+            ViewModel?.ViewAppeared();
+        }
+
+        protected override void OnPause()
+        {
+            ViewModel?.ViewDisappearing();
+            base.OnPause();
+        }
+
+        protected override void OnStop()
+        {
+            ViewModel?.ViewDisappeared();
+            base.OnStop();
+        }
+
+        protected override void OnDestroy()
+        {
+            ViewModel?.ViewDestroy(IsFinishing);
+            base.OnDestroy();
+        }
+    }
+
+    public class MvxActivity<TViewModel> : MvxActivity, IMvxAndroidView
+        where TViewModel : class, IMvxViewModel
+    {
+        protected MvxActivity() { }
+        protected MvxActivity(IntPtr javaReference, global::Android.Runtime.JniHandleOwnership transfer) : base(javaReference, transfer) { }
+
+        public new TViewModel ViewModel
+        {
+            get => (TViewModel)base.ViewModel;
+            set => base.ViewModel = value;
+        }
+
+        protected override Type ViewModelType => typeof(TViewModel);
+    }
+
+    public static class MvxFragmentExtensions
+    {
+        /// <summary>The Java class name the fragment type is known by.</summary>
+        public static string FragmentJavaName(this Type fragmentType)
+            => $"{fragmentType.Namespace?.ToLowerInvariant()}.{fragmentType.Name}";
+    }
+}
+
+namespace MvvmCross.Platforms.Android.Views.Fragments
+{
+    public class MvxFragment : Fragment, IMvxFragmentView
+    {
+        protected MvxFragment() { BindingContext = new MvxAndroidBindingContext(null, new MvxSimpleLayoutInflaterHolder(() => LayoutInflater.From(Activity))); }
+        protected MvxFragment(IntPtr javaReference, global::Android.Runtime.JniHandleOwnership transfer) : base(javaReference, transfer) { BindingContext = new MvxAndroidBindingContext(null, new MvxSimpleLayoutInflaterHolder(() => LayoutInflater.From(Activity))); }
+
+        public IMvxBindingContext BindingContext { get; set; }
+
+        public object DataContext
+        {
+            get => BindingContext.DataContext;
+            set => BindingContext.DataContext = value;
+        }
+
+        public IMvxViewModel ViewModel
+        {
+            get => DataContext as IMvxViewModel;
+            set
+            {
+                DataContext = value;
+                OnViewModelSet();
+            }
+        }
+
+        protected virtual void OnViewModelSet() { }
+
+        public override void OnCreate(Bundle savedInstanceState)
+        {
+            base.OnCreate(savedInstanceState);
+            ViewModel?.ViewCreated();
+        }
+
+        public override void OnStart() { base.OnStart(); ViewModel?.ViewAppearing(); }
+        public override void OnResume() { base.OnResume(); ViewModel?.ViewAppeared(); }
+        public override void OnPause() { ViewModel?.ViewDisappearing(); base.OnPause(); }
+        public override void OnStop() { ViewModel?.ViewDisappeared(); base.OnStop(); }
+        public override void OnDestroy() { ViewModel?.ViewDestroy(); base.OnDestroy(); }
+    }
+
+    public class MvxFragment<TViewModel> : MvxFragment, IMvxFragmentView where TViewModel : class, IMvxViewModel
+    {
+        protected MvxFragment() { }
+        protected MvxFragment(IntPtr javaReference, global::Android.Runtime.JniHandleOwnership transfer) : base(javaReference, transfer) { }
+
+        public new TViewModel ViewModel
+        {
+            get => (TViewModel)base.ViewModel;
+            set => base.ViewModel = value;
+        }
+    }
+
+    public class MvxDialogFragment : DialogFragment, IMvxFragmentView
+    {
+        protected MvxDialogFragment() { BindingContext = new MvxAndroidBindingContext(null, new MvxSimpleLayoutInflaterHolder(() => LayoutInflater.From(Activity))); }
+        protected MvxDialogFragment(IntPtr javaReference, global::Android.Runtime.JniHandleOwnership transfer) : base(javaReference, transfer) { BindingContext = new MvxAndroidBindingContext(null, new MvxSimpleLayoutInflaterHolder(() => LayoutInflater.From(Activity))); }
+
+        public IMvxBindingContext BindingContext { get; set; }
+
+        public object DataContext
+        {
+            get => BindingContext.DataContext;
+            set => BindingContext.DataContext = value;
+        }
+
+        public IMvxViewModel ViewModel
+        {
+            get => DataContext as IMvxViewModel;
+            set
+            {
+                DataContext = value;
+                OnViewModelSet();
+            }
+        }
+
+        protected virtual void OnViewModelSet() { }
+
+        public override void OnCreate(Bundle savedInstanceState)
+        {
+            base.OnCreate(savedInstanceState);
+            ViewModel?.ViewCreated();
+        }
+
+        public override void OnDestroy() { ViewModel?.ViewDestroy(); base.OnDestroy(); }
+    }
+
+    public class MvxDialogFragment<TViewModel> : MvxDialogFragment, IMvxFragmentView where TViewModel : class, IMvxViewModel
+    {
+        protected MvxDialogFragment() { }
+        protected MvxDialogFragment(IntPtr javaReference, global::Android.Runtime.JniHandleOwnership transfer) : base(javaReference, transfer) { }
+
+        public new TViewModel ViewModel
+        {
+            get => (TViewModel)base.ViewModel;
+            set => base.ViewModel = value;
+        }
+    }
+}
+
+namespace MvvmCross.Platforms.Android.Views.ViewPager
+{
+    /// <summary>One page of a view pager: its title, tag, fragment type and the request for its view model.</summary>
+    public class MvxViewPagerFragmentInfo
+    {
+        public MvxViewPagerFragmentInfo(string title, string tag, Type fragmentType, MvxViewModelRequest request)
+        {
+            Title = title;
+            Tag = tag;
+            FragmentType = fragmentType;
+            Request = request;
+        }
+
+        public string Title { get; }
+        public string Tag { get; }
+        public Type FragmentType { get; }
+        public MvxViewModelRequest Request { get; }
+    }
+
+    /// <summary>Pages made from fragment infos; each page's fragment is made once, with its view model, when asked for.</summary>
+    public class MvxCachingFragmentStatePagerAdapter : AndroidX.ViewPager.Widget.PagerAdapter
+    {
+        private readonly Context _context;
+        private readonly FragmentManager _fragmentManager;
+        private readonly Dictionary<int, Fragment> _fragments = new Dictionary<int, Fragment>();
+
+        protected MvxCachingFragmentStatePagerAdapter(IntPtr javaReference, global::Android.Runtime.JniHandleOwnership transfer) : base(javaReference, transfer) { }
+
+        public MvxCachingFragmentStatePagerAdapter(Context context, FragmentManager fragmentManager, List<MvxViewPagerFragmentInfo> fragmentsInfo)
+        {
+            _context = context;
+            _fragmentManager = fragmentManager;
+            FragmentsInfo = fragmentsInfo;
+        }
+
+        public List<MvxViewPagerFragmentInfo> FragmentsInfo { get; }
+
+        public override int Count => FragmentsInfo.Count;
+
+        public virtual Fragment GetItem(int position)
+        {
+            if (!_fragments.TryGetValue(position, out var fragment))
+            {
+                var info = FragmentsInfo[position];
+                fragment = (Fragment)Activator.CreateInstance(info.FragmentType);
+                if (fragment is IMvxView view)
+                    view.ViewModel = Mvx.IoCProvider.Resolve<IMvxViewModelLoader>().LoadViewModel(info.Request, null);
+                _fragments[position] = fragment;
+            }
+            return fragment;
+        }
+
+        public virtual void SetPrimaryItem(ViewGroup container, int position, Java.Lang.Object objectValue) { }
+    }
+}
+
+namespace MvvmCross.Platforms.Android.Services
+{
+    public abstract class MvxBroadcastReceiver : BroadcastReceiver
+    {
+        protected MvxBroadcastReceiver() { }
+        protected MvxBroadcastReceiver(IntPtr javaReference, global::Android.Runtime.JniHandleOwnership transfer) : base(javaReference, transfer) { }
+    }
+}
