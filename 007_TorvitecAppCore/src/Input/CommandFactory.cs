@@ -16,16 +16,16 @@ namespace Torvitec.App.Core.Input
         /// <summary>
         /// Builds with the app's container, as it is when a command is created.
         /// </summary>
-        public static CommandFactory Default { get; } = new CommandFactory(() => Mvx.IoCProvider);
+        public static CommandFactory Default => new CommandFactory(Mvx.IoCProvider);
 
-        private readonly Func<IMvxIoCProvider> _iocProvider;
+        private readonly IMvxIoCProvider _iocProvider;
 
-        public CommandFactory(Func<IMvxIoCProvider> iocProvider)
+        public CommandFactory(IMvxIoCProvider iocProvider)
         {
             _iocProvider = iocProvider ?? throw new ArgumentNullException(nameof(iocProvider));
         }
 
-        public T Create<T>() where T : class => _iocProvider().IoCConstruct<T>();
+        public T Create<T>() where T : class => _iocProvider.IoCConstruct<T>();
 
         public T Create<T, TArgument>(TArgument argument) where T : class => Create<T>(new TypedArgument<TArgument>(argument));
 
@@ -60,7 +60,7 @@ namespace Torvitec.App.Core.Input
                 }
             }
 
-            return _iocProvider().IoCConstruct<T>(named);
+            return _iocProvider.IoCConstruct<T>(named);
         }
     }
 }

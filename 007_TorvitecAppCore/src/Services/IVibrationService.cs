@@ -11,6 +11,14 @@ namespace Torvitec.App.Core.Services
         TeachDeviceSuccess,
         TeachDeviceFailure,
         ApplianceNotification,
+        Click,
+        SwitchOn,
+        SwitchOff,
+        Alarm,
+        FatalAlarm,
+        Attempt = TeachDeviceStart,
+        Success = TeachDeviceSuccess,
+        Error = TeachDeviceFailure,
     }
 
     public interface IVibrationService
@@ -19,6 +27,6 @@ namespace Torvitec.App.Core.Services
         /// Whether the device can vibrate.
         /// </summary>
         bool CanVibrate { get; }
-        Task VibrateAsync(VibrationIntent intent);
+        Task VibrateAsync(VibrationIntent intent = VibrationIntent.Click);
     }
 }

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using AmplitudeLibrary.Api;
-using Torvitec.App.Core.DiagnosticModels;
 
 namespace Torvitec.App.Core.Models.DiagnosticModels
 {

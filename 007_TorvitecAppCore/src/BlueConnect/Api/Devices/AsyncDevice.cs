@@ -106,7 +106,7 @@ namespace Torvitec.App.Core.BlueConnect.Api.Devices
             return Locked(() => UnderlyingDevice.GetSoftwareVersionAsync(hardwareKind));
         }
 
-        public async Task<ControlVersion> GetVersionAsync(SoftwareVersion versionKind)
+        public async Task<ControlVersion> GetVersionAsync(SoftwareVersion versionKind = SoftwareVersion.CONTROL_UNIT)
         {
             var version = await Locked(() => UnderlyingDevice.GetSoftwareVersionAsync(versionKind)).ConfigureAwait(false);
             return new ControlVersion(version);

@@ -58,7 +58,7 @@ namespace Torvitec.App.Core.BlueConnect.Api.Devices
 		/// <summary>
 		/// versionKind chooses which software part's version is read.
 		/// </summary>
-		Task<ControlVersion> GetVersionAsync(SoftwareVersion versionKind);
+		Task<ControlVersion> GetVersionAsync(SoftwareVersion versionKind = SoftwareVersion.CONTROL_UNIT);
 		Task<DateTime> GetDeviceTimeAsync();
 		Task SetDeviceTimeAsync();
 		Task<IReadOnlyList<IServiceErrorData>> GetServiceErrorsAsync();

@@ -20,6 +20,12 @@ namespace Torvitec.App.Core.BlueConnect.Api.Model
 
         public bool IsValid => Index.IsValid;
 
+        public void Deconstruct(out MenuIndex index, out short value)
+        {
+            index = Index;
+            value = Value;
+        }
+
         public static bool operator ==(MenuValue left, MenuValue right) => left.Equals(right);
 
         public static bool operator !=(MenuValue left, MenuValue right) => !left.Equals(right);

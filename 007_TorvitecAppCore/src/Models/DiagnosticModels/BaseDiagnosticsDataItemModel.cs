@@ -1,6 +1,4 @@
-using Torvitec.App.Core.Models.DiagnosticModels;
-
-namespace Torvitec.App.Core.DiagnosticModels
+namespace Torvitec.App.Core.Models.DiagnosticModels
 {
     /// <summary>
     /// Base of all diagnostic data items; the texts and the representation are what the list
