@@ -22,6 +22,9 @@ namespace MvvmCross.ViewModels
     {
         public event PropertyChangedEventHandler PropertyChanged;
 
+        /// <summary>The main thread is this thread here: the action runs inline.</summary>
+        protected void InvokeOnMainThread(Action action, bool maskExceptions = true) => action();
+
         public Task RaisePropertyChanged<T>(Expression<Func<T>> property)
             => RaisePropertyChanged(((MemberExpression)(property.Body is UnaryExpression unary ? unary.Operand : property.Body)).Member.Name);
 
