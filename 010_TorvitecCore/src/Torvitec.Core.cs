@@ -9,7 +9,7 @@ namespace Torvitec.Core {
     ///     Checks the given value to not be null, throws ArgumentNullException otherwise
     /// </summary>
     [DebuggerStepThrough]
-    public static void NotNull(object instance, string name, string message = null) {
+    public static void NotNull(this object instance, string name, string message = null) {
       // Returns early so the name and message are only validated when the check actually fails.
       if (instance != null)
         return;

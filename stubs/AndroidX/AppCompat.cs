@@ -142,16 +142,17 @@ namespace AndroidX.AppCompat.App
             public Builder(Context context) { _context = context; }
             public Builder(Context context, int themeResId) { _context = context; }
             public Builder SetTitle(string title) => this;
+            public Builder SetMessage(string message) => this;
+            public Builder SetView(Android.Views.View view) => this;
+            public Builder SetCancelable(bool cancelable) => this;
+            public Builder SetPositiveButton(string text, EventHandler<DialogClickEventArgs> handler) => this;
+            public Builder SetNegativeButton(string text, EventHandler<DialogClickEventArgs> handler) => this;
             public Builder SetSingleChoiceItems(string[] items, int checkedItem, EventHandler<DialogClickEventArgs> handler) => this;
             public AlertDialog Create() => new AlertDialog(_context);
             public AlertDialog Show() { var dialog = Create(); dialog.Show(); return dialog; }
         }
     }
 
-}
-
-namespace AndroidX.AppCompat.App
-{
     public class AppCompatDialogFragment : AndroidX.Fragment.App.DialogFragment
     {
         public AppCompatDialogFragment() { }
@@ -255,10 +256,7 @@ namespace AndroidX.Core.App
             void OnRequestPermissionsResult(int requestCode, string[] permissions, [Android.Runtime.GeneratedEnum] Android.Content.PM.Permission[] grantResults);
         }
     }
-}
 
-namespace AndroidX.Core.App
-{
     /// <summary>Notifications as built; nothing is posted anywhere.</summary>
     public static class NotificationCompat
     {

@@ -230,6 +230,7 @@ namespace Google.Android.Material.TextField
         public string Error { get; set; }
         public string Hint { get; set; }
         public bool ErrorEnabled { get; set; }
+        public int CounterMaxLength { get; set; }
     }
 
     public class TextInputEditText : global::Android.Widget.EditText

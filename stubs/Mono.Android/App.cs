@@ -16,7 +16,6 @@ namespace Android.App
     {
         private readonly List<IActivityLifecycleCallbacks> _callbacks = new List<IActivityLifecycleCallbacks>();
 
-        public Application() { }
         public Application(IntPtr javaReference, Runtime.JniHandleOwnership transfer) : base(javaReference, transfer) { }
 
         /// <summary>The application that Instrumentation started last.</summary>
@@ -187,6 +186,11 @@ namespace Android.App
             public Builder(Context context) { _context = context; }
             public Builder(Context context, int themeResId) { _context = context; }
             public Builder SetTitle(string title) => this;
+            public Builder SetMessage(string message) => this;
+            public Builder SetView(View view) => this;
+            public Builder SetCancelable(bool cancelable) => this;
+            public Builder SetPositiveButton(string text, EventHandler<DialogClickEventArgs> handler) => this;
+            public Builder SetNegativeButton(string text, EventHandler<DialogClickEventArgs> handler) => this;
             public Builder SetSingleChoiceItems(string[] items, int checkedItem, EventHandler<DialogClickEventArgs> handler) => this;
             public AlertDialog Create() => new AlertDialog(_context);
             public AlertDialog Show() { var dialog = Create(); dialog.Show(); return dialog; }

@@ -38,6 +38,18 @@ namespace MvvmCross.Platforms.Android.Binding.BindingContext
 
         public IMvxLayoutInflaterHolder LayoutInflaterHolder { get; set; }
     }
+
+    /// <summary>The Android view bindings, named on a binding description.</summary>
+    public static class MvxAndroidFluentBindingDescriptionExtensions
+    {
+        public static MvxFluentBindingDescription<TTarget, TSource> BindClick<TTarget, TSource>(this MvxFluentBindingDescription<TTarget, TSource> description)
+            where TTarget : View
+            => description.For(Binding.MvxAndroidPropertyBinding.BindClick(description.Target));
+
+        public static MvxFluentBindingDescription<TTarget, TSource> BindVisible<TTarget, TSource>(this MvxFluentBindingDescription<TTarget, TSource> description)
+            where TTarget : View
+            => description.For(Binding.MvxAndroidPropertyBinding.BindVisible(description.Target));
+    }
 }
 
 namespace MvvmCross.Platforms.Android.Binding.Target
@@ -61,6 +73,7 @@ namespace MvvmCross.Platforms.Android.Binding
         public static string BindClick(this View view) => "Click";
         public static string BindLongClick(this View view) => "LongClick";
         public static string BindVisible(this View view) => "Visible";
+
         public static string BindHidden(this View view) => "Hidden";
         public static string BindText(this TextView textView) => "Text";
         public static string BindDrawableId(this ImageView imageView) => "DrawableId";

@@ -22,11 +22,6 @@ namespace MvvmCross.Platforms.Android.Core
         where TMvxAndroidSetup : MvxAndroidSetup<TApplication>, new()
         where TApplication : class, IMvxApplication, new()
     {
-        protected MvxAndroidApplication()
-        {
-            MvxAndroidSetupSingleton.RegisterSetupType<TMvxAndroidSetup>();
-        }
-
         protected MvxAndroidApplication(IntPtr javaReference, global::Android.Runtime.JniHandleOwnership transfer) : base(javaReference, transfer)
         {
             MvxAndroidSetupSingleton.RegisterSetupType<TMvxAndroidSetup>();

@@ -24,15 +24,6 @@ namespace MvvmCross.DroidX.RecyclerView.ItemTemplates
         int GetItemLayoutId(int fromViewType);
     }
 
-    /// <summary>One layout for every item.</summary>
-    public class MvxDefaultTemplateSelector : IMvxTemplateSelector
-    {
-        public MvxDefaultTemplateSelector() { }
-        public MvxDefaultTemplateSelector(int itemTemplateId) { ItemTemplateId = itemTemplateId; }
-        public int ItemTemplateId { get; set; }
-        public int GetItemViewType(object forItemObject) => 0;
-        public int GetItemLayoutId(int fromViewType) => ItemTemplateId;
-    }
 }
 
 namespace MvvmCross.DroidX.RecyclerView.Model
@@ -88,12 +79,6 @@ namespace MvvmCross.DroidX.RecyclerView
             set { if (Adapter != null) Adapter.ItemTemplateSelector = value; }
         }
 
-        public int ItemTemplateId
-        {
-            get => ItemTemplateSelector?.ItemTemplateId ?? 0;
-            set => ItemTemplateSelector = new MvxDefaultTemplateSelector(value);
-        }
-
         public ICommand ItemClick
         {
             get => Adapter?.ItemClick;
@@ -106,7 +91,6 @@ namespace MvvmCross.DroidX.RecyclerView
         IEnumerable ItemsSource { get; set; }
         IMvxTemplateSelector ItemTemplateSelector { get; set; }
         ICommand ItemClick { get; set; }
-        object GetItem(int viewPosition);
     }
 
     public class MvxRecyclerAdapter : AndroidX.RecyclerView.Widget.RecyclerView.Adapter, IMvxRecyclerAdapter
@@ -144,7 +128,7 @@ namespace MvvmCross.DroidX.RecyclerView
             _subscription = null;
             _itemsSource = value;
             if (_itemsSource is INotifyCollectionChanged observable)
-                _subscription = observable.WeakSubscribe(OnItemsSourceCollectionChanged);
+                _subscription = observable.WeakSubscribe(new EventHandler<NotifyCollectionChangedEventArgs>(OnItemsSourceCollectionChanged));
             NotifyDataSetChanged();
         }
 

@@ -11,6 +11,7 @@ using Android.App;
 using AndroidX.Fragment.App;
 using MvvmCross.Platforms.Android.Presenters.Attributes;
 using MvvmCross.Platforms.Android.Views;
+using MvvmCross.Platforms.Android.Views.Fragments;
 using MvvmCross.Platforms.Android.Views.ViewPager;
 using MvvmCross.Presenters;
 using MvvmCross.Presenters.Attributes;
@@ -159,8 +160,7 @@ namespace MvvmCross.Platforms.Android.Presenters
                 return Task.FromResult(false);
 
             var fragment = (Fragment)Activator.CreateInstance(view);
-            if (fragment is IMvxView mvxView)
-                mvxView.ViewModel = Mvx.IoCProvider.Resolve<IMvxViewModelLoader>().LoadViewModel(request, null);
+            MvxFragmentRequest.Attach(fragment, request);
             var transaction = fragmentManager.BeginTransaction();
             transaction.Replace(attribute.FragmentContentId, fragment, attribute.Tag ?? view.FullName);
             if (attribute.AddToBackStack)

@@ -177,6 +177,20 @@ namespace MvvmCross.Platforms.Android.Views
 
 namespace MvvmCross.Platforms.Android.Views.Fragments
 {
+    /// <summary>The navigation request a fragment is made for; its OnCreate loads the view model from it.</summary>
+    internal static class MvxFragmentRequest
+    {
+        private static readonly ConditionalWeakTable<Fragment, MvxViewModelRequest> Requests = new ConditionalWeakTable<Fragment, MvxViewModelRequest>();
+
+        public static void Attach(Fragment fragment, MvxViewModelRequest request) => Requests.AddOrUpdate(fragment, request);
+
+        public static void LoadViewModel(Fragment fragment)
+        {
+            if (fragment is IMvxView view && view.ViewModel == null && Requests.TryGetValue(fragment, out var request))
+                view.ViewModel = Mvx.IoCProvider.Resolve<IMvxViewModelLoader>().LoadViewModel(request, null);
+        }
+    }
+
     public class MvxFragment : Fragment, IMvxFragmentView
     {
         protected MvxFragment() { BindingContext = new MvxAndroidBindingContext(null, new MvxSimpleLayoutInflaterHolder(() => LayoutInflater.From(Activity))); }
@@ -205,6 +219,7 @@ namespace MvvmCross.Platforms.Android.Views.Fragments
         public override void OnCreate(Bundle savedInstanceState)
         {
             base.OnCreate(savedInstanceState);
+            MvxFragmentRequest.LoadViewModel(this);
             ViewModel?.ViewCreated();
         }
 
@@ -255,6 +270,7 @@ namespace MvvmCross.Platforms.Android.Views.Fragments
         public override void OnCreate(Bundle savedInstanceState)
         {
             base.OnCreate(savedInstanceState);
+            MvxFragmentRequest.LoadViewModel(this);
             ViewModel?.ViewCreated();
         }
 
@@ -319,8 +335,7 @@ namespace MvvmCross.Platforms.Android.Views.ViewPager
             {
                 var info = FragmentsInfo[position];
                 fragment = (Fragment)Activator.CreateInstance(info.FragmentType);
-                if (fragment is IMvxView view)
-                    view.ViewModel = Mvx.IoCProvider.Resolve<IMvxViewModelLoader>().LoadViewModel(info.Request, null);
+                Fragments.MvxFragmentRequest.Attach(fragment, info.Request);
                 _fragments[position] = fragment;
             }
             return fragment;

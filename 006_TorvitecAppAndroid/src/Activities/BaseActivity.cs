@@ -56,7 +56,7 @@ namespace Torvitec.App.Android.Activities
         /// </summary>
         public override void OnRequestPermissionsResult(int requestCode, string[] permissions, [global::Android.Runtime.GeneratedEnum] Permission[] grantResults)
         {
-            Platform.OnRequestPermissionsResult(requestCode, permissions, grantResults);
+            Microsoft.Maui.ApplicationModel.Platform.OnRequestPermissionsResult(requestCode, permissions, grantResults);
             
             Mvx.IoCProvider.Resolve<IPermissionsChangedNotifier>().NotifyPermissionsChanged();
             base.OnRequestPermissionsResult(requestCode, permissions, grantResults);

@@ -35,9 +35,7 @@ namespace Torvitec.App.Android.Activities
         /// return null.
         /// </summary>
         [NotNull]
-        [ContractAnnotation("=> notnull")
-        ]
-        protected virtual string PlaceholderLicense { get; } = string.Empty;
+        protected virtual string PlaceholderLicense { [ContractAnnotation("=> notnull")] get; } = string.Empty;
 
         protected BasePackageInfoActivity()
         {

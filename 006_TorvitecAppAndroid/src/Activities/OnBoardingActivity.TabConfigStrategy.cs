@@ -1,6 +1,7 @@
 using Android.Content;
 using Java.Lang;
 using Google.Android.Material.Tabs;
+using Object = Java.Lang.Object;
 
 namespace Torvitec.App.Android.Activities
 {

@@ -12,7 +12,6 @@ using MvvmCross.Platforms.Android.Presenters.Attributes;
 using MvvmCross.Platforms.Android.Views;
 using MvvmCross.ViewModels;
 using MvvmCross.Views;
-using Torvitec.Core.Logging;
 using Torvitec.App.Android.Platform;
 using MvvmCross.Navigation;
 

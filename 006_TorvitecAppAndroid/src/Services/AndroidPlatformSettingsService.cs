@@ -36,7 +36,7 @@ namespace Torvitec.App.Android.Services
                     return Task.FromResult(true);
 
                 case PlatformServiceName.AppSettings:
-                    Activity activity = Platform.CurrentActivity;
+                    Activity activity = Microsoft.Maui.ApplicationModel.Platform.CurrentActivity;
                     using (var intent = new Intent(Settings.ActionApplicationDetailsSettings))
                     {
                         intent.AddCategory(Intent.CategoryDefault);
@@ -63,7 +63,7 @@ namespace Torvitec.App.Android.Services
 
             using (var intent = new Intent(action))
             {
-                Platform.CurrentActivity.StartActivity(intent);
+                Microsoft.Maui.ApplicationModel.Platform.CurrentActivity.StartActivity(intent);
             }
         }
     }

@@ -28,7 +28,7 @@ namespace Torvitec.App.Android.Services
         /// </summary>
         public AndroidVibrationService()
         {
-            var context = Platform.AppContext;
+            var context = Microsoft.Maui.ApplicationModel.Platform.AppContext;
             _vibrator = context.GetSystemService<global::Android.OS.Vibrator>(Context.VibratorService);
         }
 
