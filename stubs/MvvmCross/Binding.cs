@@ -394,6 +394,14 @@ namespace MvvmCross.Binding.BindingContext
             return this;
         }
 
+        /// <summary>Each path is a source property path or a quoted literal, as in the text binding language.</summary>
+        public MvxFluentBindingDescription<TTarget, TSource> ByCombining(IMvxValueCombiner combiner, params string[] paths)
+        {
+            BindingDescription.Source.Combiner = combiner;
+            BindingDescription.Source.InnerSteps = paths.Select(p => new MvxSourceStepDescription { SourcePropertyPath = p }).ToList();
+            return this;
+        }
+
         public MvxFluentBindingDescription<TTarget, TSource> Mode(MvxBindingMode mode)
         {
             BindingDescription.Mode = mode;

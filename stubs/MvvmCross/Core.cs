@@ -92,6 +92,7 @@ namespace MvvmCross.Core
                 iocProvider.RegisterSingleton(_loggerProvider);
             var loggerFactory = CreateLogFactory();
             iocProvider.RegisterSingleton(loggerFactory);
+            iocProvider.RegisterSingleton<ILogger>(loggerFactory.CreateLogger("App"));
 
             var logProvider = new MvxLogProvider(loggerFactory);
             iocProvider.RegisterSingleton<IMvxLogProvider>(logProvider);

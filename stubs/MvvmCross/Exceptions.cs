@@ -26,4 +26,10 @@ namespace MvvmCross.Exceptions
         public MvxIoCResolveException(Exception innerException, string messageFormat, params object[] args)
             : base(innerException, messageFormat, args) { }
     }
+
+    public static class MvxExceptionExtensions
+    {
+        // the message, type and stack of the exception and of each inner one
+        public static string ToLongString(this Exception exception) => exception?.ToString() ?? string.Empty;
+    }
 }

@@ -61,9 +61,8 @@ namespace Torvitec.App.Core.ViewModels
 
         protected PageViewModel()
         {
-            // The global container must already hold IDataAnalysisService, or construction of any
-            // page fails.
-            _dataAnalysisService = Mvx.IoCProvider.Resolve<IDataAnalysisService>();
+            // Taken from the global container where the app registers one (the first app does).
+            Mvx.IoCProvider.TryResolve(out _dataAnalysisService);
             _lifecycleHandler = PageViewModelLifecycleHandler.Create(this);
         }
 
@@ -83,7 +82,7 @@ namespace Torvitec.App.Core.ViewModels
             base.ViewAppearing();
 
             // Counts one screen visit per appearance, keyed by the derived type's name.
-            _dataAnalysisService.CollectScreenVisit(GetType().Name);
+            _dataAnalysisService?.CollectScreenVisit(GetType().Name);
         }
 
         public override void ViewAppeared()

@@ -39,7 +39,7 @@ public abstract class PageViewModel<TParameter, TResult> : MvxViewModel<TParamet
 
     protected PageViewModel()
     {
-        _dataAnalysisService = Mvx.IoCProvider.Resolve<IDataAnalysisService>();
+        Mvx.IoCProvider.TryResolve(out _dataAnalysisService);
         // This page's Prepare is passed as the callback, so a parameter restored from the bundle
         // is handed back through it.
         _lifecycleHandler = PageViewModelLifecycleHandler.Create<TParameter>(this);
@@ -53,7 +53,7 @@ public abstract class PageViewModel<TParameter, TResult> : MvxViewModel<TParamet
 
     public override void ViewAppearing()
     {
-        _dataAnalysisService.CollectScreenVisit(GetType().Name);
+        _dataAnalysisService?.CollectScreenVisit(GetType().Name);
         _lifecycleHandler.ViewAppearing();
         base.ViewAppearing();
     }

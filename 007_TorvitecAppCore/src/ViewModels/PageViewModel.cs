@@ -71,9 +71,8 @@ namespace Torvitec.App.Core.ViewModels
             Title = string.Empty;
             Caption = string.Empty;
 
-            // Resolved from the global container, so IDataAnalysisService must be registered
-            // before any page view model is constructed.
-            _dataAnalysisService = Mvx.IoCProvider.Resolve<IDataAnalysisService>();
+            // Taken from the global container where the app registers one (the first app does).
+            Mvx.IoCProvider.TryResolve(out _dataAnalysisService);
             _lifecycleHandler = PageViewModelLifecycleHandler.Create(this);
         }
 
@@ -94,7 +93,7 @@ namespace Torvitec.App.Core.ViewModels
 
             // Recorded on every appearance under the runtime type name, so each derived page is
             // reported separately.
-            _dataAnalysisService.CollectScreenVisit(GetType().Name);
+            _dataAnalysisService?.CollectScreenVisit(GetType().Name);
         }
 
         public override void ViewAppeared()

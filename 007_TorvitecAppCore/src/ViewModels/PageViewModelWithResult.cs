@@ -39,7 +39,7 @@ public abstract class PageViewModelWithResult<TResult> : MvxViewModelResult<TRes
 
     protected PageViewModelWithResult()
     {
-        _dataAnalysisService = Mvx.IoCProvider.Resolve<IDataAnalysisService>();
+        Mvx.IoCProvider.TryResolve(out _dataAnalysisService);
         // The handler holds this page only through a weak reference, so creating it here does not
         // keep the page alive.
         _lifecycleHandler = PageViewModelLifecycleHandler.Create(this);
@@ -55,7 +55,7 @@ public abstract class PageViewModelWithResult<TResult> : MvxViewModelResult<TRes
     {
         // Reported under the concrete type name on every appearance, so returning to the page
         // counts as another visit.
-        _dataAnalysisService.CollectScreenVisit(GetType().Name);
+        _dataAnalysisService?.CollectScreenVisit(GetType().Name);
         _lifecycleHandler.ViewAppearing();
         base.ViewAppearing();
     }

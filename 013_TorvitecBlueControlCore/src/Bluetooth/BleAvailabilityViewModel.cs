@@ -2,7 +2,6 @@ using System;
 using System.Threading.Tasks;
 using Torvitec.App.Core.Messages;
 using Torvitec.App.Core.Services;
-using Torvitec.BlueControl.Core.Input;
 using Torvitec.BlueControl.Core.Localization;
 using Torvitec.BlueControl.Core.Permissions;
 using Torvitec.Core;

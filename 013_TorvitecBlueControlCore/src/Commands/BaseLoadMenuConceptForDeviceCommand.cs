@@ -12,6 +12,7 @@ using Torvitec.Core;
 using Torvitec.App.Core.Exceptions;
 using Torvitec.App.Core.BlueConnect.Api.Devices;
 using Torvitec.App.Core.BlueConnect.Api.Devices.Exceptions;
+using Torvitec.BlueControl.Core.DeviceApi.Data.Exceptions;
 using MvvmCross.Commands;
 using MvvmCross.Logging;
 

@@ -79,7 +79,7 @@ namespace Torvitec.BlueControl.Core.Commissioning
 
             // The same payload is passed to the rollback handler, so it can restore from the
             // RestorePoint that the stages record on it.
-            var payload = new DevicePayload(ServiceMode.DOP);
+            var payload = new DevicePayload(ServiceMode.INITIAL_START_UP);
 
             // _pipeline is assigned here, so cancelling from a manual-control menu through
             // NavigateNext assumes Apply has already started.
@@ -175,10 +175,10 @@ namespace Torvitec.BlueControl.Core.Commissioning
         {
             base.OnLifecycleStarted();
 
-            // Pre-marks the first manual-input menu and the setup overview with default origin
+            // Pre-marks the first manual-input menu and the setup overview with system origin
             // when the lifecycle starts.
-            Lifecycle.Mark(MenuFilters.ManualInput.ReturningFirst(), ValueOrigin.Default);
-            Lifecycle.Mark(MenuFilters.SetupOverview, ValueOrigin.Default);
+            Lifecycle.Mark(MenuFilters.ManualInput.ReturningFirst(), ValueOrigin.System);
+            Lifecycle.Mark(MenuFilters.SetupOverview, ValueOrigin.System);
         }
 
         /// <summary>

@@ -5,7 +5,7 @@ namespace Torvitec.BlueControl.Core.Commissioning
     /// </summary>
     public enum InitialCommissioningState
     {
-        BaseData,
+        CommissionWizard,
         Overview,
         FinishingLearningTrips,
         FinishedLearningTrips,

@@ -6,7 +6,6 @@ using Acr.UserDialogs;
 using Torvitec.App.Core.BlueConnect.Api.Devices.Connection;
 using Torvitec.App.Core.Commands;
 using Torvitec.App.Core.Input;
-using Torvitec.App.Core.Threading.Tasks;
 using Torvitec.App.Core.ViewModels;
 using Torvitec.BlueControl.Core.Contexts;
 using Torvitec.BlueControl.Core.Extensions;

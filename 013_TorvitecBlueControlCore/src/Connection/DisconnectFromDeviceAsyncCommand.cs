@@ -93,7 +93,7 @@ namespace Torvitec.BlueControl.Core.Connection
             // sets Cancelled.
             bool cancel = (Confirmation)parameter != default(Confirmation) &&
                           await ConfirmDialog
-                              .ConfirmAsync(forceDisconnect: false)
+                              .ConfirmAsync(forcedDisconnectAfterFailure: false)
                               .ConfigureAwait(false) == false;
             if (cancel)
             {
@@ -127,7 +127,7 @@ namespace Torvitec.BlueControl.Core.Connection
         {
             // Accepting navigates away without retrying the disconnect, so the link may still be
             // open.
-            bool forceDisconnect = await ConfirmDialog.ConfirmAsync(forceDisconnect: true).ConfigureAwait(false);
+            bool forceDisconnect = await ConfirmDialog.ConfirmAsync(forcedDisconnectAfterFailure: true).ConfigureAwait(false);
 
             if (forceDisconnect)
             {
@@ -144,8 +144,7 @@ namespace Torvitec.BlueControl.Core.Connection
 
         private Task NavigateToConnectViewModelAsync()
         {
-            // removeTopOnMatch also removes the scan page itself from the stack.
-            return _navigationService.PopTo(typeof(ScanDataCodeAndConnectViewModel), removeTopOnMatch: true);
+            return _navigationService.PopTo(typeof(ScanDataCodeAndConnectViewModel));
         }
     }
 }

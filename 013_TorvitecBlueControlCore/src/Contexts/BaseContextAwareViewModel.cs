@@ -1,4 +1,3 @@
-using Torvitec.App.Core.BlueConnect.Menus;
 using Torvitec.App.Core.ViewModels;
 using System;
 

@@ -33,7 +33,7 @@ namespace Torvitec.BlueControl.Core.Contexts
     /// model against itself, keeps restore points for undo and routes navigation. Subclasses decide
     /// where NavigateNext leads and what applying means.
     /// </summary>
-    public abstract class BaseMenuWorkingContext : SafeAsyncDisposable, IMenuWorkingContext
+    public abstract class BaseMenuWorkingContext : SafeAsyncDisposable, IMenuWorkingContext, IRestoreable
     {
         #region Properties
 

@@ -142,7 +142,7 @@ namespace Torvitec.BlueControl.Core.Contexts
                 c.RegisterSingleton(Device);
             });
 
-            var request = new DevicePayload(ServiceMode.On);
+            var request = new DevicePayload(ServiceMode.SERVICE_MAINTENANCE);
 
             // Stage order matters here. The lifecycle is evaluated before transmission, a delay
             // follows sending, follow-up procedures run before the reload, and the control
@@ -192,7 +192,7 @@ namespace Torvitec.BlueControl.Core.Contexts
                 c.RegisterSingleton(Device);
             });
 
-            var request = new DevicePayload(ServiceMode.On);
+            var request = new DevicePayload(ServiceMode.SERVICE_MAINTENANCE);
             request.AddRequest(new ReloadRequest());
 
             var pipeline = new PipelineBuilder(container, container.Resolve<IStageConstructionService>())

@@ -1,7 +1,7 @@
 using System;
 using Torvitec.Core;
 using MvvmCross.Converters;
-using SAL.BlueConnect.API.Devices.EngineType;
+using static SAL.BlueConnect.API.Devices.EngineType;
 using Strings = Torvitec.BlueControl.Core.Localization.Strings;
 
 namespace Torvitec.BlueControl.Core.Converters
@@ -18,23 +18,23 @@ namespace Torvitec.BlueControl.Core.Converters
 
             switch (value)
             {
-                case Engine.SupraMatic_E:
+                case Engine.SUPRAMATIC_E:
                     return "SupraMatic E";
-                case Engine.SupraMatic_P:
+                case Engine.SUPRAMATIC_P:
                     return "SupraMatic P";
-                case Engine.SupraMatic_HT:
+                case Engine.SUPRAMATIC_HT:
                     return "SupraMatic HT";
-                case Engine.ITO500HT:
+                case Engine.ITO_500_FU:
                     return "ITO 500 HT";
-                case Engine.STA500HT:
+                case Engine.STA_500_FU:
                     return "STA 500 HT";
-                case Engine.DD:
+                case Engine.DD_ENGINE:
                     return "DD";
-                case Engine.DD_S6:
+                case Engine.DD_S6_ENGINE:
                     return "DD S6";
                 case Engine.WA500_FU:
                     return "WA500 FU";
-                case Engine.WA500:
+                case Engine.WA_500:
                     return "WA 500";
                 default:
                     return Strings.CommonUnknownValue;

@@ -1,4 +1,3 @@
-using Torvitec.BlueControl.Core.ServiceAndMaintenance.Diagnosis;
 using SAL.BlueConnect.API.Devices.Info;
 
 namespace Torvitec.BlueControl.Core.Device
@@ -18,9 +17,9 @@ namespace Torvitec.BlueControl.Core.Device
         /// <summary>
         /// Both gate controllers count as door controls; the dock-leveller controller does not.
         /// </summary>
-        public bool IsDoorControl => Control.Value is Product.Torsteuerung560 or Product.Torsteuerung545;
+        public bool IsDoorControl => Control.Value is Product.ST_560 or Product.ST_545;
 
-        public bool IsDockLeveller => Control.Value is Product.Ladebrückensteuerung560;
+        public bool IsDockLeveller => Control.Value is Product.ST_560_DOCK_LEVELLER;
 
         public void Deconstruct(out Control control, out Engine engine)
         {

@@ -1,4 +1,4 @@
-using SAL.BlueConnect.API.Devices.EngineType;
+using static SAL.BlueConnect.API.Devices.EngineType;
 using System;
 
 namespace Torvitec.BlueControl.Core.Device

@@ -5,9 +5,9 @@ namespace Torvitec.BlueControl.Core.Device
 {
     public class WellknownControl
     {
-        public static Control Torsteuerung560 { get; } = new Control(DeviceControl.Torsteuerung560);
-        public static Control Torsteuerung545 { get; } = new Control(DeviceControl.Torsteuerung545);
-        public static Control Ladebrückensteuerung560 { get; } = new Control(DeviceControl.Ladebrückensteuerung560);
+        public static Control Torsteuerung560 { get; } = new Control(DeviceControl.ST_560);
+        public static Control Torsteuerung545 { get; } = new Control(DeviceControl.ST_545);
+        public static Control Ladebrückensteuerung560 { get; } = new Control(DeviceControl.ST_560_DOCK_LEVELLER);
         /// <summary>
         /// Holds the same three products that the discovery page accepts as connectable.
         /// </summary>

@@ -6,19 +6,19 @@ namespace Torvitec.BlueControl.Core.Device
 {
     public static class WellknownEngine
     {
-        public static Engine WA500FUSTA { get; } = new Engine(DeviceEngine.WA500FUSTA);
-        public static Engine WA500FU { get; } = new Engine(DeviceEngine.WA500FU);
-        public static Engine DDS6 { get; } = new Engine(DeviceEngine.DDS6);
-        public static Engine ITO500FU { get; } = new Engine(DeviceEngine.ITO500FU);
-        public static Engine WA500 { get; } = new Engine(DeviceEngine.WA500);
+        public static Engine WA500FUSTA { get; } = new Engine(DeviceEngine.STA_500_FU);
+        public static Engine WA500FU { get; } = new Engine(DeviceEngine.WA500_FU);
+        public static Engine DDS6 { get; } = new Engine(DeviceEngine.DD_S6_ENGINE);
+        public static Engine ITO500FU { get; } = new Engine(DeviceEngine.ITO_500_FU);
+        public static Engine WA500 { get; } = new Engine(DeviceEngine.WA_500);
 
-        public static Engine DD { get; } = new Engine(DeviceEngine.DD);
-        public static Engine Antrieb560T { get; } = new Engine(DeviceEngine.Antrieb560T);
-        public static Engine Antrieb560S { get; } = new Engine(DeviceEngine.Antrieb560S);
-        public static Engine Antrieb560HTLV { get; } = new Engine(DeviceEngine.Antrieb560HTLV);
-        public static Engine Antrieb560VF { get; } = new Engine(DeviceEngine.Antrieb560VF);
-        public static Engine Antrieb560VT { get; } = new Engine(DeviceEngine.Antrieb560VT);
-        public static Engine Unknown { get; } = new Engine(NugetEngine.Unknown);
+        public static Engine DD { get; } = new Engine(DeviceEngine.DD_ENGINE);
+        public static Engine Antrieb560T { get; } = new Engine(DeviceEngine.DOCK_LEVELLER_560_T);
+        public static Engine Antrieb560S { get; } = new Engine(DeviceEngine.DOCK_LEVELLER_560_S);
+        public static Engine Antrieb560HTLV { get; } = new Engine(DeviceEngine.DOCK_LEVELLER_560_HTLV);
+        public static Engine Antrieb560VF { get; } = new Engine(DeviceEngine.DOCK_LEVELLER_560_VF);
+        public static Engine Antrieb560VT { get; } = new Engine(DeviceEngine.DOCK_LEVELLER_560_VT);
+        public static Engine Unknown { get; } = new Engine(NugetEngine.NONE);
         /// <summary>
         /// All holds every named engine except Unknown.
         /// </summary>

@@ -18,7 +18,7 @@ namespace Torvitec.BlueControl.Core.Discovery
         /// <summary>
         /// Serial number in invariant culture, so the label has no locale group separators.
         /// </summary>
-        private static string GetLabel(IDevice device) => device.BluetoothService.ServiceState.Data.SerialNo
+        private static string GetLabel(IDevice device) => device.BluetoothService.ServiceState.Data.SerialNumber.SerialNo
             .ToString(CultureInfo.InvariantCulture);
 
         private void OnDeviceIdChanged(object sender, EventArgs e)

@@ -14,8 +14,8 @@ using Torvitec.BlueControl.Core.Configurations;
 using Torvitec.BlueControl.Core.Discovery.Storage;
 using Torvitec.BlueControl.Core.Localization;
 using Torvitec.BlueControl.Core.ViewModels.Headers;
+using JetBrains.Annotations;
 using Torvitec.Core;
-using Torvitec.Core.Extensions;
 using Torvitec.Core.Linq;
 using MvvmCross.Commands;
 using MvvmCross.IoC;
@@ -219,9 +219,9 @@ namespace Torvitec.BlueControl.Core.Discovery
         {
             return device.BluetoothService.Product switch
             {
-                Product.Torsteuerung560 => true,
-                Product.Torsteuerung545 => true,
-                Product.Ladebrückensteuerung560 => true,
+                Product.ST_560 => true,
+                Product.ST_545 => true,
+                Product.ST_560_DOCK_LEVELLER => true,
                 _ => false
             };
         }

@@ -6,6 +6,7 @@ using Torvitec.App.Core.BlueConnect.Api.Devices;
 using Torvitec.App.Core.Extensions;
 using Torvitec.App.Core.Extensions.Platform.Logging;
 using Torvitec.App.Core.ViewModels;
+using JetBrains.Annotations;
 using Torvitec.Core;
 using Torvitec.Core.Linq;
 using Torvitec.BlueControl.Core.Localization;

@@ -2,6 +2,7 @@ using System;
 using System.Threading.Tasks;
 using Acr.UserDialogs;
 using Torvitec.BlueControl.Core.Views.Alert;
+using AlertConfig = Torvitec.BlueControl.Core.Views.Alert.AlertConfig;
 using Torvitec.Core;
 using MvvmCross.Navigation;
 using MvvmCross.Presenters.Hints;

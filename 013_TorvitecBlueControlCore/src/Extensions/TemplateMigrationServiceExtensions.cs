@@ -2,6 +2,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
 using Torvitec.App.Core.BlueConnect.Api.Devices;
+using Torvitec.BlueControl.Core.DeviceApi.Data;
 using Torvitec.BlueControl.Core.Menus.Concept.Migration;
 using Torvitec.BlueControl.Core.Templating;
 

@@ -11,7 +11,7 @@ using Torvitec.BlueControl.Core.Device;
     [GeneratedCode("t4 translations compiler", "1")]
     public static class Strings
     {
-        public static string MockDeviceName(Control control, Engine engine, bool teached) {
+        public static string MockDeviceName(Control control, Engine engine, bool teached = false) {
             string fmt = teached ? MockDeviceTeached : MockDeviceUnteached;
             return global::System.String.Format(global::System.Globalization.CultureInfo.CurrentCulture, fmt, MenuConceptIndex.DeviceNameFor(control, engine, false, " "));
         }

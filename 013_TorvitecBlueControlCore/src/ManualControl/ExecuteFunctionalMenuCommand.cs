@@ -2,7 +2,6 @@ using System.Threading.Tasks;
 using Torvitec.App.Core.BlueConnect.Api.Devices;
 using Torvitec.App.Core.Commands;
 using Torvitec.BlueControl.Core.Contexts;
-using Torvitec.BlueControl.Core.Extensions.Guard;
 using Torvitec.BlueControl.Core.Extensions.MvvmCross.IoC;
 using Torvitec.BlueControl.Core.ManualControl.Stages;
 using Torvitec.BlueControl.Core.Menus;

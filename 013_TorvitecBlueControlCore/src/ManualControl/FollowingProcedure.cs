@@ -120,7 +120,7 @@ namespace Torvitec.BlueControl.Core.ManualControl
 			_logger.Info($"OnStateChanged({state})");
 			switch (state)
 			{
-				case SequenceEventState.Success:
+				case SequenceEventState.OK:
 					{
 						// Without a system info response, the plain Success result is reported.
 						// The stored response is cleared afterwards, so the next success does not
@@ -130,7 +130,7 @@ namespace Torvitec.BlueControl.Core.ManualControl
 						_controlResponse = null;
 					}
 					break;
-				case SequenceEventState.Error:
+				case SequenceEventState.ERROR:
 					{
 						// An Error state carries no error groups, so it is reported as a device
 						// error with groups 0 and 0.

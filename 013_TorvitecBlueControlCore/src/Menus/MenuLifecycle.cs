@@ -11,7 +11,6 @@ using Torvitec.BlueControl.Core.Menus.Conditions.Visitors;
 using Torvitec.BlueControl.Core.Menus.Data;
 using Torvitec.BlueControl.Core.Menus.Journaling;
 using Torvitec.BlueControl.Core.Menus.Stateful;
-using Torvitec.BlueControl.Core.Menus.Texting;
 using Torvitec.BlueControl.Core.Menus.Visitors;
 using Torvitec.Core;
 using ICloneable = System.ICloneable;

@@ -14,5 +14,7 @@ namespace Torvitec.BlueControl.Core.Navigation
 		///     Switches to input mode, presenting menu in an appropriate view.
 		/// </summary>
 		ManualInput,
+
+		Direct,
 	}
 }

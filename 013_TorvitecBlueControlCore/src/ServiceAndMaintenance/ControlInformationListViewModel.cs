@@ -75,7 +75,7 @@ namespace Torvitec.BlueControl.Core.ServiceAndMaintenance
                 .Add<CommonInformationLoadJob>()
                 .Add<StatisticsLoadJob>(controlSpecifics.CreateStatisticsSectionBuilder())
                 .UseConfiguration(
-                    new PipelineConfiguration(PipelineFailureHandling.IgnoreAndLog))
+                    new PipelineConfiguration(PipelineFailureHandling.Continue))
                 .ThrowOnFailure()
                 .ThrowOnCancel();
 

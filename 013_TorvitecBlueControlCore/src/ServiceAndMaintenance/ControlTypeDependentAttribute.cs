@@ -7,7 +7,7 @@ namespace Torvitec.BlueControl.Core.ServiceAndMaintenance
     /// <summary>
     /// Marks an enum field as applying only to the listed control types.
     /// </summary>
-    [AttributeUsage(AttributeTargets.Field)]
+    [AttributeUsage(AttributeTargets.Class | AttributeTargets.Field)]
     public sealed class ControlTypeDependentAttribute : Attribute
     {
         public Product[] SupportedControlTypes { get; }

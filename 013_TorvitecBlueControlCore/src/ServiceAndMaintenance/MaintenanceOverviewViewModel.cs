@@ -143,7 +143,7 @@ namespace Torvitec.BlueControl.Core.ServiceAndMaintenance
                 .Add<WarningsLoadJob>(_navigationService)
                 .Add<MenuHistoryLoadJob>()
                 .UseConfiguration(
-                    new PipelineConfiguration(PipelineFailureHandling.IgnoreAndLog))
+                    new PipelineConfiguration(PipelineFailureHandling.Continue))
                 .UseLogger(_log)
                 .ThrowOnFailure()
                 .ThrowOnCancel();

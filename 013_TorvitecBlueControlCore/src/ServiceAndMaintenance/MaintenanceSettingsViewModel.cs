@@ -4,7 +4,6 @@ using Torvitec.BlueControl.Core.Contexts;
 using Torvitec.BlueControl.Core.Loading;
 using Torvitec.BlueControl.Core.Localization;
 using Torvitec.BlueControl.Core.Menus;
-using Torvitec.BlueControl.Core.Menus.Chart;
 using Torvitec.BlueControl.Core.Menus.Conditions;
 using Torvitec.BlueControl.Core.Menus.Concept;
 using Torvitec.BlueControl.Core.Menus.Concept.ViewModels;
@@ -36,13 +35,9 @@ using Torvitec.BlueControl.Core.Pipelining.Payload;
 using Torvitec.BlueControl.Core.ManualControl.Stages;
 using Torvitec.BlueControl.Core.Storage.Restoration;
 using Torvitec.App.Core.Extensions.Platform.Logging;
-using Torvitec.App.Core.Extensions.MvvmCross.IoC;
 using Torvitec.App.Core.Input;
 using Torvitec.BlueControl.Core.Templating;
 using Torvitec.BlueControl.Core.Extensions.MvvmCross;
-using Torvitec.Core.Chart;
-using Torvitec.Core.Chart.Items;
-using Torvitec.Core.Sal;
 using Torvitec.App.Core.BlueConnect.Api.Model;
 
 namespace Torvitec.BlueControl.Core.ServiceAndMaintenance

@@ -7,7 +7,6 @@ using Torvitec.BlueControl.Core.DoP;
 using Torvitec.BlueControl.Core.Extensions;
 using Torvitec.BlueControl.Core.Localization;
 using Torvitec.Core;
-using Torvitec.Core.Extensions;
 using Torvitec.Core.Threading.Tasks;
 using MvvmCross.Base;
 using MvvmCross.Logging;

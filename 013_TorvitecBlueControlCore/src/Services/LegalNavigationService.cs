@@ -1,6 +1,6 @@
 namespace Torvitec.BlueControl.Core.Services
 {
-    using Torvitec.App.Core.Models.ViewModelParameters;
+    using Torvitec.App.Core.ViewModels.ViewModelParameters;
     using Torvitec.App.Core.ViewModels;
     using Torvitec.BlueControl.Core.Localization;
     using Torvitec.BlueControl.Core.ViewModels;

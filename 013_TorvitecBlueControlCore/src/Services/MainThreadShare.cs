@@ -39,17 +39,17 @@ namespace Torvitec.BlueControl.Core.Services
         {
             // The returned task completes when the dispatched call finishes, so callers still
             // receive the plugin's result.
-            return _mainThreadDispatcher.ExecuteOnMainThreadAsync(() => _shareService.OpenBrowser(url, options));
+            return MvxMainThreadDispatcherExtensions.ExecuteOnMainThreadAsync(_mainThreadDispatcher, () => _shareService.OpenBrowser(url, options));
         }
 
         public Task<bool> SetClipboardText(string text, string label = null)
         {
-            return _mainThreadDispatcher.ExecuteOnMainThreadAsync(() => _shareService.SetClipboardText(text, label));
+            return MvxMainThreadDispatcherExtensions.ExecuteOnMainThreadAsync(_mainThreadDispatcher, () => _shareService.SetClipboardText(text, label));
         }
 
         public Task<bool> Share(ShareMessage message, ShareOptions options = null)
         {
-            return _mainThreadDispatcher.ExecuteOnMainThreadAsync(() => _shareService.Share(message, options));
+            return MvxMainThreadDispatcherExtensions.ExecuteOnMainThreadAsync(_mainThreadDispatcher, () => _shareService.Share(message, options));
         }
     }
 }

@@ -2,6 +2,7 @@ using System.Threading.Tasks;
 using Torvitec.BlueControl.Core.Sharing.Exceptions;
 using Torvitec.Core;
 using Torvitec.Core.Threading.Tasks;
+using TaskCompletionSource = Torvitec.Core.Threading.Tasks.TaskCompletionSource;
 using MvvmCross.Base;
 using Xamarin.Essentials;
 using Xamarin.Essentials.Interfaces;

@@ -10,3 +10,13 @@ namespace Torvitec.BlueControl.Core.ToBeMovedToAppCore
         TResult Result { get; }
     }
 }
+
+namespace Torvitec.BlueControl.Core.ToBeMovedToAppCore
+{
+    /// <summary>
+    /// A command whose outcome is read from Result once it has run, whatever its parameter.
+    /// </summary>
+    public interface IAsyncCommandWithResult<TResult> : IAsyncCommandWithResult<object, TResult>
+    {
+    }
+}

@@ -15,5 +15,7 @@ namespace Torvitec.App.Core.BlueConnect.Api
 		Intermediate = 8,
 		PartialOpen = 16,
 		Special = 32,
+		Opening = 64,
+		Closing = 128,
 	}
 }

@@ -14,6 +14,13 @@ namespace Torvitec.App.Core.Models.DiagnosticModels
         Close = 7,
         VentilationPosition = 8,
         Lock = 9,
-        Unlock = 10
+        Unlock = 10,
+        Stop = 11,
+        Supply = 12,
+        Temparature = 13,
+        Mission = 14,
+        LastError = 15,
+        Diagnostic = 16,
+        LogData = 17
     }
 }

@@ -37,5 +37,45 @@ namespace Torvitec.App.Core.Models.DiagnosticModels
         public List<BaseDiagnosticsDataItemModel> LastLearningTrips { get; set; }
 
         public EngineType EngineType { get; set; }
+
+        public uint PowerOnCounter { get; set; }
+
+        public uint OperatingHoursSinceMaintenance { get; set; }
+
+        public uint MaintenanceCounter { get; set; }
+
+        public uint CompleteDoorCyclesSinceMaintenance { get; set; }
+
+        public uint IncompleteDoorCyclesSinceMaintenance { get; set; }
+
+        public DateTime InitialStartupTimeStamp { get; set; }
+
+        public DateTime FactoryResetTimeStamp { get; set; }
+
+        public uint CounterDriveInstructions { get; set; }
+
+        public uint CounterReverseDrives { get; set; }
+
+        public uint EngineRuntime { get; set; }
+
+        public uint EngineRuntimeSinceMaintenance { get; set; }
+
+        /// <summary>
+        /// The read settings as the menu concept takes them.
+        /// </summary>
+        [System.Text.Json.Serialization.JsonIgnore]
+        public SAL.BlueConnect.API.DeviceProperties DeviceProperties
+        {
+            get
+            {
+                var properties = new SAL.BlueConnect.API.DeviceProperties();
+                foreach (var setting in Settings ?? new SortedDictionary<byte, SortedSet<short>>())
+                {
+                    properties[setting.Key] = setting.Value;
+                }
+
+                return properties;
+            }
+        }
     }
 }

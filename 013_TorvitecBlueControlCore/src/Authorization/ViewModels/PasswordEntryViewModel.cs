@@ -6,8 +6,6 @@ using Torvitec.Core;
 using MvvmCross.Commands;
 using MvvmCross.Navigation;
 using MvvmCross.ViewModels;
-using Torvitec.App.Core.Contracts.MvxViewModels;
-using Torvitec.App.Core.Model.Notifications;
 using Torvitec.App.Core.ViewModels;
 
 namespace Torvitec.BlueControl.Core.Authorization.ViewModels

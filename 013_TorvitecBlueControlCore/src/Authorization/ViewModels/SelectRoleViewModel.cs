@@ -1,7 +1,5 @@
 using System;
 using System.Threading.Tasks;
-using Torvitec.App.Core.Contracts.MvxViewModels;
-using Torvitec.App.Core.Model.Notifications;
 using Torvitec.App.Core.ViewModels;
 using Torvitec.BlueControl.Core.DataCodes.Scanning;
 using Torvitec.BlueControl.Core.Localization;
@@ -164,7 +162,8 @@ namespace Torvitec.BlueControl.Core.Authorization.ViewModels
                 return;
             }
 
-            var passwordEntryResult = await _navigationService.Navigate<PasswordEntryViewModel, PasswordEntryResult>()
+            var passwordEntryResult = await _navigationService.Navigate<PasswordEntryViewModel, PasswordEntryViewModelParams, PasswordEntryResult>(
+                    new PasswordEntryViewModelParams(null, true))
                 .ConfigureAwait(false);
 
             // A null result means the page closed without completing, for example on back. Then

@@ -1,7 +1,6 @@
 using System;
 using System.Threading.Tasks;
 using Acr.UserDialogs;
-using Essential.MvvmCross;
 using Torvitec.App.Core.Models.Scanning.DataCodes;
 using Torvitec.App.Core.Services;
 using Torvitec.App.Core.ViewModels;

@@ -1,4 +1,5 @@
 using Torvitec.BlueControl.Core.Storage;
+using JetBrains.Annotations;
 using Torvitec.Core;
 using LiteDB;
 using System.Linq;

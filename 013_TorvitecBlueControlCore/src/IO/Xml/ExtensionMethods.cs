@@ -47,6 +47,11 @@ namespace Torvitec.BlueControl.Core.IO.Xml
             }
         }
 
+        public static T Attribute<T>(this XElement source, string target, XmlLogger errorLogger = null)
+        {
+            return Attribute<T>(source, target, false, errorLogger);
+        }
+
         public static T Attribute<T>(this XElement source, string target, bool throwParseException, XmlLogger errorLogger = null)
         {
             var value = Attribute(source, target, throwParseException, errorLogger);

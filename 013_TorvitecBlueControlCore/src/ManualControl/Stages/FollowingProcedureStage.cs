@@ -10,8 +10,8 @@ using Torvitec.BlueControl.Core.Pipelining.Payload;
 using Torvitec.BlueControl.Core.Pipelining.Stages;
 using Torvitec.BlueControl.Core.ServiceAndMaintenance.EventFeed.Data.Mappings;
 using Torvitec.Core;
-using Torvitec.Core.Collections.Enumerable;
 using Torvitec.Core.Threading.Tasks;
+using TaskCompletionSource = Torvitec.Core.Threading.Tasks.TaskCompletionSource;
 using Torvitec.BlueControl.Core.Localization;
 using Torvitec.BlueControl.Core.Menus;
 using Torvitec.BlueControl.Core.Menus.Concept;
@@ -224,7 +224,7 @@ namespace Torvitec.BlueControl.Core.ManualControl.Stages
 
 		private void OnStateChanged(object sender, SequenceEventState e)
 		{
-			if (e == SequenceEventState.Error)
+			if (e == SequenceEventState.ERROR)
 			{
 				_acknowledgeErrorCompletionSource.TrySetResult(true);
 			}
@@ -255,7 +255,7 @@ namespace Torvitec.BlueControl.Core.ManualControl.Stages
 		/// </summary>
 		private LearningTripProcessPresentation PresentationFor(FollowingProcedureRequest request)
 		{
-			if (request.ExecutionKind == LearningTripExecutionKind.Loading)
+			if (request.ExecutionKind == ExecutionKind.Automatic)
 			{
 				return new LoadingDialogPresentation(_userDialogs);
 			}

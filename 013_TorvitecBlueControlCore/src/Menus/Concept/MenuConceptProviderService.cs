@@ -1,7 +1,7 @@
 namespace Torvitec.BlueControl.Core.Menus.Concept
 {
     using Caching;
-    using Filters;
+    using Torvitec.BlueControl.Core.Filters;
     using Torvitec.Core;
     using IO.Assets;
     using Indexing;

@@ -40,7 +40,7 @@ namespace Torvitec.BlueControl.Core.Menus.Data
         }
 
         [MethodImpl(MethodImplOptions.AggressiveInlining)]
-        public static IMenuValuesSnapshot FromDeviceProperties(IReadOnlyDictionary<byte, SortedSet<short>> properties)
+        public static IMenuValuesSnapshot FromDeviceProperties(this IReadOnlyDictionary<byte, SortedSet<short>> properties)
         {
             return new MenuValuesSnapshot(
                 properties.Select(pair => MenuValueExtensions.FromDeviceProperty(pair.Key, pair.Value))

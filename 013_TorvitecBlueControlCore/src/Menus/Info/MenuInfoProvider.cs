@@ -10,7 +10,6 @@ using Torvitec.BlueControl.Core.Menus.Info.IO;
 using Torvitec.Core;
 using MvvmCross.Logging;
 using Acr.UserDialogs;
-using Essential.Interfaces;
 using Torvitec.App.Core.Extensions.Platform.Logging;
 
 namespace Torvitec.BlueControl.Core.Menus.Info

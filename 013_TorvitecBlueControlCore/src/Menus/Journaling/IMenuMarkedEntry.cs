@@ -24,6 +24,13 @@ namespace Torvitec.BlueControl.Core.Menus.Journaling
     }
 
     /// <summary>
+    /// A journal entry that marks a menu, with or without a value.
+    /// </summary>
+    public interface IMenuMarkedEntry : IMenuJournalEntry
+    {
+    }
+
+    /// <summary>
     /// Immutable journal entry recording that a menu index was marked. Equality covers both the
     /// index and the origin.
     /// </summary>

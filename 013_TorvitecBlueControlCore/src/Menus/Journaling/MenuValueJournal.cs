@@ -24,7 +24,7 @@ namespace Torvitec.BlueControl.Core.Menus.Journaling
 
         /// <summary>
         /// Seeds the journal with every persisted value, so later lookups of an untouched menu
-        /// report Persisted.
+        /// report Validated.
         /// </summary>
         public static MenuValueJournal For(IMenuLifecycle lifecycle)
         {
@@ -33,7 +33,7 @@ namespace Torvitec.BlueControl.Core.Menus.Journaling
             var journal = new MenuValueJournal(new List<IMenuJournalEntry>());
 
             lifecycle.PersistedValues
-                     .Each(d => journal.Record(d, ValueOrigin.Persisted));
+                     .Each(d => journal.Record(d, ValueOrigin.Validated));
 
             return journal;
         }

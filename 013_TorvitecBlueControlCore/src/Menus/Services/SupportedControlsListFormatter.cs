@@ -1,5 +1,6 @@
 using System.Text;
 using Torvitec.App.Core.BlueConnect.Api.Devices;
+using Torvitec.BlueControl.Core.DeviceApi.Data;
 using Torvitec.BlueControl.Core.Device;
 using Torvitec.BlueControl.Core.Menus.Concept.Indexing;
 

@@ -15,7 +15,7 @@ namespace Torvitec.BlueControl.Core.Pipelining.Payload
 		/// <summary>
 		/// Without a mode the payload uses advanced mode.
 		/// </summary>
-		public DevicePayload() : this(ServiceMode.AdvancedMode)
+		public DevicePayload() : this(ServiceMode.NONE)
 		{
 		}
 

@@ -40,7 +40,7 @@ namespace Torvitec.BlueControl.Core.Pipelining.Stages
 
 			// Template values are applied as user input, then dependent values are corrected as
 			// system changes, so conditions see the new values first.
-			Lifecycle.ApplyValues(Template.Snapshot, ValueOrigin.User, Filter);
+			Lifecycle.ApplyValues(Template.Snapshot, ValueOrigin.UserInitiated, Filter);
 
 			ValueCorrectingConditionVisitor visitor = new ValueCorrectingConditionVisitor(ValueOrigin.System);
 			visitor.Visit(Lifecycle);

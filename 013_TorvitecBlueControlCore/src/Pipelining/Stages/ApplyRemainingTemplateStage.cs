@@ -25,7 +25,7 @@ namespace Torvitec.BlueControl.Core.Pipelining.Stages
 			Template template = null)
 			: base(context.Lifecycle, device, template)
 		{
-			Guard.NotNull(context);
+			Guard.NotNull(context, nameof(context));
 
 			_context = context;
 		}
@@ -39,7 +39,7 @@ namespace Torvitec.BlueControl.Core.Pipelining.Stages
 			get
 			{
 				var lifecycle = _context.Lifecycle.Clone();
-				lifecycle.ApplyValues(Template.Snapshot, ValueOrigin.User, MenuFilters.Setup.Invert());
+				lifecycle.ApplyValues(Template.Snapshot, ValueOrigin.UserInitiated, MenuFilters.Setup.Invert());
 
 				ValueCorrectingConditionVisitor visitor = new ValueCorrectingConditionVisitor(ValueOrigin.Initial);
 				visitor.Visit(lifecycle);

@@ -17,8 +17,8 @@ namespace Torvitec.BlueControl.Core.Pipelining.Stages
 	{
 		protected BaseDeviceStage(IMenuLifecycle menuLifecycle, IAsyncDevice device)
 		{
-			Guard.NotNull(menuLifecycle);
-			Guard.NotNull(device);
+			Guard.NotNull(menuLifecycle, nameof(menuLifecycle));
+			Guard.NotNull(device, nameof(device));
 
 			Lifecycle = menuLifecycle;
 			Device = device;
@@ -56,7 +56,7 @@ namespace Torvitec.BlueControl.Core.Pipelining.Stages
 
 		public override Task<bool> ExecuteAsync(DevicePayload payload)
 		{
-			Guard.NotNull(payload);
+			Guard.NotNull(payload, nameof(payload));
 
 			// Requests are removed from the payload here, so later stages do not see them again.
 			var requests = payload.PopSortedRequestsFor<TWorkStep>().ToList();

@@ -14,7 +14,7 @@ namespace Torvitec.BlueControl.Core.Pipelining.Stages
 
 		public DelayStage(IDeviceInfo deviceInfo)
 		{
-			Guard.NotNull(deviceInfo);
+			Guard.NotNull(deviceInfo, nameof(deviceInfo));
 
 			_deviceInfo = deviceInfo;
 		}

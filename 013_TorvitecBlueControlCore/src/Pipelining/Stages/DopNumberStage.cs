@@ -4,6 +4,7 @@ namespace Torvitec.BlueControl.Core.Pipelining.Stages
 	using Acr.UserDialogs;
 	using App.Core.BlueConnect.Api;
 	using App.Core.BlueConnect.Api.Devices;
+	using Torvitec.BlueControl.Core.DeviceApi.Data;
 	using Device;
 	using DoP;
 	using Torvitec.Core;
@@ -30,8 +31,8 @@ namespace Torvitec.BlueControl.Core.Pipelining.Stages
 			IUserDialogs userDialogs)
 			: base(menuLifecycle, device)
 		{
-			Guard.NotNull(dopNumber);
-			Guard.NotNull(userDialogs);
+			Guard.NotNull(dopNumber, nameof(dopNumber));
+			Guard.NotNull(userDialogs, nameof(userDialogs));
 
 			_dopNumber = dopNumber;
 			_userDialogs = userDialogs;
@@ -86,7 +87,7 @@ namespace Torvitec.BlueControl.Core.Pipelining.Stages
 			if (result)
 			{
 				result = await Device
-					                .GetVersionAsync(SoftwareVersion.Nga)
+					                .GetVersionAsync(SoftwareVersion.DEFAULT)
 					                .ConfigureAwait(false)
 				         < _minSupportedVersion;
 			}

@@ -61,7 +61,7 @@ namespace Torvitec.BlueControl.Core.Pipelining.Stages
 		{
 			// Only transmissions already on the payload are reloaded, so this must run after all
 			// menus were scheduled.
-			HashSet<MenuIndex> menusToReload = payload.PeekRequestsFor<TransmissionRequest>().Select(r => r.Index).ToHashSet();
+			HashSet<MenuIndex> menusToReload = EnumerableExtension.ToHashSet(payload.PeekRequestsFor<TransmissionRequest>().Select(r => r.Index));
 			payload.AddRequest(new ReloadRequest(menusToReload));
 		}
 
@@ -85,7 +85,7 @@ namespace Torvitec.BlueControl.Core.Pipelining.Stages
 			}
 
 			// Outside advanced mode, changed menus are not read back from the device.
-			if (payload.ServiceMode == ServiceMode.AdvancedMode)
+			if (payload.ServiceMode == ServiceMode.NONE)
 				AddReloadRequestForChangedMenus(payload);
 		}
 
@@ -140,12 +140,12 @@ namespace Torvitec.BlueControl.Core.Pipelining.Stages
 					break;
 				case ParameterFunctionalType.Functional3:
 					AddTransmission(payload, pendingMenu.Index);
-					if (payload.ServiceMode == ServiceMode.AdvancedMode) // learning trip is only required in advanced mode
+					if (payload.ServiceMode == ServiceMode.NONE) // learning trip is only required in advanced mode
 						AddLearningTrip(payload, pendingMenu.Index, value);
 					break;
 				case ParameterFunctionalType.Functional4:
 					AddTransmission(payload, pendingMenu.Index);
-					if (payload.ServiceMode == ServiceMode.AdvancedMode) // learning trip is only required in advanced mode
+					if (payload.ServiceMode == ServiceMode.NONE) // learning trip is only required in advanced mode
 						AddLearningTrip(payload, pendingMenu.Index, FindIndexOfFirstManualInputMenu(), -1); // value for manual input menu is still unknown. Will be entered later
 					break;
 				default:

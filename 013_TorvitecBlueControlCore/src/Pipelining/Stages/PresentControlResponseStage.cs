@@ -61,19 +61,19 @@ namespace Torvitec.BlueControl.Core.Pipelining.Stages
 					headerKey = "control_response_undefined";
 					break;
 
-				case SystemInfo.LEARNED_POWER_IN_SECONDS:
+				case SystemInfo.LEARNED_POWER:
 					headerKey = "control_response_learned_power";
 					break;
 
-				case SystemInfo.COUNT_HCP:
+				case SystemInfo.COUNT_HCP_MEMBER:
 					headerKey = "control_response_hcp_count";
 					break;
 
-				case SystemInfo.RADIO_CODE_SAVED_SUCCESSFULLY:
+				case SystemInfo.RADIO_CODE_SAVED:
 					headerKey = "control_response_radio_code_saved";
 					break;
 
-				case SystemInfo.RADIO_CODE_DELETED_SUCCESSFULLY:
+				case SystemInfo.RADIO_CODES_DELETED:
 					headerKey = "control_response_radio_code_deleted";
 					break;
 

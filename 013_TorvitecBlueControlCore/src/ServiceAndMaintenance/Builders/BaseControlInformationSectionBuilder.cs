@@ -27,7 +27,7 @@ namespace Torvitec.BlueControl.Core.ServiceAndMaintenance.Builders
 		protected BaseControlInformationSectionBuilder(
 			MenuConcept menuConcept)
 		{
-			Guard.NotNull(menuConcept);
+			Guard.NotNull(menuConcept, nameof(menuConcept));
 			_menuConcept = menuConcept;
 		}
 
@@ -37,8 +37,8 @@ namespace Torvitec.BlueControl.Core.ServiceAndMaintenance.Builders
 			IAsyncDevice device,
 			ControlOverviewInformation controlInformation)
 		{
-			Guard.NotNull(device);
-			Guard.NotNull(controlInformation);
+			Guard.NotNull(device, nameof(device));
+			Guard.NotNull(controlInformation, nameof(controlInformation));
 
 			// A fresh list per call keeps rows from an earlier Build out of this one.
 			PrepareResultList();

@@ -24,7 +24,7 @@ namespace Torvitec.BlueControl.Core.ServiceAndMaintenance.Builders
 			// Null is rejected so number formatting always has a culture.
 			set
 			{
-				Guard.NotNull(value);
+				Guard.NotNull(value, nameof(value));
 				_culture = value;
 			}
 		}
@@ -35,8 +35,8 @@ namespace Torvitec.BlueControl.Core.ServiceAndMaintenance.Builders
 			IAsyncDevice device,
 			DeviceStatistics deviceStatistics)
 		{
-			Guard.NotNull(device);
-			Guard.NotNull(deviceStatistics);
+			Guard.NotNull(device, nameof(device));
+			Guard.NotNull(deviceStatistics, nameof(deviceStatistics));
 
 			PrepareResultList();
 

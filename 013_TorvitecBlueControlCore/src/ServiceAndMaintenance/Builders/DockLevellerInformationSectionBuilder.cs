@@ -9,7 +9,7 @@ namespace Torvitec.BlueControl.Core.ServiceAndMaintenance.Builders
 	/// <summary>
 	/// Used only for the dock-leveller control product.
 	/// </summary>
-	[ControlTypeDependent(Product.Lh559ControlPuh)]
+	[ControlTypeDependent(Product.ST_560_DOCK_LEVELLER)]
 	public sealed class DockLevellerInformationSectionBuilder : BaseControlInformationSectionBuilder
 	{
 		public DockLevellerInformationSectionBuilder(

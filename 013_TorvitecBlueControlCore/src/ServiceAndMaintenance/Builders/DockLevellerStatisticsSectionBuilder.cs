@@ -10,12 +10,12 @@ namespace Torvitec.BlueControl.Core.ServiceAndMaintenance.Builders
 	/// Statistics for the dock-leveller control: a subset of the door control rows without
 	/// relearning or drive counters.
 	/// </summary>
-	[ControlTypeDependent(Product.Lh559ControlPuh)]
+	[ControlTypeDependent(Product.ST_560_DOCK_LEVELLER)]
 	public class DockLevellerStatisticsSectionBuilder : BaseStatisticsSectionBuilder
 	{
 		protected override void BuildItems(DeviceStatistics deviceStatistics)
 		{
-			Guard.NotNull(deviceStatistics);
+			Guard.NotNull(deviceStatistics, nameof(deviceStatistics));
 
 			// Cycle counts are formatted with Culture, so digit grouping follows the chosen
 			// culture.

@@ -9,7 +9,7 @@ namespace Torvitec.BlueControl.Core.ServiceAndMaintenance.Builders
 	/// <summary>
 	/// Shared by both door control products listed here.
 	/// </summary>
-	[ControlTypeDependent(Product.Sk3ePusControlPuh, Product.SkInt560ControlPuh)]
+	[ControlTypeDependent(Product.ST_545, Product.ST_560)]
 	public sealed class DoorControlInformationSectionBuilder : BaseControlInformationSectionBuilder
 	{
 		public DoorControlInformationSectionBuilder(

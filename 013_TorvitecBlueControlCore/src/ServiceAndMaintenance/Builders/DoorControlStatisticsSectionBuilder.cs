@@ -10,12 +10,12 @@ namespace Torvitec.BlueControl.Core.ServiceAndMaintenance.Builders
 	/// Statistics for door controls, including relearning trips and drive counters not shown for
 	/// dock levellers.
 	/// </summary>
-	[ControlTypeDependent(Product.Sk3ePusControlPuh, Product.SkInt560ControlPuh)]
+	[ControlTypeDependent(Product.ST_545, Product.ST_560)]
 	public class DoorControlStatisticsSectionBuilder : BaseStatisticsSectionBuilder
 	{
 		protected override void BuildItems(DeviceStatistics deviceStatistics)
 		{
-			Guard.NotNull(deviceStatistics);
+			Guard.NotNull(deviceStatistics, nameof(deviceStatistics));
 
 			// Incomplete cycles come before complete cycles; each row pairs the lifetime total
 			// with the count since maintenance.

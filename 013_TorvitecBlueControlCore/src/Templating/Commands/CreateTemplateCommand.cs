@@ -1,12 +1,9 @@
 using System.Threading.Tasks;
 using Acr.UserDialogs;
 using Torvitec.App.Core.Commands;
-using Torvitec.App.Core.Commands.Builders;
-using Torvitec.App.Core.Configuration;
 using Torvitec.BlueControl.Core.Contexts;
 using Torvitec.BlueControl.Core.Device;
 using Torvitec.BlueControl.Core.Extensions;
-using Torvitec.BlueControl.Core.Extensions.ViewModels;
 using Torvitec.BlueControl.Core.Localization;
 using Torvitec.BlueControl.Core.Menus.Concept;
 using Torvitec.BlueControl.Core.Menus.Concept.Filter;

@@ -1,4 +1,3 @@
-using Essentials;
 using Torvitec.App.Core.Input;
 using Torvitec.App.Core.ViewModels;
 using Torvitec.BlueControl.Core.Device;

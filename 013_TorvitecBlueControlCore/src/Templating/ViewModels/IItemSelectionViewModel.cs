@@ -3,7 +3,6 @@ using Torvitec.App.Core.Models;
 using Torvitec.BlueControl.Core.ViewModels;
 using Torvitec.BlueControl.Core.ViewModels.Headers;
 using Torvitec.BlueControl.Core.ViewModels.ListItems;
-using Torvitec.BlueControl.Core.ViewModels.Templates;
 using MvvmCross.Commands;
 using MvvmCross.ViewModels;
 

@@ -1,5 +1,4 @@
 using Acr.UserDialogs;
-using Essentials;
 using Torvitec.App.Core;
 using Torvitec.App.Core.BlueConnect.Api.Model;
 using Torvitec.App.Core.Extensions.Platform.Logging;
@@ -19,7 +18,6 @@ using Torvitec.BlueControl.Core.Menus.Filters;
 using Torvitec.BlueControl.Core.Menus.Search;
 using Torvitec.BlueControl.Core.Navigation.Results;
 using Torvitec.App.Core.Input;
-using Torvitec.BlueControl.Core.Platform.Preferences;
 using Torvitec.BlueControl.Core.Sharing;
 using Torvitec.BlueControl.Core.Storage.Restoration;
 using Torvitec.BlueControl.Core.ViewModels.Headers;
@@ -289,7 +287,7 @@ namespace Torvitec.BlueControl.Core.Templating.ViewModels
 
             var deviceName = MenuConceptIndex.DeviceNameFor(templateConfiguration.Control,
                 templateConfiguration.Engine,
-                shortenControlName: true);
+                verbose: false);
 
             var captionLabel = string.Format(CultureInfo.CurrentCulture, Strings.TemplateConfigurationHeaderText, deviceName);
             HeaderViewModel.Caption = captionLabel;

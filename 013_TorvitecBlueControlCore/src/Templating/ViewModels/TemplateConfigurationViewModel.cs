@@ -7,7 +7,6 @@ using Torvitec.BlueControl.Core.Menus.Concept.Indexing;
 using Torvitec.BlueControl.Core.Menus.Conditions;
 using Torvitec.BlueControl.Core.Menus.Data;
 using Torvitec.BlueControl.Core.Menus.Stateful;
-using Torvitec.BlueControl.Core.Templating.Extensions;
 using MvvmCross.IoC;
 using MvvmCross.Logging;
 using MvvmCross.Navigation;

@@ -61,7 +61,7 @@ namespace Torvitec.BlueControl.Core.Templating.ViewModels
             Title            = Strings.TemplateImportMultipleTitle;
 
             HeaderViewModel  = new HeaderViewModel( title:         Title,
-                                                    text: Strings.TemplateImportMultipleCaption );
+                                                    caption: Strings.TemplateImportMultipleCaption );
         }
 
         #endregion

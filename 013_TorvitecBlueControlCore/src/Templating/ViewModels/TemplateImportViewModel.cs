@@ -40,7 +40,7 @@ namespace Torvitec.BlueControl.Core.Templating.ViewModels
 
             HeaderViewModel = new TemplateConfigurationHeaderViewModel
             (
-                title: Strings.TemplateConfigurationHeaderTitle,
+                textInputHint: Strings.TemplateConfigurationHeaderTitle,
                 caption: defaultText
             );
         }

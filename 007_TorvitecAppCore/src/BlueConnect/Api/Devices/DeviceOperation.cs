@@ -14,6 +14,11 @@ namespace Torvitec.App.Core.BlueConnect.Api.Devices
             return Task.Run(action);
         }
 
+        public static Task ExecuteDelayed(Func<Task> action)
+        {
+            return Task.Run(action);
+        }
+
         public static Func<T1, Task> ExecuteDelayed<T1>(Action<T1> action)
         {
             return (a1) => Task.Run(() => action(a1));

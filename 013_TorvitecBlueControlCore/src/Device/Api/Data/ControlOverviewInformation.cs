@@ -1,7 +1,6 @@
 using System;
 using Torvitec.App.Core.BlueConnect.Api.Model;
 using Torvitec.Core;
-using S = Torvitec.BlueControl.Core.Menus.SpecialMenus;
 
 namespace Torvitec.BlueControl.Core.Device.Api.Data
 {

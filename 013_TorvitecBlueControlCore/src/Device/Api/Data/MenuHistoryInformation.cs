@@ -6,7 +6,6 @@ using Torvitec.BlueControl.Core.Menus.Data;
 using Torvitec.BlueControl.Core.Menus.Stateful;
 using Torvitec.Core;
 using SAL.BlueConnect.API.Devices.Info.ServiceMaintenance.Interfaces;
-using S=Torvitec.BlueControl.Core.Menus.SpecialMenus;
 
 namespace Torvitec.BlueControl.Core.Device.Api.Data
 {

@@ -18,7 +18,7 @@ namespace Torvitec.BlueControl.Core.Extensions.MvvmCross.IoC
         /// <returns>
         ///   The child container identified by <see cref="IMvxIoCProvider"/>.
         /// </returns>
-        public static IMvxIoCProvider CreateChildContainer(this IMvxIoCProvider provider, System.Action<IMvxIoCProvider> register)
+        public static IMvxIoCProvider CreateChildContainer(this IMvxIoCProvider provider, Action<IMvxIoCProvider> register)
         {
             Guard.NotNull(provider, nameof(provider));
             Guard.NotNull(register, nameof(register));

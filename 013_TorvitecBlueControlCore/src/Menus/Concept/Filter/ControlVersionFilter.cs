@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using System.Linq;
 using Torvitec.App.Core.BlueConnect.Api.Devices;
+using Torvitec.BlueControl.Core.DeviceApi.Data;
 using Torvitec.BlueControl.Core.Filters;
 using Torvitec.BlueControl.Core.Menus.Concept.Indexing;
 using Torvitec.Core;

@@ -1,4 +1,5 @@
 using Torvitec.App.Core.BlueConnect.Api.Devices;
+using Torvitec.BlueControl.Core.DeviceApi.Data;
 using Torvitec.BlueControl.Core.Device;
 using Torvitec.BlueControl.Core.Extensions;
 using Torvitec.BlueControl.Core.Filters;

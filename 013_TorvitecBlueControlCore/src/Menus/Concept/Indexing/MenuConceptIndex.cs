@@ -3,7 +3,7 @@ using SAL.BlueConnect.API.Devices.Info;
 using Torvitec.App.Core.BlueConnect.Api.Devices;
 using Torvitec.BlueControl.Core.Device;
 using Torvitec.BlueControl.Core.Filters;
-using Torvitec.BlueControl.Core.Localization.Strings;
+using static Torvitec.BlueControl.Core.Localization.Strings;
 using Torvitec.BlueControl.Core.Menus.Concept.Filter;
 using Torvitec.Core;
 using Torvitec.Core.Linq;
@@ -52,17 +52,17 @@ namespace Torvitec.BlueControl.Core.Menus.Concept.Indexing
         /// </summary>
         private static readonly IEnumerable<(EngineType Engine, string Name)?> EngineLookup = new List<(EngineType Engine, string Name)?>
         {
-            (EngineType.DDAntrieb, DDAntrieb),
-            (EngineType.DDS6Antrieb, DDS6Antrieb),
-            (EngineType.ITO500FU, ITO500FU),
-            (EngineType.WA500FUSTA, WA500FUSTA),
-            (EngineType.WA500FU, WA500FU),
-            (EngineType.WA500, WA500),
-            (EngineType.Antrieb560S, Antrieb560S),
-            (EngineType.Antrieb560T, Antrieb560T),
-            (EngineType.Antrieb560VF, Antrieb560VF),
-            (EngineType.Antrieb560VT, Antrieb560VT),
-            (EngineType.Antrieb560HTLV, Antrieb560HTLV)
+            (EngineType.DD_ENGINE, DDAntrieb),
+            (EngineType.DD_S6_ENGINE, DDS6Antrieb),
+            (EngineType.ITO_500_FU, ITO500FU),
+            (EngineType.STA_500_FU, WA500FUSTA),
+            (EngineType.WA500_FU, WA500FU),
+            (EngineType.WA_500, WA500),
+            (EngineType.DOCK_LEVELLER_560_S, Antrieb560S),
+            (EngineType.DOCK_LEVELLER_560_T, Antrieb560T),
+            (EngineType.DOCK_LEVELLER_560_VF, Antrieb560VF),
+            (EngineType.DOCK_LEVELLER_560_VT, Antrieb560VT),
+            (EngineType.DOCK_LEVELLER_560_HTLV, Antrieb560HTLV)
         };
 
         public MenuConceptIndex() : this(_defaultMapping)
@@ -376,15 +376,15 @@ namespace Torvitec.BlueControl.Core.Menus.Concept.Indexing
 
             switch (control.Value)
             {
-                case Product.ControlUnit560:
+                case Product.ST_560:
                     singleUnitControlName = Steuerung560;
                     break;
 
-                case Product.ControlUnit545:
+                case Product.ST_545:
                     singleUnitControlName = Steuerung545;
                     break;
 
-                case Product.DockLeveller:
+                case Product.ST_560_DOCK_LEVELLER:
                     // For dock levellers, the engine name replaces the unit name. For example, the
                     // 560 VT engine gives "560 VT". An engine missing from EngineLookup gives
                     // null.
@@ -424,15 +424,15 @@ namespace Torvitec.BlueControl.Core.Menus.Concept.Indexing
 
             switch (control.Value)
             {
-                case Product.ControlUnit560:
+                case Product.ST_560:
                     name = Torsteuerung;
                     break;
 
-                case Product.ControlUnit545:
+                case Product.ST_545:
                     name = Torsteuerung;
                     break;
 
-                case Product.DockLeveller:
+                case Product.ST_560_DOCK_LEVELLER:
                     name = Ladebrückensteuerung;
                     break;
 

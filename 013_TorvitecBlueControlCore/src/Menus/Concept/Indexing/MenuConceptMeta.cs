@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using Torvitec.App.Core.BlueConnect.Api.Devices;
+using Torvitec.BlueControl.Core.DeviceApi.Data;
 using Torvitec.BlueControl.Core.Device;
 using Torvitec.Core;
 

@@ -1,4 +1,5 @@
 using Torvitec.App.Core.BlueConnect.Api.Devices;
+using Torvitec.BlueControl.Core.DeviceApi.Data;
 using Torvitec.BlueControl.Core.Templating;
 
 using System.Collections.Generic;

@@ -38,7 +38,7 @@ namespace Torvitec.BlueControl.Core.Menus.Concept.ViewModels
         /// <summary>
         /// Any functional type other than None means picking this entry starts a further procedure.
         /// </summary>
-        public bool RequiresFollowingProcedure => Model.FunctionalType != FunctionalType.None;
+        public bool RequiresFollowingProcedure => Model.FunctionalType != ParameterFunctionalType.None;
 
         /// <summary>
         /// Throws if HighlightedLookup was never set; the builders set it to the parent menu.

@@ -3,7 +3,6 @@ using Torvitec.BlueControl.Core.Menus.Concept.ViewModels;
 using Torvitec.BlueControl.Core.Menus.Concept.ViewModels.Mappings;
 using MvvmCross.IoC;
 using Torvitec.Core;
-using Torvitec.Core.Reactive;
 
 namespace Torvitec.BlueControl.Core.Menus.Concept.ViewModels
 {

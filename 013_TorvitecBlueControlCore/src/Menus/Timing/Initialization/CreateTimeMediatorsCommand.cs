@@ -62,7 +62,7 @@ namespace Torvitec.BlueControl.Core.Menus.Timing.Initialization
                 else if (parameter.HasDefaultFor<TimeMediator>())
                 {
                     // Assign user time menus their individual mediator
-                    var mediator = new TimeMediator(_context, dateTimeMenu);
+                    var mediator = new TimeMediator(_context, new[] { dateTimeMenu });
 
                     parameter.ApplyDefault(_context, mediator, dateTimeMenu);
 
@@ -74,7 +74,7 @@ namespace Torvitec.BlueControl.Core.Menus.Timing.Initialization
             if (!holders.IsEmpty() && parameter.HasDefaultFor<SystemTimeMediator>())
             {
                 var mediator = _ioCProvider.IoCConstruct<SystemTimeMediator>(
-                    _context, dateTimeMenus);
+                    new { context = _context, menus = dateTimeMenus });
 
                 parameter.ApplyDefault(_context, mediator, dateTimeMenus);
 

@@ -23,19 +23,19 @@ namespace Torvitec.BlueControl.Core.ServiceAndMaintenance.EventFeed.ViewModels
 		{
 			switch (driveDirection)
 			{
-				case DriveDirection.Stop:
+				case DriveDirection.STOP:
 					return Strings.ServiceAndMaintenanceEventfeedDailyRidesStop;
-				case DriveDirection.Open:
+				case DriveDirection.OPEN:
 					return Strings.ServiceAndMaintenanceEventfeedDailyRidesOpen;
-				case DriveDirection.Close:
+				case DriveDirection.CLOSE:
 					return Strings.ServiceAndMaintenanceEventfeedDailyRidesClose;
-				case DriveDirection.PositionSpecific:
+				case DriveDirection.PARTIALLY_OPEN:
 					return Strings.ServiceAndMaintenanceEventfeedDailyRidesPartial;
-				case DriveDirection.Rwa:
+				case DriveDirection.RWA:
 					return Strings.ServiceAndMaintenanceEventfeedDailyRidesRwa;
-				case DriveDirection.Ventilation:
+				case DriveDirection.VENTILATION_POSITION:
 					return Strings.ServiceAndMaintenanceEventfeedDailyRidesVentilation;
-				case DriveDirection.Unknown:
+				case DriveDirection.UNDEFINED:
 				default:
 					return Strings.ServiceAndMaintenanceEventfeedDailyRidesUnknown;
 			}

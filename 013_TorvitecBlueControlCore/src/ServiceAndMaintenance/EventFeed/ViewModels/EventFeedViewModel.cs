@@ -16,7 +16,6 @@ using Torvitec.BlueControl.Core.Pipelining;
 using Torvitec.BlueControl.Core.ServiceAndMaintenance.EventFeed.Data.Loading;
 using Torvitec.BlueControl.Core.ToBeMovedToAppCore.Collections.ObjectModel;
 using Torvitec.BlueControl.Core.ViewModels.Headers;
-using Torvitec.BlueControl.Core.ViewModels.Loading;
 using Torvitec.Core;
 using MvvmCross;
 using MvvmCross.Commands;

@@ -1,7 +1,6 @@
 using System;
 using System.Threading.Tasks;
 using Torvitec.BlueControl.Core.Device.Api.Warnings;
-using Torvitec.App.Core.Extensions.MvvmCross.Navigation;
 using Torvitec.Core;
 using MvvmCross.Commands;
 using MvvmCross.Navigation;

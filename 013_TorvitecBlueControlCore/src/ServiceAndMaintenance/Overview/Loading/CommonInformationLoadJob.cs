@@ -5,6 +5,7 @@ using System.Threading.Tasks;
 using Torvitec.BlueControl.Core.Loading;
 using Torvitec.BlueControl.Core.Localization;
 using Torvitec.App.Core.BlueConnect.Api.Devices;
+using Torvitec.BlueControl.Core.DeviceApi.Data;
 using Torvitec.App.Core.ViewModels;
 using SAL.BlueConnect.API.Devices;
 
@@ -20,12 +21,12 @@ namespace Torvitec.BlueControl.Core.ServiceAndMaintenance.Overview.Loading
         {
             // Taken from the Bluetooth service state already held, so no device round trip for the
             // serial number.
-            ulong dataSerialNo = Device.UnderlyingDevice.BluetoothService.ServiceState.Data.SerialNo;
+            ulong dataSerialNo = Device.UnderlyingDevice.BluetoothService.ServiceState.Data.SerialNumber.SerialNo;
             // Control and display versions are requested one after another, not in parallel.
             ControlVersion softwareVersionControl =
-                await Device.GetVersionAsync(SoftwareVersion.Control).ConfigureAwait(false);
+                await Device.GetVersionAsync(SoftwareVersion.CONTROL_UNIT).ConfigureAwait(false);
             ControlVersion softwareVersionDisplay =
-                await Device.GetVersionAsync(SoftwareVersion.Display).ConfigureAwait(false);
+                await Device.GetVersionAsync(SoftwareVersion.DISPLAY).ConfigureAwait(false);
 
             return new List<BaseItemViewModel>
             {

@@ -60,8 +60,8 @@ namespace Torvitec.BlueControl.Core.ServiceAndMaintenance.Overview.Loading
             var deviceIdentifier = Device.GetDeviceIdentifier();
             // Each lookup below throws KeyNotFoundException if the device omits that service type,
             // failing the whole job.
-            var incompleteDoorCycles = new DoorOperatingCyclesInformation(data[ServiceType.IncompleteDoorCycles].Value, data[ServiceType.PartialDoorCycles].Value);
-            var completeDoorCycles = new DoorOperatingCyclesInformation(data[ServiceType.CompleteDoorCycles].Value, data[ServiceType.TotalDoorCycles].Value);
+            var incompleteDoorCycles = new DoorOperatingCyclesInformation(data[ServiceType.INCOMPLETE_DOOR_CYCLES].Value, data[ServiceType.INCOMPLETE_DOOR_CYCLES_SINCE_MAINTENANCE].Value);
+            var completeDoorCycles = new DoorOperatingCyclesInformation(data[ServiceType.COMPLETE_DOOR_CYCLES].Value, data[ServiceType.COMPLETE_DOOR_CYCLES_SINCE_MAINTENANCE].Value);
             // Stays null when the device reports no last maintenance time.
             var lastMaintenanceDate = lastMaintenanceTimestamp?.GetDate();
 
@@ -79,7 +79,7 @@ namespace Torvitec.BlueControl.Core.ServiceAndMaintenance.Overview.Loading
             }
 
             // Only the timestamp of this entry is used, reduced to its date.
-            DateOnly firmwareDate = data[ServiceType.ControlUnitManufacturingDateForFirmware].Timestamp.GetDate();
+            DateOnly firmwareDate = data[ServiceType.INITIAL_START_UP_TIMESTAMP].Timestamp.GetDate();
             return new ControlOverviewInformation(incompleteDoorCycles, completeDoorCycles, lastMaintenanceDate, motOil, firmwareDate, deviceIdentifier);
         }
     }

@@ -83,28 +83,28 @@ namespace Torvitec.BlueControl.Core.ServiceAndMaintenance.Overview.Loading
 			// The four door cycle entries use the indexer, so a missing one throws
 			// KeyNotFoundException and fails the whole load, unlike the optional entries below.
 			var motorDoorCycles = new DoorOperatingCyclesInformation(
-				serviceData[ServiceType.DoorCyclesMotorOpening].Value,
-				serviceData[ServiceType.DoorCyclesMotorClosing].Value);
+				serviceData[ServiceType.INCOMPLETE_DOOR_CYCLES].Value,
+				serviceData[ServiceType.INCOMPLETE_DOOR_CYCLES_SINCE_MAINTENANCE].Value);
 
 			var manualDoorCycles = new DoorOperatingCyclesInformation(
-				serviceData[ServiceType.DoorCyclesManualOpening].Value,
-				serviceData[ServiceType.DoorCyclesManualClosing].Value);
+				serviceData[ServiceType.COMPLETE_DOOR_CYCLES].Value,
+				serviceData[ServiceType.COMPLETE_DOOR_CYCLES_SINCE_MAINTENANCE].Value);
 
 			var operatingHours = new OperatingHoursInformation(
-				TryGetStringOrDefault(serviceData, ServiceType.OperatingHoursMotorOpen),
-				TryGetStringOrDefault(serviceData, ServiceType.OperatingHoursMotorClose));
+				TryGetStringOrDefault(serviceData, ServiceType.OPERATING_HOURS),
+				TryGetStringOrDefault(serviceData, ServiceType.OPERATING_HOURS_SINCE_MAINTENANCE));
 
-			uint inspection = TryGetValueOrDefault(serviceData, ServiceType.IntervalInspection);
-			uint maintenance = TryGetValueOrDefault(serviceData, ServiceType.IntervalMaintenance);
+			uint inspection = TryGetValueOrDefault(serviceData, ServiceType.ENGINE_RUNTIME);
+			uint maintenance = TryGetValueOrDefault(serviceData, ServiceType.ENGINE_RUNTIME_MAINTENANCE);
 			// Interval values are seconds; for example 86400 becomes a one day interval.
 			var inspectionInterval = System.TimeSpan.FromSeconds(inspection);
 			var maintenanceInterval = System.TimeSpan.FromSeconds(maintenance);
 
-			string doorType = TryGetStringOrDefault(serviceData, ServiceType.DoorType);
-			string serialNumberLine1 = TryGetStringOrDefault(serviceData, ServiceType.SerialNumberLine1);
-			string serialNumberLine2 = TryGetStringOrDefault(serviceData, ServiceType.SerialNumberLine2);
-			string serialNumberLine3 = TryGetStringOrDefault(serviceData, ServiceType.SerialNumberLine3);
-			string serialNumberLine4 = TryGetStringOrDefault(serviceData, ServiceType.SerialNumberLine4);
+			string doorType = TryGetStringOrDefault(serviceData, ServiceType.POWER_ON_COUNTER);
+			string serialNumberLine1 = TryGetStringOrDefault(serviceData, ServiceType.RE_LEARNING_TRIP_FORCE_DOOR_CYCLES);
+			string serialNumberLine2 = TryGetStringOrDefault(serviceData, ServiceType.RE_LEARNING_TRIP_POSITION_DOOR_CYCLES);
+			string serialNumberLine3 = TryGetStringOrDefault(serviceData, ServiceType.COUNTER_DRIVE_INSTRUCTIONS);
+			string serialNumberLine4 = TryGetStringOrDefault(serviceData, ServiceType.COUNTER_REVERSE_DRIVES);
 
 			return new DeviceStatistics(
 				manualDoorCycles,

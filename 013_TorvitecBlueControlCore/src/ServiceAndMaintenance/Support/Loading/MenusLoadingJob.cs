@@ -8,10 +8,9 @@ using Torvitec.BlueControl.Core.Loading;
 using Torvitec.BlueControl.Core.Menus;
 using Torvitec.BlueControl.Core.Menus.Data;
 using Torvitec.BlueControl.Core.Menus.Filters;
-using Torvitec.BlueControl.Core.Menus.Snapshot;
 using Torvitec.App.Core.BlueConnect.Api.Devices;
 using Torvitec.App.Core.BlueConnect.Api.Model;
-using IReadOnlyList = System.Collections.Generic.IReadOnlyList<Torvitec.BlueControl.Core.ServiceAndMaintenance.Support.Loading.ControlReportMenuViewModel>;
+using IReadOnlyList = System.Collections.Generic.IReadOnlyList<Torvitec.BlueControl.Core.ServiceAndMaintenance.Support.ControlReportMenuViewModel>;
 
 namespace Torvitec.BlueControl.Core.ServiceAndMaintenance.Support.Loading
 {

@@ -273,6 +273,14 @@ namespace Torvitec.App.Core.BlueConnect.Api.Devices.Mocking
         /// </summary>
         public System.TimeSpan ExecuteSequenceEventDelay { get; set; } = DefaultExecuteSequenceEventDelay;
 
+        public ControlInfoStorage ControlInfo { get; } = new ControlInfoStorage()
+            .SetServiceData(ServiceType.INCOMPLETE_DOOR_CYCLES, 12).SetServiceData(ServiceType.INCOMPLETE_DOOR_CYCLES_SINCE_MAINTENANCE, 2)
+            .SetServiceData(ServiceType.COMPLETE_DOOR_CYCLES, 1200).SetServiceData(ServiceType.COMPLETE_DOOR_CYCLES_SINCE_MAINTENANCE, 100)
+            .SetServiceData(ServiceType.INITIAL_START_UP_TIMESTAMP, 1600000000).SetServiceData(ServiceType.OPERATING_HOURS, 300)
+            .AddError(1, 1, ServiceErrorCategory.RUN_CONTROL, DateTime.Now.AddDays(-1), 0x03)
+            .AddDailyRide(DriveDirection.OPEN, DateTime.Now.AddHours(-2))
+            .AddMenuChange(4, 0, 1, DateTime.Now.AddDays(-3));
+
         public virtual string SoftwareVersionControlUnit { get; set; } = "EE001780-07.aa";
 
         public virtual string SoftwareVersionDisplay { get; set; } = "EE001682-03.aa";
@@ -586,7 +594,7 @@ namespace Torvitec.App.Core.BlueConnect.Api.Devices.Mocking
         {
             Delayed.ExecuteConditional(SucceedBehaviour, () =>
             {
-                callback?.Invoke(this, new List<IServicePropertyHistory>());
+                callback?.Invoke(this, ControlInfo.MenuHistory.ToList());
             }, () =>
             {
                 Dispatch(errorOccurred, DeviceAction.ROOT_NAMES);
@@ -652,7 +660,7 @@ namespace Torvitec.App.Core.BlueConnect.Api.Devices.Mocking
         {
             Delayed.ExecuteConditional(SucceedBehaviour, () =>
             {
-                callback?.Invoke(this, new List<IDailyRides>());
+                callback?.Invoke(this, ControlInfo.DailyRides.ToList());
             }, () =>
             {
                 Dispatch(errorOccurred, DeviceAction.BLUECONTROL_READ_DAILY_RIDES);
@@ -909,7 +917,7 @@ namespace Torvitec.App.Core.BlueConnect.Api.Devices.Mocking
         {
             Delayed.ExecuteConditional(SucceedBehaviour, () =>
             {
-                callback?.Invoke(this, new List<IServiceData>());
+                callback?.Invoke(this, ControlInfo.GetServiceData());
             }, () =>
             {
                 Dispatch(errorOccurred, DeviceAction.READ_SERVICE_DATA);
@@ -920,7 +928,7 @@ namespace Torvitec.App.Core.BlueConnect.Api.Devices.Mocking
         {
             Delayed.ExecuteConditional(SucceedBehaviour, () =>
             {
-                callback?.Invoke(this, new List<IServiceMaintenanceData>());
+                callback?.Invoke(this, ControlInfo.MaintenanceData.ToList());
             }, () =>
             {
                 Dispatch(errorOccurred, DeviceAction.BLUECONTROL_READ_MAINTENANCE_DATA);
@@ -942,7 +950,7 @@ namespace Torvitec.App.Core.BlueConnect.Api.Devices.Mocking
         {
             Delayed.ExecuteConditional(SucceedBehaviour, () =>
             {
-                callback?.Invoke(this, new List<IServiceErrorData>());
+                callback?.Invoke(this, ControlInfo.Errors.ToList());
             }, () =>
             {
                 Dispatch(errorOccurred, DeviceAction.READ_SERVICE_ERRORS);

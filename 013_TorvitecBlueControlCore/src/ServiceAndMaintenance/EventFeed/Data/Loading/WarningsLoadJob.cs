@@ -14,7 +14,6 @@ using System.Linq;
 using Torvitec.BlueControl.Core.Device.Api.Warnings;
 using Torvitec.BlueControl.Core.Extensions.System;
 using Torvitec.BlueControl.Core.Localization;
-using Torvitec.BlueControl.Core.Navigation.Parameters;
 using MvvmCross;
 using MvvmCross.IoC;
 using Strings = Torvitec.BlueControl.Core.Localization.Strings;

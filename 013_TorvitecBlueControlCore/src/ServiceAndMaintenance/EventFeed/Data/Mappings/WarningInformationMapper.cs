@@ -85,7 +85,7 @@ namespace Torvitec.BlueControl.Core.ServiceAndMaintenance.EventFeed.Data.Mapping
                 // other value, including PriorityMessage (2), becomes a warning.
                 warningType = subError.Priority == PriorityError
                     ? WarningPriority.Error
-                    : WarningPriority.Warning;
+                    : WarningPriority.Message;
                 hint = subError.Hint;
             }
 

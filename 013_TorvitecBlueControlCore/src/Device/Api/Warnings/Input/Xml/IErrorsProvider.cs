@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using System.Threading.Tasks;
-using Torvitec.App.Core.Model;
 
 namespace Torvitec.BlueControl.Core.Device.Api.Warnings.Input.Xml
 {

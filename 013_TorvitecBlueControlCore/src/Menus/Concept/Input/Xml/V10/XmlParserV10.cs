@@ -9,7 +9,7 @@ namespace Torvitec.BlueControl.Core.Menus.Concept.Input.Xml.V10
 	using Concept.Indexing;
 	using Conditions;
 	using Device;
-	using Filters;
+	using Torvitec.BlueControl.Core.Filters;
 	using IO.Xml;
 	using Localization;
 
@@ -161,7 +161,7 @@ namespace Torvitec.BlueControl.Core.Menus.Concept.Input.Xml.V10
 			{
 				menu.Number = element.Attribute<byte>( "value", true, _logger );
 				menu.Text = element.LocalizeAttribute( "text", _localizationService, _logger );
-				menu.Index = element.Attribute<byte>( "menugroupnumber", true, _logger );
+				menu.Index = (MenuIndex)element.Attribute<byte>( "menugroupnumber", true, _logger );
 			}
 			catch( XmlParseException )
 			{
@@ -363,7 +363,7 @@ namespace Torvitec.BlueControl.Core.Menus.Concept.Input.Xml.V10
 				{
 					Text = element.LocalizeAttribute( "text", _localizationService, _logger ),
 					FunctionalType = functionalType,
-					Representation = element.Attribute( "representation" ),
+					Representation = element.Attribute( "representation", null ),
 					IsFactorySetting = element.Attribute<bool>( "default", false ),
 					Condition = condition,
 					Action = action
