@@ -19,7 +19,6 @@ using Torvitec.App.Core;
 using Torvitec.App.Core.BlueConnect.BluetoothLE;
 using Torvitec.App.Core.BlueConnect.Logging;
 using Torvitec.App.Core.Navigation;
-using Torvitec.App.Core.Presenters;
 using Torvitec.App.Core.Services;
 using Torvitec.App.Core.Services.Permissions;
 using Torvitec.App.Core.Threading;
@@ -47,7 +46,6 @@ using MvvmCross.Views;
 using NLog.Extensions.Logging;
 using Plugin.InAppBilling;
 using UTIL.DependencyService;
-using UTIL.DependencyService.Attributes;
 using Xamarin.Android.Net;
 using AndroidPathProvider = Torvitec.App.Android.Services.AndroidPathProvider;
 

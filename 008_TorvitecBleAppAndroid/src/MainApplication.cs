@@ -25,17 +25,18 @@ using Microsoft.Extensions.Logging;
 using Microsoft.Extensions.Logging.Abstractions;
 
 using MvvmCross.Logging;
+using MvvmCross.Platforms.Android.Core;
 using MvvmCross.Platforms.Android.Views;
 
 using Acr.UserDialogs;
 
 using ZXing.Mobile;
 
+using Activity = Android.App.Activity;
 using Application = Android.App.Application;
 using IUserDialogs = Acr.UserDialogs.IUserDialogs;
 using Platform = Microsoft.Maui.ApplicationModel.Platform;
 using MvvmCross;
-using Torvitec.Core.Extensions;
 
 namespace Torvitec.BleApp.Android
 {

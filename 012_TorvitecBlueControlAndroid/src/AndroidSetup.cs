@@ -54,7 +54,7 @@ using HAL.Android.Timing;
 using HAL.TransferClient.Http;
 
 using HAL.Crypto.Hashing.Checksum;
-using HAL_Android.BluetoothLE_5;
+using HAL.Android.BluetoothLE;
 
 namespace Torvitec.BlueControl.Android
 {
@@ -70,6 +70,9 @@ namespace Torvitec.BlueControl.Android
 
             var iocProvider = Mvx.IoCProvider;
 
+            // The shared layers log through Microsoft.Extensions.Logging's ILogger: one from the log factory serves them.
+            iocProvider.RegisterSingleton(iocProvider.Resolve<Microsoft.Extensions.Logging.ILoggerFactory>().CreateLogger(AndroidProject.Assembly.GetName().Name));
+
             // Register task factory to be lazy constructed
             iocProvider.LazyConstructAndRegisterSingleton<IPlatformTaskFactory, ObservablePlatformTaskFactory>();
 
@@ -77,9 +80,10 @@ namespace Torvitec.BlueControl.Android
             iocProvider.RegisterSingleton<IPathProvider>(new AndroidPathProvider(ApplicationContext));
             // These services take the application context rather than an activity context, so they
             // can outlive any single screen.
-            iocProvider.RegisterSingleton<IVibrationService>(new AndroidVibrationService(ApplicationContext));
+            iocProvider.RegisterSingleton<IVibrationService>(new AndroidVibrationService());
             iocProvider.RegisterSingleton<IMvxLanguageBinder>(new AndroidLanguageBinder(ApplicationContext));
             iocProvider.ConstructAndRegisterSingleton<IAppStateInfoService, AndroidAppStateInfoService>();
+            iocProvider.LazyConstructAndRegisterSingleton<IEssentialsDeviceInfoService, AndroidEssentialsDeviceInfoService>();
 
             // Register istance of CrossCurrentActivity as ICurrentActivity instance
             iocProvider.RegisterSingleton<ICurrentActivity>(CrossCurrentActivity.Current);
@@ -140,7 +144,7 @@ namespace Torvitec.BlueControl.Android
             // See fallback strategy for emulator BLE dependencies.
             if (ApplicationContext.PackageManager.HasSystemFeature(global::Android.Content.PM.PackageManager.FeatureBluetoothLe))
             {
-                CentralAdapter5.RegisterDependency(ApplicationContext);
+                CentralAdapter.RegisterDependency(new CentralAdapter.CentralAdapterProperties(ApplicationContext, false));
             }
             else
             {

@@ -145,7 +145,7 @@ namespace Torvitec.BlueControl.Android
         /// </summary>
         public void Include(MvxNavigationService service, MvvmCross.ViewModels.IMvxViewModelLoader loader)
         {
-            service = new MvxNavigationService(null, loader);
+            service = new MvxNavigationService(loader, null, null);
             service.Navigate("");
         }
 

@@ -10,7 +10,6 @@ using Torvitec.App.Android.Platform;
 
 using Torvitec.BlueControl.Core.Views;
 
-using Torvitec.BlueControl.Android.Platform;
 using Torvitec.BlueControl.Android.Services;
 
 namespace Torvitec.BlueControl.Android

@@ -98,6 +98,7 @@ namespace AndroidX.Fragment.App
         public FragmentTransaction Add(int containerViewId, Fragment fragment, string tag) { _operations.Add(() => _manager.Add(fragment, tag)); return this; }
         public FragmentTransaction Add(Fragment fragment, string tag) { _operations.Add(() => _manager.Add(fragment, tag)); return this; }
         public FragmentTransaction Replace(int containerViewId, Fragment fragment, string tag) { _operations.Add(() => _manager.Add(fragment, tag)); return this; }
+        public FragmentTransaction Replace(int containerViewId, Fragment fragment) => Replace(containerViewId, fragment, null);
         public FragmentTransaction Remove(Fragment fragment) { _operations.Add(() => _manager.Remove(fragment)); return this; }
         public FragmentTransaction AddToBackStack(string name) { _operations.Add(_manager.PushBackStack); return this; }
         public int Commit() { foreach (var operation in _operations) operation(); return 0; }

@@ -18,8 +18,10 @@ public sealed class BackendStore
     /// <summary>What the backend sent by e-mail or SMS (password resets, key passwords).</summary>
     public List<SentMessage> Outbox { get; } = new();
 
+    /// <summary>One session an account: a login elsewhere ends the one before.</summary>
     public string Login(Account account)
     {
+        Logout(account);
         var token = NewToken();
         Sessions[token] = (account, DateTimeOffset.UtcNow + AccessTokenLifetime);
         return token;

@@ -104,7 +104,6 @@ public static class Program
                 if (account.Password != b.OldPassword)
                     return Error(HttpStatusCode.Unauthorized, Code.OldPasswordWrong);
                 account.Password = b.NewPassword;
-                store.Logout(account);
                 return Success(Code.ChangePasswordSucceeded, ("token", store.Login(account)));
             }
         });
@@ -142,7 +141,6 @@ public static class Program
                 store.Accounts.Remove(account.Email);
                 account.Email = b.NewEmail;
                 store.Accounts[account.Email] = account;
-                store.Logout(account);
                 return Success(Code.ChangeEmailSuccess, ("data", store.Login(account)));
             }
         });

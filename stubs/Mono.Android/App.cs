@@ -16,9 +16,9 @@ namespace Android.App
     {
         private readonly List<IActivityLifecycleCallbacks> _callbacks = new List<IActivityLifecycleCallbacks>();
 
-        public Application(IntPtr javaReference, Runtime.JniHandleOwnership transfer) : base(javaReference, transfer) { }
+        public Application(IntPtr javaReference, Runtime.JniHandleOwnership transfer) : base(javaReference, transfer) { Context = this; }
 
-        /// <summary>The application that Instrumentation started last.</summary>
+        /// <summary>The application of the process, set as it is made (before its constructor's body runs).</summary>
         public static Context Context { get; internal set; }
 
         public virtual void OnCreate() { }

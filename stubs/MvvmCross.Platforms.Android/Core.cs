@@ -1,6 +1,7 @@
 // Stand-in for MvvmCross.Platforms.Android.Core: the Android application that runs the setup,
 // the App's Initialize and its app start on OnCreate; the Android setup (context, view lookup
-// from the activities' view model types, presenter, target binding factories) and its singleton.
+// from the activities' view model types, presenter, target binding factories, lifetime monitor)
+// and its singleton.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -53,6 +54,7 @@ namespace MvvmCross.Platforms.Android.Core
             FillTargetFactories(registry);
             iocProvider.RegisterSingleton<IMvxTargetBindingFactoryRegistry>(registry);
             iocProvider.RegisterSingleton<IMvxAndroidViewModelLoader>(new MvxAndroidViewModelLoader());
+            iocProvider.RegisterSingleton<IMvxLifetime>(new MvxAndroidLifetimeMonitor());
             base.InitializeFirstChance(iocProvider);
         }
 
@@ -99,6 +101,36 @@ namespace MvvmCross.Platforms.Android.Core
             var setup = (MvxAndroidSetup)Activator.CreateInstance(_setupType);
             setup.PlatformInitialize(applicationContext.ApplicationContext ?? applicationContext);
             return new MvxAndroidSetupSingleton { Setup = setup };
+        }
+    }
+
+    /// <summary>The app's lifetime as its activities report it: Launching at the first activity created,
+    /// Deactivated when no activity is started any more, ActivatedFromMemory when one starts again.</summary>
+    public class MvxAndroidLifetimeMonitor : MvxLifetimeMonitor
+    {
+        private bool _launched;
+        private bool _deactivated;
+        private int _started;
+
+        public void OnCreate()
+        {
+            if (_launched) return;
+            _launched = true;
+            FireLifetimeChange(MvxLifetimeEvent.Launching);
+        }
+
+        public void OnStart()
+        {
+            if (_started++ > 0 || !_deactivated) return;
+            _deactivated = false;
+            FireLifetimeChange(MvxLifetimeEvent.ActivatedFromMemory);
+        }
+
+        public void OnStop()
+        {
+            if (--_started > 0) return;
+            _deactivated = true;
+            FireLifetimeChange(MvxLifetimeEvent.Deactivated);
         }
     }
 }

@@ -1,7 +1,7 @@
 // Stand-in for MvvmCross.Platforms.Android.Views (with .Fragments, .ViewPager) and .Services:
 // activities and fragments that get their view model on OnCreate, from the navigation request the
 // presenter put in their intent (or the default request for their view model type), through the
-// core's view model loader, and pass the Android lifecycle on to it.
+// core's view model loader, and pass the Android lifecycle on to it (and to the lifetime monitor).
 using System;
 using System.Collections.Generic;
 using System.Runtime.CompilerServices;
@@ -108,6 +108,9 @@ namespace MvvmCross.Platforms.Android.Views
 
         protected virtual void OnViewModelSet() { }
 
+        private static Core.MvxAndroidLifetimeMonitor LifetimeMonitor
+            => Mvx.IoCProvider != null && Mvx.IoCProvider.TryResolve<global::MvvmCross.Core.IMvxLifetime>(out var lifetime) ? lifetime as Core.MvxAndroidLifetimeMonitor : null;
+
         /// <summary>The type of view model this activity shows.</summary>
         protected virtual Type ViewModelType => typeof(IMvxViewModel);
 
@@ -115,6 +118,7 @@ namespace MvvmCross.Platforms.Android.Views
         {
             base.OnCreate(bundle);
             _current = new WeakReference<Activity>(this);
+            LifetimeMonitor?.OnCreate();
             if (ViewModel == null)
                 ViewModel = Mvx.IoCProvider.Resolve<IMvxAndroidViewModelLoader>().Load(Intent, null, ViewModelType);
             ViewModel?.ViewCreated();
@@ -123,6 +127,7 @@ namespace MvvmCross.Platforms.Android.Views
         protected override void OnStart()
         {
             base.OnStart();
+            LifetimeMonitor?.OnStart();
             ViewModel?.ViewAppearing();
         }
 
@@ -142,6 +147,7 @@ namespace MvvmCross.Platforms.Android.Views
         protected override void OnStop()
         {
             ViewModel?.ViewDisappeared();
+            LifetimeMonitor?.OnStop();
             base.OnStop();
         }
 

@@ -14,7 +14,6 @@ using AndroidX.Lifecycle;
 using AndroidX.RecyclerView.Widget;
 using Google.Android.Material.AppBar;
 using Torvitec.App.Android.Activities;
-using Torvitec.App.Android.Controls;
 using Torvitec.App.Android.Services;
 using Torvitec.App.Core.Binding;
 using Torvitec.App.Core.Binding.BindingContext;
@@ -26,7 +25,6 @@ using Torvitec.BleApp.Android.Adapters;
 using Torvitec.BleApp.Android.AppCenter;
 using Torvitec.BleApp.Android.Services;
 using Torvitec.BleApp.Android.Views;
-using Torvitec.BleApp.Android.Views.Fragments;
 using Torvitec.BleApp.Android.Widget;
 using Torvitec.BleApp.Core.Commands;
 using Torvitec.BleApp.Core.Configurations;
@@ -72,7 +70,7 @@ namespace Torvitec.BleApp.Android.Activities
     [Register("eu.torvitec.ast.telnotra.ApplianceListActivity")]
     [MetaData("android.app.shortcuts", Resource = "@xml/shortcuts")]
     [MvxActivityPresentation]
-    public class ApplianceListActivity : BaseActivity<ApplianceListViewModel>, RecyclerViewHelper.IOnItemMoveListener
+    public class ApplianceListActivity : BaseActivity<ApplianceListViewModel>, Views.RecyclerViewHelper.IOnItemMoveListener
     {
         private MvvmCross.Platforms.Android.Core.MvxAndroidSetupSingleton SetupSingleton
         {
@@ -492,7 +490,7 @@ namespace Torvitec.BleApp.Android.Activities
             // The activity is passed as the move listener, so drag reordering ends up in
             // OnItemMoved.
             ApplianceListAdapter adapter = new ApplianceListAdapter(new MvxAndroidBindingContext(this.ApplicationContext, this.BindingContext.LayoutInflaterHolder), this);
-            var callback = new RecyclerViewHelper.SimpleItemTouchHelperCallback(adapter);
+            var callback = new Views.RecyclerViewHelper.SimpleItemTouchHelperCallback(adapter);
             _mItemTouchHelper = new ItemTouchHelper(callback);
             AppliancesRecyclerView.Adapter = adapter;
             // Attached only after the adapter is set, so the touch callback works on the same
@@ -658,7 +656,7 @@ namespace Torvitec.BleApp.Android.Activities
             if (bundle is not null)
             {
                 // Notification extras store the message id under the enum name as key.
-                var idObject = bundle.Get(NotificationKind.OpenInAppMessage.ToString());
+                var idObject = bundle.Get(NotificationKind.Push.ToString());
                 if (idObject is null)
                 {
                     // Without a message id the extras are cleared so they are not handled again.
@@ -667,7 +665,7 @@ namespace Torvitec.BleApp.Android.Activities
                 }
 
                 var id = idObject.ToString();
-                var url = new Uri($"app://open/inappmessage?{NotificationKind.OpenInAppMessage}={id}", UriKind.Absolute);
+                var url = new Uri($"app://open/inappmessage?{NotificationKind.Push}={id}", UriKind.Absolute);
                 Console.WriteLine($"FCM, Handling url {url} "); 
                 
                 Torvitec.Core.Input.Commands.Dispatch(Mvx.IoCProvider.IoCConstruct<HandleAppLinkCommand>(), url);

@@ -6,7 +6,6 @@ using Android.Runtime;
 using Google.Android.Material.TextField;
 using Torvitec.App.Android.Activities;
 using Torvitec.App.Core.Binding.BindingContext;
-using Torvitec.BleApp.Android.Common;
 using Torvitec.BleApp.Core.ViewModels;
 using MvvmCross.Base;
 using MvvmCross.Platforms.Android.Binding;

@@ -7,7 +7,6 @@ using AndroidX.AppCompat.App;
 using Google.Android.Material.TextField;
 using Torvitec.App.Android.Activities;
 using Torvitec.App.Core.Binding.BindingContext;
-using Torvitec.BleApp.Android.Common;
 using Torvitec.BleApp.Core.ViewModels;
 using MvvmCross.Base;
 using MvvmCross.Platforms.Android.Binding;

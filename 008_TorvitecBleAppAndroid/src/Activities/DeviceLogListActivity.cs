@@ -5,6 +5,7 @@ using Google.Android.Material.FloatingActionButton;
 using Torvitec.App.Android.Activities;
 using Torvitec.App.Core.Binding.BindingContext;
 using Torvitec.App.Core.Binding;
+using MvvmCross.Binding.BindingContext;
 using MvvmCross.DroidX.RecyclerView;
 using MvvmCross.Platforms.Android.Binding;
 using MvvmCross.Platforms.Android.Presenters.Attributes;

@@ -12,7 +12,7 @@ using Torvitec.App.Android.Activities;
 using Torvitec.App.Android.Adapters;
 using Torvitec.App.Core.Binding.BindingContext;
 using Torvitec.App.Core.ViewModels.InAppMessage;
-using Torvitec.Core.Input.Commands;
+using Torvitec.Core.Input;
 using MvvmCross.DroidX.RecyclerView;
 using MvvmCross.DroidX.SwipeRefreshLayout;
 using MvvmCross.Platforms.Android.Binding;

@@ -13,7 +13,6 @@ using Torvitec.App.Core.Converters;
 using Torvitec.App.Core.ViewModels;
 using Torvitec.BleApp.Core.ViewModels;
 using Torvitec.Core.Input;
-using Torvitec.Core.ViewModels.Converters;
 using MvvmCross.Binding.BindingContext;
 using MvvmCross.Platforms.Android.Binding;
 using MvvmCross.Platforms.Android.Presenters.Attributes;

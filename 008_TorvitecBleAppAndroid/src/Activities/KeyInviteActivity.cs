@@ -1,4 +1,5 @@
 using System;
+using MvvmCross.Binding.BindingContext;
 using MvvmCross;
 using Android.App;
 using Android.OS;

@@ -4,6 +4,7 @@ using Android.Content.PM;
 using Android.Runtime;
 using Android.Widget;
 using Android.Views;
+using MvvmCross.Binding.BindingContext;
 using MvvmCross.Platforms.Android.Presenters.Attributes;
 using Google.Android.Material.FloatingActionButton;
 using Torvitec.App.Core.Binding.BindingContext;

@@ -5,6 +5,7 @@ using Android.Text;
 using Android.Text.Method;
 using Android.Widget;
 using Android.Views;
+using MvvmCross.Binding.BindingContext;
 using MvvmCross.Commands;
 using MvvmCross.Platforms.Android.Presenters.Attributes;
 using Google.Android.Material.TextField;

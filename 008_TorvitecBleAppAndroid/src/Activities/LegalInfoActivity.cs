@@ -9,8 +9,6 @@ using Android.Widget;
 using AndroidX.AppCompat.Widget;
 
 using Torvitec.App.Android.Activities;
-using Torvitec.App.Android.Extensions.Binding;
-using Torvitec.App.Android.Extensions.Material;
 using Torvitec.App.Core.Binding.BindingContext;
 using Torvitec.BleApp.Core.ViewModels;
 

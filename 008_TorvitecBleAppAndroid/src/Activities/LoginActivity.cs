@@ -10,7 +10,6 @@ using Android.Widget;
 using Google.Android.Material.TextField;
 
 using Torvitec.App.Android.Activities;
-using Torvitec.App.Android.Extensions.Material;
 using Torvitec.App.Core.Binding.BindingContext;
 using Torvitec.BleApp.Core.ViewModels;
 

@@ -44,6 +44,8 @@ namespace Torvitec.BleApp.Android.Activities
             // Touches outside the dialog are ignored, so the user must use the close button.
             SetFinishOnTouchOutside(false);
 
+            // Xamarin.Forms must know its Android host before the Forms page is made.
+            global::Xamarin.Forms.Forms.Init(this, savedInstanceState);
             CreateOnboardingFragment();
 		}
 

@@ -24,6 +24,11 @@ namespace Torvitec.BleApp.Android.Activities
 {
     [Register("eu.torvitec.ast.telnotra.OpenAppLinkActivity")]
     [MvxActivityPresentation]
+    // The links ShareKeyAsyncCommand formats: the app link base of ApplicationConfiguration
+    // (backend address + "applink/"); any port.
+    [IntentFilter(new[] { Intent.ActionView },
+        Categories = new[] { Intent.CategoryDefault, Intent.CategoryBrowsable },
+        DataScheme = "http", DataHost = "127.0.0.1", DataPathPrefix = "/applink/")]
     public class OpenAppLinkActivity : AppCompatActivity, IMvxSetupMonitor
     {
         public OpenAppLinkActivity()

@@ -7,7 +7,6 @@ using Android.Runtime;
 using Torvitec.App.Android.Activities;
 using Torvitec.App.Android.Views;
 using Torvitec.App.Core.Binding.BindingContext;
-using Torvitec.BleApp.Core.ViewModels.PackageInfo;
 
 using MvvmCross.Binding.BindingContext;
 using MvvmCross.Platforms.Android.Presenters.Attributes;

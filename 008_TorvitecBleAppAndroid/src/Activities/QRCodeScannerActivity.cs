@@ -13,7 +13,7 @@ using Microsoft.Extensions.Logging;
 using Microsoft.Maui.Devices;
 using Torvitec.App.Android.Activities;
 using Torvitec.App.Core.Binding.BindingContext;
-using Torvitec.Core.Input.Commands;
+using Torvitec.Core.Input;
 using Torvitec.BleApp.Core.ViewModels;
 using Torvitec.Core.Diagnostics;
 using Torvitec.Core.Threading.Tasks;
@@ -294,7 +294,7 @@ namespace Torvitec.BleApp.Android.Activities
         /// <summary>
         /// Called for every detected code; the text is handed to the view model command.
         /// </summary>
-        private void OnScanResultDetected(Result scanResult)
+        private void OnScanResultDetected(ZXing.Result scanResult)
         {
             this.ViewModel.ScanResultCommand.Dispatch(scanResult.Text);
         }

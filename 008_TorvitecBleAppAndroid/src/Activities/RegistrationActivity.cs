@@ -1,6 +1,6 @@
 namespace Torvitec.BleApp.Android.Activities
 {
-    using Views.Extensions;
+    using Torvitec.BleApp.Android.Views.Extensions;
 
     using Torvitec.App.Android.Activities;
     using Torvitec.BleApp.Core.ViewModels;
@@ -12,6 +12,7 @@ namespace Torvitec.BleApp.Android.Activities
 
     using Google.Android.Material.TextField;
 
+using MvvmCross.Binding.BindingContext;
     using MvvmCross.Base;
     using MvvmCross.Platforms.Android.Binding.BindingContext;
     using MvvmCross.Platforms.Android.Presenters.Attributes;

@@ -15,7 +15,7 @@ using MvvmCross.DroidX.RecyclerView;
 
 namespace Torvitec.BleApp.Android.Adapters
 {
-    public class ApplianceListAdapter : RecyclerAdapter, IItemTouchHelperAdapter
+    public class ApplianceListAdapter : Torvitec.App.Android.Adapters.RecyclerAdapter, IItemTouchHelperAdapter
     {
         #region Events
 

@@ -17,11 +17,11 @@ namespace Torvitec.BleApp.Android.Converters
             // Returns a drawable resource name. Values not listed fall back to the push icon.
             switch (value)
             {
-                case InAppMessageType.Push:
+                case InAppMessageType.PushNotification:
                     return "ic_push_notification";
-                case InAppMessageType.Error:
+                case InAppMessageType.Warning:
                     return "ic_error";
-                case InAppMessageType.Info:
+                case InAppMessageType.Information:
                     return "ic_information";
             }
 

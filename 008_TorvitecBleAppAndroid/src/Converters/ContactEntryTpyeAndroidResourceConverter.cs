@@ -1,6 +1,5 @@
 using System;
 using System.Globalization;
-using Torvitec.App.Core.ViewModels.Base;
 using Torvitec.BleApp.Core.ViewModels.Contacts;
 using MvvmCross.Converters;
 

@@ -15,6 +15,7 @@ using Torvitec.App.Core.Converters;
 using Torvitec.BleApp.Android.Presenters.Attributes;
 using MvvmCross.Platforms.Android.Binding;
 using MvvmCross.ViewModels;
+using MvvmCross.WeakSubscription;
 using Torvitec.BleApp.Core.Views;
 using Torvitec.Core.Input;
 

@@ -25,6 +25,7 @@ using MvvmCross.Base;
 using MvvmCross.Binding.BindingContext;
 using MvvmCross.Platforms.Android.Binding;
 using MvvmCross.ViewModels;
+using MvvmCross.WeakSubscription;
 using System;
 using System.Diagnostics.CodeAnalysis;
 using static Google.Android.Material.Chip.Chip;
@@ -193,7 +194,7 @@ namespace Torvitec.BleApp.Android.Fragments
 
             // The antenna cell goes along as the command parameter so the value picker knows which
             // value to change and which view it belongs to.
-            set.Bind(AntennaCell).For(v => v.BindClick()).To(vm => vm.TriggerChangeValueCommand).CommandParameter(new SelectableValueContainer(SelectableValueType.Antenna, AntennaCell));
+            set.Bind(AntennaCell).For(v => v.BindClick()).To(vm => vm.TriggerChangeValueCommand).CommandParameter(new SelectableValueContainer(ValueIdentifier.Antenna, AntennaCell));
             set.Bind(AntennaFormattedValueLabel).To(vm => vm.Settings.SelectedAntenna).WithConversion(translator.ValueTranslatorFor(typeof(Antenna)), null);
 
             // Channel index is zero-based: 0 opens the first channel, 1 the second.

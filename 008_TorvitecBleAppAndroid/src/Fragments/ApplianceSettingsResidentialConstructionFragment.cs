@@ -24,7 +24,6 @@ using Torvitec.BleApp.Core.Models.Settings.ValueSelection;
 using Torvitec.BleApp.Core.Models.ViewModelParameters;
 using Torvitec.BleApp.Core.ViewModels.TabOverview;
 using Torvitec.Core.Input;
-using Torvitec.Util.Attributes;
 using MvvmCross.Base;
 using MvvmCross.Commands;
 using MvvmCross.DroidX.RecyclerView;

@@ -2,6 +2,7 @@ using Android.App;
 using Android.OS;
 using Android.Runtime;
 using Torvitec.App.Core.Extensions.System;
+using Torvitec.BleApp.Core.Extensions.System;
 using Torvitec.Core.Diagnostics;
 using System;
 using System.Threading.Tasks;
@@ -25,7 +26,7 @@ namespace Torvitec.BleApp.Android.Fragments
 		private DateOnly? _minDate;
 		private DateOnly? _maxDate;
 
-		public DatePickerDialogFragment() : this(DateTimeExtensions.Today()) { }
+		public DatePickerDialogFragment() : this(DateOnly.FromDateTime(DateTime.Today)) { }
 
 		public DatePickerDialogFragment(DateOnly initialDate)
 		{
@@ -83,12 +84,12 @@ namespace Torvitec.BleApp.Android.Fragments
 
 			if (_minDate != null)
 			{
-				dialog.DatePicker.MinDate = ((DateOnly)_minDate!).ToUnixTimeStamp();
+				dialog.DatePicker.MinDate = ((DateOnly)_minDate!).ToUnixTimeStampMilliseconds();
 			}
 
 			if (_maxDate != null)
 			{
-				dialog.DatePicker.MaxDate = ((DateOnly)_maxDate!).ToUnixTimeStamp();
+				dialog.DatePicker.MaxDate = ((DateOnly)_maxDate!).ToUnixTimeStampMilliseconds();
 			}
 
 			return dialog;

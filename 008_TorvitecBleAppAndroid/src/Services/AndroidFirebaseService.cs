@@ -7,10 +7,8 @@ using MvvmCross.IoC;
 using System.Text.Json;
 using Torvitec.App.Core.Models;
 using Torvitec.BleApp.Core.Configurations;
-using Torvitec.App.Core.Models.Auth;
 using System.Threading.Tasks;
 using MvvmCross.Platforms.Android.Presenters.Attributes;
-using Torvitec.Core.Helpers;
 using Android.Content;
 using Microsoft.Extensions.Logging;
 

@@ -63,13 +63,13 @@ namespace Torvitec.BleApp.Android.Services
             return AreNotificationsEnabled();
         }
 
-        public Task CreateNotificationForMessage(string message, string title = null, NotificationKind kind = NotificationKind.Message)
+        public Task CreateNotificationForMessage(string message, string title = null, NotificationKind kind = NotificationKind.Error)
         {
             Guard.NotNull(message, nameof(message));
             // Local messages use the plain icon; push messages use the brand icon from ImageName.
             var icon = kind switch
             {
-                NotificationKind.Message => Resource.Drawable.NotificationIcon,
+                NotificationKind.Error => Resource.Drawable.NotificationIcon,
                 NotificationKind.Push => ImageName,
                 _ => ImageName,
             };

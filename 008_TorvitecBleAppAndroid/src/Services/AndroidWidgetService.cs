@@ -35,18 +35,14 @@ namespace Torvitec.BleApp.Android.Services
 
         public override void UpdateWidget(IAppliance appliance, WidgetUpdateOperation operation)
         {
-            // AddWidget needs no work here, and other operation values are ignored.
-            if (operation == WidgetUpdateOperation.DataChanged)
+            // Other operation values are ignored.
+            if (operation == WidgetUpdateOperation.ApplianceRename)
             {
                 AppWidgetHelper.UpdateWidgetDataForDevice(this._context, appliance);
             }
-            else if (operation == WidgetUpdateOperation.RemoveWidget)
+            else if (operation == WidgetUpdateOperation.ApplianceDeletion)
             {
                 AppWidgetHelper.DisableWidgetByDeviceId(this._context, appliance.DeviceId);
-            }
-            else if (operation == WidgetUpdateOperation.AddWidget)
-            {
-                // Nothing to do for now..
             }
         }
     }

@@ -1,4 +1,3 @@
-using Torvitec.BleApp.Repositories;
 
 namespace Torvitec.BleApp.Android.Services
 {

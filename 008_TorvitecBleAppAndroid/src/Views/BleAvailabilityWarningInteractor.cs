@@ -39,8 +39,8 @@ namespace Torvitec.BleApp.Android.Views
 
         public BleAvailabilityWarningInteractor(View view, BleAvailabilityViewModel viewModel)
         {
-            Guard.NotNull(view);
-            Guard.NotNull(viewModel);
+            Guard.NotNull(view, nameof(view));
+            Guard.NotNull(viewModel, nameof(viewModel));
 
             _view = view;
             _viewModel = viewModel;

@@ -1,5 +1,6 @@
 using Acr.UserDialogs;
 using Acr.UserDialogs.Fragments;
+using Android.App;
 using Android.Content;
 using Android.Views;
 using Android.Widget;

@@ -15,7 +15,6 @@ using Android.Widget;
 using AndroidX.Core.App;
 using AndroidX.Core.Content;
 using Google.Android.Material.AppBar;
-using Torvitec.App.Android.ConfigurationLogic;
 using Torvitec.App.Android.Localization;
 using Torvitec.App.Android.Permissions;
 using Torvitec.App.Android.Services;
@@ -140,7 +139,7 @@ namespace Torvitec.BleApp.Android.Widget
             Log.Error("TelnoTra Widget", $"Permission service found:{_permissionsService != null}");
             try
             {
-                PermissionSet permission = PermissionSet.BluetoothScan;
+                PermissionSetItem permission = PermissionSetTelnoTra.WidgetService;
                 // ConfigureAwait(false) lets the continuation run off the UI thread.
                 // InitializeDataView wraps its work in RunOnUiThread for that reason.
                 var grantBtPermission = await _permissionsService!.EnsureHasPermissionsAsync(permission).ConfigureAwait(false);

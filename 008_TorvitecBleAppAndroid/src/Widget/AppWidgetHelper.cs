@@ -8,13 +8,10 @@ using Android.Icu.Text;
 using Android.OS;
 using Android.Service.Media;
 using Torvitec.App.Core.Interfaces;
-using Torvitec.App.Android.Droid;
-using Torvitec.BleApp.Android.View;
 using Torvitec.App.Core.Models.DiagnosticModels;
 using Torvitec.App.Core.Models;
 using Torvitec.App.Core.ViewModels;
 using MvvmCross.Binding.Combiners;
-using Torvitec.App.Core.Basic;
 
 namespace Torvitec.BleApp.Android.Widget
 {
@@ -202,31 +199,17 @@ namespace Torvitec.BleApp.Android.Widget
         {
             switch (category){
 
-                case ChannelCategory.Lamp:
+                case ChannelCategory.Light:
                     if (isLarge) return Resource.Drawable.LAMP_COLOR_L;
                     return Resource.Drawable.LAMP_COLOR_S;
                 
-                case ChannelCategory.Window:
-                    if (isLarge) return Resource.Drawable.WINDOW_COLOR_L;
-                    return Resource.Drawable.WINDOW_COLOR_S;
-
                 case ChannelCategory.Gate:
                     if(isLarge) return Resource.Drawable.GATE_COLOR_L;
                     return Resource.Drawable.GATE_COLOR_S;
-                case ChannelCategory.Std:
-                    if (isLarge) return Resource.Drawable.STREETLIGHT_COLOR_L;
-                    return Resource.Drawable.STREETLIGHT_COLOR_S;
-                
                 case ChannelCategory.Door:
                     if (isLarge) return Resource.Drawable.DOOR_COLOR_L;
                     return Resource.Drawable.DOOR_COLOR_S;
 
-                case ChannelCategory.Garage:
-                    if (isLarge) return Resource.Drawable.GARAGE_COLOR_L;
-                    return Resource.Drawable.GARAGE_COLOR_S;
-                case ChannelCategory.Heat:
-                    if (isLarge) return Resource.Drawable.HEAT_COLOR_L;
-                    return Resource.Drawable.HEAT_COLOR_S;
 
                 default:
                     if (isLarge) return Resource.Drawable.DEFAULT_DEVICE_L;

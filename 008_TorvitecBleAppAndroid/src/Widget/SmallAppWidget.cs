@@ -4,13 +4,11 @@ using Android.Content;
 using Android.OS;
 using Android.Widget;
 using Torvitec.App.Core.Interfaces;
-using Torvitec.App.Android.Droid;
 using Torvitec.BleApp.Core.Models;
 using Torvitec.BleApp.Android.Widget.StateMachine;
 using SAL.BlueConnect.API.Devices;
 using Android.Runtime;
 using static Torvitec.BleApp.Android.Widget.StateMachine.AndroidWidgetCommandStateMachine;
-using Torvitec.App.Android.View;
 using static Android.Content.ClipData;
 
 namespace Torvitec.BleApp.Android.Widget

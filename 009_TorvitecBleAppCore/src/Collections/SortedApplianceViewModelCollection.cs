@@ -2,9 +2,7 @@ using System.Collections;
 using System.Collections.Generic;
 using Torvitec.App.Core.Collections;
 using Torvitec.App.Core.Extensions;
-using Torvitec.App.Core.Helper;
 using Torvitec.BleApp.Core.Extensions;
-using Torvitec.BleApp.Core.Helpers;
 using Torvitec.BleApp.Core.ViewModels;
 
 namespace Torvitec.BleApp.Core.Collections
@@ -39,5 +37,13 @@ namespace Torvitec.BleApp.Core.Collections
         }
 
         #endregion
+
+        /// <summary>
+        /// Puts the new item in the place of the old one.
+        /// </summary>
+        public void ReplaceItem(ApplianceItemViewModel oldItem, ApplianceItemViewModel newItem)
+        {
+            this[IndexOf(oldItem)] = newItem;
+        }
     }
 }

@@ -10,7 +10,6 @@ using Torvitec.App.Core.Interfaces;
 using Torvitec.App.Core.Navigation;
 using Torvitec.App.Core.Services;
 using Torvitec.BleApp.Core.Exceptions;
-using Torvitec.BleApp.Core.Interfaces;
 using Torvitec.BleApp.Core.Localization;
 using Torvitec.BleApp.Core.Services;
 using Torvitec.BleApp.Core.Services.Common;
@@ -125,7 +124,7 @@ namespace Torvitec.BleApp.Core.Commands
         /// </summary>
         private async Task TryToShowPrivacyPolicyApproval(AuthenticationKey key)
         {
-            if (key.Type != KeyType.Root)
+            if (key.Type != KeyType.ROOT_KEY)
             {
                 var isPrivacyPolicyApproved = await _privacyPolicyApprovalService.IsPrivacyPolicyApproved().ConfigureAwait(false);
                 if (isPrivacyPolicyApproved)

@@ -71,7 +71,7 @@ namespace Torvitec.BleApp.Core.Commands
 
                 // Navigate to the main page before firing the app link
                 await _navigationService
-                      .ChangePresentation(new PopToRootOrClearStackPresentationHint(clearFromCache: false))
+                      .ChangePresentation(new PopToRootOrClearStackPresentationHint())
                       .ConfigureAwait(false);
 
                 if (appLink.Kind == WellknownAppLinkKind.InAppMessage)

@@ -7,12 +7,12 @@ using Torvitec.App.Core.Extensions.System;
 using Torvitec.App.Core.Input;
 using Torvitec.App.Core.Interfaces;
 using Torvitec.BleApp.Core.Commands;
-using Torvitec.BleApp.Core.Input;
 using Torvitec.BleApp.Core.Models;
 using Torvitec.BleApp.Core.Services;
 using Torvitec.Core;
 using System.Threading;
 using SAL.BlueConnect.API.Keys;
+using KeyInfo = Torvitec.BleApp.Core.Models.KeyInfo;
 
 namespace Torvitec.BleApp.Core.Commands
 {

@@ -10,6 +10,7 @@ using Torvitec.App.Core.ViewModels;
 using Torvitec.BleApp.Core.Models;
 using Torvitec.BleApp.Core.Models.ViewModelParameters;
 using Torvitec.BleApp.Core.ViewModels.TabOverview;
+using Torvitec.Core;
 
 namespace Torvitec.BleApp.Core.Commands
 {
@@ -41,9 +42,9 @@ namespace Torvitec.BleApp.Core.Commands
         {
             return appliance.GetKind() switch
             {
-                DeviceKind.HetsBt => typeof(ApplianceSettingsHetsbtViewModel),
-                DeviceKind.Ris => typeof(ApplianceSettingsResidentialConstructionViewModel),
-                DeviceKind.SilentDrive => typeof(ApplianceSettingsResidentialConstructionViewModel),
+                DeviceKind.HETSBT => typeof(ApplianceSettingsHetsbtViewModel),
+                DeviceKind.SupraMatic4 => typeof(ApplianceSettingsResidentialConstructionViewModel),
+                DeviceKind.RollMatic2 => typeof(ApplianceSettingsResidentialConstructionViewModel),
                 DeviceKind.SilentDrive2 => typeof(ApplianceSettingsSilentDrive2ViewModel),
                 _ => throw new ArgumentException($"Unable to find a settings view model for appliance kind {appliance.GetKind()}", nameof(appliance)),
             };

@@ -8,7 +8,6 @@ using Torvitec.BleApp.Core.Extensions;
 using Torvitec.BleApp.Core.Models;
 using Torvitec.BleApp.Core.Services;
 using Torvitec.Core;
-using Torvitec.Core.Extensions.ObjectModel;
 using Torvitec.Core.Threading.Tasks;
 using Plugin.InAppBilling;
 

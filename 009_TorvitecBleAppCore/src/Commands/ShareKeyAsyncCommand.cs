@@ -3,7 +3,6 @@ using System.Threading;
 using System.Threading.Tasks;
 using Acr.UserDialogs;
 using Torvitec.App.Core.Interfaces;
-using Torvitec.App.Extensions;
 using Torvitec.BleApp.Core.Commands.CommandOptions;
 using Torvitec.BleApp.Core.Exceptions;
 using Torvitec.BleApp.Core.Extensions;
@@ -130,7 +129,7 @@ namespace Torvitec.BleApp.Core.Commands
             {
                 // For biometric keys, existing share tokens are deleted before a new one is
                 // created. Other key types keep theirs.
-                if (_key.Type == KeyType.Biometric)
+                if (_key.Type == KeyType.ROOT_ACCESS_KEY)
                 {
                     await _keyExchangeService
                         .DeleteShareTokensForKeyAsync(_appliance, _key)

@@ -11,5 +11,7 @@ namespace Torvitec.BleApp.Core.Configurations
         Midazo,
         Cynetec,
         Velretix,
+        Default = Torvitec,
+        BluGate = Velretix,
     }
 }

@@ -104,5 +104,10 @@ namespace Torvitec.BleApp.Core.Configurations
         /// Gets the Firebase triggered Topic string.
         /// </summary>
         string FirebaseTopic { get; }
+
+        /// <summary>
+        /// The BLE signal strength (dBm) from which an appliance counts as close for a close range notification.
+        /// </summary>
+        sbyte CloseRangeNotificationBleSignalStrengthThreshold { get; }
     }
 }

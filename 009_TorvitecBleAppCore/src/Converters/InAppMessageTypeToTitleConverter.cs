@@ -15,7 +15,7 @@ namespace Torvitec.BleApp.Core.Converters
 					return Strings.InappmessagesPushNotification;
 				case InAppMessageType.Warning:
 					return Strings.InappmessagesWarning;
-				case InAppMessageType.Info:
+				case InAppMessageType.Information:
 					return Strings.InappmessagesInfo;
 				// Values without a case of their own get the push notification title until a case
 				// is added.

@@ -1,5 +1,5 @@
 using Torvitec.Core;
-using Microsoft.Maui.ApplicationModel.Permissions;
+using static Microsoft.Maui.ApplicationModel.Permissions;
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;

@@ -189,7 +189,7 @@ namespace Torvitec.BleApp.Core.ExternalCommandStatemachine
 
         /// <summary>
         /// A stored channel matches on the device id compared as a string and on the action
-        /// compared as an unsigned number.
+        /// compared by the bits of its unsigned number.
         /// </summary>
         private IChannel GetChannelByDeviceAction(IAppliance appliance, DeviceAction deviceAction)
         {
@@ -198,7 +198,7 @@ namespace Torvitec.BleApp.Core.ExternalCommandStatemachine
             try
             {
                 return dynamicStorageManager.Get()
-                    .FirstOrDefault(arg => arg.DeviceId == appliance.DeviceId.ToString() && arg.Action == (ulong) (uint) deviceAction)
+                    .FirstOrDefault(arg => arg.DeviceId == appliance.DeviceId.ToString() && arg.Action == unchecked((int)(uint)deviceAction))
                     .ToInstance();
             }
             catch (Exception)

@@ -9,13 +9,12 @@ using Torvitec.Core;
 using Torvitec.Core.Linq;
 using Microsoft.Extensions.Logging;
 using MvvmCross.IoC;
+using SAL.BlueConnect.API.Devices;
 using SAL.BlueConnect.API.Devices.Config;
-using SAL.BlueConnect.API.Devices.Messages;
 using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
-using UTIL.Threading;
 
 namespace Torvitec.BleApp.Core.KeyExchanging;
 
@@ -117,10 +116,10 @@ internal class DefaultKeyImporter : IKeyImporting
     if (exchange.KeyName is not null)
     {
       keyInfo = new(
-        KeyInfoId: authenticationKey.Id.Combine(appliance.DeviceId),
-        KeyId: authenticationKey.Id,
-        DeviceId: appliance.DeviceId,
-        Name: exchange.KeyName
+        id: authenticationKey.Id.Combine(appliance.DeviceId),
+        keyId: authenticationKey.Id,
+        applianceId: appliance.DeviceId,
+        name: exchange.KeyName
       );
     }
     return Task.FromResult<ImportedKey>(new(appliance, authenticationKey, keyInfo));

@@ -1,5 +1,4 @@
 using Torvitec.App.Core.Converters;
-using Torvitec.App.Core.Models.Localization;
 using Torvitec.Core;
 using MvvmCross.Localization;
 using System;

@@ -1,5 +1,4 @@
-using Torvitec.BleApp.Core.Interfaces.Services;
-using Strings = Torvitec.BleApp.Core.Resources.Strings;
+using Strings = Torvitec.BleApp.Core.Strings;
 
 namespace Torvitec.BleApp.Core.Localization
 {

@@ -2,10 +2,6 @@ using System;
 using Torvitec.Core;
 using MvvmCross.Localization;
 using Plugin.InAppBilling;
-using Torvitec.BleApp.Core.Resources;
-using Torvitec.App.Core.Models.Localization;
-using Torvitec.BleApp.Core.Interfaces.Services;
-using Torvitec.BleApp.Core.Enums;
 
 #nullable disable warnings
 

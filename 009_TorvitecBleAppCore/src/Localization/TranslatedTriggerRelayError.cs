@@ -55,8 +55,8 @@ public class TranslatedTriggerRelayError
   {
     return code switch
     {
-      IORouterResult.UNREACHEABLE => "error_relay_connection_title",
-      IORouterResult.TIMEOUT or IORouterResult.REQUEST_TIMEOUT => "error_relay_timeout_title",
+      IORouterResult.FAILED_TO_CONNECT => "error_relay_connection_title",
+      IORouterResult.FAILED_REC_TIMEOUT => "error_relay_timeout_title",
       _ => null
     };
   }
@@ -65,8 +65,8 @@ public class TranslatedTriggerRelayError
   {
     return code switch
     {
-      IORouterResult.UNREACHEABLE or IORouterResult.SERVER_UNREACHEABLE => "error_relay_connection",
-      IORouterResult.TIMEOUT or IORouterResult.REQUEST_TIMEOUT => "error_relay_timeout",
+      IORouterResult.FAILED_TO_CONNECT or IORouterResult.FAILED_TO_SEND => "error_relay_connection",
+      IORouterResult.FAILED_REC_TIMEOUT => "error_relay_timeout",
       _ => "error_relay_unknown"
     };
   }
@@ -75,15 +75,15 @@ public class TranslatedTriggerRelayError
   {
     return code switch
     {
-      SignedNotificationType.NTC_UnknownCommand => "error_relay_unknown_action",
-      SignedNotificationType.NTC_MAXUserReached => "error_relay_max_user",
-      SignedNotificationType.NTC_InternalError => "error_relay_internal_error",
-      SignedNotificationType.NTC_Failed => "error_relay_failed",
-      SignedNotificationType.NTC_AdminKeyInvalid => "error_relay_admin_invalid",
-      SignedNotificationType.NTC_UserOrOTkKeyInvalid => "error_relay_user_or_otk_invalid",
-      SignedNotificationType.NTC_SecurityVersionMissmatch => "error_relay_security_error",
-      SignedNotificationType.NTC_TimeExpired => "error_relay_time_expired",
-      SignedNotificationType.NTC_CommandTimeInvalid => "error_relay_time_invalid",
+      SignedNotificationType.UNKNOWN_ACTION => "error_relay_unknown_action",
+      SignedNotificationType.MAX_USER => "error_relay_max_user",
+      SignedNotificationType.INTERNAL_ERROR => "error_relay_internal_error",
+      SignedNotificationType.FAILED => "error_relay_failed",
+      SignedNotificationType.ADMIN_INVALID => "error_relay_admin_invalid",
+      SignedNotificationType.USER_OR_OTK_INVALID => "error_relay_user_or_otk_invalid",
+      SignedNotificationType.SECURITY_ERROR => "error_relay_security_error",
+      SignedNotificationType.TIME_EXPIRED => "error_relay_time_expired",
+      SignedNotificationType.TIME_INVALID => "error_relay_time_invalid",
       _ => "error_relay_unknown"
     };
   }

@@ -2,7 +2,6 @@ using System;
 using Torvitec.App.Core.BlueConnect;
 using MvvmCross;
 using NLog;
-using UTIL.Log;
 
 namespace Torvitec.BleApp.Core.Models;
 

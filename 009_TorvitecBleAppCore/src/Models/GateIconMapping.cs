@@ -1,7 +1,6 @@
 using System;
 using System.Globalization;
 using Torvitec.App.Core.BlueConnect.Api;
-using Torvitec.House.Devices;
 
 namespace Torvitec.BleApp.Core.Models
 {

@@ -1,8 +1,6 @@
 using System;
 using SAL.BlueConnect.API.Devices.Info;
-using Torvitec.App.Core.BlueConnect.Model;
 using Torvitec.App.Core.BlueConnect.Api;
-using Torvitec.House.Devices;
 
 namespace Torvitec.BleApp.Core.Models
 {

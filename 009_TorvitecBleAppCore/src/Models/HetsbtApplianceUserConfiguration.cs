@@ -16,7 +16,7 @@ namespace Torvitec.BleApp.Core.Models
 
         public override Product GetAccordingProductType()
         {
-            return Product.WeltarioSbt;
+            return Product.WELTARIO_BLE;
         }
     }
 }

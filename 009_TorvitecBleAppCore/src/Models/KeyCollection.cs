@@ -18,7 +18,7 @@ namespace Torvitec.BleApp.Core.Models
         /// <summary>
         /// All key types that are visible to the application are contained in this array.
         /// </summary>
-        public static readonly KeyType[] VisibleKeytypes = new KeyType[] { KeyType.ROOT_KEY, KeyType.ROOTACCESS, KeyType.USER, KeyType.ONETIME };
+        public static readonly KeyType[] VisibleKeytypes = new KeyType[] { KeyType.ROOT_KEY, KeyType.ROOT_ACCESS_KEY, KeyType.USER_KEY, KeyType.ONE_TIME_KEY };
 
         private readonly IMvxLanguageBinder _languageBinder;
 
@@ -197,7 +197,7 @@ namespace Torvitec.BleApp.Core.Models
             // depends only on the first root key in the collection.
             var keyType = key.Type;
             // Root access is unlimited, but expires when the signing key expires
-            if (keyType == KeyType.ROOTACCESS)
+            if (keyType == KeyType.ROOT_ACCESS_KEY)
             {
                 // HasOneValidRootKey calls back into this method with a ROOT_KEY, which never
                 // reaches this branch, so there is no recursion loop.
@@ -222,13 +222,13 @@ namespace Torvitec.BleApp.Core.Models
             }
 
             // One-time keys without a readable span count as limited.
-            if (keyType == KeyType.ONETIME)
+            if (keyType == KeyType.ONE_TIME_KEY)
             {
                 return this.TryIsKeyUnlimited(key)
                     ? UserAccessLevel.UnlimitedOneTime : UserAccessLevel.LimitedOneTime;
             }
 
-            if (keyType == KeyType.USER)
+            if (keyType == KeyType.USER_KEY)
             {
                 return this.TryIsKeyUnlimited(key) ? UserAccessLevel.UnlimitedUser : UserAccessLevel.LimitedUser;
             }
@@ -347,17 +347,17 @@ namespace Torvitec.BleApp.Core.Models
         {
             KeyState state = key.State;
 
-            if (state.HasFlag(KeyState.IS_USED) && key.Type == KeyType.ONETIME)
+            if (state.HasFlag(KeyState.KEY_USED) && key.Type == KeyType.ONE_TIME_KEY)
             {
                 return AccessibilityState.OtkUsed;
             }
 
-            if (state.HasFlag(KeyState.ADMIN_BLOCKED_KEY))
+            if (state.HasFlag(KeyState.KEY_BLOCKED_BY_ADMIN_BLOCK))
             {
                 return AccessibilityState.BlockedByAdmin;
             }
 
-            if (state.HasFlag(KeyState.USER_BLOCKED_KEY))
+            if (state.HasFlag(KeyState.KEY_BLOCKED_ON_DEVICE))
             {
                 return AccessibilityState.BlockedOnDevice;
             }
@@ -381,7 +381,7 @@ namespace Torvitec.BleApp.Core.Models
             return this.TryGetValiditySpanForKey(key, out DateTimeSpan validity) 
                 && !this.IsUnlimitedValiditySpan(validity)
                 && validity.Until < this.ValidityReferenceDateTime 
-                && key.Type != KeyType.ROOTACCESS
+                && key.Type != KeyType.ROOT_ACCESS_KEY
                 && key.Type != KeyType.ROOT_KEY;
 
         }
@@ -413,17 +413,17 @@ namespace Torvitec.BleApp.Core.Models
         {
             // The type checks are needed because HasValidRootKey is also false for every non-root
             // key. This reset text takes precedence over the unlimited text.
-            if ((!HasValidRootKey(key) && key.Type == KeyType.ROOT_KEY) || (key.Type == KeyType.ROOTACCESS && !this.HasOneValidRootKey()))
+            if ((!HasValidRootKey(key) && key.Type == KeyType.ROOT_KEY) || (key.Type == KeyType.ROOT_ACCESS_KEY && !this.HasOneValidRootKey()))
             {
                 return this._("keyvalidity_inaccessible_reset");
             }
-            else if (key.Type == KeyType.ROOT_KEY || (key.Type == KeyType.USER && this.TryIsKeyUnlimited(key)))
+            else if (key.Type == KeyType.ROOT_KEY || (key.Type == KeyType.USER_KEY && this.TryIsKeyUnlimited(key)))
             {
                 return this._("keyvalidity_unlimitedaccess_unlimitedvalidity");
             }
             else if (this.TryGetValiditySpanForKey(key, out DateTimeSpan validity))
             {
-                if (key.Type == KeyType.ROOTACCESS)
+                if (key.Type == KeyType.ROOT_ACCESS_KEY)
                 {
                     return this._("keyvalidity_rootaccesskey", this.DateFormat(validity.Until, this.Format.ShortDatePattern), this.DateFormat(validity.Until, this.Format.ShortTimePattern));
                 }
@@ -502,7 +502,7 @@ namespace Torvitec.BleApp.Core.Models
             }
 
             // Root-access keys never show a date span, even if one could be read.
-            return !this.IsUnlimitedValiditySpan(span) && key.Type != KeyType.ROOTACCESS;
+            return !this.IsUnlimitedValiditySpan(span) && key.Type != KeyType.ROOT_ACCESS_KEY;
         }
 
         #endregion

@@ -54,9 +54,9 @@ namespace Torvitec.BleApp.Core.Models
             switch (key.Type)
             {
                 case KeyType.ROOT_KEY: return Strings.KeytypeROOTKEY;
-                case KeyType.USER: return Strings.KeytypeUSERKEY;
-                case KeyType.ONETIME: return Strings.KeytypeONETIMEKEY;
-                case KeyType.ROOTACCESS: return Strings.KeytypeROOTACCESSKEY;
+                case KeyType.USER_KEY: return Strings.KeytypeUSERKEY;
+                case KeyType.ONE_TIME_KEY: return Strings.KeytypeONETIMEKEY;
+                case KeyType.ROOT_ACCESS_KEY: return Strings.KeytypeROOTACCESSKEY;
                 default: return id.ToString();
             }
         }

@@ -17,7 +17,7 @@ namespace Torvitec.BleApp.Core.Models
 			Guard.NotNull(productId, nameof(productId));
 			// The range excludes UInt32.MaxValue itself, so the largest accepted contingent is
 			// UInt32.MaxValue - 1.
-			Guard.InRange(keyContingent, nameof(keyContingent), 0u, UInt32.MaxValue, maxExclusive: true);
+			Guard.InRange(keyContingent, nameof(keyContingent), 0u, UInt32.MaxValue, inclusiveUpperBounds: false);
 			Guard.NotNull(name, nameof(name));
 			Guard.NotNull(description, nameof(description));
 			Guard.NotNull(localizedPrice, nameof(localizedPrice));

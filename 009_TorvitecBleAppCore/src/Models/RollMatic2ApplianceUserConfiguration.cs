@@ -19,7 +19,7 @@ namespace Torvitec.BleApp.Core.Models
 
 		public override SAL.BlueConnect.API.Devices.Info.Product GetAccordingProductType()
 		{
-			return SAL.BlueConnect.API.Devices.Info.Product.RollMatic;
+			return SAL.BlueConnect.API.Devices.Info.Product.ROLLMATIC_2;
 		}
 
 		/// <summary>

@@ -9,5 +9,9 @@ namespace Torvitec.BleApp.Core.Models
         InvalidatedByAction,
         Retrieved,
         RetrievalTimeout,
+        Rejected,
+        Confirmed,
+        Registered = Initial,
+        Shared = Initial,
     }
 }

@@ -31,7 +31,7 @@ namespace Torvitec.BleApp.Core.Models
         /// </summary>
         public override SAL.BlueConnect.API.Devices.Info.Product GetAccordingProductType()
 		{
-			return SAL.BlueConnect.API.Devices.Info.Product.Cabrio;
+			return SAL.BlueConnect.API.Devices.Info.Product.SILENTDRIVE_2;
 		}
 
 		public SilentDrive2ApplianceUserConfiguration(DiagnosticsDataSetModel diagnosticsData, GateType gateTyp) : base(diagnosticsData)

@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using Torvitec.House.Devices;
 
 namespace Torvitec.BleApp.Core.Models
 {

@@ -28,13 +28,13 @@ namespace Torvitec.BleApp.Core.Models
 			// id gets the SupraMatic name.
 			if (OemConfiguration.CustomerAppId == CustomAppId.Midazo) return Strings.TeachingDefaultGaramaticName;
 			if (OemConfiguration.CustomerAppId == CustomAppId.Cynetec) return Strings.TeachingDefaultCynetecName;
-			if (OemConfiguration.CustomerAppId == CustomAppId.Cymero) return Strings.TeachingDefaultDralanixName;
+			if (OemConfiguration.CustomerAppId == CustomAppId.Cymero) return Strings.TeachingDefaultProcomName;
 			return Strings.TeachingDefaultSupramaticName;
 		}
 
 		public override SAL.BlueConnect.API.Devices.Info.Product GetAccordingProductType()
 		{
-			return SAL.BlueConnect.API.Devices.Info.Product.Supramatic;
+			return SAL.BlueConnect.API.Devices.Info.Product.SUPRAMATIC_4;
 		}
 
 		public SupraMatic4ApplianceUserConfiguration(DiagnosticsDataSetModel diagnosticsData, GateType gateTyp) : base(diagnosticsData)

@@ -23,9 +23,9 @@ public class AppLinkService : IAppLinkService
 
     public AppLinkService(IApplicationConfiguration applicationConfiguration, IMvxIoCProvider ioCProvider, ILogger logger)
     {
-        Guard.NotNull(() => applicationConfiguration);
-        Guard.NotNull(() => ioCProvider);
-        Guard.NotNull(() => logger);
+        Guard.NotNull(applicationConfiguration, nameof(applicationConfiguration));
+        Guard.NotNull(ioCProvider, nameof(ioCProvider));
+        Guard.NotNull(logger, nameof(logger));
 
         _applicationConfiguration = applicationConfiguration;
         _logger = logger;
@@ -41,7 +41,7 @@ public class AppLinkService : IAppLinkService
 
     public IAppLink ParseAppLink(Uri unparsedAppLink)
     {
-        Guard.NotNull(() => unparsedAppLink);
+        Guard.NotNull(unparsedAppLink, nameof(unparsedAppLink));
 
         _logger.LogTrace("Parsing app link for uri {0}", unparsedAppLink);
         var unparsedPath = SpanForUriPath(unparsedAppLink);
@@ -86,7 +86,7 @@ public class AppLinkService : IAppLinkService
 
     public Type ResolveViewModelForAppLink(IAppLink parsedAppLink)
     {
-        Guard.NotNull(() => parsedAppLink);
+        Guard.NotNull(parsedAppLink, nameof(parsedAppLink));
 
         var appLinkInfo = _appLinkKinds.ByKind(parsedAppLink.Kind);
         // A kind missing from the registered list has no view model and is rejected as an argument

@@ -21,7 +21,7 @@ namespace Torvitec.BleApp.Core.Services
         public AppWidgetService(
             IMvxMessenger messageBus)
         {
-            Guard.NotNull(() => messageBus);
+            Guard.NotNull(messageBus, nameof(messageBus));
 
             _messageBus = messageBus;
 
@@ -38,14 +38,14 @@ namespace Torvitec.BleApp.Core.Services
         
         private void OnUserLogoutMessage(LogoutFinishedMessage logoutFinishedMessage)
         {
-            Guard.NotNull(() => logoutFinishedMessage);
+            Guard.NotNull(logoutFinishedMessage, nameof(logoutFinishedMessage));
 
             DisableAllWidgets();
         }
 
         private void OnApplianceChangedMessage(BaseApplianceMessage applianceMessage)
         {
-            Guard.NotNull(() => applianceMessage);
+            Guard.NotNull(applianceMessage, nameof(applianceMessage));
 
             // Every appliance message that is not a deletion, including a persisted appliance, is
             // passed on as a rename.

@@ -33,9 +33,9 @@ namespace Torvitec.BleApp.Core.Services
             IDeviceScannerService deviceScannerService,
             ILogger logger)
         {
-            Guard.NotNull(() => deviceExplorerProvider);
-            Guard.NotNull(() => deviceScannerService);
-            Guard.NotNull(() => logger);
+            Guard.NotNull(deviceExplorerProvider, nameof(deviceExplorerProvider));
+            Guard.NotNull(deviceScannerService, nameof(deviceScannerService));
+            Guard.NotNull(logger, nameof(logger));
 
             _deviceExplorer = deviceExplorerProvider.DeviceExplorer;
             _deviceScannerService = deviceScannerService;
@@ -51,7 +51,7 @@ namespace Torvitec.BleApp.Core.Services
         {
             var device = _deviceScannerService.ConnectedDeviceById(appliance.DeviceId);
             device.EnsureNotEmpty();
-            device.EnsureGrantedAction(DeviceAction.LoadProperties);
+            device.EnsureGrantedAction(DeviceAction.GET_PROPERTIES);
 
             EnsureHasRootKey(appliance.DeviceId);
 
@@ -72,7 +72,7 @@ namespace Torvitec.BleApp.Core.Services
         {
             var device = _deviceScannerService.ConnectedDeviceById(appliance.DeviceId);
             device.EnsureNotEmpty();
-            device.EnsureGrantedAction(DeviceAction.SaveProperties);
+            device.EnsureGrantedAction(DeviceAction.SET_PROPERTIES);
 
             // The checked root key is the one handed to the device to authorize the write.
             var correctKey = EnsureHasRootKey(appliance.DeviceId);
@@ -84,11 +84,11 @@ namespace Torvitec.BleApp.Core.Services
         public Task SetDeviceTime(
             IAppliance appliance)
         {
-            Guard.NotNull(() => appliance);
+            Guard.NotNull(appliance, nameof(appliance));
 
             var device = _deviceScannerService.ConnectedDeviceById(appliance.DeviceId);
             device.EnsureNotEmpty();
-            device.EnsureGrantedAction(DeviceAction.SetDeviceTime);
+            device.EnsureGrantedAction(DeviceAction.SET_CLOCK);
 
             // Even setting or reading the clock requires a valid root key; the key itself is not
             // used because the device call takes none.
@@ -100,11 +100,11 @@ namespace Torvitec.BleApp.Core.Services
         public Task<DateTime> GetDeviceTime(
             IAppliance appliance)
         {
-            Guard.NotNull(() => appliance);
+            Guard.NotNull(appliance, nameof(appliance));
 
             var device = _deviceScannerService.ConnectedDeviceById(appliance.DeviceId);
             device.EnsureNotEmpty();
-            device.EnsureGrantedAction(DeviceAction.GetDeviceTime);
+            device.EnsureGrantedAction(DeviceAction.GET_CLOCK);
 
             EnsureHasRootKey(appliance.DeviceId);
 
@@ -120,12 +120,12 @@ namespace Torvitec.BleApp.Core.Services
         {
             // Runs the same three checks the write path enforces, but answers false where they
             // would throw.
-            Guard.NotNull(() => appliance);
+            Guard.NotNull(appliance, nameof(appliance));
 
             var device = _deviceScannerService.ConnectedDeviceById(appliance.DeviceId);
             if (device.IsEmpty()) return false;
 
-            if (!device.GrantedActions().Contains(DeviceAction.SaveProperties)) return false;
+            if (!device.GrantedActions().Contains(DeviceAction.SET_PROPERTIES)) return false;
 
             var rootKey = _deviceExplorer.KeyChain.MostPermittedKeyOfDevice(device.DeviceId);
             // A non-root key is refused even when it is valid, because only the single most

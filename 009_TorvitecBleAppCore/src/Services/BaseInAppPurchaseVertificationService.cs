@@ -13,6 +13,7 @@ using Microsoft.Extensions.Logging;
 using MvvmCross;
 using MvvmCross.Plugin.Messenger;
 using Plugin.InAppBilling;
+using PurchaseState = Plugin.InAppBilling.PurchaseState;
 using SAL.DynamicStorage;
 
 /// <summary>
@@ -47,13 +48,13 @@ public abstract class BaseInAppPurchaseVertificationService : IInAppBillingVerif
         IMvxMessenger messageBus,
         IEssentialsDeviceInfoService deviceInfo)
     {
-        Guard.NotNull(apiProvider);
-        Guard.NotNull(applicationConfiguration);
-        Guard.NotNull(logger);
-        Guard.NotNull(purchaseStorage);
-        Guard.NotNull(purchaseService);
-        Guard.NotNull(messageBus);
-        Guard.NotNull(deviceInfo);
+        Guard.NotNull(apiProvider, nameof(apiProvider));
+        Guard.NotNull(applicationConfiguration, nameof(applicationConfiguration));
+        Guard.NotNull(logger, nameof(logger));
+        Guard.NotNull(purchaseStorage, nameof(purchaseStorage));
+        Guard.NotNull(purchaseService, nameof(purchaseService));
+        Guard.NotNull(messageBus, nameof(messageBus));
+        Guard.NotNull(deviceInfo, nameof(deviceInfo));
 
         _apiProvider = apiProvider;
         _applicationConfiguration = applicationConfiguration;
@@ -82,7 +83,7 @@ public abstract class BaseInAppPurchaseVertificationService : IInAppBillingVerif
     /// </summary>
     public async Task<PurchaseState> RetryPurchaseItemValidationAsync(PurchaseItem keyProductValidationItem)
     {
-        Guard.NotNull(keyProductValidationItem);
+        Guard.NotNull(keyProductValidationItem, nameof(keyProductValidationItem));
 
         var purchaseState = PurchaseState.Invalid;
 
@@ -113,7 +114,7 @@ public abstract class BaseInAppPurchaseVertificationService : IInAppBillingVerif
                     await SaveSucceededPurchaseValidation(persistablePurchaseItem).ConfigureAwait(false);
 
                     var purchaseService = Mvx.IoCProvider.Resolve<IPurchasesService>();
-                    Guard.NotNull(purchaseService);
+                    Guard.NotNull(purchaseService, nameof(purchaseService));
 
                     await purchaseService.AddToKeyContingent(keyProductValidationItem).ConfigureAwait(false);
 
@@ -148,7 +149,7 @@ public abstract class BaseInAppPurchaseVertificationService : IInAppBillingVerif
         string? productId = null,
         string? transactionId = null)
     {
-        Guard.NotNull(purchase);
+        Guard.NotNull(purchase, nameof(purchase));
 
         // The platform tag limits later retries in VerifyPurchasesAsync to the device platform
         // that made the purchase.
@@ -274,7 +275,7 @@ public abstract class BaseInAppPurchaseVertificationService : IInAppBillingVerif
     /// </summary>
     private async Task SaveSucceededPurchaseValidation(PersistablePurchaseItem purchase)
     {
-        Guard.NotNull(purchase);
+        Guard.NotNull(purchase, nameof(purchase));
 
         var transactionDate = new DateTime();
 

@@ -1,14 +1,11 @@
 namespace Torvitec.BleApp.Core.Services;
 
 using Torvitec.App.Core.Interfaces;
-using Torvitec.App.Core.Models.Keys.v3;
-using Torvitec.App.Core.Models.Keys.v4;
-using Torvitec.App.Core.Models.Settings.Devices;
 using Torvitec.BleApp.Core.Models.Settings.Devices;
 using Torvitec.Core;
 using SAL.BlueConnect.API.Devices;
 using SAL.BlueConnect.API.Devices.Info;
-using static Torvitec.App.Core.Models.DiagnosticModels;
+using Torvitec.App.Core.Models.DiagnosticModels;
 
 /// <summary>
 /// Fixed lookup of channel defaults by product and device action. Pairs that are not listed have no
@@ -85,7 +82,7 @@ public class ChannelDefaultsService : IChannelDefaultsService
     /// </summary>
     public bool IsAvailableForNotifications(Product product, IChannel channel)
     {
-        Guard.NotNull(channel);
+        Guard.NotNull(channel, nameof(channel));
 
         if (TryGetDefaultsFor(product, channel.Action, out var channelDefaults))
         {

@@ -1,5 +1,6 @@
 namespace Torvitec.BleApp.Core.Services
 {
+    using Torvitec.App.Core.Interfaces;
     using Torvitec.App.Core.Messages;
     using Torvitec.App.Core.Services;
     using Torvitec.App.Core.Threading;
@@ -16,13 +17,13 @@ namespace Torvitec.BleApp.Core.Services
     using MvvmCross.IoC;
     using MvvmCross.Logging;
     using MvvmCross.Plugin.Messenger;
-    using App.Core.Extensions.Platform.Logging;
+    using Torvitec.App.Core.Extensions.Platform.Logging;
     using System;
     using System.Collections.Concurrent;
     using System.Linq;
     using System.Threading;
     using System.Threading.Tasks;
-    using App.Core.Input;
+    using Torvitec.App.Core.Input;
 
     /// <summary>
     /// Close range commands service.
@@ -315,7 +316,7 @@ namespace Torvitec.BleApp.Core.Services
                 IAppliance appliance = _appliancesService.KnownDevices.FirstOrDefault(
                     a => a.DeviceId == applianceID);
 
-                var request = new ExecuteChannelAsyncCommand.Request(appliance, relayIdentifier);
+                var request = new ExecuteChannelAsyncCommand.Request(appliance, relayIdentifier, ChannelExecutionSource.CloseRangeNotification);
 
                 ExecuteChannelAsyncCommand command = 
                     CommandFactory.Default.Create<ExecuteChannelAsyncCommand>();

@@ -14,7 +14,7 @@ public class CurrentLanguageService : ILanguageInfo
 
     public CurrentLanguageService(IMvxLanguageBinder languageBinder)
     {
-        Guard.NotNull(languageBinder);
+        Guard.NotNull(languageBinder, nameof(languageBinder));
 
         _languageBinder = languageBinder;
     }

@@ -9,6 +9,7 @@ using Torvitec.App.Core.Services;
 using Torvitec.BleApp.Core.Configurations;
 using Torvitec.BleApp.Core.Exceptions;
 using Torvitec.BleApp.Core.Messages;
+using Torvitec.BleApp.Core.Models;
 using Torvitec.Core;
 using Torvitec.Core.Threading.Tasks;
 using Microsoft.Extensions.Logging;
@@ -148,7 +149,7 @@ namespace Torvitec.BleApp.Core.Services
 				return false;
 			}
 
-			if (_keyChainService.KeysForDevice(appliance).UserAccessLevel != AccessLevel.Admin)
+			if (_keyChainService.KeysForDevice(appliance).UserAccessLevel != UserAccessLevel.Admin)
 			{
 				return false;
 			}

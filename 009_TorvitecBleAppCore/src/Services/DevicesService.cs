@@ -5,6 +5,7 @@ using MvvmCross.Localization;
 using MvvmCross.Plugin.Messenger;
 using MvvmCross.ViewModels;
 using SAL.BlueConnect.API.Devices;
+using SAL.BlueConnect.API.Devices.BluetoothDevice;
 using SAL.BlueConnect.API.Devices.BluetoothDevice.Interfaces;
 using SAL.BlueConnect.API.Devices.Info.DeviceData.DeviceService;
 using SAL.BlueConnect.API.Devices.Register;
@@ -18,7 +19,6 @@ using System.Threading.Tasks;
 using Torvitec.App.Core.BlueConnect;
 using Torvitec.App.Core.BlueConnect.Api;
 using Torvitec.App.Core.BlueConnect.Api.Devices;
-using Torvitec.App.Core.BlueConnect.Api.Keys;
 using Torvitec.App.Core.Calendar;
 using Torvitec.App.Core.Exceptions;
 using Torvitec.App.Core.Extensions.System;
@@ -31,11 +31,8 @@ using Torvitec.BleApp.Core.Models;
 using Torvitec.BleApp.Core.Models.Connectivity;
 using Torvitec.BleApp.Core.Models.Device;
 using Torvitec.BleApp.Core.Models.Persistance;
-using Torvitec.BleApp.Core.Resources;
 using Torvitec.Core;
 using Torvitec.Core.Collections.ObjectModel;
-using Torvitec.Core.Maui;
-using Torvitec.Core.Resources;
 using Torvitec.Core.Threading;
 using Torvitec.Core.Threading.Tasks;
 using Microsoft.Extensions.Logging;
@@ -44,6 +41,7 @@ using IDevice = SAL.BlueConnect.API.Devices.BluetoothDevice.Interfaces.IDevice;
 using Info = SAL.BlueConnect.API.Devices.Info;
 using KeyChainError = SAL.BlueConnect.API.Keys.KeyChainError;
 using KeyType = SAL.BlueConnect.API.Keys.KeyType;
+using KeyInfo = Torvitec.BleApp.Core.Models.KeyInfo;
 
 namespace Torvitec.BleApp.Core.Services
 {
@@ -189,7 +187,7 @@ namespace Torvitec.BleApp.Core.Services
             {
                 using (await _interactionLock.LockAsync().ConfigureAwait(false))
                 {
-                    Info.CustomerID customer = Info.CustomerID.Torvitec;
+                    Info.CustomerID customer = Info.CustomerID.Torvitec_Belretix;
 
                     // We are using the empty bluetooth service here, since with an unkown qr code we cannot
                     // extract the defacto bluetooth service information without an extra bluetooth scan.
@@ -214,7 +212,7 @@ namespace Torvitec.BleApp.Core.Services
                     }
                     catch (Exception)
                     {
-                        customer = Info.CustomerID.Torvitec;
+                        customer = Info.CustomerID.Torvitec_Belretix;
                     }
 
                     if (device == null)
@@ -222,7 +220,7 @@ namespace Torvitec.BleApp.Core.Services
                         _logger.LogWarning("Failed to teach a new device. The explorer found no device for the given qr code");
                         if (bleDevice != SerialNoDevice.Empty)
                         {
-                            if (bleDevice.BluetoothService.Product == Info.Product.Supramatic)
+                            if (bleDevice.BluetoothService.Product == Info.Product.WELTARIO_BLE)
                             {
                                 throw new DeviceTeachingFailedException(Strings.TeachingFailedNotInRange, bleDevice);
                             }
@@ -232,19 +230,19 @@ namespace Torvitec.BleApp.Core.Services
                             {
                                 switch (customer)
                                 {
-                                    case Info.CustomerID.Torvitec:
+                                    case Info.CustomerID.Torvitec_Belretix:
                                         throw new DeviceTeachingFailedException(
                                             Strings.TeachingFailedNotInRangeSupramatic, bleDevice);
-                                    case Info.CustomerID.Garador:
+                                    case Info.CustomerID.Midazo:
                                         throw new DeviceTeachingFailedException(
                                             Strings.TeachingFailedNotInRangeGaramatic, bleDevice);
-                                    case Info.CustomerID.ProKom:
+                                    case Info.CustomerID.Cymero:
                                         throw new DeviceTeachingFailedException(Strings.TeachingFailedNotInRangeProcom,
                                             bleDevice);
-                                    case Info.CustomerID.Steinau:
+                                    case Info.CustomerID.Cynetec:
                                         throw new DeviceTeachingFailedException(
-                                            Strings.TeachingFailedNotInRangeSteinau, bleDevice);
-                                    case Info.CustomerID.SpecialCustomer:
+                                            Strings.TeachingFailedNotInRangeCynetec, bleDevice);
+                                    case Info.CustomerID.Welmetra_Velrarel:
                                         throw new DeviceTeachingFailedException(
                                             Strings.TeachingFailedNotInRangeSupramatic, bleDevice);
                                     default:
@@ -253,13 +251,13 @@ namespace Torvitec.BleApp.Core.Services
                                 }
                             }
 
-                            if (bleDevice.BluetoothService.Product == Info.Product.RollMatic)
+                            if (bleDevice.GetKindOfDevice() == DeviceKind.RollMatic2)
                             {
                                 throw new DeviceTeachingFailedException(Strings.TeachingFailedNotInRangeRollmatic2,
                                     bleDevice);
                             }
 
-                            if (bleDevice.BluetoothService.Product == Info.Product.SilentDrive2)
+                            if (bleDevice.GetKindOfDevice() == DeviceKind.SilentDrive2)
                             {
                                 throw new DeviceTeachingFailedException(Strings.TeachingFailedNotInRangeSilentdrive2,
                                     bleDevice);
@@ -272,7 +270,7 @@ namespace Torvitec.BleApp.Core.Services
                     if (_knownAppliances.Any(k => k.DeviceId == device.DeviceId))
                     {
                         _logger.LogWarning("Failed to teach a new device. This device is already known.");
-                        if (bleDevice.BluetoothService.Product == Info.Product.Supramatic)
+                        if (bleDevice.BluetoothService.Product == Info.Product.WELTARIO_BLE)
                         {
                             throw new DeviceAlreadyKnownException(
                                 _languageBinder.GetText("teaching_already_known_weltario"));
@@ -283,19 +281,19 @@ namespace Torvitec.BleApp.Core.Services
                         {
                             switch (customer)
                             {
-                                case Info.CustomerID.Torvitec:
+                                case Info.CustomerID.Torvitec_Belretix:
                                     throw new DeviceAlreadyKnownException(
                                         _languageBinder.GetText("teaching_already_known_supramatic_torvitec"));
-                                case Info.CustomerID.Garador:
+                                case Info.CustomerID.Midazo:
                                     throw new DeviceAlreadyKnownException(
                                         _languageBinder.GetText("teaching_already_known_supramatic_garador"));
-                                case Info.CustomerID.ProKom:
+                                case Info.CustomerID.Cymero:
                                     throw new DeviceAlreadyKnownException(
                                         _languageBinder.GetText("teaching_already_known_supramatic_tubauto"));
-                                case Info.CustomerID.Steinau:
+                                case Info.CustomerID.Cynetec:
                                     throw new DeviceAlreadyKnownException(
                                         _languageBinder.GetText("teaching_already_known_supramatic_steinau"));
-                                case Info.CustomerID.SpecialCustomer:
+                                case Info.CustomerID.Welmetra_Velrarel:
                                     throw new DeviceAlreadyKnownException(
                                         _languageBinder.GetText("teaching_already_known_supramatic_torvitec"));
                                 default:
@@ -304,13 +302,13 @@ namespace Torvitec.BleApp.Core.Services
                             }
                         }
 
-                        if (bleDevice.BluetoothService.Product == Info.Product.RollMatic)
+                        if (bleDevice.GetKindOfDevice() == DeviceKind.RollMatic2)
                         {
                             throw new DeviceAlreadyKnownException(
                                 _languageBinder.GetText("teaching_already_known_rollmatic_torvitec"));
                         }
 
-                        if (bleDevice.BluetoothService.Product == Info.Product.SilentDrive2)
+                        if (bleDevice.GetKindOfDevice() == DeviceKind.SilentDrive2)
                         {
                             throw new DeviceAlreadyKnownException(
                                 _languageBinder.GetText("teaching_already_known_silentdrive2_torvitec"));
@@ -389,10 +387,10 @@ namespace Torvitec.BleApp.Core.Services
             }
             catch (Exception ex)
             {
-                throw new KeyChainErrorException(ex.Message, KeyChainError.ConnectionError, ex);
+                throw new KeyChainErrorException(ex.Message, KeyChainError.KEY_CREATION_FAILED, ex);
             }
 
-            var result = keyChain.KeysByDeviceID(deviceId).FirstOrDefault(k => k.Type == KeyType.USER);
+            var result = keyChain.KeysByDeviceID(deviceId).FirstOrDefault(k => k.Type == KeyType.USER_KEY);
 
             return result;
         }
@@ -651,7 +649,7 @@ namespace Torvitec.BleApp.Core.Services
             };
             onKeyBlockedFailure = (sender, args) =>
             {
-                if (args.Error != KeyChainError.KeyNotFound)
+                if (args.Error != KeyChainError.KEY_BLOCKING_FAILED)
                 {
                     return;
                 }
@@ -1015,7 +1013,7 @@ namespace Torvitec.BleApp.Core.Services
         private BatteryStateModel ResolveBatteryState(IDevice device)
         {
             if (device == null || device == SAL.BlueConnect.API.Devices.Device.Empty ||
-                device.BluetoothService.Product != Info.Product.SilentDrive2 ||
+                device.BluetoothService.Product != Info.Product.SILENTDRIVE_2 ||
                 device.BluetoothService.ServiceState.Data.Service == null ||
                 !device.BluetoothService.ServiceState.Data.Service.ServiceProduct.EmergencyMode)
             {
@@ -1031,7 +1029,7 @@ namespace Torvitec.BleApp.Core.Services
         private GateState ResolveGateState(IDevice device)
         {
             if (device == null || device == SAL.BlueConnect.API.Devices.Device.Empty ||
-                device.BluetoothService.Product == Info.Product.Supramatic ||
+                device.BluetoothService.Product == Info.Product.WELTARIO_BLE ||
                 device.BluetoothService.ServiceState.Data.Service == null)
             {
                 return GateState.None;
@@ -1040,31 +1038,31 @@ namespace Torvitec.BleApp.Core.Services
             var positionState = OpeningState.None;
             switch (device.BluetoothService.ServiceState.Data.Service.ServiceProduct.PositionState)
             {
-                case PositionState.Opened:
-                    positionState = OpeningState.Opened;
+                case PositionState.OPEN:
+                    positionState = OpeningState.Open;
                     break;
-                case PositionState.Closed:
-                    positionState = OpeningState.Closed;
+                case PositionState.CLOSED:
+                    positionState = OpeningState.Close;
                     break;
-                case PositionState.Intermediate:
+                case PositionState.INTERMEDIATE_POSITION:
                     positionState = OpeningState.Intermediate;
                     break;
-                case PositionState.VentilationBelowValue:
+                case PositionState.VENTILATION_POSITION:
                     positionState = OpeningState.Intermediate;
                     break;
-                case PositionState.VentilationAboveValue:
+                case PositionState.RWA_POSITION:
                     positionState = OpeningState.Intermediate;
                     break;
-                case PositionState.PartialOpen:
+                case PositionState.PARTIALLY_OPEN:
                     positionState = OpeningState.PartialOpen;
                     break;
-                case PositionState.None:
+                case PositionState.UNDEFINED_POSITION:
                     positionState = OpeningState.None;
                     break;
-                case PositionState.Opening:
+                case PositionState.OPENING:
                     positionState = OpeningState.Opening;
                     break;
-                case PositionState.Closing:
+                case PositionState.CLOSING:
                     positionState = OpeningState.Closing;
                     break;
             }

@@ -1,4 +1,5 @@
 using AmplitudeLibrary.Api;
+using EngineType = AmplitudeLibrary.Api.EngineType;
 using Torvitec.App.Core.BlueConnect.Api;
 using Torvitec.App.Core.BlueConnect.Api.Devices;
 using Torvitec.App.Core.DiagnosticModels;
@@ -19,7 +20,6 @@ using MvvmCross.Plugin.Messenger;
 using SAL.BlueConnect.API.Devices;
 using SAL.BlueConnect.API.Devices.BluetoothDevice.Interfaces;
 using SAL.BlueConnect.API.Devices.Info.ServiceMaintenance.Interfaces;
-using SAL.BlueConnect.API.Devices.Interfaces;
 using SAL.BlueConnect.API.Keys;
 using System;
 using System.Collections.Generic;
@@ -114,9 +114,9 @@ namespace Torvitec.BleApp.Core.Services
             // These checks run before the command lock is taken. A missing device or missing right
             // therefore fails without holding up other device commands.
             device.EnsureNotEmpty();
-            device.EnsureGrantedAction(DeviceAction.DiagnosticAccessEntitled);
-            device.EnsureGrantedAction(DeviceAction.DiagnosticSharedKeyRequest);
-            device.EnsureGrantedAction(DeviceAction.PropertyOperationAccess);
+            device.EnsureGrantedAction(DeviceAction.READ_SERVICE_DATA);
+            device.EnsureGrantedAction(DeviceAction.READ_SERVICE_ERRORS);
+            device.EnsureGrantedAction(DeviceAction.GET_PROPERTIES);
 
             var diagnosticsDataSet = new DiagnosticsDataSet();
 
@@ -182,8 +182,8 @@ namespace Torvitec.BleApp.Core.Services
                 try
                 {
                     // read the service data needed to calculate the thresholds
-                    var cycles = (uint)diagnosticsData.FirstOrDefault(s => s.ServiceType == SAL.BlueConnect.API.Devices.Info.ServiceMaintenance.Interfaces.ServiceType.CycleCounter).Value;
-                    var opendays = (uint)diagnosticsData.FirstOrDefault(s => s.ServiceType == SAL.BlueConnect.API.Devices.Info.ServiceMaintenance.Interfaces.ServiceType.OpeningDays).Value;
+                    var cycles = (uint)diagnosticsData.FirstOrDefault(s => s.ServiceType == SAL.BlueConnect.API.Devices.Info.ServiceMaintenance.Interfaces.ServiceType.COMPLETE_DOOR_CYCLES_SINCE_MAINTENANCE).Value;
+                    var opendays = (uint)diagnosticsData.FirstOrDefault(s => s.ServiceType == SAL.BlueConnect.API.Devices.Info.ServiceMaintenance.Interfaces.ServiceType.OPERATING_HOURS_SINCE_MAINTENANCE).Value;
 
                     // read the maintenance menu group, the maintenance menu group controls the mode (i.e. cycles and/or days thresholds are valid)
                     uint maintenancemenu = (uint)properties[GetMaintenanceMenuGroupNumber(appliance)].FirstOrDefault();
@@ -194,12 +194,12 @@ namespace Torvitec.BleApp.Core.Services
                     // IncompleteDeviceDataException, before the appliance is updated or persisted.
                     var cycleDurationThreshold = 0u;
                     var maintenanceDurationThreshold = 0u;
-                    var servicenotificationtype = DiagnosticsDataServiceIndicatorType.None;
+                    var servicenotificationtype = DiagnosticsDataServiceIndicatorType.ServiceDisabled;
 
                     // SilentDrive2 and the other products share the mapping for groups 1 to 9 and
                     // differ only in the fallback. For SilentDrive2, 0 and unknown groups mean
                     // 2000 cycles and 360 days together. For the others they mean no indicator.
-                    if (appliance.UserConfiguration.GetAccordingProductType() == SAL.BlueConnect.API.Devices.Info.Product.SilentDrive2)
+                    if (appliance.UserConfiguration.GetAccordingProductType() == SAL.BlueConnect.API.Devices.Info.Product.SILENTDRIVE_2)
                     {
                         // common settings for SilentDrive2
                         switch (maintenancemenu)
@@ -207,7 +207,7 @@ namespace Torvitec.BleApp.Core.Services
                             case 0:
                                 cycleDurationThreshold = 2000;
                                 maintenanceDurationThreshold = 360;
-                                servicenotificationtype = DiagnosticsDataServiceIndicatorType.CycleAndPeriod;
+                                servicenotificationtype = DiagnosticsDataServiceIndicatorType.ServiceAtTimeStampOrDoorCylcles;
                                 break;
                             // Groups 1 to 7 set only a cycle threshold of 1000, 2000, 3000, 4000,
                             // 5000, 7500 or 10000 cycles. Groups 8 and 9 set only a period of 180
@@ -215,42 +215,42 @@ namespace Torvitec.BleApp.Core.Services
                             // days at 0.
                             case 1:
                                 cycleDurationThreshold = 1000;
-                                servicenotificationtype = DiagnosticsDataServiceIndicatorType.Cycle;
+                                servicenotificationtype = DiagnosticsDataServiceIndicatorType.ServiceAtDoorCycles;
                                 break;
                             case 2:
                                 cycleDurationThreshold = 2000;
-                                servicenotificationtype = DiagnosticsDataServiceIndicatorType.Cycle;
+                                servicenotificationtype = DiagnosticsDataServiceIndicatorType.ServiceAtDoorCycles;
                                 break;
                             case 3:
                                 cycleDurationThreshold = 3000;
-                                servicenotificationtype = DiagnosticsDataServiceIndicatorType.Cycle;
+                                servicenotificationtype = DiagnosticsDataServiceIndicatorType.ServiceAtDoorCycles;
                                 break;
                             case 4:
                                 cycleDurationThreshold = 4000;
-                                servicenotificationtype = DiagnosticsDataServiceIndicatorType.Cycle;
+                                servicenotificationtype = DiagnosticsDataServiceIndicatorType.ServiceAtDoorCycles;
                                 break;
                             case 5:
                                 cycleDurationThreshold = 5000;
-                                servicenotificationtype = DiagnosticsDataServiceIndicatorType.Cycle;
+                                servicenotificationtype = DiagnosticsDataServiceIndicatorType.ServiceAtDoorCycles;
                                 break;
                             case 6:
                                 cycleDurationThreshold = 7500;
-                                servicenotificationtype = DiagnosticsDataServiceIndicatorType.Cycle;
+                                servicenotificationtype = DiagnosticsDataServiceIndicatorType.ServiceAtDoorCycles;
                                 break;
                             case 7:
                                 cycleDurationThreshold = 10000;
-                                servicenotificationtype = DiagnosticsDataServiceIndicatorType.Cycle;
+                                servicenotificationtype = DiagnosticsDataServiceIndicatorType.ServiceAtDoorCycles;
                                 break;
                             case 8:
                                 maintenanceDurationThreshold = 180;
-                                servicenotificationtype = DiagnosticsDataServiceIndicatorType.Period;
+                                servicenotificationtype = DiagnosticsDataServiceIndicatorType.ServiceAtTimeStamp;
                                 break;
                             case 9:
                                 maintenanceDurationThreshold = 360;
-                                servicenotificationtype = DiagnosticsDataServiceIndicatorType.Period;
+                                servicenotificationtype = DiagnosticsDataServiceIndicatorType.ServiceAtTimeStamp;
                                 break;
                             default:
-                                servicenotificationtype = DiagnosticsDataServiceIndicatorType.CycleAndPeriod;
+                                servicenotificationtype = DiagnosticsDataServiceIndicatorType.ServiceAtTimeStampOrDoorCylcles;
                                 cycleDurationThreshold = 2000;
                                 maintenanceDurationThreshold = 360;
                                 break;
@@ -264,46 +264,46 @@ namespace Torvitec.BleApp.Core.Services
                         switch (maintenancemenu)
                         {
                             case 0:
-                                servicenotificationtype = DiagnosticsDataServiceIndicatorType.None;
+                                servicenotificationtype = DiagnosticsDataServiceIndicatorType.ServiceDisabled;
                                 break;
                             case 1:
                                 cycleDurationThreshold = 1000;
-                                servicenotificationtype = DiagnosticsDataServiceIndicatorType.Cycle;
+                                servicenotificationtype = DiagnosticsDataServiceIndicatorType.ServiceAtDoorCycles;
                                 break;
                             case 2:
                                 cycleDurationThreshold = 2000;
-                                servicenotificationtype = DiagnosticsDataServiceIndicatorType.Cycle;
+                                servicenotificationtype = DiagnosticsDataServiceIndicatorType.ServiceAtDoorCycles;
                                 break;
                             case 3:
                                 cycleDurationThreshold = 3000;
-                                servicenotificationtype = DiagnosticsDataServiceIndicatorType.Cycle;
+                                servicenotificationtype = DiagnosticsDataServiceIndicatorType.ServiceAtDoorCycles;
                                 break;
                             case 4:
                                 cycleDurationThreshold = 4000;
-                                servicenotificationtype = DiagnosticsDataServiceIndicatorType.Cycle;
+                                servicenotificationtype = DiagnosticsDataServiceIndicatorType.ServiceAtDoorCycles;
                                 break;
                             case 5:
                                 cycleDurationThreshold = 5000;
-                                servicenotificationtype = DiagnosticsDataServiceIndicatorType.Cycle;
+                                servicenotificationtype = DiagnosticsDataServiceIndicatorType.ServiceAtDoorCycles;
                                 break;
                             case 6:
                                 cycleDurationThreshold = 7500;
-                                servicenotificationtype = DiagnosticsDataServiceIndicatorType.Cycle;
+                                servicenotificationtype = DiagnosticsDataServiceIndicatorType.ServiceAtDoorCycles;
                                 break;
                             case 7:
                                 cycleDurationThreshold = 10000;
-                                servicenotificationtype = DiagnosticsDataServiceIndicatorType.Cycle;
+                                servicenotificationtype = DiagnosticsDataServiceIndicatorType.ServiceAtDoorCycles;
                                 break;
                             case 8:
                                 maintenanceDurationThreshold = 180;
-                                servicenotificationtype = DiagnosticsDataServiceIndicatorType.Period;
+                                servicenotificationtype = DiagnosticsDataServiceIndicatorType.ServiceAtTimeStamp;
                                 break;
                             case 9:
                                 maintenanceDurationThreshold = 360;
-                                servicenotificationtype = DiagnosticsDataServiceIndicatorType.Period;
+                                servicenotificationtype = DiagnosticsDataServiceIndicatorType.ServiceAtTimeStamp;
                                 break;
                             default:
-                                servicenotificationtype = DiagnosticsDataServiceIndicatorType.None;
+                                servicenotificationtype = DiagnosticsDataServiceIndicatorType.ServiceDisabled;
                                 break;
                         }
                     }
@@ -359,7 +359,7 @@ namespace Torvitec.BleApp.Core.Services
         {
             var device = _deviceScannerService.ConnectedDeviceById(appliance.DeviceId);
             device.EnsureNotEmpty();
-            device.EnsureGrantedAction(DeviceAction.DeviceLogQueryAccess);
+            device.EnsureGrantedAction(DeviceAction.GET_LOG);
 
             EnsureHasRootKey(appliance.DeviceId);
             // Returned unchanged if the delayed read does not assign a log.
@@ -392,40 +392,40 @@ namespace Torvitec.BleApp.Core.Services
         /// <param name="device">The device from which to read the engine type.</param>
         private EngineType ResolveEngineType(IDevice device)
         {
-            // Engines without a case, like an explicit None, map to EngineType.None. A new SAL
+            // Engines without a case, like an explicit NONE, map to EngineType.UNDEFINIERT. A new SAL
             // engine needs its own case here.
             switch (device.BluetoothService.ServiceState.Data.Service.ServiceProduct.DeviceEngine.DeviceEngine)
             {
-                case SAL.BlueConnect.API.Devices.EngineType.Engine.None:
-                    return EngineType.None;
-                case SAL.BlueConnect.API.Devices.EngineType.Engine.Psbo_Ddf:
-                    return EngineType.PsboDdf;
-                case SAL.BlueConnect.API.Devices.EngineType.Engine.Psbo_Ef:
-                    return EngineType.PsboEf;
-                case SAL.BlueConnect.API.Devices.EngineType.Engine.Psbo_Ow:
-                    return EngineType.PsboOw;
-                case SAL.BlueConnect.API.Devices.EngineType.Engine.Psbo_Sks:
-                    return EngineType.PsboSks;
-                case SAL.BlueConnect.API.Devices.EngineType.Engine.Psbo_Spk:
-                    return EngineType.PsboSpk;
-                case SAL.BlueConnect.API.Devices.EngineType.Engine.Psbo_Other:
-                    return EngineType.PsboOther;
-                case SAL.BlueConnect.API.Devices.EngineType.Engine.Sh_Multi:
-                    return EngineType.ShMulti;
-                case SAL.BlueConnect.API.Devices.EngineType.Engine.Sh_Single:
-                    return EngineType.ShSingle;
-                case SAL.BlueConnect.API.Devices.EngineType.Engine.Tedco_Dfe:
-                    return EngineType.TedcoDfe;
-                case SAL.BlueConnect.API.Devices.EngineType.Engine.Tedco_Dfs:
-                    return EngineType.TedcoDfs;
-                case SAL.BlueConnect.API.Devices.EngineType.Engine.Tedco_Me:
-                    return EngineType.TedcoMe;
-                case SAL.BlueConnect.API.Devices.EngineType.Engine.Torsio_Dfe:
-                    return EngineType.TorsioDfe;
-                case SAL.BlueConnect.API.Devices.EngineType.Engine.Torsio_Ef:
-                    return EngineType.TorsioEf;
+                case SAL.BlueConnect.API.Devices.EngineType.Engine.NONE:
+                    return EngineType.UNDEFINIERT;
+                case SAL.BlueConnect.API.Devices.EngineType.Engine.WA_500:
+                    return EngineType.WA500;
+                case SAL.BlueConnect.API.Devices.EngineType.Engine.WA500_FU:
+                    return EngineType.WA500_FU;
+                case SAL.BlueConnect.API.Devices.EngineType.Engine.ITO_500_FU:
+                    return EngineType.ITO500_FU;
+                case SAL.BlueConnect.API.Devices.EngineType.Engine.STA_500_FU:
+                    return EngineType.WA500_FU_STA;
+                case SAL.BlueConnect.API.Devices.EngineType.Engine.DD_ENGINE:
+                    return EngineType.DD;
+                case SAL.BlueConnect.API.Devices.EngineType.Engine.DD_S6_ENGINE:
+                    return EngineType.DDS6;
+                case SAL.BlueConnect.API.Devices.EngineType.Engine.SUPRAMATIC_E:
+                    return EngineType.SUPRAMATIC_E;
+                case SAL.BlueConnect.API.Devices.EngineType.Engine.SUPRAMATIC_P:
+                    return EngineType.SUPRAMATIC_P;
+                case SAL.BlueConnect.API.Devices.EngineType.Engine.SUPRAMATIC_HT:
+                    return EngineType.SUPRAMATIC_HT;
+                case SAL.BlueConnect.API.Devices.EngineType.Engine.ROLLMATIC_2:
+                    return EngineType.ROLLMATIC_INNEN_ROLLER;
+                case SAL.BlueConnect.API.Devices.EngineType.Engine.DEFAULT:
+                    return EngineType.UNDEFINIERT;
+                case SAL.BlueConnect.API.Devices.EngineType.Engine.NONE_INDUSTRIE:
+                    return EngineType.UNDEFINIERT;
+                case SAL.BlueConnect.API.Devices.EngineType.Engine.NONE_WOHNUNGSBAU:
+                    return EngineType.UNDEFINIERT;
                 default:
-                    return EngineType.None;
+                    return EngineType.UNDEFINIERT;
             }
         }
 
@@ -446,11 +446,11 @@ namespace Torvitec.BleApp.Core.Services
             // NotImplementedException, which the refresh turns into IncompleteDeviceDataException.
             switch (appliance.UserConfiguration.GetAccordingProductType())
             {
-                case SAL.BlueConnect.API.Devices.Info.Product.ResidentialMachine:
-                case SAL.BlueConnect.API.Devices.Info.Product.ResidentialConstruction:
-                case SAL.BlueConnect.API.Devices.Info.Product.CommercialMachine:
+                case SAL.BlueConnect.API.Devices.Info.Product.SUPRAMATIC_4:
+                case SAL.BlueConnect.API.Devices.Info.Product.SUPRAMATIC_4_2:
+                case SAL.BlueConnect.API.Devices.Info.Product.ROLLMATIC_2:
                     return deviceSetting.MenuForMenuNumber(MaintenanceMenuNumberResidentialConstruction).MenuGroup;
-                case SAL.BlueConnect.API.Devices.Info.Product.SilentDrive2:
+                case SAL.BlueConnect.API.Devices.Info.Product.SILENTDRIVE_2:
                     return deviceSetting.MenuForMenuNumber(MaintenanceMenuNumberSilentDrive2).MenuGroup;
                 default:
                     throw new NotImplementedException("No implementation of menuconcept for ProductClass: " + appliance.ProductClass);
@@ -591,7 +591,7 @@ namespace Torvitec.BleApp.Core.Services
                 .ExecuteDelayed(async () =>
                 {
                     // important: Gives the Softwareversion of the DF - see documentation or response in App.Core to find out version (string) from processor (uint)
-                    softwareVersion = await device.GetSoftwareVersionAsync(SoftwareVersion.ControlUnit).ConfigureAwait(false);
+                    softwareVersion = await device.GetSoftwareVersionAsync(SoftwareVersion.CONTROL_UNIT).ConfigureAwait(false);
                 })
             .ConfigureAwait(false);
 
@@ -610,7 +610,7 @@ namespace Torvitec.BleApp.Core.Services
                 .ExecuteDelayed(async () =>
                 {
                     // important: Gives the Softwareversion of the DF - see documentation or response in App.Core to find out version (string) from processor (uint)
-                    softwareVersion = await device.GetSoftwareVersionAsync(SoftwareVersion.Default).ConfigureAwait(false);
+                    softwareVersion = await device.GetSoftwareVersionAsync(SoftwareVersion.DEFAULT).ConfigureAwait(false);
                 })
             .ConfigureAwait(false);
 
@@ -628,7 +628,7 @@ namespace Torvitec.BleApp.Core.Services
                 .ExecuteDelayed(async () =>
                 {
                     // important: Exception:is given if the device has no display! (eg. MPK device)
-                    softwareVersion = await device.GetSoftwareVersionAsync(SoftwareVersion.DisplayUnit).ConfigureAwait(false);
+                    softwareVersion = await device.GetSoftwareVersionAsync(SoftwareVersion.DISPLAY).ConfigureAwait(false);
                 })
             .ConfigureAwait(false);
 

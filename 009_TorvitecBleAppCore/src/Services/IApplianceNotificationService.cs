@@ -1,5 +1,6 @@
 namespace Torvitec.BleApp.Core.Services
 {
+    using Torvitec.App.Core.Interfaces;
     using System;
     using System.Threading.Tasks;
     using Torvitec.BleApp.Core.Models;

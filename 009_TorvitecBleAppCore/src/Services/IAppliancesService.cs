@@ -1,7 +1,6 @@
 namespace Torvitec.BleApp.Core.Services
 {
     using Torvitec.App.Core.Interfaces;
-    using Torvitec.App.Core.Models.Enumerations;
     using Torvitec.BleApp.Core.Events;
     using Torvitec.BleApp.Core.Models.Device;
     using Torvitec.Core.Collections.ObjectModel;

@@ -95,7 +95,8 @@ namespace Torvitec.BleApp.Core.Services
                                                                   select info;
             foreach (Torvitec.BleApp.Core.Models.Persistance.PersistableKeyInfo keyInfo in keyInfos)
             {
-                _keyInfoStorage.Remove(keyInfo);
+                var entry = keyInfo;
+                _keyInfoStorage.Remove(ref entry);
             }
 
             // Notify the app
@@ -135,7 +136,8 @@ namespace Torvitec.BleApp.Core.Services
                                                                   select info).ToArray();
             foreach (Torvitec.BleApp.Core.Models.Persistance.PersistableSharedKeyInformation keyInfo in keyInfos)
             {
-                _sharedKeyInfoStorage.Remove(keyInfo);
+                var entry = keyInfo;
+                _sharedKeyInfoStorage.Remove(ref entry);
             }
 
             // Notify the app

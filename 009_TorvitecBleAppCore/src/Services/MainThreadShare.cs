@@ -4,7 +4,7 @@ namespace Torvitec.BleApp.Core.Services
     using Plugin.Share.Abstractions;
     using System.Threading.Tasks;
     using Torvitec.Core;
-    using App.Core.Extensions;
+    using Torvitec.App.Core.Extensions;
 
     /// <summary>
     /// Main thread based implementation of <see cref="IShare"/>.

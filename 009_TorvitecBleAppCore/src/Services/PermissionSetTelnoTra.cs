@@ -52,6 +52,23 @@ namespace Torvitec.BleApp.Core.Services
 		/// </summary>
 		public static PermissionSetItem TeachNewDevice = new PermissionSetItem("permission_set_teachnewdevice", teachDevicePermissionList);
 
+		private static List<RequiresPermission> bluetoothScanList =
+			new List<RequiresPermission>
+			{
+				new RequiresPermission(typeof(IBluetoothPermission),
+										"permission_rationale_location_bluetoothscan_location",
+										"Android",
+										5,
+										11
+					),
+				new RequiresPermission(typeof(IBluetoothPermission),
+										"permission_rationale_location_bluetoothscan",
+										"Android",
+										12
+					)
+			};
+		public static PermissionSetItem BluetoothScan = new PermissionSetItem("permission_set_bluetoothscan", bluetoothScanList);
+
 		private static List<RequiresPermission> widgetList =
 			new List<RequiresPermission>
 			{

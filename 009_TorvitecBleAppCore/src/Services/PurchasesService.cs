@@ -9,7 +9,6 @@ using MvvmCross.IoC;
 using MvvmCross.Plugin.Messenger;
 using Plugin.InAppBilling;
 using SAL.DynamicStorage;
-using SAL.DynamicStorage.Queries;
 using System;
 using System.Collections.Generic;
 using System.Linq;

@@ -68,7 +68,7 @@ namespace Torvitec.BleApp.Core.Services
 
             // IoCConstruct builds the repository immediately, so anything it resolves must already
             // be registered above.
-            ioc.RegisterSingleton<IRepository<App.Core.Interfaces.IAppliance>>(ioc
+            ioc.RegisterSingleton<IRepository<Torvitec.App.Core.Interfaces.IAppliance>>(ioc
                 .IoCConstruct<ApplianceRepository>());
         }
 

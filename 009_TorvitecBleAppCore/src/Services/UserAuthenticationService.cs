@@ -191,7 +191,7 @@ namespace Torvitec.BleApp.Core.Services
                     // Do not return the control flow here because it shall be ensured that neither the account backup nor the restoration has finished.
                     var messagingResponse = await statusMessage.Completion.ConfigureAwait(false);
 
-                    if (messagingResponse == CompletionState.Failure)
+                    if (messagingResponse == CompletionState.Faulted)
                     {
                         await Logout(force: true);
                     }
@@ -320,7 +320,7 @@ namespace Torvitec.BleApp.Core.Services
             _messenger.Publish(messagingResponse, withSynchronizationContext: false);
             var messageResult = await messagingResponse.Completion.ConfigureAwait(false);
 
-            if (messageResult == CompletionState.Failure)
+            if (messageResult == CompletionState.Faulted)
             {
                 return LogoutResult.BackupFailure;
             }

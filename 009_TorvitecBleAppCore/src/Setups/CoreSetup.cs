@@ -144,9 +144,9 @@ namespace Torvitec.BleApp.Core.Setups
                 MaxArchiveFiles = MaxArchiveFiles,
                 FileName = $"{pathProvider.LogPath}/{MainLogName}.{LogFileExtension}",
                 ArchiveFileName = $"{pathProvider.LogPath}/{MainLogName}_{{###}}.{LogFileExtension}",
-                ArchiveNumbering = ArchiveNumberingMode.Sequence,
+                // NLog 6 numbers archives in sequence and writes from one process only, as
+                // ArchiveNumbering = Sequence and ConcurrentWrites = false asked of older versions.
                 ArchiveEvery = FileArchivePeriod.Day,
-                ConcurrentWrites = false,  // Quite drastically slow
                 KeepFileOpen = true, // Keeping the file open increases performance! 
                 CreateDirs = true,
                 OpenFileCacheTimeout = OpenFileCacheTimeoutInSeconds

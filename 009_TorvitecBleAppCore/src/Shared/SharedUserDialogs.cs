@@ -1,5 +1,4 @@
 using Acr.UserDialogs;
-using Torvitec.Core.Extensions;
 using Torvitec.Core.Input;
 using Torvitec.BleApp.Core.ViewModels;
 using MvvmCross;
@@ -22,11 +21,11 @@ namespace Torvitec.BleApp.Core.Shared
             string message = string.Empty;
             // Weltario and RollmaticTorvitec have their own wording. Every other product type falls
             // back to the residential question.
-            if (viewModel.ProductType == Product.Weltario)
+            if (viewModel.ProductType == Product.WELTARIO_BLE)
             {
                 message = Strings.TeachingCancelConfirmQuestionWeltario;
             }
-            else if (viewModel.ProductType == Product.RollmaticTorvitec)
+            else if (viewModel.ProductType == Product.ROLLMATIC_2)
             {
                 message = Strings.TeachingCancelConfirmQuestionRollmaticTorvitec;
             }
@@ -48,7 +47,7 @@ namespace Torvitec.BleApp.Core.Shared
                     // running.
                     if (confirmed)
                     {
-                        Commands.Dispatch(viewModel.CancelCommand);
+                        viewModel.CancelCommand.Dispatch();
                     }
                 }
             });

@@ -1,3 +1,4 @@
+using Torvitec.App.Core.Interfaces;
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
@@ -11,7 +12,6 @@ using Torvitec.App.Core.Extensions.System.Collections.ObjectModel;
 using Torvitec.App.Core.Input;
 using Torvitec.App.Core.ViewModels;
 using Torvitec.BleApp.Core.Commands;
-using Torvitec.BleApp.Core.Helpers;
 using Torvitec.BleApp.Core.Messages;
 using Torvitec.BleApp.Core.Models;
 using Torvitec.BleApp.Core.Models.Connectivity;
@@ -196,11 +196,11 @@ namespace Torvitec.BleApp.Core.ViewModels
             get
             {
                 var standardAdmins = _keyCollection
-                    .Where(key => key.Type == KeyType.StandardAdmin)
+                    .Where(key => key.Type == KeyType.ROOT_ACCESS_KEY)
                     .ToList();
 
                 var hasOnlyOneStandardAdmin = standardAdmins.Count == 1;
-                var hasPrimaryAccount = _keyCollection.Any(key => key.Type == KeyType.PrimaryAdmin);
+                var hasPrimaryAccount = _keyCollection.Any(key => key.Type == KeyType.ROOT_KEY);
 
                 if (!hasOnlyOneStandardAdmin || hasPrimaryAccount)
                 {
@@ -410,7 +410,7 @@ namespace Torvitec.BleApp.Core.ViewModels
             {
                 // User and one-time keys share one creation page; only the KeyType in the
                 // parameter differs.
-                var parameter = new KeyCreationParameter(_appliance, KeyType.User);
+                var parameter = new KeyCreationParameter(_appliance, KeyType.USER_KEY);
                 await _navigationService
                     .Navigate<CreateUserKeyViewModel, KeyCreationParameter, CreateKeyResult>(parameter)
                     .ConfigureAwait(false);
@@ -427,7 +427,7 @@ namespace Torvitec.BleApp.Core.ViewModels
         {
             try
             {
-                var parameter = new KeyCreationParameter(_appliance, KeyType.OneTime);
+                var parameter = new KeyCreationParameter(_appliance, KeyType.ONE_TIME_KEY);
                 await _navigationService
                     .Navigate<CreateUserKeyViewModel, KeyCreationParameter, CreateKeyResult>(parameter)
                     .ConfigureAwait(false);

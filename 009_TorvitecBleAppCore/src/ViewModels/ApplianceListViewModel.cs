@@ -49,7 +49,6 @@ using System.Linq;
 using System.Threading;
 using System.Threading.Tasks;
 using System.Windows.Input;
-using PermissionType = Torvitec.App.Core.Services.Permissions.PermissionType;
 
 namespace Torvitec.BleApp.Core.ViewModels
 {
@@ -685,7 +684,7 @@ namespace Torvitec.BleApp.Core.ViewModels
 
         private Task<bool> EnsureHasPermissions()
         {
-            return _permissionsService.EnsureHasPermissionsAsync(PermissionSet.BluetoothScan);
+            return _permissionsService.EnsureHasPermissionsAsync(PermissionSetTelnoTra.BluetoothScan);
         }
 
         private void TriggerShowAccount() =>

@@ -10,6 +10,7 @@ using Torvitec.Core;
 using Torvitec.Core.Collections.ObjectModel;
 using Torvitec.Core.Threading.Tasks;
 using Torvitec.BleApp.Core.Models;
+using Torvitec.BleApp.Core.Services;
 using MvvmCross;
 using MvvmCross.Base;
 using MvvmCross.Commands;
@@ -72,7 +73,7 @@ namespace Torvitec.BleApp.Core.ViewModels
 
             // Holds every subscription, so Dispose ends all of them. After that _disposables is
             // null and UpdateAsync does nothing.
-            _disposables = new DisposablesCollection(isThreadSafe: false)
+            _disposables = new DisposablesCollection(false)
             {
                 new MvxWeakEventSubscription<IMvxLifetime, MvxLifetimeEventArgs>(appLifetime, "LifetimeChanged", OnLifetimeChanged),
                 new MvxWeakEventSubscription<IBluetoothLowEnergyAvailabilityService>(_bleAvailability, "StateChanged", (sender, args) =>
@@ -130,7 +131,7 @@ namespace Torvitec.BleApp.Core.ViewModels
                 _logger.LogInformation($"BLE Availability: Bluetooth is not enabled");
                 UpdateAvailabilityWarning(Strings.BleDisabled, userResolvable: true);
             }
-            else if (_bleAvailability.RequiresLocationServices && await _permissionService.IsPermissionGranted(PermissionSet.BluetoothScan).ConfigureAwait(false) == false)
+            else if (_bleAvailability.RequiresLocationServices && await _permissionService.IsPermissionGranted(PermissionSetTelnoTra.BluetoothScan).ConfigureAwait(false) == false)
             {
                 _logger.LogInformation($"BLE Availability: Location services are required but permissions are missing");
                 UpdateAvailabilityWarning(Strings.BleLocationservicesDenied, userResolvable: true);
@@ -212,7 +213,7 @@ namespace Torvitec.BleApp.Core.ViewModels
             bool isFullyAvailable = _bleAvailability.IsAvailable && _bleAvailability.IsEnabled;
             if (_bleAvailability.RequiresLocationServices)
             {
-                isFullyAvailable = isFullyAvailable & (_essentialsDeviceInfoService.IsLocationEnabled && await _permissionService.IsPermissionGranted(PermissionSet.BluetoothScan).ConfigureAwait(false));
+                isFullyAvailable = isFullyAvailable & (_essentialsDeviceInfoService.IsLocationEnabled && await _permissionService.IsPermissionGranted(PermissionSetTelnoTra.BluetoothScan).ConfigureAwait(false));
             }
 
             State state = isFullyAvailable ? State.FullyAvailable : State.NotFullyAvailable;
@@ -238,7 +239,7 @@ namespace Torvitec.BleApp.Core.ViewModels
             {
                 return PlatformServiceName.BluetoothService;
             }
-            if (await _permissionService.IsPermissionGranted(PermissionSet.BluetoothScan).ConfigureAwait(false) == false)
+            if (await _permissionService.IsPermissionGranted(PermissionSetTelnoTra.BluetoothScan).ConfigureAwait(false) == false)
             {
                 return PlatformServiceName.NotificationService;
             }

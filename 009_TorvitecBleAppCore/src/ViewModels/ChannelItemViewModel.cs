@@ -124,29 +124,29 @@ namespace Torvitec.BleApp.Core.ViewModels
             this._isHighlighted = false;
             switch(gateState.OpeningState)
             {
-                case OpeningState.Opens:
-                    if(this._channel.Category == ChannelCategory.Down)
+                case OpeningState.Opening:
+                    if(this._channel.Category == ChannelCategory.Close)
                     {
                         this._isHighlighted = true;
                         break;
                     }
                     break;
-                case OpeningState.Closes:
-                    if(this._channel.Category == ChannelCategory.Up)
+                case OpeningState.Closing:
+                    if(this._channel.Category == ChannelCategory.Open)
                     {
                         this._isHighlighted = true;
                         break;
                     }
                     break;
-                case OpeningState.Halted:
+                case OpeningState.Intermediate:
                     if(this._channel.Category == ChannelCategory.Stop)
                     {
                         this._isHighlighted = true;
                         break;
                     }
                     break;
-                case OpeningState.Ventilate:
-                    if(this._channel.Category == ChannelCategory.Ventilate)
+                case OpeningState.Ventilation:
+                    if(this._channel.Category == ChannelCategory.VentilationPosition)
                     {
                         this._isHighlighted = true;
                         break;

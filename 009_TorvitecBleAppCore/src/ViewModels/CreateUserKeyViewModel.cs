@@ -102,7 +102,7 @@ namespace Torvitec.BleApp.Core.ViewModels
 
             _appliance = parameter.KeyCreationParameter.Appliance;
 
-            if (parameter.KeyCreationParameter.KeyType == KeyType.OneTime)
+            if (parameter.KeyCreationParameter.KeyType == KeyType.ONE_TIME_KEY)
             {
                 _restrictSingleUsage = true;
                 Title = Strings.DeviceAddOneTimeKeyTitle;
@@ -329,10 +329,10 @@ namespace Torvitec.BleApp.Core.ViewModels
 			// Sharing needs an owner key among the device's keys, and a key of type User, OneTime
 			// or Guest. Otherwise it throws, and ShareNow shows the exception as a failure
 			// message.
-			var ownKeyExists = _collection.Any(k => k.Type == KeyType.Owner);
-			var allowSharing = _key.Type == KeyType.User
-				|| _key.Type == KeyType.OneTime
-				|| _key.Type == KeyType.Guest;
+			var ownKeyExists = _collection.Any(k => k.Type == KeyType.ROOT_KEY);
+			var allowSharing = _key.Type == KeyType.USER_KEY
+				|| _key.Type == KeyType.ONE_TIME_KEY
+				|| _key.Type == KeyType.ROOT_ACCESS_KEY;
 
 			if (!allowSharing || !ownKeyExists)
                 throw new InvalidOperationException("The represented key can't be shared");

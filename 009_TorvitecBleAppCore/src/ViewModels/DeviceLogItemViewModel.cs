@@ -67,15 +67,15 @@ namespace Torvitec.BleApp.Core.ViewModels
             {
                 switch ( _deviceLogEntry.LogTag)
                 {
-                    case LogTag.Register_Root: return "ic_register_root";
-                    case LogTag.Action_Rejected: return "ic_action_rejected";
-                    case LogTag.Blocked_Admin: return "ic_admin_blocked";
-                    case LogTag.Blocked_User: return "ic_user_blocked";
-                    case LogTag.Blocked_OTK: return "ic_otk_blocked";
-                    case LogTag.Clocktime_Changed: return "ic_clocktime_changed";
-                    case LogTag.Admin_Action: return "ic_admin_action";
-                    case LogTag.Impulse_with_clocktime_change: return "ic_impuls_with_clock";
-                    case LogTag.Action: return "ic_action";
+                    case LogTag.REGISTER_ROOT: return "ic_register_root";
+                    case LogTag.ACTION_REJECTED: return "ic_action_rejected";
+                    case LogTag.BLOCKED_ADMIN: return "ic_admin_blocked";
+                    case LogTag.BLOCKED_USER: return "ic_user_blocked";
+                    case LogTag.BLOCKED_OTK: return "ic_otk_blocked";
+                    case LogTag.CLOCKTIME_CHANGED: return "ic_clocktime_changed";
+                    case LogTag.EXECUTED_ADMIN_ACTION: return "ic_admin_action";
+                    case LogTag.IMPULS_WITH_CLOCK: return "ic_impuls_with_clock";
+                    case LogTag.RELAIS: return "ic_action";
                     
                     default:
                         return "ic_action";
@@ -100,39 +100,39 @@ namespace Torvitec.BleApp.Core.ViewModels
         {
             switch (_deviceLogEntry.LogTag)
             {
-                case LogTag.Register_Root:
+                case LogTag.REGISTER_ROOT:
                    var logForRegisterRoot = LogForRegisterRoot();
                     return logForRegisterRoot;
                     
-                case LogTag.Action:
+                case LogTag.RELAIS:
                     var logForAction = LogForRelaisToggled();
                     return logForAction;
                     
-                case LogTag.Blocked_Admin:
+                case LogTag.BLOCKED_ADMIN:
                     var logForBlockedAdmin = LogForBlockedAdmin();
                     return logForBlockedAdmin;
                     
 
-                case LogTag.Blocked_User:
-                case LogTag.Blocked_OTK:
+                case LogTag.BLOCKED_USER:
+                case LogTag.BLOCKED_OTK:
                     var logForBlockedUserOrOtk = LogForBlockedUserOrOTK();
                     return logForBlockedUserOrOtk;
                     
 
-                case LogTag.Admin_Action:
+                case LogTag.EXECUTED_ADMIN_ACTION:
                     var logForAdminAction = LogForAdminAction();
                     return logForAdminAction;
                   
 
-                case LogTag.Clocktime_Changed:
+                case LogTag.CLOCKTIME_CHANGED:
                     var logForClocktimeChanged = LogForClocktimeChanged();
                     return logForClocktimeChanged;
-                case LogTag.Impulse_with_clocktime_change:
+                case LogTag.IMPULS_WITH_CLOCK:
                     var logForClocktimeChangelogForImpulseWithClocktimeChange = this.LogForImpulseWithClocktimeChange();
                     return logForClocktimeChangelogForImpulseWithClocktimeChange;
                     
 
-                case LogTag.Action_Rejected:
+                case LogTag.ACTION_REJECTED:
                     return this.LogForActionRejected();
 
                 default:

@@ -29,9 +29,7 @@ using MvvmCross.ViewModels;
 using MvvmCross.WeakSubscription;
 using Plugin.InAppBilling;
 using IAppliance = Torvitec.App.Core.Interfaces.IAppliance;
-using TaskExtensions = Torvitec.App.Core.Extensions.TaskExtensions;
 using Microsoft.Extensions.Logging;
-using ExceptionExtension = Torvitec.Core.Extensions.ExceptionExtension;
 
 namespace Torvitec.BleApp.Core.ViewModels 
 {

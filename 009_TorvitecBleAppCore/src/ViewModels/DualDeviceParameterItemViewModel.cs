@@ -26,7 +26,6 @@ using MvvmCross.Commands;
 using MvvmCross.ViewModels;
 using MvvmCross.WeakSubscription;
 using Plugin.InAppBilling;
-using TaskExtensions = Torvitec.App.Core.Extensions.TaskExtensions;
 
 namespace Torvitec.BleApp.Core.ViewModels
 {

@@ -25,7 +25,7 @@ using Torvitec.Core.Threading.Tasks;
 using Microsoft.Extensions.Logging;
 using MvvmCross.Commands;
 using MvvmCross.WeakSubscription;
-using Strings = Torvitec.Resources.Strings;
+using Strings = Torvitec.BleApp.Core.Strings;
 
 namespace Torvitec.BleApp.Core.ViewModels
 {
@@ -164,7 +164,7 @@ namespace Torvitec.BleApp.Core.ViewModels
             if (d.Errors.Count == 0)
                 LastErrors.Add(
                     new DiagnosticsItemViewModel(new DiagnosticsServiceErrorDataItemModel(Strings.DiagnosticsNoError,
-                        string.Empty, DiagnosticsDataRepresentationType.NoData))
+                        string.Empty, DiagnosticsDataRepresentationType.None))
                 );
             else
             {

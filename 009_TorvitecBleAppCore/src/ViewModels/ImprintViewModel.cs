@@ -9,7 +9,7 @@ namespace Torvitec.BleApp.Core.ViewModels
     using Torvitec.BleApp.Core.Configurations;
     using Torvitec.Core;
     using Microsoft.Extensions.Logging;
-    using Strings = Torvitec.Resources.Strings;
+    using Strings = Torvitec.BleApp.Core.Strings;
 
     /// <summary>
     /// Shows the app version and build from the device info service, plus the API stage chosen at

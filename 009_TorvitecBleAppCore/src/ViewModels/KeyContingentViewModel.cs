@@ -541,7 +541,7 @@ namespace Torvitec.BleApp.Core.ViewModels
         /// </summary>
         private void ProductPurchased(ProductPurchaseStateMessage message)
         {
-            if (message.PurchaseState == PurchaseState.Purchased)
+            if (message.PurchaseState == Messages.PurchaseState.SUCCESS)
             {
                 ShowWaitingForPurchasedKeys = true;
                 _InternalWaitingForKey = true;

@@ -10,7 +10,6 @@ using Torvitec.App.Core.Exceptions;
 using Torvitec.App.Core.Interfaces;
 using Torvitec.App.Core.Navigation;
 using Torvitec.App.Core.ViewModels;
-using Torvitec.App.Core.ViewModels.Localization;
 using Torvitec.BleApp.Core.Commands;
 using Torvitec.BleApp.Core.Commands.CommandOptions;
 using Torvitec.BleApp.Core.Configurations;
@@ -114,11 +113,11 @@ namespace Torvitec.BleApp.Core.ViewModels
             IUserDialogs userDialogs = iocProvider.Resolve<IUserDialogs>();
             IKeyContingentService keyContingentService = iocProvider.Resolve<IKeyContingentService>();
             IMvxMessenger messenger = iocProvider.Resolve<IMvxMessenger>();
-            bool isAuthOrServiceKey = key.Type == KeyType.Authentication || key.Type == KeyType.Service;
-            bool isLanKey = key.Type == KeyType.Lan;
+            bool isAuthOrServiceKey = key.Type == KeyType.USER_KEY || key.Type == KeyType.ONE_TIME_KEY;
+            bool isLanKey = key.Type == KeyType.ROOT_ACCESS_KEY;
             // A key counts as valid root only if it is a Master key valid at the current local
             // time. Without one, blocking and sharing are disabled for every key in the list.
-            bool hasValidRootKey = collection.Any(k => k.Type == KeyType.Master && k.IsValid(DateTimeReference.Now.LocalDateTime));
+            bool hasValidRootKey = collection.Any(k => k.Type == KeyType.ROOT_KEY && k.IsValid(DateTimeReference.Now.LocalDateTime));
 
             return new KeyItemViewModel(
                 keyContingentService,
@@ -154,7 +153,7 @@ namespace Torvitec.BleApp.Core.ViewModels
             string name,
             bool hasValidRootKey,
             KeySummary keySummary,
-            ApplianceDetailViewModel parent,
+            Torvitec.BleApp.Core.ViewModels.TabOverview.ApplianceDetailViewModel parent,
             IMvxExtendedNavigationService navigationService,
             IMvxLanguageBinder languageBinder)
         {
@@ -249,7 +248,7 @@ namespace Torvitec.BleApp.Core.ViewModels
         /// Indicates whether the key can be blocked or not
         /// </summary>
         /// <remarks>
-        /// Only <see cref="KeyType.Authentication"/> and <see cref="KeyType.Service"/> keys can be blocked
+        /// Only <see cref="KeyType.USER_KEY"/> and <see cref="KeyType.ONE_TIME_KEY"/> keys can be blocked
         /// </remarks>
         public bool CanBlockKey { get; private set; }
 
@@ -257,7 +256,7 @@ namespace Torvitec.BleApp.Core.ViewModels
         /// Indicates whether the key can be shared or not
         /// </summary>
         /// <remarks>
-        /// Only <see cref="KeyType.Authentication"/>, <see cref="KeyType.Service"/> and <see cref="KeyType.Lan"/> keys can be shared
+        /// Only <see cref="KeyType.USER_KEY"/>, <see cref="KeyType.ONE_TIME_KEY"/> and <see cref="KeyType.ROOT_ACCESS_KEY"/> keys can be shared
         /// </remarks>
         public bool CanShareKey { get; private set; }
 
@@ -326,12 +325,12 @@ namespace Torvitec.BleApp.Core.ViewModels
         /// <summary>
         /// Command to remove or block this key
         /// </summary>
-        public IMvxAsyncCommand BlockKeyCommand => _blockKeyCommand ?? (_blockKeyCommand = new MvxAsyncCommand(RemoveOrBlockKey));
+        public IMvxAsyncCommand BlockKeyCommand => _blockKeyCommand ?? (_blockKeyCommand = new MvxAsyncCommand(() => RemoveOrBlockKey(CancellationToken.None)));
 
         /// <summary>
         /// Share key with other devices
         /// </summary>
-        public IMvxAsyncCommand<ShareDialogPositionOptions> ShareKeyCommand => _shareKeyCommand ?? (_shareKeyCommand = new MvxAsyncCommand<ShareDialogPositionOptions>(DoShareKeyAsync));
+        public IMvxAsyncCommand<ShareDialogPositionOptions> ShareKeyCommand => _shareKeyCommand ?? (_shareKeyCommand = new MvxAsyncCommand<ShareDialogPositionOptions>(options => DoShareKeyAsync(options, CancellationToken.None)));
 
         /// <summary>
         /// Remove this key
@@ -718,7 +717,7 @@ namespace Torvitec.BleApp.Core.ViewModels
                     // After an activation timeout, sharing is allowed again unless the key is
                     // Master or Lan, and only with a valid master key. Lan keys can therefore be
                     // shared at first but not after a timeout.
-                    CanShareKey = this._key.Type != KeyType.Master && this._key.Type != KeyType.Lan && this._hasValidRootKey;
+                    CanShareKey = this._key.Type != KeyType.ROOT_KEY && this._key.Type != KeyType.ROOT_ACCESS_KEY && this._hasValidRootKey;
                     return Strings.KeysharestateActivationtimeout;
                 case SharingState.Retrieved: // activated
                 case SharingState.Confirmed:

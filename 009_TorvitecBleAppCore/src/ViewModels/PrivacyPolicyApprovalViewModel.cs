@@ -1,5 +1,3 @@
-using Torvitec.App.Core.Allgemein;
-using Torvitec.App.Core.Configurations;
 using Torvitec.App.Core.Exceptions;
 using Torvitec.App.Core.Interfaces;
 using Torvitec.App.Core.Navigation;
@@ -49,9 +47,9 @@ public class PrivacyPolicyApprovalViewModel : MvxViewModel
 
     public PrivacyPolicyApprovalViewModel(IMvxExtendedNavigationService navigationService, IPrivacyPolicyApprovalService privacyPolicyApprovalService, IDataAnalysisService dataAnalysisService)
     {
-        NotNull(navigationService, nameof(navigationService));
-        NotNull(privacyPolicyApprovalService, nameof(privacyPolicyApprovalService));
-        NotNull(dataAnalysisService, nameof(dataAnalysisService));
+        Torvitec.Core.Guard.NotNull(navigationService, nameof(navigationService));
+        Torvitec.Core.Guard.NotNull(privacyPolicyApprovalService, nameof(privacyPolicyApprovalService));
+        Torvitec.Core.Guard.NotNull(dataAnalysisService, nameof(dataAnalysisService));
 
         _dataAnalysisService = dataAnalysisService;
         _navigationService = navigationService;
@@ -146,7 +144,7 @@ public class PrivacyPolicyApprovalViewModel : MvxViewModel
     /// <param name="finder">Ressource Finder Interface for finding embedded ressources</param>
     public async void Prepare(EmbeddedResourceFinder finder)
     {
-        NotNull(finder, nameof(finder));
+        Torvitec.Core.Guard.NotNull(finder, nameof(finder));
 
         // Read fresh each time. For example, a culture of "de-DE" gives "de", so the lookup is for
         // "privacy-de.html".

@@ -37,10 +37,10 @@ public class ProductViewModel : BaseItemViewModel
         IMvxLanguageBinder textProvider,
         IMvxMessenger messagegBus)
     {
-        NotNull(product, nameof(product));
-        NotNull(keyContingentService, nameof(keyContingentService));
-        NotNull(textProvider, nameof(textProvider));
-        NotNull(messagegBus, nameof(messagegBus));
+        Torvitec.Core.Guard.NotNull(product, nameof(product));
+        Torvitec.Core.Guard.NotNull(keyContingentService, nameof(keyContingentService));
+        Torvitec.Core.Guard.NotNull(textProvider, nameof(textProvider));
+        Torvitec.Core.Guard.NotNull(messagegBus, nameof(messagegBus));
 
         _product = product;
         _keyContingentService = keyContingentService;

@@ -34,9 +34,9 @@ public class PurchaseItemListViewModel : PageViewModel
 
     public PurchaseItemListViewModel(ILogger logger, IUserDialogs userDialogs, IPurchaseItemService purchaseItemService)
     {
-        NotNull(logger, nameof(logger));
-        NotNull(userDialogs, nameof(userDialogs));
-        NotNull(purchaseItemService, nameof(purchaseItemService));
+        Torvitec.Core.Guard.NotNull(logger, nameof(logger));
+        Torvitec.Core.Guard.NotNull(userDialogs, nameof(userDialogs));
+        Torvitec.Core.Guard.NotNull(purchaseItemService, nameof(purchaseItemService));
 
         _logger = logger;
         _userDialogs = userDialogs;

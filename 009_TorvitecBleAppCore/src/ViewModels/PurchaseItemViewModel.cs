@@ -88,15 +88,15 @@ public class PurchaseItemViewModel : BaseItemViewModel
         // Services come from the MvvmCross container because the constructor receives only the
         // item. The container must be initialized before this row is created.
         var deviceInfo = Mvx.IoCProvider!.Resolve<IEssentialsDeviceInfoService>();
-        NotNull(deviceInfo, nameof(deviceInfo));
+        Torvitec.Core.Guard.NotNull(deviceInfo, nameof(deviceInfo));
         _deviceInfo = deviceInfo;
 
         var userDialogs = Mvx.IoCProvider!.Resolve<IUserDialogs>();
-        NotNull(userDialogs, nameof(userDialogs));
+        Torvitec.Core.Guard.NotNull(userDialogs, nameof(userDialogs));
         _userDialogs = userDialogs;
 
         var languageBinder = Mvx.IoCProvider!.Resolve<IMvxLanguageBinder>();
-        NotNull(languageBinder, nameof(languageBinder));
+        Torvitec.Core.Guard.NotNull(languageBinder, nameof(languageBinder));
         _languageBinder = languageBinder;
     }
 

@@ -8,7 +8,6 @@ using Torvitec.BleApp.Core.Exceptions;
 using Torvitec.BleApp.Core.Models;
 using Torvitec.BleApp.Core.Services;
 using Torvitec.BleApp.Core.WebApi;
-using Torvitec.BleApp.Core.WebApi.Models;
 using Torvitec.Core;
 using MvvmCross.Commands;
 using MvvmCross.ViewModels;

@@ -20,7 +20,6 @@ using Torvitec.BleApp.Core.Models.Settings.Devices;
 using Torvitec.BleApp.Core.Models.Settings.ValueSelection;
 using Torvitec.BleApp.Core.Models.ViewModelParameters;
 using Torvitec.BleApp.Core.Services;
-using Torvitec.BleApp.Core.ValueChangeStates;
 using Torvitec.Core;
 using Torvitec.Core.Collections.ObjectModel;
 using Torvitec.Core.Threading;

@@ -23,7 +23,7 @@ using MvvmCross.Commands;
 using MvvmCross.Navigation;
 using SAL.BlueConnect.API.Keys;
 using FileSystem = Microsoft.Maui.Storage.FileSystem;
-using Strings = Torvitec.BleApp.Core.Resources.Localization.Strings;
+using Strings = Torvitec.BleApp.Core.Strings;
 
 namespace Torvitec.BleApp.Core.ViewModels;
 
@@ -264,11 +264,11 @@ public class SupportRequestViewModel : PageViewModel
     {
         switch (keyType)
         {
-            case KeyType.User:
+            case KeyType.USER_KEY:
                 return "User Key";
-            case KeyType.OneTime:
+            case KeyType.ONE_TIME_KEY:
                 return "One Time Key";
-            case KeyType.Admin:
+            case KeyType.ROOT_ACCESS_KEY:
                 return "Administrator Key";
             default:
                 return "Other Key";

@@ -10,7 +10,6 @@ using Torvitec.App.Core.Interfaces;
 using Torvitec.App.Core.Models.ViewModelParameters;
 using Torvitec.App.Core.Navigation;
 using Torvitec.App.Core.Services;
-using Torvitec.App.Core.Threading.Tasks;
 using Torvitec.App.Core.ViewModels;
 using Torvitec.BleApp.Core.Commands;
 using Torvitec.BleApp.Core.Exceptions;
@@ -19,7 +18,6 @@ using Torvitec.BleApp.Core.Models.Device;
 using Torvitec.BleApp.Core.Models.ViewModelParameters;
 using Torvitec.BleApp.Core.Services;
 using Torvitec.BleApp.Core.Services.HelpDesk;
-using Torvitec.BleApp.Core.Utility;
 using Torvitec.BleApp.Core.Views;
 using Torvitec.Core;
 using Torvitec.Core.Threading.Tasks;
@@ -31,9 +29,10 @@ using MvvmCross.ViewModels;
 using SAL.BlueConnect.API;
 using SAL.BlueConnect.API.Devices.BluetoothDevice.Interfaces;
 using SAL.BlueConnect.API.Devices.Info;
+using Torvitec.App.Core.BlueConnect.Api.Devices;
 using UTIL.Bluetooth;
 using QRCodeParameter = Torvitec.BleApp.Core.Models.ViewModelParameters.QRCodeParameter;
-using Strings = Torvitec.BleApp.Core.Resources.Strings;
+using Strings = Torvitec.BleApp.Core.Strings;
 
 namespace Torvitec.BleApp.Core.ViewModels
 {
@@ -254,19 +253,19 @@ namespace Torvitec.BleApp.Core.ViewModels
             // picks the message, and Product.None covers a missing result or device.
             if (task.Result == null || task.Result is TeachingFailedDevice)
             {
-                Product prod = Product.None;
+                Product prod = Product.WELTARIO_BLE;
                 if (task.Result?.Device != null) prod = task.Result.Device.BluetoothService.Product;
 
-                if (prod == Product.None)
+                if (prod == Product.WELTARIO_BLE)
                 {
                     TransitionToFailure(Strings.TeachingFailedWeltario);
                 }
-                else if (prod == Product.Supramatic2)
+                else if (prod == Product.ROLLMATIC_2 && task.Result.Device.GetKindOfDevice() != DeviceKind.SilentDrive2)
                 {
                     TransitionToFailure(Strings.TeachingFailedRollmaticTorvitec);
                     _showResetDriveBleHint = true;
                 }
-                else if (prod == Product.SilentDrive2)
+                else if (task.Result.Device?.GetKindOfDevice() == DeviceKind.SilentDrive2)
                 {
                     // Marking the drive as SilentDrive makes the reset guidance use the
                     // SilentDrive steps instead of the Supramatic ones.
@@ -282,19 +281,19 @@ namespace Torvitec.BleApp.Core.ViewModels
                     {
                         switch (teachingFailed.CustomerID)
                         {
-                            case CustomerID.Hormann:
+                            case CustomerID.Torvitec_Belretix:
                                 TransitionToFailure(Strings.TeachingFailedSupramaticTorvitec);
                                 break;
-                            case CustomerID.Garador:
-                                TransitionToFailure(Strings.TeachingFailedSupramaticGarador);
+                            case CustomerID.Midazo:
+                                TransitionToFailure(Strings.TeachingFailedSupramaticMidazo);
                                 break;
-                            case CustomerID.Prokom:
-                                TransitionToFailure(Strings.TeachingFailedSupramaticTubauto);
+                            case CustomerID.Cymero:
+                                TransitionToFailure(Strings.TeachingFailedSupramaticCymero);
                                 break;
-                            case CustomerID.Steinau:
-                                TransitionToFailure(Strings.TeachingFailedSupramaticSteinau);
+                            case CustomerID.Cynetec:
+                                TransitionToFailure(Strings.TeachingFailedSupramaticCynetec);
                                 break;
-                            case CustomerID.Faac:
+                            case CustomerID.Welmetra_Velrarel:
                                 TransitionToFailure(Strings.TeachingFailedSupramaticTorvitec);
                                 break;
                             default:
@@ -362,7 +361,7 @@ namespace Torvitec.BleApp.Core.ViewModels
             {
                 if (ex.Device.BluetoothService.ServiceState.Data.SerialNumber.ProductClass == 2 || ex.Device.BluetoothService.ServiceState.Data.SerialNumber.ProductClass == 3)
                 {
-                    if (DeviceClassConstants.Supramatic4ProductIDs.Contains(ex.Device.BluetoothService.ServiceState.Data.SerialNumber.ProductID) || ex.Device.BluetoothService.Product == Product.Supramatic2 || ex.Device.BluetoothService.Product == Product.SilentDrive2)
+                    if (DeviceClassConstants.Supramatic4ProductIDs.Contains(ex.Device.BluetoothService.ServiceState.Data.SerialNumber.ProductID) || ex.Device.BluetoothService.Product == Product.ROLLMATIC_2)
                     {
                         _showBleActivationHint = true;
                     }
@@ -532,15 +531,15 @@ namespace Torvitec.BleApp.Core.ViewModels
             {
                 switch (customerId)
                 {
-                    case CustomerID.Hormann:
+                    case CustomerID.Torvitec_Belretix:
                         return Strings.TeachingDefaultSupramaticName;
-                    case CustomerID.Garador:
+                    case CustomerID.Midazo:
                         return Strings.TeachingDefaultGaramaticName;
-                    case CustomerID.Prokom:
+                    case CustomerID.Cymero:
                         return Strings.TeachingDefaultProcomName;
-                    case CustomerID.Steinau:
-                        return Strings.TeachingDefaultSteinauName;
-                    case CustomerID.Faac:
+                    case CustomerID.Cynetec:
+                        return Strings.TeachingDefaultCynetecName;
+                    case CustomerID.Welmetra_Velrarel:
                         return Strings.TeachingDefaultSupramaticName;
                     default:
                         return Strings.TeachingDefaultSupramaticName;

@@ -1,4 +1,3 @@
-using Torvitec.BleApp.Core.Services.Api;
 
 namespace Torvitec.BleApp.Core.WebApi
 {

@@ -5,7 +5,6 @@ using Android.Views;
 using Android.Widget;
 using Torvitec.App.Android.Activities;
 using Torvitec.App.Core.Binding.BindingContext;
-using Torvitec.BlueControl.Android.Binding.BindingContext;
 using Torvitec.BlueControl.Core.Views.Alert;
 using MvvmCross.Platforms.Android.Presenters.Attributes;
 
@@ -42,17 +41,17 @@ namespace Torvitec.BlueControl.Android.Activities
 
             // OK runs CancelCommand, so confirming closes the dialog the same way as cancelling
             // and reports no separate result.
-            this.CreateBindingSet<AlertActivity, AlertViewModel>()
-                .Bind(OkButton)
+            var set = this.CreateBindingSet<AlertActivity, AlertViewModel>(ViewModel);
+            set.Bind(OkButton)
                     .To(vm => vm.CancelCommand)
-                    .OneWay()
-                .Bind(DialogTitle)
+                    .OneWay();
+            set.Bind(DialogTitle)
                     .To(vm => vm.DialogTitle)
-                    .OneWay()
-                .Bind(MessageText)
+                    .OneWay();
+            set.Bind(MessageText)
                     .To(vm => vm.Message)
-                    .OneWay()
-                .Apply();
+                    .OneWay();
+            set.Apply();
         }
     }
 }

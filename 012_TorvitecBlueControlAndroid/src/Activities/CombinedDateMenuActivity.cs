@@ -47,8 +47,8 @@ namespace Torvitec.BlueControl.Android.Activities
 
         protected override void UpdateViewReferences()
         {
-            DisplayLeft = SafeFindViewById<Views.View>(Resource.Id.displayLeft);
-            DisplayRight = SafeFindViewById<Views.View>(Resource.Id.displayRight);
+            DisplayLeft = SafeFindViewById<global::Android.Views.View>(Resource.Id.displayLeft);
+            DisplayRight = SafeFindViewById<global::Android.Views.View>(Resource.Id.displayRight);
             // Both displays reuse the same inner id, so each value view is looked up inside its
             // own container rather than on the whole activity.
             DisplayValueLeft = DisplayLeft.FindViewById<TextView>(Resource.Id.displayValueTextView);
@@ -135,8 +135,8 @@ namespace Torvitec.BlueControl.Android.Activities
             }
         }
 
-        private Views.View DisplayLeft { get; set; }
-        private Views.View DisplayRight { get; set; }
+        private global::Android.Views.View DisplayLeft { get; set; }
+        private global::Android.Views.View DisplayRight { get; set; }
         private TextView DisplayValueLeft { get; set; }
         private TextView DisplayValueRight { get; set; }
         private TextView HeaderText { get; set; }

@@ -10,7 +10,6 @@ using Torvitec.App.Android.Activities;
 using Torvitec.App.Android.Extensions;
 using Torvitec.App.Android.Services;
 using Torvitec.App.Android.Views;
-using Torvitec.App.Android.Views.InputMethods;
 using Torvitec.App.Core.Binding;
 using Torvitec.App.Core.Binding.BindingContext;
 using Torvitec.App.Core.Models.Scanning.DataCodes;

@@ -13,7 +13,6 @@ using Torvitec.App.Core.Binding.BindingContext;
 using Torvitec.BlueControl.Android.Extensions;
 using Torvitec.BlueControl.Android.Presenters;
 using Torvitec.BlueControl.Android.Presenters.Attributes;
-using Torvitec.BlueControl.Core.Extensions.Mx;
 using Torvitec.BlueControl.Core.ServiceAndMaintenance;
 using Torvitec.BlueControl.Core.ViewModels;
 using Torvitec.Core.Input;
@@ -156,7 +155,7 @@ namespace Torvitec.BlueControl.Android.Activities
 
         private void HideKeyboard()
         {
-            var inputMethodManager = (Views.InputMethods.InputMethodManager)GetSystemService(InputMethodService);
+            var inputMethodManager = (global::Android.Views.InputMethods.InputMethodManager)GetSystemService(InputMethodService);
             inputMethodManager.HideSoftInputFromWindow(CurrentFocus?.WindowToken, 0);
         }
 

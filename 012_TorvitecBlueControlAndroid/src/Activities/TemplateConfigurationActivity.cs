@@ -200,7 +200,7 @@ namespace Torvitec.BlueControl.Android.Activities
         protected override void SetupRecyclerView()
         {
             base.SetupRecyclerView();
-            RecyclerView.SetSimpleDivider(2131099734, verticalInset: 1);
+            RecyclerView.SetSimpleDivider(2131099734, 1);
         }
 
         /// <summary>

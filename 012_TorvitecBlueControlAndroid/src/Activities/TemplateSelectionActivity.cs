@@ -7,7 +7,6 @@ using Google.Android.Material.FloatingActionButton;
 using Torvitec.App.Android.Adapters;
 using Torvitec.App.Android.Templates.Selectors;
 using Torvitec.App.Core.Binding.BindingContext;
-using Torvitec.App.Core.Browsing.ViewModels;
 using Torvitec.App.Core.Converters;
 using Torvitec.App.Core.Views.Selectors;
 using Torvitec.BlueControl.Android.Extensions;

@@ -1,8 +1,6 @@
 using System;
 using Android.Runtime;
-using eu.obratix.customers.torvitec.bluecontrol;
 using Torvitec.App.Android.Adapters;
-using Torvitec.App.Android.ViewHolders;
 using MvvmCross.Platforms.Android.Binding.BindingContext;
 
 namespace Torvitec.BlueControl.Android.Adapters

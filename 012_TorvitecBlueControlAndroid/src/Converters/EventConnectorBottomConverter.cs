@@ -6,7 +6,7 @@ using MvvmCross.Converters;
 namespace Torvitec.BlueControl.Android.Converters
 {
     /// <summary>
-    /// Shows the connector below an event only for the Top and Second positions; every other
+    /// Shows the connector below an event only for the Start and Middle positions; every other
     /// position hides it.
     /// </summary>
     public class EventConnectorBottomConverter : MvxValueConverter<Position, bool>
@@ -15,8 +15,8 @@ namespace Torvitec.BlueControl.Android.Converters
         {
             switch (value)
             {
-                case Position.Top:
-                case Position.Second:
+                case Position.Start:
+                case Position.Middle:
                     return true;
                 default:
                     return false;

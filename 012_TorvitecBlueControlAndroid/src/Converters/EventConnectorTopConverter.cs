@@ -6,7 +6,7 @@ using MvvmCross.Converters;
 namespace Torvitec.BlueControl.Android.Converters
 {
     /// <summary>
-    /// Shows the connector above an event only for the Second and Last positions, mirroring the
+    /// Shows the connector above an event only for the Middle and End positions, mirroring the
     /// bottom converter.
     /// </summary>
     public class EventConnectorTopConverter : MvxValueConverter<Position, bool>
@@ -15,8 +15,8 @@ namespace Torvitec.BlueControl.Android.Converters
         {
             switch (value)
             {
-                case Position.Second:
-                case Position.Last:
+                case Position.Middle:
+                case Position.End:
                     return true;
                 default:
                     return false;

@@ -45,15 +45,15 @@ namespace Torvitec.BlueControl.Android.Converters
 
                     return Resource.Drawable.ic_error;
                 }
-                case EventType.Flag:
+                case EventType.DailyRide:
                     return _active ? Resource.Drawable.ic_flag_active : Resource.Drawable.ic_flag_inactive;
-                case EventType.Letter:
+                case EventType.Message:
                     return _active ? Resource.Drawable.ic_letter_active : Resource.Drawable.ic_letter_inactive;
-                case EventType.Phone:
+                case EventType.MenuHistory:
                     // The active phone icon has no _active suffix in its resource name, unlike the
                     // other types.
                     return _active ? Resource.Drawable.ic_phone : Resource.Drawable.ic_phone_inactive;
-                case EventType.Warranty:
+                case EventType.Maintenance:
                     return _active ? Resource.Drawable.ic_warranty_active : Resource.Drawable.ic_warranty_inactive;
                 // A new EventType needs its own case here, otherwise binding it throws.
                 default:

@@ -9,13 +9,13 @@ namespace Torvitec.BlueControl.Android.Converters
     {
         protected override int Convert(QrCodePositionType value, Type targetType, object parameter, CultureInfo culture)
         {
-            // Only Left and Right are mapped; any other value throws instead of showing a blank
+            // Only Device and Gate are mapped; any other value throws instead of showing a blank
             // image.
             switch (value)
             {
-                case QrCodePositionType.Left:
+                case QrCodePositionType.Device:
                     return Resource.Drawable.ic_qrcode_left;
-                case QrCodePositionType.Right:
+                case QrCodePositionType.Gate:
                     return Resource.Drawable.ic_qrcode_right;
                 default:
                     throw new ArgumentException($"Can't convert unknown priority {value} to drawable id");

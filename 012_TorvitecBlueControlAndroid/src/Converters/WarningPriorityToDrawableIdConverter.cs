@@ -9,13 +9,13 @@ namespace Torvitec.BlueControl.Android.Converters
     {
         protected override int Convert(WarningPriority value, Type targetType, object parameter, CultureInfo culture)
         {
-            // High gives the red rectangle and Low the orange one; any other priority throws
+            // Error gives the red rectangle and Message the orange one; any other priority throws
             // during binding.
             switch (value)
             {
-                case WarningPriority.High:
+                case WarningPriority.Error:
                     return Resource.Drawable.red_rectangle;
-                case WarningPriority.Low:
+                case WarningPriority.Message:
                     return Resource.Drawable.orange_rectangle;
                 default:
                     throw new ArgumentException($"Can't convert unknown priority {value} to drawable id");

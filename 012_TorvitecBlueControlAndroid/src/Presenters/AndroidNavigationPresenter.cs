@@ -10,7 +10,6 @@ using Torvitec.App.Android.Platform;
 using Torvitec.App.Android.Presenters;
 using Torvitec.App.Core.ViewModels;
 using Torvitec.BlueControl.Android.Extensions;
-using Torvitec.BlueControl.Android.Platform;
 using Torvitec.BlueControl.Core;
 using Torvitec.BlueControl.Core.Navigation;
 using Torvitec.BlueControl.Core.ViewModels;

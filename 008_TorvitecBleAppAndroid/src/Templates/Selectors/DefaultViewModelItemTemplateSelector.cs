@@ -1,20 +1,14 @@
-using Torvitec.App.Android.Views.Bindings;
 using Torvitec.App.Android.Views.ViewHolders;
-using Torvitec.App.Core.RemoteLoad.ViewModels.Example;
-using Torvitec.App.Core.ViewModels.FileSystem;
 using Torvitec.App.Core.ViewModels.SimpleImageTextline;
-using Torvitec.App.Android.Templates.Header;
 using Torvitec.App.Android.Templates.Selectors;
 using Torvitec.BleApp.Android.Views.ViewHolders;
 using Torvitec.BleApp.Core.ViewModels;
 using Torvitec.BleApp.Core.ViewModels.Contacts;
 using Torvitec.BleApp.Core.ViewModels.DiagnosticsData;
-using Torvitec.BleApp.Core.ViewModels.Entity;
 using Torvitec.App.Core.ViewModels;
 using Torvitec.App.Core.ViewModels.InAppMessage;
 using Torvitec.App.Core.Views.Selectors;
 using MvvmCross.DroidX.RecyclerView;
-using Torvitec.BleApp.Core.Constants;
 
 namespace Torvitec.BleApp.Android.Templates.Selectors
 {
@@ -47,7 +41,7 @@ namespace Torvitec.BleApp.Android.Templates.Selectors
                 new ViewHolderMapping<PurchaseItemViewModel, KeyProductValidationViewHolder>(Resource.Layout.cellview_key_info),
                 new ViewHolderMapping<ChannelItemViewModel, ChannelItemViewHolder>(Resource.Layout.cellview_channel_item),
                 new ViewHolderMapping<SimpleImageTextlineCellViewModel, SimpleImageTextlineViewHolder>(Resource.Layout.cellview_simple_image_textline),
-                new ViewHolderMapping<BubbleViewModel, BubbleViewHolder>(Resource.Layout.cellview_bubble),
+                new ViewHolderMapping<Torvitec.App.Core.ViewModels.BubbleViewModel, BubbleViewHolder>(Resource.Layout.cellview_bubble),
                 new ViewHolderMapping<DeviceLogItemViewModel, DeviceLogViewHolder>(Resource.Layout.cellview_device_log_item),
                 new ViewHolderMapping<DeviceParameterItemViewModel, DeviceParameterItemViewHolder>(Resource.Layout.cellview_device_parameter_item),
                 new ViewHolderMapping<DualDeviceParameterItemViewModel, DeviceParameterItemViewHolder>(Resource.Layout.cellview_device_parameter_item),                

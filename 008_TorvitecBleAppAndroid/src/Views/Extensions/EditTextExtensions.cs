@@ -21,7 +21,7 @@ namespace Torvitec.BleApp.Android.Views.Extensions
             return editText;
         }
 
-        private class CopyPasteDisabler : Object, ActionMode.ICallback
+        private class CopyPasteDisabler : Java.Lang.Object, ActionMode.ICallback
         {
             public bool OnActionItemClicked(ActionMode? mode, IMenuItem? item)
             {

@@ -9,6 +9,7 @@ using Torvitec.BleApp.Core.Views;
 using Torvitec.App.Android.Views.ViewHolders;
 using Torvitec.App.Core.Binding.BindingContext;
 using Torvitec.App.Core.Converters;
+using MvvmCross.Binding.BindingContext;
 using MvvmCross.Converters;
 using MvvmCross.DroidX.RecyclerView;
 using MvvmCross.Platforms.Android.Binding;

@@ -2,6 +2,7 @@ using System;
 
 using Android.Views;
 using Android.Widget;
+using MvvmCross.Binding.BindingContext;
 using MvvmCross.Platforms.Android.Binding.BindingContext;
 
 using Torvitec.App.Android.Views.ViewHolders;

@@ -3,6 +3,7 @@ using Android.Widget;
 
 using AndroidX.ConstraintLayout.Widget;
 
+using MvvmCross.Binding.BindingContext;
 using MvvmCross.Binding;
 using MvvmCross.Converters;
 using MvvmCross.Platforms.Android.Binding.BindingContext;

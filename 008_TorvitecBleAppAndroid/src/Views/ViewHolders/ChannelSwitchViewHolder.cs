@@ -5,6 +5,7 @@ using Torvitec.App.Android.Views.ViewHolders;
 using Torvitec.App.Core.Binding.BindingContext;
 using Torvitec.BleApp.Android.Converters;
 using Torvitec.BleApp.Core.ViewModels;
+using MvvmCross.Binding.BindingContext;
 using MvvmCross.Platforms.Android.Binding;
 using MvvmCross.Platforms.Android.Binding.BindingContext;
 

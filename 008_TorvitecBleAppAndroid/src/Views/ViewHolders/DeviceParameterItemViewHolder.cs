@@ -4,6 +4,7 @@ using Android.Widget;
 using Torvitec.App.Android.Views.ViewHolders;
 using Torvitec.App.Core.Binding.BindingContext;
 using Torvitec.BleApp.Core.ViewModels;
+using MvvmCross.Binding.BindingContext;
 using MvvmCross.Platforms.Android.Binding;
 using MvvmCross.Platforms.Android.Binding.BindingContext;
 

@@ -4,7 +4,6 @@ using Android.Views;
 using Torvitec.BleApp.Android.Converters;
 using Torvitec.App.Android.Views.ViewHolders;
 using Torvitec.App.Core.Binding.BindingContext;
-using Torvitec.App.Core.ViewModels.Device;
 using Torvitec.App.Core.ViewModels.InAppMessage;
 using MvvmCross.Base;
 using MvvmCross.Binding.Combiners;
@@ -14,7 +13,7 @@ using MvvmCross.Platforms.Android.Binding.BindingContext;
 using Torvitec.App.Core.Converters;
 using Android.Widget;
 using MvvmCross;
-using Torvitec.App.Core.Binding.ValueCombiners;
+using Torvitec.App.Core.Binding;
 
 namespace Torvitec.BleApp.Android.Views.ViewHolders
 {

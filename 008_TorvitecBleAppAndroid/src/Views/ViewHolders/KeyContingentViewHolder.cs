@@ -3,13 +3,12 @@ using Android;
 using Android.Runtime;
 using Android.Views;
 using Android.Widget;
-using Torvitec.App.Core.Binding.ValueCombiners;
+using Torvitec.App.Core.Binding;
 using Torvitec.App.Android.Views.ViewHolders;
 using Torvitec.App.Core.Binding.BindingContext;
 using Torvitec.BleApp.Core.ViewModels;
 using MvvmCross.Platforms.Android.Binding;
 using MvvmCross.Platforms.Android.Binding.BindingContext;
-using Torvitec.App.Android.Infrastructure.Converters;
 using Torvitec.App.Core.Converters;
 
 namespace Torvitec.BleApp.Android.Views.ViewHolders

@@ -2,7 +2,7 @@ using System;
 using Android.Runtime;
 using Android.Views;
 using Android.Widget;
-using Torvitec.App.Core.Binding.ValueCombiners;
+using Torvitec.App.Core.Binding;
 using Torvitec.App.Android.Views.ViewHolders;
 using Torvitec.App.Core.Binding.BindingContext;
 using Torvitec.BleApp.Core.ViewModels;

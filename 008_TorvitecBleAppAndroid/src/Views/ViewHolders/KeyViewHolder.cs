@@ -116,7 +116,7 @@ namespace Torvitec.BleApp.Android.Views.ViewHolders
         {
             IMvxBindingContextOwner owner = this;
 
-            MvxFluentBindingDescriptionSet<KeyViewHolder, KeyItemViewModel> set = owner.CreateBindingSet<KeyViewHolder, KeyItemViewModel>(ViewModel);
+            MvxFluentBindingDescriptionSet<KeyViewHolder, KeyItemViewModel> set = this.CreateBindingSet<KeyViewHolder, KeyItemViewModel>(ViewModel);
             set.Bind(NameView).To(vm => vm.Name);
             set.Bind(UsageLimitationView).To(vm => vm.UsageInformation);
             set.Bind(UsageLimitationView).For(v => v.BindVisible()).To(vm => vm.ShowLimitations).WithConversion("Visibility");
@@ -200,7 +200,7 @@ namespace Torvitec.BleApp.Android.Views.ViewHolders
             // ShareState is compared to the localised unshared text, so this check depends on the
             // current language's strings. When both this and CanBlockKey hold, the block item
             // appears twice under the same id.
-            if (ViewModel.KeyType.Equals(SAL.BlueConnect.API.Keys.KeyType.Owner) == true &&
+            if (ViewModel.KeyType.Equals(SAL.BlueConnect.API.Keys.KeyType.ROOT_KEY) == true &&
                 ViewModel.ShareState.Equals(Strings.KeysharestateUnshared))
             {
                 popup.Menu!.Add(0, Resource.Id.block, 0, Strings.KeyActionBlock);

@@ -75,7 +75,7 @@ namespace Torvitec.BleApp.Android.Views.ViewHolders
         protected override void CreateBindings()
         {
             IMvxBindingContextOwner owner = this;
-            MvxFluentBindingDescriptionSet<ProductViewHolder, ProductViewModel> set = owner.CreateBindingSet<ProductViewHolder, ProductViewModel>(ViewModel);
+            MvxFluentBindingDescriptionSet<ProductViewHolder, ProductViewModel> set = this.CreateBindingSet<ProductViewHolder, ProductViewModel>(ViewModel);
             set.Bind(NameLabel).To(vm => vm.Name);
             set.Bind(DescriptionLabel).To(vm => vm.Description);
             set.Bind(PurchaseButton).To(vm => vm.PurchaseCommand);

@@ -38,7 +38,7 @@ namespace Torvitec.BleApp.Android.Views.ViewHolders
             IMvxBindingContextOwner owner = this;
 
             MvxFluentBindingDescriptionSet<SimpleImageTextlineViewHolder, SimpleImageTextlineCellViewModel> set =
-                owner.CreateBindingSet<SimpleImageTextlineViewHolder, SimpleImageTextlineCellViewModel>(ViewModel);
+                this.CreateBindingSet<SimpleImageTextlineViewHolder, SimpleImageTextlineCellViewModel>(ViewModel);
             set.Bind(Name).To(vm => vm.Textline);
 
             // The image source is chosen once, when bindings are created. If ImageUri changes

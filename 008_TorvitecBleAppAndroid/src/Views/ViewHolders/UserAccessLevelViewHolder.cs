@@ -43,7 +43,7 @@ namespace Torvitec.BleApp.Android.Views.ViewHolders
             IMvxBindingContextOwner owner = this;
 
             MvxFluentBindingDescriptionSet<UserAccessLevelViewHolder, UserAccessLevelHeaderViewModel> set =
-                owner.CreateBindingSet<UserAccessLevelViewHolder, UserAccessLevelHeaderViewModel>(ViewModel);
+                this.CreateBindingSet<UserAccessLevelViewHolder, UserAccessLevelHeaderViewModel>(ViewModel);
             set.Bind(SummaryView).To(vm => vm.Summary);
             // IconName must match a drawable resource name for the icon to show.
             set.Bind(Icon!).For(i => i.BindDrawableName()).To(vm => vm.IconName);

@@ -1,5 +1,6 @@
 namespace Torvitec.BleApp.Core.Backup.Data
 {
+    using Torvitec.App.Core.Interfaces;
     using Torvitec.BleApp.Core.Models;
     using Torvitec.BleApp.Core.Services;
     using Torvitec.Core;
@@ -9,7 +10,6 @@ namespace Torvitec.BleApp.Core.Backup.Data
     using System.Linq;
     using System.Threading.Tasks;
     using Acr.UserDialogs;
-    using App.Core.Backup.Data;
 
     public class NotificationSettingsBackupDataAdapter : IBackupDataAdapter
     {

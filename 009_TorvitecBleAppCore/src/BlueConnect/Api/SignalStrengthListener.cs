@@ -6,7 +6,6 @@ using SAL.BlueConnect.API.Devices.BluetoothDevice.Interfaces;
 using Torvitec.BleApp.Core.Messages;
 using Torvitec.BleApp.Core.Services;
 using Torvitec.Core;
-using Torvitec.Core.Extensions.Linq;
 using Torvitec.Core.Collections.ObjectModel;
 using Microsoft.Extensions.Logging;
 using MvvmCross.Plugin.Messenger;
@@ -139,7 +138,7 @@ namespace Torvitec.BleApp.Core.BlueConnect.Api
                     _logger.LogTrace($"Updating signal strength listener for device with id {deviceId}");
                 }
 
-                _subscriptions[deviceId] = device.WeakSubscribe(nameof(device.OnSignalStrengthChanged), OnDeviceSignalStrengthChanged);
+                _subscriptions[deviceId] = device.WeakSubscribe<IDevice, int>(nameof(device.OnSignalStrengthChanged), OnDeviceSignalStrengthChanged);
 
                 // Only on resubscribing is the current strength raised right away; a first
                 // subscription waits for the next change. This runs while the lock is held.

@@ -2,7 +2,6 @@ namespace Torvitec.BleApp.Core.DataAnalysis.Data
 {
     using System.Collections.Generic;
     using System.Text.Json.Serialization;
-    using App.Core.Devices.BlueConnect;
     using Torvitec.App.Core.Interfaces;
     using SAL.BlueConnect.API.Devices;
 

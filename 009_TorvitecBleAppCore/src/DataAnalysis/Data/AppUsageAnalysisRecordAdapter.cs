@@ -71,20 +71,20 @@ namespace Torvitec.BleApp.Core.DataAnalysis.Data
             await Task.Run(() =>
                      {
                          var executionCounts = new List<ExecutionCounts>();
-                         executionCounts.Add(new ExecutionCounts(DeviceAction.QuickClose, random.Next(MaxRandomValue)));
-                         executionCounts.Add(new ExecutionCounts(DeviceAction.FullyClose, random.Next(MaxRandomValue)));
+                         executionCounts.Add(new ExecutionCounts(DeviceAction.CHANNEL_1, random.Next(MaxRandomValue)));
+                         executionCounts.Add(new ExecutionCounts(DeviceAction.CHANNEL_2, random.Next(MaxRandomValue)));
 
                          // Hetsbt configurations get only the two close actions, others get five
                          // entries, and RollMatic2 adds Partial for six.
                          if (appliance.UserConfiguration is not HetsbtApplianceUserConfiguration)
                          {
-                             executionCounts.Add(new ExecutionCounts(DeviceAction.Open, random.Next(MaxRandomValue)));
-                             executionCounts.Add(new ExecutionCounts(DeviceAction.Pedestrian, random.Next(MaxRandomValue)));
-                             executionCounts.Add(new ExecutionCounts(DeviceAction.Ventilation, random.Next(MaxRandomValue)));
+                             executionCounts.Add(new ExecutionCounts(DeviceAction.CHANNEL_3, random.Next(MaxRandomValue)));
+                             executionCounts.Add(new ExecutionCounts(DeviceAction.CHANNEL_4, random.Next(MaxRandomValue)));
+                             executionCounts.Add(new ExecutionCounts(DeviceAction.CHANNEL_5, random.Next(MaxRandomValue)));
 
                              if (appliance.UserConfiguration is RollMatic2ApplianceUserConfiguration)
                              {
-                                 executionCounts.Add(new ExecutionCounts(DeviceAction.Partial, random.Next(MaxRandomValue)));
+                                 executionCounts.Add(new ExecutionCounts(DeviceAction.CHANNEL_6, random.Next(MaxRandomValue)));
                              }
                          }
 

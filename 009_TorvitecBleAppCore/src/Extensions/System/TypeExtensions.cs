@@ -9,6 +9,20 @@ namespace Torvitec.BleApp.Core.Extensions.System
         /// Deferred: each type is created through its parameterless constructor only while the
         /// result is enumerated.
         /// </summary>
+        /// <summary>
+        /// The types that are, or derive from or implement, TBaseClass.
+        /// </summary>
+        public static IEnumerable<Type> Inherits<TBaseClass>(this IEnumerable<Type> types)
+        {
+            foreach (var type in types)
+            {
+                if (typeof(TBaseClass).IsAssignableFrom(type))
+                {
+                    yield return type;
+                }
+            }
+        }
+
         public static IEnumerable<TBaseClass> Create<TBaseClass>(this IEnumerable<Type> types)
         {
             foreach (var viewType in types)

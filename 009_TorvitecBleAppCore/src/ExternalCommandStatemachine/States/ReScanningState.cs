@@ -1,4 +1,3 @@
-using Torvitec.BleApp.Core.BluetoothAccess.TaskContexts;
 using UTIL.Logging;
 using UTIL.StateMachine;
 

@@ -1,6 +1,7 @@
 using System;
 using System.Threading.Tasks;
 using System.Timers;
+using Timer = System.Timers.Timer;
 using UTIL.Logging;
 using UTIL.StateMachine;
 
@@ -20,7 +21,7 @@ namespace Torvitec.BleApp.Core.ExternalCommandStatemachine.States
         private static readonly Transition<ExternalCommandContextBase> TRANSITION_DEVICE_FOUND     = new Transition<ExternalCommandContextBase>(
                                                                                                           new SendingState(),
                                                                                                           "Found",
-                                                                                                          action: (context) => { context.Trigger("SendAction"); });
+                                                                                                          condition: null, action: (context) => { context.Trigger("SendAction"); });
 
         /// <summary>
         /// Raised by TimeoutTrigger when the scan timer elapses; hands over to ReScanningState.

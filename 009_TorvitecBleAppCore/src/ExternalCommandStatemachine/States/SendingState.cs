@@ -5,15 +5,12 @@ using Torvitec.BleApp.Core.Extensions.Library;
 using Torvitec.BleApp.Core.Services;
 using UTIL.StateMachine;
 using UTIL.Logging;
-using Torvitec.App.Core.Devices.BlueConnect;
 using SAL.BlueConnect.API.Devices;
-using Torvitec.App.Core.legacy;
-using Torvitec.BleApp.EasySetup;
 using SAL.BlueConnect.API.Keys;
 using UTIL.Extensions;
-using UTIL.PerformanceReport;
 using UTIL.StateReportHandling;
 using UTIL.Timer;
+using Timer = UTIL.Timer.Timer;
 
 namespace Torvitec.BleApp.Core.ExternalCommandStatemachine.States
 {

@@ -1,3 +1,4 @@
+using Torvitec.App.Core.Exceptions;
 using HAL.DbManager.Interfaces;
 using Torvitec.App.Core.Models;
 using Torvitec.BleApp.Core.Exceptions;

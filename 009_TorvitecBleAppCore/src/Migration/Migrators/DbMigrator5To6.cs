@@ -1,3 +1,4 @@
+using Torvitec.App.Core.Exceptions;
 using System.Collections.Generic;
 
 using HAL.DbManager.Interfaces;

@@ -1,6 +1,5 @@
 namespace Torvitec.BleApp.Core.Models.Connectivity
 {
-    using Torvitec.App.Core.BlueConnect.Sal.Connections;
     using Torvitec.App.Core.Interfaces;
 
     /// <summary>

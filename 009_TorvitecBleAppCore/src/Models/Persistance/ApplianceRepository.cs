@@ -25,10 +25,10 @@ namespace Torvitec.BleApp.Core.Models.Persistance {
                                    SAL.DynamicStorage.IDynamicStorageManager<PersistableSilentDrive2Appliance> silentDrive2Storage) {
             // Rejects missing stores at construction so a null store never surfaces later as a
             // failure inside Fetch or a persist call.
-            Guard.NotNull(hetsbtStorage);
-            Guard.NotNull(supraMatic4Storage);
-            Guard.NotNull(rollMatic2Storage);
-            Guard.NotNull(silentDrive2Storage);
+            Guard.NotNull(hetsbtStorage, nameof(hetsbtStorage));
+            Guard.NotNull(supraMatic4Storage, nameof(supraMatic4Storage));
+            Guard.NotNull(rollMatic2Storage, nameof(rollMatic2Storage));
+            Guard.NotNull(silentDrive2Storage, nameof(silentDrive2Storage));
             _hetsbtStorage = hetsbtStorage;
             _supraMatic4Storage = supraMatic4Storage;
             _rollMatic2Storage = rollMatic2Storage;
@@ -64,9 +64,9 @@ namespace Torvitec.BleApp.Core.Models.Persistance {
             // Any kind other than the three listed falls through to the Rollmatic2 store, so a new
             // kind lands there unless it gets its own arm.
             return instance.GetKind() switch {
-                Torvitec.App.Core.BlueConnect.Api.Devices.DeviceKind.Torvitec_Light       => PersistAsync(instance, PersistableHetsbtAppliance.ForInstance(instance), _hetsbtStorage),
-                Torvitec.App.Core.BlueConnect.Api.Devices.DeviceKind.Torvitec_SupraMatic4 => PersistAsync(instance, PersistableSupraMatic4Appliance.ForInstance(instance), _supraMatic4Storage),
-                Torvitec.App.Core.BlueConnect.Api.Devices.DeviceKind.Torvitec_SilentDrive => PersistAsync(instance, PersistableSilentDrive2Appliance.ForInstance(instance), _silentDrive2Storage),
+                Torvitec.App.Core.BlueConnect.Api.Devices.DeviceKind.HETSBT               => PersistAsync(instance, PersistableHetsbtAppliance.ForInstance(instance), _hetsbtStorage),
+                Torvitec.App.Core.BlueConnect.Api.Devices.DeviceKind.SupraMatic4 => PersistAsync(instance, PersistableSupraMatic4Appliance.ForInstance(instance), _supraMatic4Storage),
+                Torvitec.App.Core.BlueConnect.Api.Devices.DeviceKind.SilentDrive2 => PersistAsync(instance, PersistableSilentDrive2Appliance.ForInstance(instance), _silentDrive2Storage),
                 _ => PersistAsync(instance, PersistableRollmatic2Appliance.ForInstance(instance), _rollMatic2Storage)
             };
         }
@@ -75,9 +75,9 @@ namespace Torvitec.BleApp.Core.Models.Persistance {
             // Must route exactly as PersistAsync does, or the unit would be looked for in a store
             // it was never saved to.
             return instance.GetKind() switch {
-                Torvitec.App.Core.BlueConnect.Api.Devices.DeviceKind.Torvitec_Light       => RemoveAsync(instance, PersistableHetsbtAppliance.ForInstance(instance), _hetsbtStorage),
-                Torvitec.App.Core.BlueConnect.Api.Devices.DeviceKind.Torvitec_SupraMatic4 => RemoveAsync(instance, PersistableSupraMatic4Appliance.ForInstance(instance), _supraMatic4Storage),
-                Torvitec.App.Core.BlueConnect.Api.Devices.DeviceKind.Torvitec_SilentDrive => RemoveAsync(instance, PersistableSilentDrive2Appliance.ForInstance(instance), _silentDrive2Storage),
+                Torvitec.App.Core.BlueConnect.Api.Devices.DeviceKind.HETSBT               => RemoveAsync(instance, PersistableHetsbtAppliance.ForInstance(instance), _hetsbtStorage),
+                Torvitec.App.Core.BlueConnect.Api.Devices.DeviceKind.SupraMatic4 => RemoveAsync(instance, PersistableSupraMatic4Appliance.ForInstance(instance), _supraMatic4Storage),
+                Torvitec.App.Core.BlueConnect.Api.Devices.DeviceKind.SilentDrive2 => RemoveAsync(instance, PersistableSilentDrive2Appliance.ForInstance(instance), _silentDrive2Storage),
                 _ => RemoveAsync(instance, PersistableRollmatic2Appliance.ForInstance(instance), _rollMatic2Storage)
             };
         }

@@ -3,7 +3,7 @@ using Torvitec.App.Core.Extensions.Json;
 using Torvitec.App.Core.Interfaces;
 using Torvitec.App.Core.Models.DiagnosticModels;
 using Torvitec.BleApp.Core.Configurations;
-using SAL.BlueConnect.API.Devices.EngineType;
+using static SAL.BlueConnect.API.Devices.EngineType;
 using SAL.DynamicStorage;
 
 namespace Torvitec.BleApp.Core.Models.Persistance

@@ -8,7 +8,7 @@ namespace Torvitec.BleApp.Core.Models.Persistance
     using Torvitec.App.Core.Models.DiagnosticModels;
     using Torvitec.BleApp.Core.Configurations;
 
-    using SAL.BlueConnect.API.Devices.EngineType;
+    using static SAL.BlueConnect.API.Devices.EngineType;
     using SAL.DynamicStorage;
 
     /// <summary>

@@ -79,73 +79,70 @@ namespace Torvitec.BleApp.Core.Services.Common
         public string UserId => GetUserId();
 
         /// <summary>
-        /// Maps the owner product to the reported product type. Both TFL and the standard push
-        /// button report as Handsender.
+        /// Maps the owner product to the reported product type. Both Supramatic 4 products report
+        /// as SUPRAMATIC_4.
         /// </summary>
         public static ProductType ProductTypeForAppliance(IAppliance appliance)
         {
             var ownerProduct = appliance.UserConfiguration.GetAccordingProductType();
             switch (ownerProduct)
             {
-                case Product.LivingLink: //LegacyGenerationLivingLink
-                    return ProductType.LegacyGenerationLivingLink;
-                case Product.CodeCard:
-                    return ProductType.CodeSwitch;
-                case Product.DesignScreenWallMountedTransmitter:
-                    return ProductType.LeDesigScreenTransmitter;
-                case Product.IndoorUnit: //InHomeTransmitter
-                    return ProductType.InHomeTransmitter;
-                case Product.TFL: //HandSender
-                    return ProductType.Handsender;
-                case Product.WirelessPushButtonStandard:
-                    return ProductType.Handsender;
-                case Product.WirelessPushButtonDesignSmall:
-                    return ProductType.DesignTransmitter;
-                case Product.WirelessPushButtonDesignFlush:
-                // BinarySwitch has no case of its own and reaches this branch together with the
-                // flush push button and any unlisted product. Only BinarySwitch gets its own type;
-                // everything else here reports as Handsender.
+                case Product.WELTARIO_BLE:
+                    return ProductType.WELTARIO_BLE;
+                case Product.SUPRAMATIC_4:
+                    return ProductType.SUPRAMATIC_4;
+                case Product.SUPRAMATIC_4_2:
+                    return ProductType.SUPRAMATIC_4;
+                case Product.ROLLMATIC_2:
+                    return ProductType.ROLLMATIC_2;
+                case Product.SILENTDRIVE_2:
+                    return ProductType.SILENTDRIVE_2;
+                case Product.ST_560:
+                    return ProductType.STEUERUNG_560;
+                case Product.ST_545:
+                    return ProductType.STEUERUNG_545;
+                case Product.ST_560_DOCK_LEVELLER:
+                // The dock leveller reaches this branch together with any unlisted product. Only the
+                // dock leveller gets its own type; everything else here reports as WELTARIO_BLE.
                 default:
-                    if (ownerProduct == Product.BinarySwitch)
-                        return ProductType.UrR800BinarySwitch;
+                    if (ownerProduct == Product.ST_560_DOCK_LEVELLER)
+                        return ProductType.LBS_560;
                     
-                    return ProductType.Handsender;
+                    return ProductType.WELTARIO_BLE;
             }
         }
 
         /// <summary>
-        /// Maps the owner product to the reported device class. CodeCard, the flush push button and
-        /// any unlisted product report Unknown.
+        /// Maps the owner product to the reported device class. WELTARIO_BLE, the dock leveller and
+        /// any unlisted product report UNDEFINIERT.
         /// </summary>
         public static DeviceClassType DeviceClassTypeForAppliance(IAppliance appliance)
         {
             var ownerProduct = appliance.UserConfiguration.GetAccordingProductType();
             switch (ownerProduct)
             {
-                case Product.LivingLink:
-                    return DeviceClassType.LivingLink;
-                case Product.TFL:
-                    return DeviceClassType.TransmitterHandheld;
-                case Product.BinarySwitch:
-                    return DeviceClassType.UrR800BinarySwitch;
+                case Product.SUPRAMATIC_4:
+                    return DeviceClassType.SUPRAMATIC_4;
+                case Product.SUPRAMATIC_4_2:
+                    return DeviceClassType.SUPRAMATIC_4;
+                case Product.ROLLMATIC_2:
+                    return DeviceClassType.ROLLMATIC_2;
 
-                case Product.IndoorUnit: //InHomeTransmitter
-                    return DeviceClassType.TransmitterInHome;
-                case Product.WirelessPushButtonStandard:
-                    return DeviceClassType.TransmitterHandheld;
+                case Product.SILENTDRIVE_2:
+                    return DeviceClassType.SILENTDRIVE_2;
+                case Product.ST_560:
+                    return DeviceClassType.STEUERUNG_560;
                 
-                case Product.CodeCard:
-                    return DeviceClassType.Unknown;
-                case Product.DesignScreenWallMountedTransmitter:
-                    return DeviceClassType.DesignScreen;
+                case Product.WELTARIO_BLE:
+                    return DeviceClassType.UNDEFINIERT;
+                case Product.ST_545:
+                    return DeviceClassType.STEUERUNG_545;
                 
                 
-                case Product.WirelessPushButtonDesignSmall:
-                    return DeviceClassType.TransmitterMounted;
-                case Product.WirelessPushButtonDesignFlush:
-                    return DeviceClassType.Unknown;
+                case Product.ST_560_DOCK_LEVELLER:
+                    return DeviceClassType.UNDEFINIERT;
                 default:
-                    return DeviceClassType.Unknown;
+                    return DeviceClassType.UNDEFINIERT;
             }
         }
 
@@ -559,7 +556,7 @@ namespace Torvitec.BleApp.Core.Services.Common
 
             foreach (var adapter in DataAnalysisAdapter)
             {
-                await adapter.SaveDataIntoRecordAsync(record).ConfigureAwait(false);
+                await adapter.SaveDataIntoRecordAsync(record, null).ConfigureAwait(false);
             }
 
             return record;
@@ -880,7 +877,7 @@ namespace Torvitec.BleApp.Core.Services.Common
             DiagnosticsDataSetModel diagnosticsDataSet, IAppliance appliance)
         {
             List<OperatorErrorEventProperties> errorEvents = new List<OperatorErrorEventProperties>();
-            foreach (var error in diagnosticsDataSet.Errors)
+            foreach (DiagnosticsServiceErrorDataItemModel error in diagnosticsDataSet.Errors)
             {
                 var errorEvent = new OperatorErrorEventProperties()
                 {

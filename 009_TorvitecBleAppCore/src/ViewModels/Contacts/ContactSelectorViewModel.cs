@@ -1,9 +1,9 @@
+using Torvitec.App.Core.Services.Permissions;
 using Acr.UserDialogs;
 using Torvitec.App.Core.ViewModels;
 using Torvitec.BleApp.Core.Models.ViewModelParameters;
 using Torvitec.BleApp.Core.Models.ViewModelResults;
 using Torvitec.BleApp.Core.Services;
-using Torvitec.BleApp.Core.Services.Permissions;
 using Torvitec.Core;
 using Torvitec.Core.Threading.Tasks;
 using MvvmCross.Commands;
@@ -153,7 +153,7 @@ namespace Torvitec.BleApp.Core.ViewModels.Contacts
 
         public async Task CheckPermissionsAsync()
         {
-            var hasPermission = await _permissionsService.EnsureHasPermissionsAsync(PermissionSet.ReadContacts).ConfigureAwait(false);
+            var hasPermission = await _permissionsService.EnsureHasPermissionsAsync(PermissionSetTelnoTra.ReadContacts).ConfigureAwait(false);
             CanUseAddressBook = hasPermission;
         }
 
@@ -163,7 +163,7 @@ namespace Torvitec.BleApp.Core.ViewModels.Contacts
 
             // Only reads the current grant state without prompting; CheckPermissionsAsync is the
             // path that asks the user.
-            var permissionGrantedTask = _permissionsService.IsPermissionGranted(PermissionSet.ReadContacts);
+            var permissionGrantedTask = _permissionsService.IsPermissionGranted(PermissionSetTelnoTra.ReadContacts);
             permissionGrantedTask.ContinueWith(
                 task =>
             {

@@ -57,16 +57,16 @@ namespace Torvitec.BleApp.Core.ViewModels.DiagnosticsData
             {
                 switch (DiagnosticsDataType)
                 {
-                    case DiagnosticsDataRepresentationType.Alarm:
+                    case DiagnosticsDataRepresentationType.Error:
 
                         return "ic_error";
                     case DiagnosticsDataRepresentationType.Maintenance:
 
                         return "ic_maintenance";
-                    case DiagnosticsDataRepresentationType.Ok:
+                    case DiagnosticsDataRepresentationType.AllFine:
 
                         return "ic_ok";
-                    case DiagnosticsDataRepresentationType.Lerncheck:
+                    case DiagnosticsDataRepresentationType.LearningTrip:
 
                         return "ic_learningtrip";
                     case DiagnosticsDataRepresentationType.RideUp:
@@ -75,7 +75,7 @@ namespace Torvitec.BleApp.Core.ViewModels.DiagnosticsData
                     case DiagnosticsDataRepresentationType.RideDown:
 
                         return "ic_ride_down";
-                    case DiagnosticsDataRepresentationType.Ventilate:
+                    case DiagnosticsDataRepresentationType.Ventilation:
 
                         return "ic_ventilation";
                     default:

@@ -5,7 +5,7 @@ namespace Torvitec.BleApp.Core.ViewModels.LegalNotice
     /// <summary>
     /// Subclasses supply the page title and the legal text to show.
     /// </summary>
-    public abstract class LegalNoticeViewModel : App.Core.ViewModels.PageViewModel
+    public abstract class LegalNoticeViewModel : Torvitec.App.Core.ViewModels.PageViewModel
     {
         public abstract string Text { get; }
     }

@@ -184,8 +184,8 @@ namespace Torvitec.BleApp.Core.ViewModels.TabOverview
         {
             get
             {
-                var regules = _keyCollection.Where(key => key.Type == KeyType.Admin).ToList();
-                var hasAlarmKey = _keyCollection.Any(key => key.Type == KeyType.Alarm);
+                var regules = _keyCollection.Where(key => key.Type == KeyType.ROOT_ACCESS_KEY).ToList();
+                var hasAlarmKey = _keyCollection.Any(key => key.Type == KeyType.ROOT_KEY);
                 if (regules.Count != 1 || hasAlarmKey)
                     return false;
 
@@ -313,7 +313,7 @@ namespace Torvitec.BleApp.Core.ViewModels.TabOverview
         {
             try
             {
-                var parameter = new KeyCreationParameter(_appliance!, KeyType.Regular);
+                var parameter = new KeyCreationParameter(_appliance!, KeyType.USER_KEY);
                 SubscribeKeyCreationResultParameterResultEvent(new KeyCreationResultParameter(parameter));
                 await _navigationService.Navigate<CreateUserKeyViewModel, KeyCreationResultParameter>(_keyCreationResultParameter).ConfigureAwait(false);
             }
@@ -324,7 +324,7 @@ namespace Torvitec.BleApp.Core.ViewModels.TabOverview
         {
             try
             {
-                var parameter = new KeyCreationParameter(_appliance!, KeyType.AdHoc);
+                var parameter = new KeyCreationParameter(_appliance!, KeyType.ONE_TIME_KEY);
                 SubscribeKeyCreationResultParameterResultEvent(new KeyCreationResultParameter(parameter));
                 await _navigationService.Navigate<CreateUserKeyViewModel, KeyCreationResultParameter>(_keyCreationResultParameter).ConfigureAwait(false);
             }

@@ -76,22 +76,22 @@ namespace Torvitec.BleApp.Core.ViewModels.TabOverview
         public string ChannelOneName
         {
             // The channel is found by its toggle action, not by its position in Channels.
-            get { return ChannelWithAction(DeviceAction.keyChannel1_toggle_pushtime).Name.ToString(); }
+            get { return ChannelWithAction(DeviceAction.CHANNEL_1).Name.ToString(); }
         }
 
         public string ChannelTwoName
         {
-            get { return ChannelWithAction(DeviceAction.keyChannel2_toggle_pushtime).Name.ToString(); }
+            get { return ChannelWithAction(DeviceAction.CHANNEL_2).Name.ToString(); }
         }
 
         public ChannelCategory ChannelOneCategory
         {
-            get { return ChannelWithAction(DeviceAction.keyChannel1_toggle_pushtime).Category; }
+            get { return ChannelWithAction(DeviceAction.CHANNEL_1).Category; }
         }
 
         public ChannelCategory ChannelTwoCategory
         {
-            get { return ChannelWithAction(DeviceAction.keyChannel2_toggle_pushtime).Category; }
+            get { return ChannelWithAction(DeviceAction.CHANNEL_2).Category; }
         }
 
         #endregion

@@ -343,7 +343,7 @@ namespace Torvitec.BleApp.Core.ViewModels.TabOverview
                 ErrorMessage = Strings.DiagnosticsIncompleteData;
                 return;
             }
-            if (exception is App.Core.BlueConnect.Api.ErrorException)
+            if (exception is Torvitec.App.Core.BlueConnect.Api.ErrorException)
             {
                 ErrorMessage = Strings.DiagnosticsErrorLibrary;
 

@@ -6,7 +6,6 @@ using Android.Runtime;
 using Android.Views;
 using Android.Widget;
 
-using FlexboxLayouts;
 
 using Torvitec.App.Android.Views.ViewHolders;
 using Torvitec.App.Core.Binding;

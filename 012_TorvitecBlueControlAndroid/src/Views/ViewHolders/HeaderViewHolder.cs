@@ -49,10 +49,10 @@ namespace Torvitec.BlueControl.Android.Views.ViewHolders
         {
             base.CreateBindings();
 
-            this.CreateBindingSet<HeaderViewHolder, HeaderViewModel>()
-                .Bind(_title).To(vm => vm.Title)
-                .Bind(_caption).To(vm => vm.Caption)
-                .Apply();
+            var set = this.CreateBindingSet<HeaderViewHolder, HeaderViewModel>(ViewModel);
+            set.Bind(_title).To(vm => vm.Title);
+            set.Bind(_caption).To(vm => vm.Caption);
+            set.Apply();
         }
     }
 }

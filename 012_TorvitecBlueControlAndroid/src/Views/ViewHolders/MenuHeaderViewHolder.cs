@@ -4,14 +4,11 @@ using Android.Runtime;
 using Android.Views;
 using Android.Widget;
 
-using Torvitec.App.Android.Views.Flexbox;
 using Torvitec.App.Android.Views.ViewHolders;
 using Torvitec.App.Core.Binding;
 using Torvitec.App.Core.Binding.BindingContext;
-using Torvitec.App.Core.Binding.Helper;
 using Torvitec.BlueControl.Core.Converters;
 using Torvitec.BlueControl.Core.ViewModels.Headers;
-using Torvitec.BlueControl.Core.ViewModels.Items.Keypad;
 
 using MvvmCross.Binding.BindingContext;
 using MvvmCross.Platforms.Android.Binding;

@@ -1,11 +1,9 @@
 using Android.Runtime;
 using Android.Views;
 using Android.Widget;
-using Torvitec.App.Android.Views.Extensions;
 using Torvitec.App.Android.Views.ViewHolders;
 using Torvitec.App.Core.Binding;
 using Torvitec.App.Core.Binding.BindingContext;
-using Torvitec.App.Core.Binding.Bindings.Extensions;
 using Torvitec.App.Core.Converters;
 using Torvitec.BlueControl.Android.Extensions;
 using Torvitec.BlueControl.Core.Converters;

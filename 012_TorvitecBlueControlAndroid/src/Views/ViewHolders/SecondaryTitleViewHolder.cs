@@ -44,9 +44,9 @@ namespace Torvitec.BlueControl.Android.Views.ViewHolders
 
             // OneWay: only changes to the view model's Title update the text. The text view never
             // writes back to the view model.
-            this.CreateBindingSet<SecondaryTitleViewHolder, SecondaryTitleViewModel>()
-                .Bind(Title).For(v => v.BindText()).To(vm => vm.Title).OneWay()
-                .Apply();
+            var set = this.CreateBindingSet<SecondaryTitleViewHolder, SecondaryTitleViewModel>(ViewModel);
+            set.Bind(Title).For(v => v.BindText()).To(vm => vm.Title).OneWay();
+            set.Apply();
         }
     }
 }

@@ -46,10 +46,10 @@ namespace Torvitec.BlueControl.Android.Views.ViewHolders
             base.CreateBindings();
 
             // The label follows ButtonText. A tap runs the view model's Command.
-            this.CreateBindingSet<SingleButtonViewHolder, SingleButtonViewModel>()
-                .Bind(_button).For(b => b.BindText()).To(vm => vm.ButtonText)
-                .Bind(_button).For(b => b.BindClick()).To(vm => vm.Command)
-                .Apply();
+            var set = this.CreateBindingSet<SingleButtonViewHolder, SingleButtonViewModel>(ViewModel);
+            set.Bind(_button).For(b => b.BindText()).To(vm => vm.ButtonText);
+            set.Bind(_button).For(b => b.BindClick()).To(vm => vm.Command);
+            set.Apply();
         }
     }
 }

@@ -6,14 +6,12 @@ using Android.Runtime;
 using Android.Views;
 using Android.Widget;
 
-using FlexboxLayouts;
 
 using Torvitec.App.Android.Views.ViewHolders;
 using Torvitec.App.Core.Binding;
 using Torvitec.App.Core.Binding.BindingContext;
 using Torvitec.BlueControl.Core.Menus.Concept.ViewModels;
 using Torvitec.BlueControl.Core.Templating.ViewModels;
-using Torvitec.BlueControl.Core.ViewModels.Menus.AlarmMenu.ViewModels;
 
 using MvvmCross.Binding.BindingContext;
 using MvvmCross.Platforms.Android.Binding;

@@ -61,6 +61,14 @@ namespace SAL.BlueConnect.API.Devices
 
         }
 
+        /// <summary>
+        /// A device known only by its service, never found nor connected (see SerialNoDevice).
+        /// </summary>
+        internal Device(IBluetoothService bluetoothService)
+        {
+            BluetoothService = bluetoothService;
+        }
+
         internal Device(Guid deviceId, DeviceExplorer deviceExplorer, RemoteDevice remoteDevice, IOCache dataCache)
         {
             // InternalId must be set before CreateDeviceId, which falls back to it when no usable

@@ -32,6 +32,11 @@ namespace SAL.BlueConnect.API.Devices
 
         internal List<KeyValuePair<string, DeviceLogValue>> Log { get; private set; }
 
+        /// <summary>
+        /// The parsed values in record order, for the app's log view.
+        /// </summary>
+        public List<KeyValuePair<string, DeviceLogValue>> LogToken => Log;
+
         internal DeviceLogInfo(byte[] deviceLogData, LogTag tag)
         {
             _deviceLogData = deviceLogData;

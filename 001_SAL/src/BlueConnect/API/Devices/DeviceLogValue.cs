@@ -5,7 +5,7 @@ namespace SAL.BlueConnect.API.Devices
     /// <summary>
     /// Base for one decoded field; keeps the raw bytes it was built from.
     /// </summary>
-    internal abstract class DeviceLogValue
+    public abstract class DeviceLogValue
     {
         protected internal byte[] LogValue { get; private set; }
         public abstract override string ToString();
@@ -16,7 +16,7 @@ namespace SAL.BlueConnect.API.Devices
         }
     }
 
-    internal class DeviceLogValueID : DeviceLogValue
+    public class DeviceLogValueID : DeviceLogValue
     {
         public DeviceLogValueID(byte[] logEntry) : base(logEntry)
         {
@@ -24,6 +24,13 @@ namespace SAL.BlueConnect.API.Devices
         }
 
         public long ID { get; private set; }
+
+        /// <summary>
+        /// An id that was not logged: 0.
+        /// </summary>
+        public DeviceLogValueID() : this(new byte[1])
+        {
+        }
 
 
         /// <summary>
@@ -56,7 +63,7 @@ namespace SAL.BlueConnect.API.Devices
         }
     }
 
-    internal class DeviceLogValueAction : DeviceLogValue
+    public class DeviceLogValueAction : DeviceLogValue
     {
         public DeviceLogValueAction(byte[] logEntry) : base(logEntry)
         {
@@ -99,7 +106,7 @@ namespace SAL.BlueConnect.API.Devices
         }
     }
 
-    internal class DeviceLogValueTime : DeviceLogValue
+    public class DeviceLogValueTime : DeviceLogValue
     {
         public DeviceLogValueTime(byte[] logEntry) : base(logEntry)
         {
@@ -134,7 +141,7 @@ namespace SAL.BlueConnect.API.Devices
         }
     }
 
-    internal class DeviceLogValueNotification : DeviceLogValue
+    public class DeviceLogValueNotification : DeviceLogValue
     {
         public DeviceLogValueNotification(byte[] logEntry) : base(logEntry)
         {

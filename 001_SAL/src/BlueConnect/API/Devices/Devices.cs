@@ -174,7 +174,23 @@ namespace SAL.BlueConnect.API.Devices
         /// <summary>
         /// This low value sits with ENABLE_NOTIFICATIONS and not inside the 0x0003 group.
         /// </summary>
-        BLUECONTROL_DISABLE_NOTIFICATIONS = 0x01
+        BLUECONTROL_DISABLE_NOTIFICATIONS = 0x01,
+
+        /// <summary>
+        /// Channels the app's channel defaults know (0x0004 group). Their low 16 bits equal those
+        /// of CHANNEL_1 to CHANNEL_6, which a log entry therefore keeps meaning.
+        /// </summary>
+        Supply = 0x00040011,
+
+        Status = 0x00040012,
+
+        DC_PWM = 0x00040013,
+
+        UmBatRead = 0x00040014,
+
+        UmBatPower = 0x00040015,
+
+        LogData = 0x00040016
     }
 
     /// <summary>

@@ -2,7 +2,6 @@ using Torvitec.App.Core.BlueConnect.Api.Devices;
 using Torvitec.App.Core.Exceptions;
 using SAL.BlueConnect.API.Devices.BluetoothDevice.Interfaces;
 using Torvitec.Core;
-using Torvitec.Core.Extensions.Linq;
 
 namespace Torvitec.BleApp.Core.BlueConnect.Api.Devices
 {

@@ -1,5 +1,6 @@
 namespace Torvitec.BleApp.Core.Models.Settings.Devices
 {
+    using Torvitec.App.Core.Models.DiagnosticModels;
     using System.Collections.Generic;
     using System.Linq;
 

@@ -1,9 +1,7 @@
 using System.Collections.Generic;
 using System.ComponentModel;
 using Torvitec.App.Core.Models.DiagnosticModels;
-using Torvitec.App.Core.Models.Factories;
 using Torvitec.Core;
-using Torvitec.Core.Serialization;
 using Torvitec.BleApp.Core.Localization;
 using Torvitec.BleApp.Core.Models.Settings.Devices.HETSBT;
 using Torvitec.BleApp.Core.Models.Settings.ValueSelection;
@@ -22,6 +20,13 @@ namespace Torvitec.BleApp.Core.Models.Settings.Devices
         public RelaySettings Relay1 { get; }
 
         public RelaySettings Relay2 { get; }
+
+        public HETSBTDeviceSettings() : base(ChannelCategories.All())
+        {
+            Label = new LabelBuilder(Strings.LanguageBinder, "devicesetting_hetsbt_setting");
+            Relay1 = new RelaySettings(DeviceAction.CHANNEL_1);
+            Relay2 = new RelaySettings(DeviceAction.CHANNEL_2);
+        }
 
         /// <summary>
         /// Applies values read from the device without queueing them for saving. Unknown

@@ -4,13 +4,14 @@ namespace SAL.BlueConnect.API.Devices.BluetoothDevice
     /// A device known only by its serial number, never found nor connected; its service tells
     /// what a device of that product grants.
     /// </summary>
-    internal class SerialNoDevice
+    public class SerialNoDevice : Device
     {
-        public SerialNoDevice(SerialNumber serialNumber)
+        public static new readonly SerialNoDevice Empty = new SerialNoDevice(SerialNumber.Empty);
+
+        public SerialNoDevice(SerialNumber serialNumber) : base(new TelnoTraService(serialNumber))
         {
-            BluetoothService = new TelnoTraService(serialNumber);
         }
 
-        public TelnoTraService BluetoothService { get; }
+        public new TelnoTraService BluetoothService => (TelnoTraService)base.BluetoothService;
     }
 }

@@ -43,5 +43,21 @@ namespace SAL.BlueConnect.API.Devices.Info
         ST_560_DOCK_LEVELLER = 0x14,
 
         ST_545 = 0x1E,
+
+        /// <summary>
+        /// Products the app's channel defaults know; the library reports none of them itself
+        /// (a SilentDrive 2 it reports under ROLLMATIC_2, see DeviceClassConstants.SILENTDRIVE_2).
+        /// </summary>
+        SILENTDRIVE_2 = 0x04,
+
+        Nienhoff_3_0 = 0x28,
+
+        Nienhoff_4_0 = 0x29,
+
+        Nienhoff_5_0 = 0x2A,
+
+        HCE07635_0_0 = 0x2B,
+
+        SKI_SKS_OPENER = 0x2C,
     }
 }

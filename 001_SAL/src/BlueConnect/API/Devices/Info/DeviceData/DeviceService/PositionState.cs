@@ -49,6 +49,16 @@ namespace SAL.BlueConnect.API.Devices.Info.DeviceData.DeviceService
         /// Value 0x08 follows INTERMEDIATE_POSITION (0x07). DriveDirection.RWA has the same name
         /// but a different number (0x05), so the two enums cannot be cast into each other.
         /// </summary>
-        RWA_POSITION = 0x08
+        RWA_POSITION = 0x08,
+
+        /// <summary>
+        /// Moving towards open
+        /// </summary>
+        OPENING = 0x09,
+
+        /// <summary>
+        /// Moving towards closed
+        /// </summary>
+        CLOSING = 0x0A
     }
 }
