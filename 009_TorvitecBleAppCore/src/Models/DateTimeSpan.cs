@@ -14,9 +14,10 @@ namespace Torvitec.BleApp.Core.Models
         public static DateTime ReferenceStart { get; } = new DateTime(1970, 1, 1, 0, 0, 0, DateTimeKind.Utc);
 
         /// <summary>
-        /// The key chain's mark for an open end.
+        /// The key chain's mark for the open end of a user key (it encodes it as the all-ones,
+        /// i.e. -1, timestamp).
         /// </summary>
-        public static DateTime NegativeInfiniteDate { get; } = DateTime.MinValue;
+        public static DateTime NegativeInfiniteDate { get; } = DateTime.MaxValue;
 
         public DateTimeSpan(DateTime from, DateTime until)
         {

@@ -8,6 +8,7 @@ using Torvitec.App.Core.Extensions.Platform.Logging;
 using Torvitec.BlueControl.Android.ViewModels;
 using Torvitec.Core.Input;
 using Torvitec.Core.Linq;
+using MvvmCross;
 using MvvmCross.Base;
 using MvvmCross.Binding.BindingContext;
 using MvvmCross.IoC;

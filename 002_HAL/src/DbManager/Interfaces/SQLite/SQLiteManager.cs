@@ -261,10 +261,9 @@ namespace HAL.DbManager.Interfaces.SQLite
                 Directory.CreateDirectory(Path.GetDirectoryName(ConnectionString)!);
             }
 
-            // SQLITE_OPEN_CREATE is always added, so a missing file is created. NOMUTEX turns off
-            // SQLite's own connection mutex, so concurrent use depends on the BeginTransaction
-            // lock, which only some methods take.
-            return raw.sqlite3_open_v2(ConnectionString, out _dbHandler, flag | raw.SQLITE_OPEN_CREATE | raw.SQLITE_OPEN_NOMUTEX, null!) == raw.SQLITE_OK;
+            // SQLITE_OPEN_CREATE is always added, so a missing file is created. FULLMUTEX keeps
+            // SQLite's own connection mutex, since only some methods take the BeginTransaction lock.
+            return raw.sqlite3_open_v2(ConnectionString, out _dbHandler, flag | raw.SQLITE_OPEN_CREATE | raw.SQLITE_OPEN_FULLMUTEX, null!) == raw.SQLITE_OK;
         }
 
         public bool CloseConnection()
