@@ -343,6 +343,8 @@ namespace Android.App
         public string DataScheme { get; set; }
         public string DataHost { get; set; }
         public string DataPathPrefix { get; set; }
+        public string[] DataMimeTypes { get; set; }
+        public string[] DataPathPatterns { get; set; }
     }
 }
 
