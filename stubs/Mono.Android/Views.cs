@@ -241,7 +241,7 @@ namespace Android.Views
     public class Window : Java.Lang.Object
     {
         public WindowManagerLayoutParams Attributes { get; set; } = new WindowManagerLayoutParams();
-        public View DecorView { get; set; }
+        public View DecorView { get; set; } = new View((Content.Context)null);
         public void SetLayout(int width, int height) { Attributes.Width = width; Attributes.Height = height; }
         public void AddFlags([Runtime.GeneratedEnum] WindowManagerFlags flags) { }
         public void SetFlags([Runtime.GeneratedEnum] WindowManagerFlags flags, [Runtime.GeneratedEnum] WindowManagerFlags mask) { }

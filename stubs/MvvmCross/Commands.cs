@@ -165,6 +165,12 @@ namespace MvvmCross.Commands
             _canExecute = canExecute;
         }
 
+        /// <summary>Nothing here cancels a running command: the token is never cancelled.</summary>
+        public MvxAsyncCommand(Func<CancellationToken, Task> execute, Func<bool> canExecute = null, bool allowConcurrentExecutions = false)
+            : this(() => execute(CancellationToken.None), canExecute, allowConcurrentExecutions)
+        {
+        }
+
         public Task ExecuteAsync(object parameter = null) => ExecuteAsync(parameter, false);
 
         protected override bool CanExecuteImpl(object parameter) => _canExecute == null || _canExecute();
@@ -182,6 +188,12 @@ namespace MvvmCross.Commands
         {
             _execute = execute;
             _canExecute = canExecute;
+        }
+
+        /// <summary>Nothing here cancels a running command: the token is never cancelled.</summary>
+        public MvxAsyncCommand(Func<T, CancellationToken, Task> execute, Func<T, bool> canExecute = null, bool allowConcurrentExecutions = false)
+            : this(p => execute(p, CancellationToken.None), canExecute, allowConcurrentExecutions)
+        {
         }
 
         public bool CanExecute(T parameter) => CanExecute((object)parameter);

@@ -12,7 +12,7 @@ namespace Torvitec.BleApp.Core.Models
     /// </summary>
     public class Appliance : IAppliance
     {
-        public Appliance(Guid deviceId, ApplianceName name, int position, IApplianceUserConfiguration userConfiguration)
+        public Appliance(Guid deviceId, IApplianceName name, int position, IApplianceUserConfiguration userConfiguration)
         {
             DeviceId = deviceId;
             Name = name;

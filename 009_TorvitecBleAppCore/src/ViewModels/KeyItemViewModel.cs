@@ -325,12 +325,12 @@ namespace Torvitec.BleApp.Core.ViewModels
         /// <summary>
         /// Command to remove or block this key
         /// </summary>
-        public IMvxAsyncCommand BlockKeyCommand => _blockKeyCommand ?? (_blockKeyCommand = new MvxAsyncCommand(() => RemoveOrBlockKey(CancellationToken.None)));
+        public IMvxAsyncCommand BlockKeyCommand => _blockKeyCommand ?? (_blockKeyCommand = new MvxAsyncCommand(RemoveOrBlockKey));
 
         /// <summary>
         /// Share key with other devices
         /// </summary>
-        public IMvxAsyncCommand<ShareDialogPositionOptions> ShareKeyCommand => _shareKeyCommand ?? (_shareKeyCommand = new MvxAsyncCommand<ShareDialogPositionOptions>(options => DoShareKeyAsync(options, CancellationToken.None)));
+        public IMvxAsyncCommand<ShareDialogPositionOptions> ShareKeyCommand => _shareKeyCommand ?? (_shareKeyCommand = new MvxAsyncCommand<ShareDialogPositionOptions>(DoShareKeyAsync));
 
         /// <summary>
         /// Remove this key

@@ -1,0 +1,58 @@
+using Torvitec.BleApp.Core.Backup;
+using Torvitec.BleApp.Core.WebApi;
+using Torvitec.BleApp.Core.Services;
+using Torvitec.BleApp.Core.ViewModels;
+
+namespace BleApp.Tests;
+
+[Collection("DependencyService")]
+public class RuleTests
+{
+    [Fact]
+    public async Task A_time_restricted_key_that_would_end_in_the_past_is_not_created()
+    {
+        var detail = await BleAppUnderTest.OpenApplianceDetail();
+        await detail.TriggerAddNewUserKeyCommand.ExecuteAsync();
+        var creation = await BleAppUnderTest.NextShown<CreateUserKeyViewModel>();
+        creation.KeyNameEntry.Value = "Last week";
+        creation.RestrictTimeSpan = true;
+        creation.RestrictFromDate = DateOnly.FromDateTime(DateTime.Today.AddDays(-8));
+        creation.RestrictToDate = DateOnly.FromDateTime(DateTime.Today.AddDays(-1));
+
+        await creation.ShareLaterCommand.ExecuteAsync();
+
+        Assert.Contains("key_daterestriction_inpast", creation.FailureMessage);
+        Assert.DoesNotContain(detail.Keys, k => k.Name == "Last week");
+    }
+
+    [Fact]
+    public async Task An_expired_login_is_renewed_with_the_stored_credentials()
+    {
+        await BleAppUnderTest.Backend();
+        var authentication = BleAppUnderTest.Resolve<IUserAuthenticationService>();
+        await authentication.Register("renewal@example.org", "Secret-123");
+        Assert.Equal(ApiResponseCode.LoginSucceeded, await authentication.Login("renewal@example.org", "Secret-123"));
+        var token = await BleAppUnderTest.Resolve<IUserAccesstokenProvider>().CurrentAccesstoken;
+
+        await Task.Delay(TimeSpan.FromSeconds(2.5));
+
+        Assert.True(await authentication.IsLoggedIn());
+        Assert.NotEqual(token, await BleAppUnderTest.Resolve<IUserAccesstokenProvider>().CurrentAccesstoken);
+    }
+
+    [Fact]
+    public async Task Data_changed_after_the_last_backup_makes_the_backup_archaic()
+    {
+        await BleAppUnderTest.Backend();
+        var authentication = BleAppUnderTest.Resolve<IUserAuthenticationService>();
+        await authentication.Register("backup@example.org", "Secret-123");
+        await authentication.Login("backup@example.org", "Secret-123");
+        var backup = BleAppUnderTest.Resolve<IBackupService>();
+        await backup.PerformBackup(force: true);
+        Assert.Equal(BackupState.Current, (await backup.FetchRemoteBackupState()).State);
+
+        await backup.RequestBackup();
+
+        Assert.Equal(BackupState.Archaic, (await backup.FetchRemoteBackupState()).State);
+    }
+}
