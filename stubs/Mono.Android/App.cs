@@ -50,6 +50,9 @@ namespace Android.App
     {
         public void CallApplicationOnCreate(Application app)
         {
+            // The calling thread plays the main looper, whose synchronization context Android sets.
+            if (SynchronizationContext.Current == null)
+                SynchronizationContext.SetSynchronizationContext(new SynchronizationContext());
             Application.Context = app;
             app.OnCreate();
         }
