@@ -98,7 +98,7 @@ namespace MvvmCross.WeakSubscription
 
     public class MvxNotifyCollectionChangedEventSubscription : MvxWeakEventSubscription<INotifyCollectionChanged, NotifyCollectionChangedEventArgs>
     {
-        public MvxNotifyCollectionChangedEventSubscription(INotifyCollectionChanged source, NotifyCollectionChangedEventHandler targetEventHandler)
+        public MvxNotifyCollectionChangedEventSubscription(INotifyCollectionChanged source, EventHandler<NotifyCollectionChangedEventArgs> targetEventHandler)
             : base(source, FindEvent(typeof(INotifyCollectionChanged), nameof(INotifyCollectionChanged.CollectionChanged)), targetEventHandler)
         {
         }
@@ -161,11 +161,11 @@ namespace MvvmCross.WeakSubscription
         public static MvxNamedNotifyPropertyChangedEventSubscription<T> WeakSubscribe<T>(this INotifyPropertyChanged source, string property, EventHandler<PropertyChangedEventArgs> eventHandler)
             => new MvxNamedNotifyPropertyChangedEventSubscription<T>(source, property, eventHandler);
 
-        public static MvxNotifyCollectionChangedEventSubscription WeakSubscribe(this INotifyCollectionChanged source, NotifyCollectionChangedEventHandler eventHandler)
+        public static MvxNotifyCollectionChangedEventSubscription WeakSubscribe(this INotifyCollectionChanged source, EventHandler<NotifyCollectionChangedEventArgs> eventHandler)
             => new MvxNotifyCollectionChangedEventSubscription(source, eventHandler);
 
-        public static MvxWeakEventSubscription<ICommand> WeakSubscribe(this ICommand source, EventHandler eventHandler)
-            => new MvxWeakEventSubscription<ICommand>(source, nameof(ICommand.CanExecuteChanged), eventHandler);
+        public static MvxWeakEventSubscription<ICommand, EventArgs> WeakSubscribe(this ICommand source, EventHandler<EventArgs> eventHandler)
+            => new MvxWeakEventSubscription<ICommand, EventArgs>(source, nameof(ICommand.CanExecuteChanged), eventHandler);
 
         public static MvxWeakEventSubscription<IMvxInteraction> WeakSubscribe(this IMvxInteraction source, EventHandler eventHandler)
             => new MvxWeakEventSubscription<IMvxInteraction>(source, nameof(IMvxInteraction.Requested), eventHandler);
