@@ -93,7 +93,20 @@ namespace Torvitec.BleApp.Core.Models
 
         public Torvitec.App.Core.Models.DiagnosticModels.ChannelCategory Category { get; set; }
 
-        public int Priority { get; set; }
+        private int _priority;
+
+        /// <summary>
+        /// A new priority marks the channel changed, so that persisting the appliance stores it.
+        /// </summary>
+        public int Priority
+        {
+            get => _priority;
+            set
+            {
+                _priority = value;
+                Changed = true;
+            }
+        }
 
         public bool Changed { get; set; }
 

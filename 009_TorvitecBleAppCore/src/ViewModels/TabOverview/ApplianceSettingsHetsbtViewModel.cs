@@ -134,8 +134,9 @@ namespace Torvitec.BleApp.Core.ViewModels.TabOverview
                 }
             }
 
-            // An index outside Channels yields null and nothing is opened.
-            var channel = _appliance.Channels.ElementAtOrDefault(channelIndex);
+            // The index counts the channels by their action, as the channel names shown do; an
+            // index without a channel yields null and nothing is opened.
+            var channel = ChannelWithAction(DeviceAction.CHANNEL_1 + (uint)channelIndex);
             if (channel == null) return;
 
             ChannelParameter parameter;

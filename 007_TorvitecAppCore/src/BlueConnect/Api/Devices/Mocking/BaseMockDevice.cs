@@ -16,6 +16,7 @@ using SAL.BlueConnect.API.Keys;
 using SAL.BlueConnect.IO.Router;
 using System;
 using System.Collections;
+using System.Collections.Concurrent;
 using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
@@ -77,7 +78,7 @@ namespace Torvitec.App.Core.BlueConnect.Api.Devices.Mocking
 
             // GenerateMockProperties is virtual and also runs during base construction, so
             // overrides are subject to the same restriction on derived state.
-            Properties = GenerateMockProperties();
+            Properties = PropertiesOfDevices.GetOrAdd(deviceId, _ => GenerateMockProperties());
         }
 
         /// <summary>
@@ -107,7 +108,7 @@ namespace Torvitec.App.Core.BlueConnect.Api.Devices.Mocking
             DeviceAction.READ_SERVICE_ERRORS,
             }.Concat(GrantedChannels).ToList();
 
-            Properties = GenerateMockProperties();
+            Properties = PropertiesOfDevices.GetOrAdd(deviceId, _ => GenerateMockProperties());
         }
 
         public Guid DeviceId { get; }
@@ -268,6 +269,13 @@ namespace Torvitec.App.Core.BlueConnect.Api.Devices.Mocking
         public DeviceProperties Properties { get; }
 
         /// <summary>
+        /// The explorer makes a new instance each time a simulated device is looked up by its id,
+        /// so the menu values live with the device id, as they live in the operator, not in one
+        /// instance.
+        /// </summary>
+        private static readonly ConcurrentDictionary<Guid, DeviceProperties> PropertiesOfDevices = new ConcurrentDictionary<Guid, DeviceProperties>();
+
+        /// <summary>
         /// This is initialised from the static default at construction. ExecuteSequenceEvent uses
         /// this value instead of Delayed.
         /// </summary>
@@ -277,6 +285,7 @@ namespace Torvitec.App.Core.BlueConnect.Api.Devices.Mocking
             .SetServiceData(ServiceType.INCOMPLETE_DOOR_CYCLES, 12).SetServiceData(ServiceType.INCOMPLETE_DOOR_CYCLES_SINCE_MAINTENANCE, 2)
             .SetServiceData(ServiceType.COMPLETE_DOOR_CYCLES, 1200).SetServiceData(ServiceType.COMPLETE_DOOR_CYCLES_SINCE_MAINTENANCE, 100)
             .SetServiceData(ServiceType.INITIAL_START_UP_TIMESTAMP, 1600000000).SetServiceData(ServiceType.OPERATING_HOURS, 300)
+            .SetServiceData(ServiceType.OPERATING_HOURS_SINCE_MAINTENANCE, 40)
             .AddError(1, 1, ServiceErrorCategory.RUN_CONTROL, DateTime.Now.AddDays(-1), 0x03)
             .AddDailyRide(DriveDirection.OPEN, DateTime.Now.AddHours(-2))
             .AddMenuChange(4, 0, 1, DateTime.Now.AddDays(-3));
@@ -1021,13 +1030,13 @@ namespace Torvitec.App.Core.BlueConnect.Api.Devices.Mocking
             var deviceLog = new DeviceLog();
             // The entries are added in a fixed order with identical timestamps, so consumers see
             // them in insertion order.
-            var data = "0100010001".HexToArray();
+            var data = "010001000101".HexToArray();
 
             // Doppeltes Einspeichern, Anzahl wegen "operations" im Verlauf entscheidend
 
             var item = NewLogEntry(LogTag.RELAIS, DateTime.Now, data);
             deviceLog.Add(item);
-            data = "0100010001".HexToArray();
+            data = "010001000101".HexToArray();
             item = NewLogEntry(LogTag.RELAIS, DateTime.Now, data);
             deviceLog.Add(item);
             data = "0100FF0100110103FF".HexToArray();
@@ -1042,7 +1051,7 @@ namespace Torvitec.App.Core.BlueConnect.Api.Devices.Mocking
             data = "010001000002".HexToArray();
             item = NewLogEntry(LogTag.REGISTER_ROOT, DateTime.Now, data);
             deviceLog.Add(item);
-            data = "010001000001".HexToArray();
+            data = "010001000101".HexToArray();
             item = NewLogEntry(LogTag.REGISTER_ROOT, DateTime.Now, data);
             deviceLog.Add(item);
             data = "0100021BD1102B1BD1102B".HexToArray();
@@ -1051,10 +1060,10 @@ namespace Torvitec.App.Core.BlueConnect.Api.Devices.Mocking
             data = "01000117D1102B17D1102B".HexToArray();
             item = NewLogEntry(LogTag.RELAIS, DateTime.Now, data);
             deviceLog.Add(item);
-            data = "010050BD92C7BFD0102B".HexToArray();
+            data = "01000117D1102B1BD1102B".HexToArray();
             item = NewLogEntry(LogTag.IMPULS_WITH_CLOCK, DateTime.Now, data);
             deviceLog.Add(item);
-            data = new byte[] { 0x01, 0x00 };
+            data = "0100010000110100FF".HexToArray();
             item = NewLogEntry(LogTag.ACTION_REJECTED, DateTime.Now, data);
             deviceLog.Add(item);
 

@@ -1,12 +1,15 @@
+using SAL.BlueConnect.API;
 using SAL.BlueConnect.API.Devices;
 using System;
 using System.Collections.Generic;
+using Torvitec.App.Core.BlueConnect.Api.Devices.Mocking.DeviceRoots;
+using UTIL.Bluetooth;
 
 namespace Torvitec.App.Core.BlueConnect.Api.Devices.Mocking
 {
     public class HETS24BLEMockDevice : BaseMockDevice
     {
-        public HETS24BLEMockDevice(Guid deviceId) : base(deviceId)
+        public HETS24BLEMockDevice(Guid deviceId) : base(deviceId, MockAdvertisement.For(DeviceClassConstants.WELTARIO_CLASS, DeviceClassConstants.WELTARIO_BLE))
         {
             Engine = EngineType.HETBLE;
         }
@@ -16,6 +19,8 @@ namespace Torvitec.App.Core.BlueConnect.Api.Devices.Mocking
         /// channels.
         /// </summary>
         public override bool IsWeltario => true;
+
+        protected override DeviceProperties GenerateMockProperties() => GetPropertiesFromMenuConcept();
 
         /// <summary>
         /// A new list is built on every read, so changes by a caller are not kept.

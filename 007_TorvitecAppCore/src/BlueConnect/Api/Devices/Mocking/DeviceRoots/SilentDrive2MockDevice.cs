@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using SAL.BlueConnect.API;
 using SAL.BlueConnect.API.Devices;
 using UTIL.Bluetooth;
 
@@ -16,6 +17,8 @@ namespace Torvitec.App.Core.BlueConnect.Api.Devices.Mocking.DeviceRoots
         }
 
         public override bool IsNorm => true;
+
+        protected override DeviceProperties GenerateMockProperties() => GetPropertiesFromMenuConcept();
 
         public override List<DeviceAction> GrantedChannels => MockChannels.Residential();
     }
