@@ -1,8 +1,10 @@
 using SAL.DynamicStorage;
 using Torvitec.App.Core.BlueConnect.Api.Devices;
+using Torvitec.App.Core.BlueConnect.Api.Devices.Mocking.Codes;
 using Torvitec.App.Core.Interfaces;
 using Torvitec.BleApp.Core.Models.Persistance;
 using Torvitec.BleApp.Core.Services;
+using Torvitec.BleApp.Core.ViewModels.TabOverview;
 
 namespace BleApp.Tests;
 
@@ -28,6 +30,62 @@ public class ApplianceJobTests
         await item.DeviceChannels.First().TriggerRelayCommand.ExecuteAsync(ChannelExecutionSource.App);
 
         await BleAppUnderTest.Until(() => ChannelExecutions() == executions + 1, "the execution is counted");
+    }
+
+    [Fact]
+    public async Task The_appliance_renamed_in_its_settings_shows_its_new_name_in_the_list()
+    {
+        var appliance = await BleAppUnderTest.Appliance;
+        var settings = await BleAppUnderTest.OpenTab<ApplianceSettingsSilentDrive2ViewModel>(appliance);
+
+        await settings.SetDeviceNameCommand.ExecuteAsync("Garage");
+
+        await BleAppUnderTest.Until(() => BleAppUnderTest.ApplianceList.Appliances.Any(i => i.Appliance.DeviceId == appliance.DeviceId && i.DeviceName == "Garage"), "the list shows the new name");
+    }
+
+    [Fact]
+    public async Task An_appliance_moved_to_the_top_of_the_list_keeps_its_place()
+    {
+        await BleAppUnderTest.Appliance;
+        var moved = await BleAppUnderTest.ApplianceOf(MockCodes.BestCaseRollMatic2);
+        var list = BleAppUnderTest.ApplianceList;
+        var item = await BleAppUnderTest.ListItemOf(moved);
+
+        await list.ReorderAppliancesCommand.ExecuteAsync((item.Appliance.Position, list.Appliances[0].Appliance.Position));
+
+        Assert.Equal(moved.DeviceId, list.Appliances[0].Appliance.DeviceId);
+        var appliances = BleAppUnderTest.Resolve<IAppliancesService>();
+        await appliances.FetchKnownDevicesAsync();
+        Assert.Equal(moved.DeviceId, appliances.KnownDevices.MinBy(a => a.Position)!.DeviceId);
+    }
+
+    [Fact]
+    public async Task Channels_moved_in_the_list_keep_their_order_after_a_reload()
+    {
+        var appliance = await BleAppUnderTest.Appliance;
+        var item = await BleAppUnderTest.ListItemOf(appliance);
+        var last = item.DeviceChannels.Last();
+
+        await item.ReorderChannelsCommand.ExecuteAsync((last.Priority, item.DeviceChannels.First().Priority));
+
+        Assert.Same(last, item.DeviceChannels.First());
+        var appliances = BleAppUnderTest.Resolve<IAppliancesService>();
+        await appliances.FetchKnownDevicesAsync();
+        var stored = appliances.KnownDevices.Single(a => a.DeviceId == appliance.DeviceId);
+        Assert.Equal(last.Channel.Action, stored.Channels.MinBy(c => c.Priority)!.Action);
+    }
+
+    [Fact]
+    public async Task A_deleted_appliance_leaves_the_list()
+    {
+        await BleAppUnderTest.Appliance;
+        var appliance = await BleAppUnderTest.ApplianceOf(MockCodes.BestCaseSupraMatic4);
+        var detail = await BleAppUnderTest.OpenTab<ApplianceDetailViewModel>(appliance);
+
+        await detail.DeleteDeviceCommand.ExecuteAsync();
+
+        await BleAppUnderTest.Until(() => BleAppUnderTest.ApplianceList.Appliances.All(i => i.Appliance.DeviceId != appliance.DeviceId), "the appliance is gone from the list");
+        Assert.DoesNotContain(BleAppUnderTest.Resolve<IAppliancesService>().KnownDevices, a => a.DeviceId == appliance.DeviceId);
     }
 
     private static int ChannelExecutions()

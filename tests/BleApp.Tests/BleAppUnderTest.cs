@@ -25,7 +25,8 @@ internal static class BleAppUnderTest
 {
     private static readonly Lazy<ApplianceListViewModel> Started = new(Start);
     private static readonly ConcurrentQueue<IMvxViewModel> Shown = new();
-    private static readonly Lazy<Task<IAppliance>> Added = new(() => AddAppliance());
+    private static readonly ConcurrentDictionary<string, Lazy<Task<IAppliance>>> Added = new();
+    private static readonly Lazy<Task> Forgotten = new(ForgetKnownAppliances);
     private static readonly Lazy<Task<Uri>> BackendStarted = new(StartBackend);
 
     public static ApplianceListViewModel ApplianceList => Started.Value;
@@ -39,7 +40,12 @@ internal static class BleAppUnderTest
     /// <summary>
     /// The appliance of the mock silent drive, added once.
     /// </summary>
-    public static Task<IAppliance> Appliance => Added.Value;
+    public static Task<IAppliance> Appliance => ApplianceOf(MockCodes.BestCaseSilentdrive2);
+
+    /// <summary>
+    /// The appliance of a mock code, added once.
+    /// </summary>
+    public static Task<IAppliance> ApplianceOf(string code) => Added.GetOrAdd(code, c => new(() => AddAppliance(c))).Value;
 
     private static ApplianceListViewModel Start()
     {
@@ -81,13 +87,10 @@ internal static class BleAppUnderTest
     /// Adds an appliance the way a scanned code does: the scanner hands the code to the teaching
     /// page, which teaches the device and stores the appliance under its default name.
     /// </summary>
-    private static async Task<IAppliance> AddAppliance(string code = MockCodes.BestCaseSilentdrive2)
+    private static async Task<IAppliance> AddAppliance(string code)
     {
-        // The host stand-in keeps the app's files between runs: start without appliances.
+        await Forgotten.Value;
         var appliances = Resolve<IAppliancesService>();
-        await appliances.FetchKnownDevicesAsync();
-        foreach (var known in appliances.KnownDevices.ToList())
-            await appliances.DeleteKnownDeviceAsync(known);
         var before = appliances.KnownDevices.Select(a => a.DeviceId).ToList();
         await Resolve<IMvxExtendedNavigationService>().Navigate<TeachingViewModel, QRCodeParameter>(new QRCodeParameter(code));
         var teaching = await NextShown<TeachingViewModel>();
@@ -97,13 +100,47 @@ internal static class BleAppUnderTest
     }
 
     /// <summary>
+    /// The host stand-in keeps the app's files between runs: start without appliances.
+    /// </summary>
+    private static async Task ForgetKnownAppliances()
+    {
+        var appliances = Resolve<IAppliancesService>();
+        await appliances.FetchKnownDevicesAsync();
+        foreach (var known in appliances.KnownDevices.ToList())
+            await appliances.DeleteKnownDeviceAsync(known);
+    }
+
+    /// <summary>
     /// The key page of the appliance, as tapping its list entry shows it within the tab overview.
     /// </summary>
     public static async Task<Torvitec.BleApp.Core.ViewModels.TabOverview.ApplianceDetailViewModel> OpenApplianceDetail()
+        => await OpenTab<Torvitec.BleApp.Core.ViewModels.TabOverview.ApplianceDetailViewModel>(await Appliance);
+
+    /// <summary>
+    /// A tab of the tab overview that tapping the appliance's list entry shows.
+    /// </summary>
+    public static async Task<T> OpenTab<T>(IAppliance appliance) where T : class, IMvxViewModel
     {
-        var item = await ListItemOf(await Appliance);
+        var item = await ListItemOf(appliance);
         item.ShowItemDetailsCommand.Execute(null);
-        return await NextShown<Torvitec.BleApp.Core.ViewModels.TabOverview.ApplianceDetailViewModel>();
+        return await NextShown<T>();
+    }
+
+    /// <summary>
+    /// The user's answers to the dialogs the app asks while the action runs, one line each.
+    /// </summary>
+    public static async Task Answering(string answers, Func<Task> action)
+    {
+        var input = Console.In;
+        Console.SetIn(new StringReader(answers));
+        try
+        {
+            await action();
+        }
+        finally
+        {
+            Console.SetIn(input);
+        }
     }
 
     public static async Task<ApplianceItemViewModel> ListItemOf(IAppliance appliance)

@@ -1,3 +1,4 @@
+using SAL.BlueConnect.API.Keys;
 using Torvitec.BleApp.Core.ViewModels;
 using Torvitec.BleApp.Core.ViewModels.TabOverview;
 
@@ -14,20 +15,71 @@ public class KeyJobTests
         return creation;
     }
 
+    private static async Task<KeyItemViewModel> Listed(ApplianceDetailViewModel detail, string name)
+    {
+        await BleAppUnderTest.Until(() => detail.Keys.Any(k => k.Name == name), $"the key page lists {name}");
+        return detail.Keys.Single(k => k.Name == name);
+    }
+
     [Fact]
-    public async Task A_user_key_is_created_and_then_blocked()
+    public async Task An_unshared_user_key_is_created_and_removed_when_blocked()
     {
         var detail = await BleAppUnderTest.OpenApplianceDetail();
         var creation = await OpenUserKeyCreation(detail, "Neighbour");
 
         await creation.ShareLaterCommand.ExecuteAsync();
-        await BleAppUnderTest.Until(() => detail.Keys.Any(k => k.Name == "Neighbour"), "the key page lists the new key");
-        var key = detail.Keys.Single(k => k.Name == "Neighbour");
+        var key = await Listed(detail, "Neighbour");
         Assert.True(key.CanBlockKey);
 
         await key.BlockKeyCommand.ExecuteAsync();
 
-        await BleAppUnderTest.Until(() => detail.Keys.All(k => k.Name != "Neighbour"), "the blocked key is gone");
+        await BleAppUnderTest.Until(() => detail.Keys.All(k => k.Name != "Neighbour"), "the key is gone");
+    }
+
+    [Fact]
+    public async Task An_admin_key_is_created()
+    {
+        var detail = await BleAppUnderTest.OpenApplianceDetail();
+        await detail.TriggerAddNewAdminKeyCommand.ExecuteAsync();
+        var creation = await BleAppUnderTest.NextShown<CreateAdminKeyViewModel>();
+        creation.KeyNameEntry.Value = "Partner";
+
+        await creation.ShareLaterCommand.ExecuteAsync();
+
+        Assert.Equal(KeyType.ROOT_ACCESS_KEY, (await Listed(detail, "Partner")).KeyType);
+    }
+
+    [Fact]
+    public async Task A_one_time_key_shared_at_creation_is_blocked_on_the_operator()
+    {
+        await BleAppUnderTest.Backend();
+        var detail = await BleAppUnderTest.OpenApplianceDetail();
+        await detail.TriggerAddNewOneTimeKeyCommand.ExecuteAsync();
+        var creation = await BleAppUnderTest.NextShown<CreateUserKeyViewModel>();
+        creation.KeyNameEntry.Value = "Plumber";
+
+        await creation.ShareNowCommand.ExecuteAsync();
+        await (await BleAppUnderTest.NextShown<KeyShareViewModel>()).ShareKey.ExecuteAsync();
+        await BleAppUnderTest.Until(() => detail.Keys.Any(k => k.Name == "Plumber" && k.KeyIsAlreadeyShared), "the key page lists the shared key");
+        var key = detail.Keys.Single(k => k.Name == "Plumber");
+        Assert.Equal(KeyType.ONE_TIME_KEY, key.KeyType);
+
+        await key.BlockKeyCommand.ExecuteAsync();
+
+        await BleAppUnderTest.Until(() => detail.Keys.All(k => k.Name != "Plumber"), "the blocked key is gone");
+    }
+
+    [Fact]
+    public async Task A_key_renamed_by_the_user_keeps_its_new_name()
+    {
+        var detail = await BleAppUnderTest.OpenApplianceDetail();
+        await (await OpenUserKeyCreation(detail, "Cleaner")).ShareLaterCommand.ExecuteAsync();
+        var key = await Listed(detail, "Cleaner");
+
+        await BleAppUnderTest.Answering("Window cleaner\n", () => { key.TriggerRenameKeyCommand.Execute(null); return Task.CompletedTask; });
+
+        detail.ViewAppearing();
+        await Listed(detail, "Window cleaner");
     }
 
     [Fact]

@@ -379,7 +379,7 @@ public abstract class SettingsPersistanceBaseViewModel<TSettings, TParameter> : 
         State = withState;
         _persistanceCompletionSource = new TaskCompletionSource();
 
-        DisposablesCollection disposables = new DisposablesCollection
+        DisposablesCollection disposables = new DisposablesCollection(false)
         {
             persistanceLock,
             new CompletePersisting(this, ViewState.AcceptingInput)

@@ -37,7 +37,8 @@ namespace Torvitec.BleApp.Core.Models.Persistance
                 IsEnabled = IsEnabled != 0,
                 IsAutomaticCommandEnabled = IsAutomaticCommandEnabled != 0,
                 Category = (ChannelCategory)Category,
-                Priority = Priority
+                Priority = Priority,
+                Changed = false
             };
         }
 

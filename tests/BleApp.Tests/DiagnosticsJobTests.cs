@@ -1,0 +1,53 @@
+using Torvitec.App.Core.BlueConnect.Api.Devices.Mocking.Codes;
+using Torvitec.BleApp.Core.ViewModels;
+using Torvitec.BleApp.Core.ViewModels.TabOverview;
+
+namespace BleApp.Tests;
+
+[Collection("DependencyService")]
+public class DiagnosticsJobTests
+{
+    [Theory]
+    [InlineData(MockCodes.BestCaseSilentdrive2)]
+    [InlineData(MockCodes.BestCaseRollMatic2)]
+    public async Task Basic_diagnostics_are_read_from_the_operator(string code)
+    {
+        await BleAppUnderTest.Appliance;
+        var diagnostics = await BleAppUnderTest.OpenTab<BasicDiagnosticsDataViewModel>(await BleAppUnderTest.ApplianceOf(code));
+
+        diagnostics.TriggerRefreshDiagnosticsDataCommand.Execute(null);
+
+        await BleAppUnderTest.Until(() => !diagnostics.Busy, "the refresh ends");
+        Assert.Null(diagnostics.ErrorMessage);
+        Assert.Equal(12L, diagnostics.IncompleteDoorCycles);
+        Assert.Single(diagnostics.ServiceIndicators);
+    }
+
+    [Fact]
+    public async Task Extended_diagnostics_are_read_from_the_operator()
+    {
+        var diagnostics = await BleAppUnderTest.OpenTab<BasicDiagnosticsDataViewModel>(await BleAppUnderTest.Appliance);
+        diagnostics.ShowExtendedDiagnosticsData.Execute(null);
+        var extended = await BleAppUnderTest.NextShown<ExtendedDiagnosticsDataViewModel>();
+
+        extended.TriggerRefreshDiagnosticsDataCommand.Execute(null);
+
+        await BleAppUnderTest.Until(() => !extended.Busy, "the refresh ends");
+        Assert.Null(extended.ErrorMessage);
+        Assert.Equal(1200u, extended.CompleteDoorCycles);
+    }
+
+    [Fact]
+    public async Task The_device_log_lists_the_operator_s_entries()
+    {
+        var diagnostics = await BleAppUnderTest.OpenTab<BasicDiagnosticsDataViewModel>(await BleAppUnderTest.Appliance);
+        diagnostics.TriggerShowDeviceLogListCommand.Execute(null);
+        var log = await BleAppUnderTest.NextShown<DeviceLogItemListViewModel>();
+
+        log.ViewAppeared();
+
+        await BleAppUnderTest.Until(() => log.DeviceLogItems?.Count > 0 || log.HasErrorMessage, "the log is read");
+        Assert.Null(log.ErrorMessage);
+        Assert.Equal(11, log.DeviceLogItems!.Count);
+    }
+}
