@@ -1,6 +1,8 @@
 // Stands in for Resource.designer.cs, which the Android build generates from the app's resources.
-// Holds the ids the code names; the ids the code writes as numbers keep their values there, so the
-// named ones here are numbered past them.
+// Holds the ids the code names; the ids the code writes as numbers keep their values there: a name
+// that stands for the same resource as a number (the tab page's pager and tab layout, the toolbar,
+// busy label, failure message and the diagnostics menu titles) takes that number, the other names
+// are numbered past them.
 namespace Torvitec.BleApp.Android
 {
     public partial class Resource
@@ -122,7 +124,7 @@ namespace Torvitec.BleApp.Android
             public const int btn_retry = 0x7f090446;
             public const int bubble_layout = 0x7f090447;
             public const int bubblesRecyclerView = 0x7f090448;
-            public const int busy_label = 0x7f090449;
+            public const int busy_label = 0x7f0900ad;
             public const int busy_message_label = 0x7f09044a;
             public const int busy_text = 0x7f09044b;
             public const int BusyText = 0x7f09044c;
@@ -228,7 +230,7 @@ namespace Torvitec.BleApp.Android
             public const int extended_diagnostics_last_factory_reset_cell = 0x7f0904b0;
             public const int extended_diagnostics_last_factory_reset_value = 0x7f0904b1;
             public const int fab_refresh_inapp_messages = 0x7f0904b2;
-            public const int failure_message = 0x7f0904b3;
+            public const int failure_message = 0x7f09017b;
             public const int FailureLabel = 0x7f0904b4;
             public const int faq = 0x7f0904b5;
             public const int fetch_secured_key = 0x7f0904b6;
@@ -363,8 +365,8 @@ namespace Torvitec.BleApp.Android
             public const int page_login_pwd_input = 0x7f090537;
             public const int page_packageinfo_webview = 0x7f090538;
             public const int page_version_info_version_name = 0x7f090539;
-            public const int pager = 0x7f09053a;
-            public const int PagerKeys = 0x7f09053b;
+            public const int pager = 0x7f0903f3;
+            public const int PagerKeys = 0x7f0903f3;
             public const int parameter_hint_icon = 0x7f09053c;
             public const int parameter_name = 0x7f09053d;
             public const int parameter_value = 0x7f09053e;
@@ -445,10 +447,10 @@ namespace Torvitec.BleApp.Android
             public const int support = 0x7f090589;
             public const int supportDescription = 0x7f09058a;
             public const int supportImage = 0x7f09058b;
-            public const int TabLayout = 0x7f09058c;
-            public const int tabLayout = 0x7f09058d;
+            public const int TabLayout = 0x7f09037d;
+            public const int tabLayout = 0x7f0903f3;
             public const int taboverview_settings_tab_item = 0x7f09058e;
-            public const int tabs = 0x7f09058f;
+            public const int tabs = 0x7f09037d;
             public const int terms_cb = 0x7f090590;
             public const int terms_tb = 0x7f090591;
             public const int Text1 = 0x7f090592;
@@ -476,7 +478,7 @@ namespace Torvitec.BleApp.Android
             public const int Title = 0x7f0905a8;
             public const int titleTextView = 0x7f0905a9;
             public const int Toggle = 0x7f0905aa;
-            public const int toolbar = 0x7f0905ab;
+            public const int toolbar = 0x7f0903bd;
             public const int toolbar_appliancedetail = 0x7f0905ac;
             public const int toolbarContainer = 0x7f0905ad;
             public const int triggerGroup = 0x7f0905ae;
@@ -629,8 +631,11 @@ namespace Torvitec.BleApp.Android
         }
         public partial class String
         {
-            public const int TabOverviewSelectedIndexSettingsDescription = 0x7f120400;
-            public const int TabOverviewSelectedIndexSettingsTitle = 0x7f120401;
+            public const int diagnostics_extended_title = 0x7f120159;
+            public const int support_request_title = 0x7f120345;
+            // the residential construction settings tab names these as its pager and tab layout
+            public const int TabOverviewSelectedIndexSettingsDescription = 0x7f09037d;
+            public const int TabOverviewSelectedIndexSettingsTitle = 0x7f0903f3;
         }
         public partial class Style
         {
