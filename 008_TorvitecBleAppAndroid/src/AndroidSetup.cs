@@ -188,7 +188,8 @@ namespace Torvitec.BleApp.Android
 		private void InitializeNotificationService(IMvxIoCProvider iocProvider)
 		{
 			// this service is on-demand, because it immediately subscribes to the messages
-			iocProvider?.LazyConstructAndRegisterSingleton<INotificationService>(() => new AndroidNotificationService(ApplicationContext));
+			iocProvider?.LazyConstructAndRegisterSingleton<IApplianceNotificationService>(() => new AndroidNotificationService(ApplicationContext));
+			iocProvider?.LazyConstructAndRegisterSingleton<INotificationService>(() => iocProvider.Resolve<IApplianceNotificationService>());
 
 			// Also lazy, so Firebase is constructed only on first resolve.
 			iocProvider?.LazyConstructAndRegisterSingleton<AndroidFirebaseService, AndroidFirebaseService>();

@@ -301,6 +301,7 @@ namespace AndroidX.Core.App
         /// <summary>The host has no notification settings that could switch them off.</summary>
         public bool AreNotificationsEnabled() => true;
         public void Notify(int id, Android.App.Notification notification) => _manager.Notify(id, notification);
+        public void Cancel(int id) => _manager.Cancel(id);
         public void CancelAll() { }
     }
 }

@@ -21,7 +21,7 @@ using MvvmCross.DroidX.RecyclerView;
 using MvvmCross.Platforms.Android.Binding;
 using MvvmCross.Platforms.Android.Presenters.Attributes;
 using MvvmCross.ViewModels;
-using MvvmCross.WeakSubscription;
+using static Xamarin.Essentials.Platform;
 using Torvitec.BleApp.Core;
 using Acr.UserDialogs;
 using Torvitec.BleApp.Core.Views;

@@ -25,10 +25,10 @@ namespace Torvitec.BleApp.Android.Activities
     [Register("eu.torvitec.ast.telnotra.OpenAppLinkActivity")]
     [MvxActivityPresentation]
     // The links ShareKeyAsyncCommand formats: the app link base of ApplicationConfiguration
-    // (backend address + "applink/"); any port.
+    // (backend address + "applink/"), whose host comes from the backend setting; any host and port.
     [IntentFilter(new[] { Intent.ActionView },
         Categories = new[] { Intent.CategoryDefault, Intent.CategoryBrowsable },
-        DataScheme = "http", DataHost = "127.0.0.1", DataPathPrefix = "/applink/")]
+        DataScheme = "http", DataPathPrefix = "/applink/")]
     public class OpenAppLinkActivity : AppCompatActivity, IMvxSetupMonitor
     {
         public OpenAppLinkActivity()

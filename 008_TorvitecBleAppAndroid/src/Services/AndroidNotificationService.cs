@@ -9,7 +9,12 @@ using Torvitec.BleApp.Core.Models.AppLinks;
 using Torvitec.BleApp.Core.Services;
 using Torvitec.BleApp.Core.Views;
 using Torvitec.Core;
+using System;
+using System.Linq;
 using System.Threading.Tasks;
+using MvvmCross;
+using SAL.BlueConnect.API.Devices.BluetoothDevice.Interfaces;
+using Torvitec.App.Core.Interfaces;
 using UTIL.Extensions;
 
 namespace Torvitec.BleApp.Android.Services
@@ -18,7 +23,7 @@ namespace Torvitec.BleApp.Android.Services
     /// Builds and shows local and push notifications on one app-wide channel, with per-brand icon
     /// and color.
     /// </summary>
-    public class AndroidNotificationService : ContextWrapper, INotificationService
+    public class AndroidNotificationService : ContextWrapper, IApplianceNotificationService
     {
         /// <summary>
         /// Changing this id creates a new channel; settings the user made on the old one do not
@@ -86,6 +91,57 @@ namespace Torvitec.BleApp.Android.Services
             _notificationManager.Notify(hashKey,notification);
             return Task.CompletedTask;
         }
+
+        /// <summary>
+        /// The close range notification of an appliance: one action per channel offered for
+        /// notifications, each sending the RELAIS broadcast that NotificationBroadcastReceiver
+        /// turns into the channel's command.
+        /// </summary>
+        public Task CreateNotificationForAppliance(IAppliance appliance, IDevice device)
+        {
+            Guard.NotNull(appliance, nameof(appliance));
+            Guard.NotNull(device, nameof(device));
+
+            var channelDefaults = Mvx.IoCProvider.Resolve<IChannelDefaultsService>();
+            var builder = new NotificationCompat.Builder(_context, DefaultNotificationChannelId)
+                        .SetSmallIcon(ImageName)
+                        .SetContentTitle(appliance.Name.ToString())
+                        .SetContentText(NotificationInfo)
+                        .SetPriority((int)NotificationPriority.High)
+                        .SetAutoCancel(true)
+                        .SetOnlyAlertOnce(true);
+
+            foreach (var channel in appliance.Channels.Where(c => channelDefaults.IsAvailableForNotifications(device.BluetoothService.Product, c)))
+            {
+                var intent = new Intent(_context, typeof(NotificationBroadcastReceiver))
+                             .SetAction(NotificationBroadcastReceiver.ActionRelais)
+                             .PutExtra(NotificationBroadcastReceiver.ExtraApplianceId, appliance.DeviceId.ToString())
+                             .PutExtra(NotificationBroadcastReceiver.ExtraChannelAction, (int)channel.Action);
+                // A request code per appliance and channel keeps each action's extras apart.
+                var relais = PendingIntent.GetBroadcast(_context, NotificationIdFor(appliance.DeviceId) ^ (int)channel.Action, intent, PendingIntentFlags.UpdateCurrent | PendingIntentFlags.Immutable);
+                builder.AddAction(new NotificationCompat.Action.Builder(Resource.Drawable.NotificationIcon, channel.Name.ToString(), relais).Build());
+            }
+
+            _notificationManager.Notify(NotificationIdFor(appliance.DeviceId), builder.Build());
+            return Task.CompletedTask;
+        }
+
+        public Task CloseNotificationForAppliance(IAppliance appliance)
+        {
+            Guard.NotNull(appliance, nameof(appliance));
+            return CloseNotificationForAppliance(appliance.DeviceId);
+        }
+
+        public Task CloseNotificationForAppliance(Guid applianceId)
+        {
+            _notificationManager.Cancel(NotificationIdFor(applianceId));
+            return Task.CompletedTask;
+        }
+
+        /// <summary>
+        /// One notification per appliance, so a new one replaces the appliance's earlier one.
+        /// </summary>
+        private static int NotificationIdFor(Guid applianceId) => applianceId.GetHashCode();
 
         public bool OpenNotificationSettings()
         {

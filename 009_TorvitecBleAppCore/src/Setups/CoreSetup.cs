@@ -114,6 +114,7 @@ namespace Torvitec.BleApp.Core.Setups
 
             ioc.Resolve<IBackupService>();
             ioc.Resolve<IMissingLoginService>();
+            ioc.Resolve<ICloseRangeCommandsService>();
         }
 
         private void InitializeLogging(IMvxIoCProvider ioc)

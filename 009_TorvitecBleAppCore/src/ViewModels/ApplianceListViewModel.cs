@@ -52,7 +52,7 @@ using System.Windows.Input;
 
 namespace Torvitec.BleApp.Core.ViewModels
 {
-    public class ApplianceListViewModel : PageViewModel<ExecuteChannel>
+    public class ApplianceListViewModel : PageViewModel<AppLinkParameter>
     {
         private readonly IDeviceScannerService _devicesService;
         private readonly IAppliancesService _appliancesService;
@@ -183,12 +183,12 @@ namespace Torvitec.BleApp.Core.ViewModels
             SubscribeToEvents();
         }
 
-        public override void Prepare(ExecuteChannel parameter)
+        public override void Prepare(AppLinkParameter parameter)
         {
             base.Prepare(parameter);
-            // Holds the shortcut request that OnConnectedDevicesCountChanged executes once its
-            // device connects.
-            _parameter = parameter;
+            // Holds the shortcut request of an "executechannel" app link, which
+            // OnConnectedDevicesCountChanged executes once its device connects.
+            _parameter = (ExecuteChannel)parameter.AppLink.Payload;
         }
 
         public override async Task Initialize()

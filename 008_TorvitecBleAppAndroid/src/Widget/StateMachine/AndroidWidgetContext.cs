@@ -46,6 +46,14 @@ namespace Torvitec.BleApp.Android.Widget.StateMachine
 
         public override void InitializeBLE()
         {
+            // Where the app runs in this process, its setup has registered the platform
+            // dependencies (a second central adapter throws "There can only be one!") and its
+            // services; they stay the app's, and Dispose leaves them.
+            if (Mvx.IoCProvider != null)
+            {
+                return;
+            }
+
             try
             {
                 // Devices reporting the BLE feature get the Android central adapter. All others

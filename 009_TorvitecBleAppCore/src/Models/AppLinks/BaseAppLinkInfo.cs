@@ -120,7 +120,8 @@ namespace Torvitec.BleApp.Core.Models.AppLinks
 
     /// <summary>
     /// Link triggering a channel: "executechannel/{device id}/{device action}", opened by the
-    /// appliance list, which triggers the channel once the appliance connects.
+    /// appliance list with the link as its parameter, which triggers the channel once the
+    /// appliance connects.
     /// </summary>
     public class ExecuteChannelAppLinkInfo : BaseAppLinkInfo
     {

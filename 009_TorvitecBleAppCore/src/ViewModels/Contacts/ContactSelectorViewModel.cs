@@ -119,7 +119,12 @@ namespace Torvitec.BleApp.Core.ViewModels.Contacts
         {
             var parameter = new ContactParameter(item.Contact);
 
-            ContactChoiseResult result = await _navigationService.Navigate<ContactDetailViewModel, ContactParameter, ContactChoiseResult>(parameter).ConfigureAwait(false);
+            // The detail page hands its choice (null on cancel) back through the result parameter's event.
+            var choice = new TaskCompletionSource<ContactChoiseResult>();
+            var resultParameter = new ContactChoiseResultParameter(parameter);
+            resultParameter.ViewModelResultEvent += (_, chosen) => choice.TrySetResult(chosen);
+            await _navigationService.Navigate<ContactDetailViewModel, ContactChoiseResultParameter>(resultParameter).ConfigureAwait(false);
+            ContactChoiseResult result = await choice.Task.ConfigureAwait(false);
             if (result != null)
             {
                 //Before closing the bottomsheet dialog, we need to dispaly a loading message
