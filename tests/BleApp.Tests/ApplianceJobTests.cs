@@ -1,7 +1,5 @@
-using SAL.DynamicStorage;
 using Torvitec.App.Core.BlueConnect.Api.Devices;
 using Torvitec.App.Core.Interfaces;
-using Torvitec.BleApp.Core.Models.Persistance;
 using Torvitec.BleApp.Core.Services;
 
 namespace BleApp.Tests;
@@ -23,13 +21,10 @@ public class ApplianceJobTests
     public async Task A_channel_of_the_appliance_triggers_its_relay()
     {
         var item = await BleAppUnderTest.ListItemOf(await BleAppUnderTest.Appliance);
-        var executions = ChannelExecutions();
+        var executions = BleAppUnderTest.ChannelExecutions();
 
         await item.DeviceChannels.First().TriggerRelayCommand.ExecuteAsync(ChannelExecutionSource.App);
 
-        await BleAppUnderTest.Until(() => ChannelExecutions() == executions + 1, "the execution is counted");
+        await BleAppUnderTest.Until(() => BleAppUnderTest.ChannelExecutions() == executions + 1, "the execution is counted");
     }
-
-    private static int ChannelExecutions()
-        => BleAppUnderTest.Resolve<IDynamicStorageManager<PersistableCommonData>>().Get().FirstOrDefault()?.ChannelExecutedCounter ?? 0;
 }

@@ -4,6 +4,7 @@ using Android.Runtime;
 using MvvmCross;
 using MvvmCross.Navigation;
 using MvvmCross.ViewModels;
+using SAL.DynamicStorage;
 using Torvitec.App.Core.BlueConnect.Api.Devices.Mocking.Codes;
 using Torvitec.App.Core.Interfaces;
 using Torvitec.App.Core.Navigation;
@@ -11,6 +12,7 @@ using Torvitec.App.Core.Services;
 using Torvitec.BleApp.Android;
 using Torvitec.BleApp.Android.Activities;
 using Torvitec.BleApp.Core.Configurations;
+using Torvitec.BleApp.Core.Models.Persistance;
 using Torvitec.BleApp.Core.Models.ViewModelParameters;
 using Torvitec.BleApp.Core.Services;
 using Torvitec.BleApp.Core.ViewModels;
@@ -105,6 +107,12 @@ internal static class BleAppUnderTest
         item.ShowItemDetailsCommand.Execute(null);
         return await NextShown<Torvitec.BleApp.Core.ViewModels.TabOverview.ApplianceDetailViewModel>();
     }
+
+    /// <summary>
+    /// How often the app has counted a channel run.
+    /// </summary>
+    public static int ChannelExecutions()
+        => Resolve<IDynamicStorageManager<PersistableCommonData>>().Get().FirstOrDefault()?.ChannelExecutedCounter ?? 0;
 
     public static async Task<ApplianceItemViewModel> ListItemOf(IAppliance appliance)
     {
