@@ -1,5 +1,5 @@
 // Stand-in for AndroidX AppCompat, Fragment, Core and Lifecycle: plain host objects; fragments
-// and the action bar keep what is set, nothing is drawn.
+// follow their host's lifecycle, they and the action bar keep what is set, nothing is drawn.
 using System;
 using System.Collections.Generic;
 using Android.Content;
@@ -15,6 +15,12 @@ namespace AndroidX.Fragment.App
         public FragmentActivity(IntPtr javaReference, Android.Runtime.JniHandleOwnership transfer) : base(javaReference, transfer) { }
         private FragmentManager _fragmentManager;
         public FragmentManager SupportFragmentManager => _fragmentManager ??= new FragmentManager(this);
+
+        protected override void OnStart() { base.OnStart(); SupportFragmentManager.MoveTo(Fragment.Started); }
+        protected override void OnResume() { base.OnResume(); SupportFragmentManager.MoveTo(Fragment.Resumed); }
+        protected override void OnPause() { SupportFragmentManager.MoveTo(Fragment.Started); base.OnPause(); }
+        protected override void OnStop() { SupportFragmentManager.MoveTo(Fragment.Created); base.OnStop(); }
+        protected override void OnDestroy() { SupportFragmentManager.MoveTo(Fragment.Destroyed); base.OnDestroy(); }
     }
 
     public class Fragment : Java.Lang.Object
@@ -29,6 +35,19 @@ namespace AndroidX.Fragment.App
         private FragmentManager _childFragmentManager;
         public FragmentManager ChildFragmentManager => _childFragmentManager ??= new FragmentManager(Activity);
         public bool IsDetached => Activity == null;
+
+        internal const int Destroyed = -1, Created = 0, Started = 1, Resumed = 2;
+        private int _stage;
+
+        /// <summary>Steps the fragment, then its children, to the stage of its host.</summary>
+        internal void MoveTo(int stage)
+        {
+            for (; _stage < stage; _stage++)
+                if (_stage == Created) OnStart(); else OnResume();
+            for (; _stage > stage; _stage--)
+                if (_stage == Resumed) OnPause(); else if (_stage == Started) OnStop(); else OnDestroy();
+            _childFragmentManager?.MoveTo(stage);
+        }
 
         public virtual void OnCreate(Bundle savedInstanceState) { }
         public virtual View OnCreateView(LayoutInflater inflater, ViewGroup container, Bundle savedInstanceState) => null;
@@ -56,13 +75,25 @@ namespace AndroidX.Fragment.App
         void IDialogInterface.Dismiss() => Dismiss();
     }
 
-    /// <summary>The fragments of a host activity; a committed add attaches the fragment and runs its creation.</summary>
+    /// <summary>
+    /// The fragments of a host; a committed add attaches the fragment, runs its creation and brings
+    /// it to the host's stage, a committed remove destroys it.
+    /// </summary>
     public class FragmentManager : Java.Lang.Object
     {
         private readonly FragmentActivity _host;
         private readonly List<Fragment> _fragments = new List<Fragment>();
         internal FragmentManager(FragmentActivity host) { _host = host; }
         private int _backStack;
+        private int _stage;
+
+        internal void MoveTo(int stage)
+        {
+            _stage = stage;
+            foreach (var fragment in _fragments.ToArray())
+                fragment.MoveTo(stage);
+        }
+
         public IList<Fragment> Fragments => _fragments.AsReadOnly();
         public int BackStackEntryCount => _backStack;
         public event EventHandler BackStackChanged;
@@ -84,8 +115,13 @@ namespace AndroidX.Fragment.App
             fragment.View = fragment.OnCreateView(LayoutInflater.From(_host), null, null);
             if (fragment.View != null)
                 fragment.OnViewCreated(fragment.View, null);
+            fragment.MoveTo(_stage);
         }
-        internal void Remove(Fragment fragment) => _fragments.Remove(fragment);
+        internal void Remove(Fragment fragment)
+        {
+            if (_fragments.Remove(fragment))
+                fragment.MoveTo(Fragment.Destroyed);
+        }
         internal void PushBackStack() { _backStack++; BackStackChanged?.Invoke(this, EventArgs.Empty); }
     }
 

@@ -1,6 +1,6 @@
 // Stand-in for Mono.Android's Android.App, Android.Content (with PM and Res) and Android.OS:
-// plain host objects. Members keep what is set and do nothing else; Instrumentation runs the
-// lifecycle entry points (OnCreate) that Android would call.
+// plain host objects. Members keep what is set and do nothing else; Instrumentation, StartActivity
+// and Finish run the lifecycle entry points Android would call, on the main thread (MainThread.cs).
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -27,10 +27,10 @@ namespace Android.App
         public void RegisterActivityLifecycleCallbacks(IActivityLifecycleCallbacks callback) => _callbacks.Add(callback);
         public void UnregisterActivityLifecycleCallbacks(IActivityLifecycleCallbacks callback) => _callbacks.Remove(callback);
 
-        internal void DispatchActivityCreated(Activity activity, Bundle savedInstanceState)
+        internal void Dispatch(Action<IActivityLifecycleCallbacks> call)
         {
             foreach (var callback in _callbacks.ToArray())
-                callback.OnActivityCreated(activity, savedInstanceState);
+                call(callback);
         }
 
         public interface IActivityLifecycleCallbacks : Runtime.IJavaObject
@@ -45,23 +45,43 @@ namespace Android.App
         }
     }
 
-    /// <summary>Calls the lifecycle entry points the way Android does when it starts a component.</summary>
+    /// <summary>Calls the lifecycle entry points the way Android does when it starts a component, on the main thread.</summary>
     public class Instrumentation : Java.Lang.Object
     {
-        public void CallApplicationOnCreate(Application app)
+        public void CallApplicationOnCreate(Application app) => RunOnMainSync(() =>
         {
-            // The calling thread plays the main looper, whose synchronization context Android sets.
-            if (SynchronizationContext.Current == null)
-                SynchronizationContext.SetSynchronizationContext(new SynchronizationContext());
             Application.Context = app;
             app.OnCreate();
-        }
+        });
 
-        /// <summary>An activity started without an intent gets the one that launches it.</summary>
-        public void CallActivityOnCreate(Activity activity, Bundle icicle)
+        /// <summary>
+        /// The activity is launched into the host's task: created, then started and resumed. One
+        /// started without an intent gets the one that launches it.
+        /// </summary>
+        public void CallActivityOnCreate(Activity activity, Bundle icicle) => RunOnMainSync(() =>
         {
             activity.Intent ??= new Intent(activity, activity.GetType());
-            activity.OnCreate(icicle);
+            ActivityTask.Launch(activity, icicle);
+        });
+
+        /// <summary>Runs the work on the main thread and waits for it (at once when already there); what it throws comes back here.</summary>
+        public void RunOnMainSync(Action runner)
+        {
+            if (Looper.MainLooper.IsCurrentThread)
+            {
+                runner();
+                return;
+            }
+            System.Runtime.ExceptionServices.ExceptionDispatchInfo failure = null;
+            using var done = new ManualResetEventSlim();
+            Looper.MainLooper.Post(() =>
+            {
+                try { runner(); }
+                catch (Exception exception) { failure = System.Runtime.ExceptionServices.ExceptionDispatchInfo.Capture(exception); }
+                finally { done.Set(); }
+            });
+            done.Wait();
+            failure?.Throw();
         }
     }
 
@@ -84,26 +104,32 @@ namespace Android.App
         /// <summary>The root the layout would be inflated into; it hands out one plain view per id.</summary>
         private View ContentView => _contentView ??= new Widget.FrameLayout(this);
 
-        protected internal virtual void OnCreate(Bundle savedInstanceState)
-        {
-            Application?.DispatchActivityCreated(this, savedInstanceState);
-        }
+        internal ActivityStage Stage { get; set; }
 
+        /// <summary>Each step tells the application's lifecycle callbacks, as Android's base methods do.</summary>
+        protected internal virtual void OnCreate(Bundle savedInstanceState) => Application?.Dispatch(c => c.OnActivityCreated(this, savedInstanceState));
         public virtual void OnCreate(Bundle savedInstanceState, PersistableBundle persistentState) => OnCreate(savedInstanceState);
-        protected virtual void OnStart() { }
-        protected virtual void OnRestart() { }
-        protected virtual void OnResume() { }
-        protected virtual void OnPostResume() { }
-        protected virtual void OnPause() { }
-        protected virtual void OnStop() { }
-        protected virtual void OnDestroy() { }
-        protected virtual void OnNewIntent(Intent intent) { }
+        protected internal virtual void OnStart() => Application?.Dispatch(c => c.OnActivityStarted(this));
+        protected internal virtual void OnRestart() { }
+        protected internal virtual void OnResume() => Application?.Dispatch(c => c.OnActivityResumed(this));
+        protected internal virtual void OnPostResume() { }
+        protected internal virtual void OnPause() => Application?.Dispatch(c => c.OnActivityPaused(this));
+        protected internal virtual void OnStop() => Application?.Dispatch(c => c.OnActivityStopped(this));
+        protected internal virtual void OnDestroy() => Application?.Dispatch(c => c.OnActivityDestroyed(this));
+        protected internal virtual void OnNewIntent(Intent intent) { }
         protected virtual void OnSaveInstanceState(Bundle outState) { }
         public virtual void OnBackPressed() => Finish();
         public virtual bool OnCreateOptionsMenu(IMenu menu) => true;
         public virtual bool OnPrepareOptionsMenu(IMenu menu) => true;
         public virtual bool OnOptionsItemSelected(IMenuItem item) => false;
         public virtual void OnRequestPermissionsResult(int requestCode, string[] permissions, [Runtime.GeneratedEnum] Permission[] grantResults) { }
+
+        /// <summary>The user allows what the app asks for; the activity hears so once the main thread is free.</summary>
+        public void RequestPermissions(string[] permissions, int requestCode)
+        {
+            Grant(permissions);
+            new Handler(Looper.MainLooper).Post(() => OnRequestPermissionsResult(requestCode, permissions, permissions.Select(_ => Permission.Granted).ToArray()));
+        }
         public virtual bool OnTouchEvent(MotionEvent e) => false;
 
         public virtual void SetContentView(int layoutResID) => _contentView = new Widget.FrameLayout(this);
@@ -111,11 +137,25 @@ namespace Android.App
         public virtual T FindViewById<T>(int id) where T : View => ContentView.FindViewById<T>(id);
         public View FindViewById(int id) => ContentView.FindViewById(id);
 
-        public virtual void Finish() => IsFinishing = true;
+        /// <summary>The activity leaves the task once the main thread is free again: paused, stopped, destroyed.</summary>
+        public virtual void Finish()
+        {
+            if (IsFinishing)
+                return;
+            IsFinishing = true;
+            new Handler(Looper.MainLooper).Post(() => ActivityTask.Remove(this));
+        }
+
         public void SetResult([Runtime.GeneratedEnum] Result resultCode) { }
         public void SetResult([Runtime.GeneratedEnum] Result resultCode, Intent data) { }
         public void SetFinishOnTouchOutside(bool finish) { }
-        public void RunOnUiThread(Action action) => action();
+        public void RunOnUiThread(Action action)
+        {
+            if (Looper.MainLooper.IsCurrentThread)
+                action();
+            else
+                new Handler(Looper.MainLooper).Post(action);
+        }
         public void InvalidateOptionsMenu() { }
     }
 
@@ -374,6 +414,7 @@ namespace Android.Content
         public abstract Context ApplicationContext { get; }
         public abstract Java.Lang.Object GetSystemService(string name);
         public abstract void StartActivity(Intent intent);
+        public abstract void SendBroadcast(Intent intent);
         public abstract Intent RegisterReceiver(BroadcastReceiver receiver, IntentFilter filter);
         public abstract void UnregisterReceiver(BroadcastReceiver receiver);
         public abstract ISharedPreferences GetSharedPreferences(string name, [Runtime.GeneratedEnum] FileCreationMode mode);
@@ -386,8 +427,8 @@ namespace Android.Content
     }
 
     /// <summary>
-    /// Every context of the process shares the one host: its files, preferences and system services
-    /// (one plain instance per service name).
+    /// Every context of the process shares the one host: its files, preferences, system services
+    /// (one plain instance per service name), registered receivers and granted permissions.
     /// </summary>
     public class ContextWrapper : Context
     {
@@ -405,19 +446,57 @@ namespace Android.Content
         public override ContentResolver ContentResolver => HostState.ContentResolver;
         public override Context ApplicationContext => App.Application.Context ?? this;
         public override Java.Lang.Object GetSystemService(string name) => HostState.GetSystemService(name);
-        public override void StartActivity(Intent intent) => Console.WriteLine($"[android] start activity {intent}");
-        public override Intent RegisterReceiver(BroadcastReceiver receiver, IntentFilter filter) => null;
-        public override void UnregisterReceiver(BroadcastReceiver receiver) { }
+        /// <summary>An activity of the app is launched into the task once the main thread is free; any other intent is written out.</summary>
+        public override void StartActivity(Intent intent)
+        {
+            if (typeof(App.Activity).IsAssignableFrom(intent.Component?.Type))
+                new Handler(Looper.MainLooper).Post(() => App.ActivityTask.Start(intent));
+            else
+                Console.WriteLine($"[android] start activity {intent}");
+        }
+
+        /// <summary>The receivers registered for the intent's action get it on the main thread.</summary>
+        public override void SendBroadcast(Intent intent) => new Handler(Looper.MainLooper).Post(() =>
+        {
+            foreach (var (context, receiver, _) in HostState.Receivers(intent.Action))
+                receiver.OnReceive(context, intent);
+        });
+
+        public override Intent RegisterReceiver(BroadcastReceiver receiver, IntentFilter filter)
+        {
+            lock (HostState.Registered) HostState.Registered.Add((this, receiver, filter));
+            return null;
+        }
+
+        public override void UnregisterReceiver(BroadcastReceiver receiver)
+        {
+            lock (HostState.Registered) HostState.Registered.RemoveAll(r => r.Receiver == receiver);
+        }
         public override ISharedPreferences GetSharedPreferences(string name, FileCreationMode mode) => HostState.Preferences(name);
         public override bool DeleteSharedPreferences(string name) => HostState.DeletePreferences(name);
 
-        /// <summary>The host grants no runtime permission: no user is here to grant one.</summary>
-        public override Permission CheckSelfPermission(string permission) => Permission.Denied;
+        /// <summary>A runtime permission is granted once the app has asked for it (RequestPermissions), as a user allowing it.</summary>
+        public override Permission CheckSelfPermission(string permission)
+        {
+            lock (HostState.Granted) return HostState.Granted.Contains(permission) ? Permission.Granted : Permission.Denied;
+        }
+
+        internal static void Grant(IEnumerable<string> permissions)
+        {
+            lock (HostState.Granted) HostState.Granted.UnionWith(permissions);
+        }
 
         private sealed class Host
         {
             private readonly Dictionary<string, Java.Lang.Object> _services = new Dictionary<string, Java.Lang.Object>();
             private readonly Dictionary<string, ISharedPreferences> _preferences = new Dictionary<string, ISharedPreferences>();
+            public readonly List<(Context Context, BroadcastReceiver Receiver, IntentFilter Filter)> Registered = new List<(Context, BroadcastReceiver, IntentFilter)>();
+            public readonly HashSet<string> Granted = new HashSet<string>();
+
+            public List<(Context Context, BroadcastReceiver Receiver, IntentFilter Filter)> Receivers(string action)
+            {
+                lock (Registered) return Registered.FindAll(r => r.Filter.HasAction(action));
+            }
 
             /// <summary>The running application's namespace stands for the package it was installed as.</summary>
             public string PackageName => App.Application.Context?.GetType().Namespace?.ToLowerInvariant() ?? "app";
@@ -481,9 +560,10 @@ namespace Android.Content
 
     public class ComponentName : Java.Lang.Object
     {
-        public ComponentName(Context context, Type type) { ClassName = type.FullName; PackageName = context?.PackageName; }
+        public ComponentName(Context context, Type type) { Type = type; ClassName = type.FullName; PackageName = context?.PackageName; }
         public string PackageName { get; }
         public string ClassName { get; }
+        internal Type Type { get; }
     }
 
     public enum FileCreationMode { Private = 0, Append = 32768 }
@@ -541,6 +621,7 @@ namespace Android.Content
         public IntentFilter() { }
         public IntentFilter(string action) { _actions.Add(action); }
         public void AddAction(string action) => _actions.Add(action);
+        public bool HasAction(string action) => _actions.Contains(action);
     }
 
     public abstract class BroadcastReceiver : Java.Lang.Object
@@ -641,7 +722,7 @@ namespace Android.Content.PM
         public long FirstInstallTime { get; set; }
     }
 
-    /// <summary>The host's package manager: it reports no system feature, so no Bluetooth LE.</summary>
+    /// <summary>The host's package manager: a phone with Bluetooth LE and no other system feature.</summary>
     public class PackageManager : Java.Lang.Object
     {
         public const string FeatureBluetoothLe = "android.hardware.bluetooth_le";
@@ -649,7 +730,7 @@ namespace Android.Content.PM
         /// <summary>The app counts as installed when the process started.</summary>
         private readonly long _installTime = DateTimeOffset.UtcNow.ToUnixTimeMilliseconds();
 
-        public bool HasSystemFeature(string name) => false;
+        public bool HasSystemFeature(string name) => name == FeatureBluetoothLe;
 
         public PackageInfo GetPackageInfo(string packageName, [Runtime.GeneratedEnum] PackageInfoFlags flags)
             => new PackageInfo { PackageName = packageName, FirstInstallTime = _installTime };

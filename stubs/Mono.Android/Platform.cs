@@ -1,7 +1,8 @@
 // Stand-in for the remaining Mono.Android namespaces the apps call: Android (Manifest, Resource),
 // Android.Net, Android.Provider, Android.Locations, Android.Webkit, Android.Bluetooth,
 // Android.Appwidget, Android.Gms.Common (Play services) and Xamarin.Android.Net. Plain: the host
-// has no Bluetooth adapter, no location provider, no Play services and no web engine.
+// has a Bluetooth LE adapter, switched on, whose radio finds no device; no location provider, no
+// Play services and no web engine.
 using System;
 using System.Collections.Generic;
 using System.Net.Http;
@@ -122,19 +123,31 @@ namespace Android.Bluetooth
 {
     public enum State { Off = 10, TurningOn = 11, On = 12, TurningOff = 13 }
 
-    /// <summary>The host's Bluetooth service: it has no adapter.</summary>
+    /// <summary>The host's Bluetooth service and its one adapter.</summary>
     public class BluetoothManager : Java.Lang.Object
     {
-        public BluetoothAdapter Adapter => null;
+        public BluetoothAdapter Adapter { get; } = new BluetoothAdapter();
     }
 
+    /// <summary>On until switched off; each switch is broadcast as Android does (ActionStateChanged).</summary>
     public class BluetoothAdapter : Java.Lang.Object
     {
         public const string ActionRequestEnable = "android.bluetooth.adapter.action.REQUEST_ENABLE";
         public const string ActionStateChanged = "android.bluetooth.adapter.action.STATE_CHANGED";
         public const string ExtraState = "android.bluetooth.adapter.extra.STATE";
 
-        public bool IsEnabled { get; set; }
+        internal BluetoothAdapter() { }
+
+        public bool IsEnabled { get; private set; } = true;
+        public bool Enable() => Switch(true);
+        public bool Disable() => Switch(false);
+
+        private bool Switch(bool on)
+        {
+            IsEnabled = on;
+            App.Application.Context?.SendBroadcast(new Intent(ActionStateChanged).PutExtra(ExtraState, (int)(on ? State.On : State.Off)));
+            return true;
+        }
         public LE.BluetoothLeScanner BluetoothLeScanner { get; } = new LE.BluetoothLeScanner();
     }
 

@@ -48,6 +48,8 @@ namespace MvvmCross.Platforms.Android.Core
 
         protected override IMvxAndroidViewPresenter CreateViewPresenter() => new MvxAndroidViewPresenter(AndroidViewAssemblies);
 
+        protected override IMvxViewDispatcher CreateViewDispatcher() => new MvxAndroidViewDispatcher(CreateViewPresenter());
+
         protected override void InitializeFirstChance(IMvxIoCProvider iocProvider)
         {
             var registry = new MvxTargetBindingFactoryRegistry();

@@ -1,6 +1,6 @@
 // Stand-in for MvvmCross.Platforms.Android.Presenters (with .Attributes): the attribute presenter.
-// It shows a view model by making the activity (or fragment) the views container maps to it,
-// handing it the request and calling OnCreate through Instrumentation, as Android would; it writes
+// It shows a view model by starting the activity the views container maps to it, with the request
+// in its intent (Android launches it on the main thread), or by adding the fragment; it writes
 // each view shown, with its view model, to the console.
 using System;
 using System.Collections.Generic;
@@ -8,6 +8,7 @@ using System.Linq;
 using System.Reflection;
 using System.Threading.Tasks;
 using Android.App;
+using Android.OS;
 using AndroidX.Fragment.App;
 using MvvmCross.Platforms.Android.Presenters.Attributes;
 using MvvmCross.Platforms.Android.Views;
@@ -130,20 +131,24 @@ namespace MvvmCross.Platforms.Android.Presenters
             return attribute;
         }
 
+        /// <summary>Done once Android has launched the activity; then a fragment request waiting for it as its host is shown.</summary>
         protected virtual Task<bool> ShowActivity(Type view, MvxActivityPresentationAttribute attribute, MvxViewModelRequest request)
         {
-            var activity = (Activity)Activator.CreateInstance(view);
-            activity.Intent = MvxAndroidViewModelLoader.CreateIntent(Application.Context, view, request);
-            new Instrumentation().CallActivityOnCreate(activity, null);
-            Console.WriteLine($"[android] shown {view.Name} with {(activity as IMvxView)?.ViewModel?.GetType().Name}");
-
-            if (PendingRequest != null && (activity as IMvxView)?.ViewModel?.GetType() != PendingRequest.ViewModelType)
+            Application.Context.StartActivity(MvxAndroidViewModelLoader.CreateIntent(Application.Context, view, request));
+            var shown = new TaskCompletionSource<bool>(TaskCreationOptions.RunContinuationsAsynchronously);
+            new Handler(Looper.MainLooper).Post(() =>
             {
-                var pending = PendingRequest;
-                PendingRequest = null;
-                return Show(pending);
-            }
-            return Task.FromResult(true);
+                var activity = CurrentActivity;
+                Console.WriteLine($"[android] shown {activity?.GetType().Name} with {(activity as IMvxView)?.ViewModel?.GetType().Name}");
+                if (PendingRequest != null && (activity as IMvxView)?.ViewModel?.GetType() != PendingRequest.ViewModelType)
+                {
+                    var pending = PendingRequest;
+                    PendingRequest = null;
+                    Show(pending);
+                }
+                shown.SetResult(true);
+            });
+            return shown.Task;
         }
 
         protected virtual Task<bool> ShowFragment(Type view, MvxFragmentPresentationAttribute attribute, MvxViewModelRequest request)

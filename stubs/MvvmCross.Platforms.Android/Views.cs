@@ -4,13 +4,16 @@
 // core's view model loader, and pass the Android lifecycle on to it (and to the lifetime monitor).
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using System.Runtime.CompilerServices;
+using System.Threading.Tasks;
 using Android.App;
 using Android.Content;
 using Android.OS;
 using Android.Views;
 using AndroidX.AppCompat.App;
 using AndroidX.Fragment.App;
+using MvvmCross.Base;
 using MvvmCross.Binding.BindingContext;
 using MvvmCross.Platforms.Android.Binding.BindingContext;
 using MvvmCross.ViewModels;
@@ -66,14 +69,30 @@ namespace MvvmCross.Platforms.Android.Views
         }
     }
 
-    /// <summary>Runs work at once on the calling thread, which stands for the UI thread here.</summary>
+    /// <summary>Runs work on Android's main thread: at once when called there, else posted to its looper.</summary>
     public class MvxAndroidMainThreadDispatcher : MvvmCross.Base.MvxMainThreadAsyncDispatcher
     {
+        public override bool IsOnMainThread => Looper.MainLooper.IsCurrentThread;
+
+        public override bool RequestMainThreadAction(Action action, bool maskExceptions = true)
+            => new Handler(Looper.MainLooper).Post(action);
+    }
+
+    /// <summary>Hands shows and presentation changes to the presenter on the main thread.</summary>
+    public class MvxAndroidViewDispatcher : MvxAndroidMainThreadDispatcher, IMvxViewDispatcher
+    {
+        private readonly MvvmCross.Presenters.IMvxViewPresenter _presenter;
+
+        public MvxAndroidViewDispatcher(MvvmCross.Presenters.IMvxViewPresenter presenter) { _presenter = presenter; }
+
+        public Task<bool> ShowViewModel(MvxViewModelRequest request) => MvxMainThreadDispatcherExtensions.ExecuteOnMainThreadAsync(this, () => _presenter.Show(request));
+
+        public Task<bool> ChangePresentation(MvvmCross.Presenters.Hints.MvxPresentationHint hint) => MvxMainThreadDispatcherExtensions.ExecuteOnMainThreadAsync(this, () => _presenter.ChangePresentation(hint));
     }
 
     public class MvxActivity : Base.MvxEventSourceActivity, IMvxAndroidView
     {
-        private static WeakReference<Activity> _current;
+        private static readonly List<WeakReference<Activity>> Living = new List<WeakReference<Activity>>();
 
         protected MvxActivity()
         {
@@ -85,8 +104,15 @@ namespace MvvmCross.Platforms.Android.Views
             BindingContext = new MvxAndroidBindingContext(this, new MvxSimpleLayoutInflaterHolder(() => LayoutInflater));
         }
 
-        /// <summary>The newest activity created here that is not finishing.</summary>
-        internal static Activity Current => _current != null && _current.TryGetTarget(out var activity) && !activity.IsFinishing ? activity : null;
+        /// <summary>The newest activity created here that is neither destroyed nor finishing.</summary>
+        internal static Activity Current
+        {
+            get
+            {
+                lock (Living)
+                    return Living.Select(r => r.TryGetTarget(out var activity) ? activity : null).LastOrDefault(a => a != null && !a.IsFinishing);
+            }
+        }
 
         public IMvxBindingContext BindingContext { get; set; }
 
@@ -117,7 +143,7 @@ namespace MvvmCross.Platforms.Android.Views
         protected override void OnCreate(Bundle bundle)
         {
             base.OnCreate(bundle);
-            _current = new WeakReference<Activity>(this);
+            lock (Living) Living.Add(new WeakReference<Activity>(this));
             LifetimeMonitor?.OnCreate();
             if (ViewModel == null)
                 ViewModel = Mvx.IoCProvider.Resolve<IMvxAndroidViewModelLoader>().Load(Intent, null, ViewModelType);
@@ -134,7 +160,6 @@ namespace MvvmCross.Platforms.Android.Views
         protected override void OnResume()
         {
             base.OnResume();
-            _current = new WeakReference<Activity>(this);
             ViewModel?.ViewAppeared();
         }
 
@@ -153,6 +178,7 @@ namespace MvvmCross.Platforms.Android.Views
 
         protected override void OnDestroy()
         {
+            lock (Living) Living.RemoveAll(r => !r.TryGetTarget(out var activity) || activity == this);
             ViewModel?.ViewDestroy(IsFinishing);
             base.OnDestroy();
         }

@@ -1,5 +1,5 @@
 // Stands in for MvvmCross (core): MvvmCross.Base, event args, value conversion helpers and the
-// main-thread dispatcher (runs the work inline: there is no UI thread here).
+// main-thread dispatcher (inline here; a platform's dispatcher posts to its main thread).
 using System;
 using System.Globalization;
 using System.Threading.Tasks;
@@ -52,29 +52,44 @@ namespace MvvmCross.Base
         Task ExecuteOnMainThreadAsync(Func<Task> action, bool maskExceptions = true);
     }
 
-    /// <summary>Runs the work at once on the calling thread; masked exceptions are logged, not thrown.</summary>
+    /// <summary>
+    /// Runs the work on the main thread: at once when the caller is on it, else through
+    /// RequestMainThreadAction, which a platform's dispatcher posts to its main thread (without
+    /// one, every thread counts as the main thread). Masked exceptions are logged, not thrown.
+    /// </summary>
     public class MvxMainThreadAsyncDispatcher : IMvxMainThreadAsyncDispatcher
     {
         public virtual bool IsOnMainThread => true;
 
-        public Task ExecuteOnMainThreadAsync(Action action, bool maskExceptions = true)
+        public virtual bool RequestMainThreadAction(Action action, bool maskExceptions = true)
         {
-            try
+            action();
+            return true;
+        }
+
+        public Task ExecuteOnMainThreadAsync(Action action, bool maskExceptions = true)
+            => ExecuteOnMainThreadAsync(() =>
             {
                 action();
-            }
-            catch (Exception exception) when (maskExceptions)
-            {
-                LogMasked(exception);
-            }
-            return Task.CompletedTask;
-        }
+                return Task.CompletedTask;
+            }, maskExceptions);
 
         public async Task ExecuteOnMainThreadAsync(Func<Task> action, bool maskExceptions = true)
         {
             try
             {
-                await action().ConfigureAwait(false);
+                if (IsOnMainThread)
+                {
+                    await action().ConfigureAwait(false);
+                    return;
+                }
+                var completion = new TaskCompletionSource<Task>(TaskCreationOptions.RunContinuationsAsynchronously);
+                RequestMainThreadAction(() =>
+                {
+                    try { completion.SetResult(action()); }
+                    catch (Exception exception) { completion.SetException(exception); }
+                }, false);
+                await (await completion.Task.ConfigureAwait(false)).ConfigureAwait(false);
             }
             catch (Exception exception) when (maskExceptions)
             {

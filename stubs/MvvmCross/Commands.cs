@@ -90,8 +90,8 @@ namespace MvvmCross.Commands
     }
 
     /// <summary>
-    /// Base of asynchronous commands. Unless concurrent runs are allowed, the command cannot
-    /// execute while a run is going, and a second call is dropped.
+    /// Base of asynchronous commands. A call while CanExecute is false is dropped, as is a second
+    /// call while a run is going unless concurrent runs are allowed.
     /// </summary>
     public abstract class MvxAsyncCommandBase : MvxCommandBase
     {
@@ -131,6 +131,8 @@ namespace MvvmCross.Commands
 
         protected async Task ExecuteAsync(object parameter, bool hideCanceledException)
         {
+            if (!CanExecuteImpl(parameter))
+                return;
             if (Interlocked.Increment(ref _runningExecutions) > 1 && !_allowConcurrentExecutions)
             {
                 Interlocked.Decrement(ref _runningExecutions);

@@ -167,11 +167,18 @@ namespace MvvmCross.Core
                 await setupMonitor.InitializationComplete().ConfigureAwait(false);
         }
 
-        /// <summary>Runs the app start the app registered, if it has not run yet.</summary>
+        /// <summary>
+        /// Runs the app start the app registered, if it has not run yet, without waiting for its
+        /// first page: the thread that starts the app is the one that shows it. A failure is logged.
+        /// </summary>
         public virtual void StartApp(object hint = null)
         {
             if (Mvx.IoCProvider.TryResolve<IMvxAppStart>(out var appStart) && !appStart.IsStarted)
-                appStart.Start(hint);
+                appStart.StartAsync(hint).ContinueWith(t =>
+                {
+                    if (Mvx.IoCProvider.TryResolve<IMvxLogProvider>(out var logProvider))
+                        logProvider.GetLogFor<MvxSetupSingleton>().ErrorException("App start failed", t.Exception?.InnerException);
+                }, TaskContinuationOptions.OnlyOnFaulted);
         }
     }
 

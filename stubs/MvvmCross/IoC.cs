@@ -70,7 +70,7 @@ namespace MvvmCross.IoC
         void Inject(object target, IMvxPropertyInjectorOptions options = null);
     }
 
-    /// <summary>Fills the still empty public interface properties of an object from the container.</summary>
+    /// <summary>Fills the public settable interface properties of an object that the container can resolve; no getter is read.</summary>
     public class MvxPropertyInjector : IMvxPropertyInjector
     {
         public virtual void Inject(object target, IMvxPropertyInjectorOptions options = null)
@@ -85,10 +85,7 @@ namespace MvvmCross.IoC
 
             foreach (var property in target.GetType().GetProperties(BindingFlags.Public | BindingFlags.Instance))
             {
-                if (!property.PropertyType.IsInterface || !property.CanWrite || property.SetMethod?.IsPublic != true
-                    || !property.CanRead || property.GetIndexParameters().Length > 0)
-                    continue;
-                if (property.GetValue(target) != null)
+                if (!property.PropertyType.IsInterface || property.SetMethod?.IsPublic != true || property.GetIndexParameters().Length > 0)
                     continue;
                 if (provider.TryResolve(property.PropertyType, out var value))
                     property.SetValue(target, value);

@@ -22,8 +22,14 @@ namespace MvvmCross.ViewModels
     {
         public event PropertyChangedEventHandler PropertyChanged;
 
-        /// <summary>The main thread is this thread here: the action runs inline.</summary>
-        protected void InvokeOnMainThread(Action action, bool maskExceptions = true) => action();
+        /// <summary>Through the app's main-thread dispatcher; inline where none is registered.</summary>
+        protected void InvokeOnMainThread(Action action, bool maskExceptions = true)
+        {
+            if (Mvx.IoCProvider?.TryResolve<IMvxMainThreadAsyncDispatcher>(out var dispatcher) == true)
+                dispatcher.ExecuteOnMainThreadAsync(action, maskExceptions);
+            else
+                action();
+        }
 
         public Task RaisePropertyChanged<T>(Expression<Func<T>> property)
             => RaisePropertyChanged(((MemberExpression)(property.Body is UnaryExpression unary ? unary.Operand : property.Body)).Member.Name);

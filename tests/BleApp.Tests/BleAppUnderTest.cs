@@ -7,7 +7,6 @@ using MvvmCross.ViewModels;
 using Torvitec.App.Core.BlueConnect.Api.Devices.Mocking.Codes;
 using Torvitec.App.Core.Interfaces;
 using Torvitec.App.Core.Navigation;
-using Torvitec.App.Core.Services;
 using Torvitec.BleApp.Android;
 using Torvitec.BleApp.Android.Activities;
 using Torvitec.BleApp.Core.Configurations;
@@ -46,8 +45,6 @@ internal static class BleAppUnderTest
         var instrumentation = new Instrumentation();
         instrumentation.CallApplicationOnCreate(new MainApplication(IntPtr.Zero, JniHandleOwnership.DoNotTransfer));
         Mvx.IoCProvider.Resolve<IMvxNavigationService>().DidNavigate += (_, e) => Shown.Enqueue(e.ViewModel);
-        // A phone with Bluetooth on: the host stand-in has no adapter, the devices are the mocks.
-        Mvx.IoCProvider.RegisterSingleton<IBluetoothLowEnergyAvailabilityService>(new AlwaysAvailableBluetoothLowEnergyAvailabilityService());
 
         var launcher = new ApplianceListActivity();
         instrumentation.CallActivityOnCreate(launcher, null);
