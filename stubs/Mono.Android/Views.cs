@@ -79,6 +79,8 @@ namespace Android.Views
         }
 
         public void SetOnClickListener(IOnClickListener l) { if (l != null) Click += (s, e) => l.OnClick(this); }
+        /// <summary>A tap on the view: its click handlers run.</summary>
+        public bool PerformClick() { Click?.Invoke(this, EventArgs.Empty); return true; }
         public void SetBackgroundColor(Color color) { }
         public void SetBackgroundResource(int resid) => Background = new Drawable();
         public void Measure(int widthMeasureSpec, int heightMeasureSpec) { }

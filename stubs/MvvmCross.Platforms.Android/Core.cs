@@ -60,7 +60,7 @@ namespace MvvmCross.Platforms.Android.Core
             base.InitializeFirstChance(iocProvider);
         }
 
-        protected virtual void FillTargetFactories(IMvxTargetBindingFactoryRegistry registry) { }
+        protected virtual void FillTargetFactories(IMvxTargetBindingFactoryRegistry registry) => MvvmCross.Platforms.Android.Binding.MvxAndroidBindingBuilder.FillTargetFactories(registry);
 
         /// <summary>Maps each view model type to the activities and fragments whose ViewModel is of that type.</summary>
         protected override void InitializeViewLookup(IMvxViewsContainer viewsContainer)

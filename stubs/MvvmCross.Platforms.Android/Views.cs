@@ -180,6 +180,7 @@ namespace MvvmCross.Platforms.Android.Views
         {
             lock (Living) Living.RemoveAll(r => !r.TryGetTarget(out var activity) || activity == this);
             ViewModel?.ViewDestroy(IsFinishing);
+            BindingContext?.ClearAllBindings();
             base.OnDestroy();
         }
     }

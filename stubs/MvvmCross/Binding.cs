@@ -1,16 +1,24 @@
 // Stands in for MvvmCross (core): the platform-neutral part of MvvmCross.Binding, binding
 // contexts and their owners, fluent binding sets, target bindings and their factory registry,
-// value combiners. Plain: a binding set records what is bound to what; nothing is rendered.
+// value combiners. A set's Apply binds: each target takes its source's value (converted,
+// combined) at once and on each PropertyChanged along the source path.
 using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
+using System.ComponentModel;
+using System.Globalization;
 using System.Linq.Expressions;
+using System.Reflection;
+using System.Windows.Input;
+using MvvmCross.Base;
 using MvvmCross.Binding.Bindings;
 using MvvmCross.Binding.Bindings.SourceSteps;
 using MvvmCross.Binding.Bindings.Target;
+using MvvmCross.Binding.Bindings.Target.Construction;
 using MvvmCross.Binding.Combiners;
 using MvvmCross.Converters;
+using MvvmCross.Logging;
 
 namespace MvvmCross.Binding
 {
@@ -73,17 +81,36 @@ namespace MvvmCross.Binding.Bindings
 
 namespace MvvmCross.Binding.Combiners
 {
+    /// <summary>Makes one value of the values of several source steps; a value counts as true when it is true or, not being a bool, not null.</summary>
     public interface IMvxValueCombiner
     {
+        object Combine(IList<object> values);
     }
 
-    public class MvxNotValueCombiner : IMvxValueCombiner { }
+    public class MvxNotValueCombiner : IMvxValueCombiner
+    {
+        public object Combine(IList<object> values) => !MvxBooleans.IsTrue(values.FirstOrDefault());
+    }
 
-    public class MvxFormatValueCombiner : IMvxValueCombiner { }
+    public class MvxFormatValueCombiner : IMvxValueCombiner
+    {
+        public object Combine(IList<object> values) => string.Format((string)values[0], values.Skip(1).ToArray());
+    }
 
-    public class MvxOrValueCombiner : IMvxValueCombiner { }
+    public class MvxOrValueCombiner : IMvxValueCombiner
+    {
+        public object Combine(IList<object> values) => values.Any(MvxBooleans.IsTrue);
+    }
 
-    public class MvxAndValueCombiner : IMvxValueCombiner { }
+    public class MvxAndValueCombiner : IMvxValueCombiner
+    {
+        public object Combine(IList<object> values) => values.All(MvxBooleans.IsTrue);
+    }
+
+    public static class MvxBooleans
+    {
+        public static bool IsTrue(object value) => value is bool b ? b : value != null;
+    }
 }
 
 namespace MvvmCross.Binding.Bindings.Target
@@ -332,15 +359,16 @@ namespace MvvmCross.Binding.BindingContext
 
         public void Apply()
         {
+            var context = _bindingContextOwner.BindingContext;
             foreach (var description in _descriptions)
-                _bindingContextOwner.BindingContext?.RegisterBinding(description.TargetObject, description);
+                context?.RegisterBinding(description.TargetObject, new MvxFluentBinding(context, description.TargetObject, description.BindingDescription));
             _descriptions.Clear();
         }
 
         public void Dispose() => Apply();
     }
 
-    public interface IMvxFluentBindingDescription : IDisposable
+    public interface IMvxFluentBindingDescription
     {
         object TargetObject { get; }
         MvxBindingDescription BindingDescription { get; }
@@ -441,8 +469,189 @@ namespace MvvmCross.Binding.BindingContext
             BindingDescription.CommandParameter = parameter;
             return this;
         }
+    }
 
-        public void Dispose() { }
+    /// <summary>
+    /// One applied binding: the target binding (a registered one for the target's type and name,
+    /// else the named property of the target) takes the source's value from the context's data
+    /// context, converted, at once and whenever the data context or a property on the source path
+    /// changes (once only for OneTime). In TwoWay mode, what the target reports goes back to the
+    /// source. A command bound with a CommandParameter runs with it.
+    /// </summary>
+    internal sealed class MvxFluentBinding : IDisposable
+    {
+        private readonly IMvxBindingContext _context;
+        private readonly MvxBindingDescription _description;
+        private readonly IMvxTargetBinding _target;
+        private readonly List<(INotifyPropertyChanged Source, string Name)> _observed = new List<(INotifyPropertyChanged, string)>();
+
+        public MvxFluentBinding(IMvxBindingContext context, object target, MvxBindingDescription description)
+        {
+            _context = context;
+            _description = description;
+            _target = CreateTarget(target, description.TargetName);
+            if (_target == null)
+                return;
+            var mode = description.Mode == MvxBindingMode.Default ? _target.DefaultMode : description.Mode;
+            if (mode == MvxBindingMode.TwoWay || mode == MvxBindingMode.OneWayToSource)
+            {
+                _target.SubscribeToEvents();
+                _target.ValueChanged += OnTargetChanged;
+            }
+            if (mode == MvxBindingMode.OneWayToSource)
+                return;
+            if (mode != MvxBindingMode.OneTime)
+                _context.DataContextChanged += OnDataContextChanged;
+            Update(mode != MvxBindingMode.OneTime);
+        }
+
+        private static IMvxTargetBinding CreateTarget(object target, string name)
+        {
+            if (Mvx.IoCProvider?.TryResolve<IMvxTargetBindingFactoryRegistry>(out var registry) == true
+                && registry.TryCreateBinding(target, name ?? string.Empty, out var binding))
+                return binding;
+            return string.IsNullOrEmpty(name) ? null : MvxPropertyTargetBinding.Create(target, name);
+        }
+
+        private void OnDataContextChanged(object sender, EventArgs e) => Update(true);
+
+        private void OnSourceChanged(object sender, PropertyChangedEventArgs e)
+        {
+            if (string.IsNullOrEmpty(e.PropertyName) || _observed.Any(o => o.Source == sender && o.Name == e.PropertyName))
+                Update(true);
+        }
+
+        private void Update(bool observe)
+        {
+            lock (_observed)
+            {
+                foreach (var (source, _) in _observed)
+                    source.PropertyChanged -= OnSourceChanged;
+                _observed.Clear();
+                var dataContext = _context.DataContext;
+                if (dataContext == null)
+                    return;
+                try
+                {
+                    var value = Evaluate(_description.Source, dataContext, observe);
+                    if (_description.CommandParameter != null && value is ICommand command)
+                        value = new MvxParameterCommand(command, _description.CommandParameter);
+                    _target.SetValue(value);
+                }
+                catch (Exception exception)
+                {
+                    Warn(exception);
+                }
+            }
+        }
+
+        private object Evaluate(MvxSourceStepDescription step, object source, bool observe)
+        {
+            var value = step.Combiner != null
+                ? step.Combiner.Combine(step.InnerSteps.Select(s => Evaluate(s, source, observe)).ToList())
+                : step.SourcePropertyPath is { Length: > 1 } path && path[0] == '\'' && path[^1] == '\''
+                    ? path.Substring(1, path.Length - 2)
+                    : Walk(source, step.SourcePropertyPath, observe);
+            return step.Converter == null ? value : step.Converter.Convert(value, _target.TargetValueType, step.ConverterParameter, CultureInfo.CurrentUICulture);
+        }
+
+        /// <summary>The value at the dotted path; each object on the way is watched when asked.</summary>
+        private object Walk(object source, string path, bool observe)
+        {
+            foreach (var name in string.IsNullOrEmpty(path) ? Array.Empty<string>() : path.Split('.'))
+            {
+                if (source == null)
+                    return null;
+                if (observe && source is INotifyPropertyChanged notifying)
+                {
+                    notifying.PropertyChanged += OnSourceChanged;
+                    _observed.Add((notifying, name));
+                }
+                source = source.GetType().GetProperty(name)?.GetValue(source);
+            }
+            return source;
+        }
+
+        private void OnTargetChanged(object sender, MvxTargetChangedEventArgs e)
+        {
+            var path = _description.Source.SourcePropertyPath ?? string.Empty;
+            var cut = path.LastIndexOf('.');
+            var owner = cut < 0 ? _context.DataContext : Walk(_context.DataContext, path.Substring(0, cut), false);
+            var property = owner?.GetType().GetProperty(path.Substring(cut + 1));
+            if (property?.SetMethod == null)
+                return;
+            var converter = _description.Source.Converter;
+            var value = converter == null ? e.Value : converter.ConvertBack(e.Value, property.PropertyType, _description.Source.ConverterParameter, CultureInfo.CurrentUICulture);
+            property.SetValue(owner, property.PropertyType.MakeSafeValueCore(value));
+        }
+
+        private void Warn(Exception exception)
+        {
+            if (Mvx.IoCProvider?.TryResolve<IMvxLogProvider>(out var logProvider) == true)
+                logProvider.GetLogFor<MvxFluentBinding>().Warn("Binding {0} to {1} failed: {2}", _description.TargetName, _description.Source.SourcePropertyPath, exception);
+        }
+
+        public void Dispose()
+        {
+            if (_target == null)
+                return;
+            _context.DataContextChanged -= OnDataContextChanged;
+            _target.ValueChanged -= OnTargetChanged;
+            lock (_observed)
+            {
+                foreach (var (source, _) in _observed)
+                    source.PropertyChanged -= OnSourceChanged;
+                _observed.Clear();
+            }
+            _target.Dispose();
+        }
+    }
+
+    /// <summary>A named property of the target, or of what a dotted path on it leads to.</summary>
+    internal sealed class MvxPropertyTargetBinding : MvxConvertingTargetBinding
+    {
+        private readonly PropertyInfo _property;
+
+        private MvxPropertyTargetBinding(object owner, PropertyInfo property) : base(owner)
+        {
+            _property = property;
+        }
+
+        public static MvxPropertyTargetBinding Create(object target, string path)
+        {
+            var names = path.Split('.');
+            foreach (var name in names.Take(names.Length - 1))
+                target = target?.GetType().GetProperty(name)?.GetValue(target);
+            var property = target?.GetType().GetProperty(names[^1]);
+            return property?.SetMethod == null ? null : new MvxPropertyTargetBinding(target, property);
+        }
+
+        public override Type TargetValueType => _property.PropertyType;
+
+        protected override void SetValueImpl(object target, object value) => _property.SetValue(target, _property.PropertyType.MakeSafeValueCore(value));
+    }
+
+    /// <summary>The bound command, run with the binding's command parameter.</summary>
+    internal sealed class MvxParameterCommand : ICommand
+    {
+        private readonly ICommand _command;
+        private readonly object _parameter;
+
+        public MvxParameterCommand(ICommand command, object parameter)
+        {
+            _command = command;
+            _parameter = parameter;
+        }
+
+        public event EventHandler CanExecuteChanged
+        {
+            add => _command.CanExecuteChanged += value;
+            remove => _command.CanExecuteChanged -= value;
+        }
+
+        public bool CanExecute(object parameter) => _command.CanExecute(_parameter);
+
+        public void Execute(object parameter) => _command.Execute(_parameter);
     }
 
     /// <summary>Looks the source value up in a dictionary; a missing key gives the target type's default.</summary>
