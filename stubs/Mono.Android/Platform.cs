@@ -287,7 +287,7 @@ namespace Java.Util
 
 namespace Android.Appwidget
 {
-    /// <summary>The host's home screen: no widget is placed on it.</summary>
+    /// <summary>The host's home screen: no widget is listed on it; the one being placed has plain provider info.</summary>
     public class AppWidgetManager : Java.Lang.Object
     {
         public const string ExtraAppwidgetId = "appWidgetId";
@@ -295,7 +295,7 @@ namespace Android.Appwidget
         public static AppWidgetManager GetInstance(Context context) => Instance;
         public IList<AppWidgetProviderInfo> GetInstalledProvidersForPackage(string packageName, Android.OS.UserHandle profile) => new List<AppWidgetProviderInfo>();
         public int[] GetAppWidgetIds(ComponentName provider) => Array.Empty<int>();
-        public AppWidgetProviderInfo GetAppWidgetInfo(int appWidgetId) => null;
+        public AppWidgetProviderInfo GetAppWidgetInfo(int appWidgetId) => new AppWidgetProviderInfo();
         public void UpdateAppWidget(int appWidgetId, Android.Widget.RemoteViews views) { }
     }
 

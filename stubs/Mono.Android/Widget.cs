@@ -218,7 +218,8 @@ namespace Android.Widget
         public Spinner(Context context, IAttributeSet attrs) : base(context, attrs) { }
         public ISpinnerAdapter Adapter { get; set; }
         public event EventHandler<ItemSelectedEventArgs> ItemSelected;
-        public void SetSelection(int position, bool animate) { }
+        /// <summary>Selects the item and reports it, as the spinner does on its next layout.</summary>
+        public void SetSelection(int position, bool animate) => ItemSelected?.Invoke(this, new ItemSelectedEventArgs(this, null, position, position));
     }
 
     public interface ISpinnerAdapter : Runtime.IJavaObject { }

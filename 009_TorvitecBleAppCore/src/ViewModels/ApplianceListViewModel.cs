@@ -107,7 +107,9 @@ namespace Torvitec.BleApp.Core.ViewModels
         private bool _isUserAuthenticated;
         private int _newInAppMessageCounter;
 
-        private ExecuteChannel _parameter;
+        // Shared by the list's instances: a link navigates to the list while it is shown, so the
+        // page on top (single top) keeps its own view model and runs the request.
+        private static ExecuteChannel _parameter;
         private bool _shouldShowDisclosure;
 
         private CancellationTokenSource _cancellationTokenSourceStartup;
