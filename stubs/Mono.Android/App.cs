@@ -101,7 +101,7 @@ namespace Android.App
         public View CurrentFocus { get; set; }
         public virtual string Title { get; set; }
 
-        /// <summary>The root the layout would be inflated into; it hands out one plain view per id.</summary>
+        /// <summary>The content set, or else a plain root that hands out one plain view per id.</summary>
         private View ContentView => _contentView ??= new Widget.FrameLayout(this);
 
         internal ActivityStage Stage { get; set; }
@@ -132,7 +132,7 @@ namespace Android.App
         }
         public virtual bool OnTouchEvent(MotionEvent e) => false;
 
-        public virtual void SetContentView(int layoutResID) => _contentView = new Widget.FrameLayout(this);
+        public virtual void SetContentView(int layoutResID) => _contentView = LayoutInflater.Inflate(layoutResID, null);
         public virtual void SetContentView(View view) => _contentView = view;
         public virtual T FindViewById<T>(int id) where T : View => ContentView.FindViewById<T>(id);
         public View FindViewById(int id) => ContentView.FindViewById(id);
@@ -739,13 +739,13 @@ namespace Android.Content.PM
 
 namespace Android.Content.Res
 {
-    /// <summary>No resource table is here: every name is unknown (0) and every id has no value.</summary>
+    /// <summary>The started app's resources (Resources.cs); drawables, dimensions and flags have no values.</summary>
     public class Resources : Java.Lang.Object
     {
         public Configuration Configuration { get; } = new Configuration();
         public Util.DisplayMetrics DisplayMetrics { get; } = new Util.DisplayMetrics();
-        public int GetIdentifier(string name, string defType, string defPackage) => 0;
-        public string GetString(int id) => null;
+        public int GetIdentifier(string name, string defType, string defPackage) => ResourceTable.Current?.Identifier(name, defType) ?? 0;
+        public string GetString(int id) => ResourceTable.Current?.String(id);
         public Graphics.Drawables.Drawable GetDrawable(int id) => new Graphics.Drawables.Drawable();
         public int GetDimensionPixelSize(int id) => 0;
         public bool GetBoolean(int id) => false;

@@ -1,6 +1,7 @@
 // Stand-in for Mono.Android's Android.Views (with InputMethods and Animations): plain views.
-// Nothing is laid out or drawn; properties keep what is set. A view hands out one plain child
-// view of the asked type per id (FindViewById), as if the layout had declared it.
+// Nothing is laid out or drawn; properties keep what is set. A view finds the views of its
+// inflated layout by id (FindViewById); for an id not among them it hands out one plain child
+// view of the asked type per id, as if the layout had declared it.
 using System;
 using System.Collections.Generic;
 using Android.Content;
@@ -51,6 +52,8 @@ namespace Android.Views
 
         public T FindViewById<T>(int id) where T : View
         {
+            if (FindInLayout(id) is { } inLayout)
+                return (T)inLayout;
             lock (_children)
             {
                 if (_children.TryGetValue(id, out var view) && view is T found)
@@ -64,6 +67,8 @@ namespace Android.Views
         }
 
         public View FindViewById(int id) => FindViewById<View>(id);
+
+        internal virtual View FindInLayout(int id) => Id == id && id != 0 ? this : null;
 
         /// <summary>A plain view of the given type, made with the constructor a layout would use.</summary>
         private static T Create<T>(Context context) where T : View
@@ -126,6 +131,8 @@ namespace Android.Views
         public virtual void AddView(View child, LayoutParams @params) { child.LayoutParameters = @params; AddView(child); }
         public virtual void RemoveView(View view) { _added.Remove(view); }
 
+        internal override View FindInLayout(int id) => base.FindInLayout(id) ?? _added.Select(child => child.FindInLayout(id)).FirstOrDefault(found => found != null);
+
         public class LayoutParams : Java.Lang.Object
         {
             public const int MatchParent = -1;
@@ -163,11 +170,11 @@ namespace Android.Views
         public static LayoutInflater From(Context context) => new LayoutInflater(context);
         public static LayoutInflater FromContext(Context context) => From(context);
 
-        /// <summary>The layout's root, a plain view group that hands out its children by id.</summary>
+        /// <summary>The shipped layout's views, or else a plain view group that hands out its children by id.</summary>
         public View Inflate(int resource, ViewGroup root) => Inflate(resource, root, root != null);
         public View Inflate(int resource, ViewGroup root, bool attachToRoot)
         {
-            var view = new Widget.FrameLayout(_context);
+            var view = Content.Res.ResourceTable.Current?.Inflate(resource, _context) ?? new Widget.FrameLayout(_context);
             if (attachToRoot)
             {
                 root.AddView(view);
