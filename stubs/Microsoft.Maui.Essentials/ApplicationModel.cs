@@ -1,8 +1,8 @@
 // Stands in for Microsoft.Maui.Essentials' Microsoft.Maui.ApplicationModel: the served net10.0 build
 // throws NotImplementedInReferenceAssemblyException for the calls the apps make (AppInfo,
 // Permissions, Browser) and has an empty Platform. A plain Android host: app info of the started
-// program, Platform's Android members, permissions as the host stand-in reports them (it grants
-// none), and what would start another app is an activity start on the host.
+// program, Platform's Android members, permissions as the host stand-in answers them (granted once
+// the app asks for them), and what would start another app is an activity start on the host.
 using System.Globalization;
 using System.Reflection;
 using Android.App;
@@ -116,12 +116,16 @@ namespace Microsoft.Maui.ApplicationModel
             public override Task<PermissionStatus> CheckStatusAsync()
             {
                 var granted = RequiredPermissions.Where(p => p.isRuntime)
-                    .All(p => Platform.AppContext.CheckSelfPermission(p.androidPermission) == Permission.Granted);
+                    .All(p => Platform.AppContext?.CheckSelfPermission(p.androidPermission) == Permission.Granted);
                 return Task.FromResult(granted ? PermissionStatus.Granted : PermissionStatus.Denied);
             }
 
-            /// <summary>No user is here to answer the request: the status stays as it is.</summary>
-            public override Task<PermissionStatus> RequestAsync() => CheckStatusAsync();
+            /// <summary>Asked of the host through the current activity, where a user allows it.</summary>
+            public override Task<PermissionStatus> RequestAsync()
+            {
+                Platform.CurrentActivity?.RequestPermissions(RequiredPermissions.Where(p => p.isRuntime).Select(p => p.androidPermission).ToArray(), 0);
+                return CheckStatusAsync();
+            }
 
             public override void EnsureDeclared() { }
 
