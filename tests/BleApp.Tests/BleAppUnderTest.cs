@@ -47,6 +47,12 @@ internal static class BleAppUnderTest
         var instrumentation = new Instrumentation();
         instrumentation.CallApplicationOnCreate(new MainApplication(IntPtr.Zero, JniHandleOwnership.DoNotTransfer));
         Mvx.IoCProvider.Resolve<IMvxNavigationService>().DidNavigate += (_, e) => Shown.Enqueue(e.ViewModel);
+        // The host stand-in keeps the app's files between runs: the app starts without appliances
+        // (removed before its list shows, which stores the positions of those it shows).
+        var appliances = Mvx.IoCProvider.Resolve<IAppliancesService>();
+        appliances.FetchKnownDevicesBlocking();
+        foreach (var known in appliances.KnownDevices.ToList())
+            appliances.DeleteKnownDeviceAsync(known).GetAwaiter().GetResult();
 
         var launcher = new ApplianceListActivity();
         instrumentation.CallActivityOnCreate(launcher, null);
@@ -82,11 +88,7 @@ internal static class BleAppUnderTest
     /// </summary>
     private static async Task<IAppliance> AddAppliance(string code = MockCodes.BestCaseSilentdrive2)
     {
-        // The host stand-in keeps the app's files between runs: start without appliances.
         var appliances = Resolve<IAppliancesService>();
-        await appliances.FetchKnownDevicesAsync();
-        foreach (var known in appliances.KnownDevices.ToList())
-            await appliances.DeleteKnownDeviceAsync(known);
         var before = appliances.KnownDevices.Select(a => a.DeviceId).ToList();
         await Resolve<IMvxExtendedNavigationService>().Navigate<TeachingViewModel, QRCodeParameter>(new QRCodeParameter(code));
         var teaching = await NextShown<TeachingViewModel>();

@@ -21,7 +21,7 @@ public class RuleTests
 
         await creation.ShareLaterCommand.ExecuteAsync();
 
-        Assert.Contains("key_daterestriction_inpast", creation.FailureMessage);
+        Assert.Contains(Torvitec.BleApp.Core.Strings.KeyDaterestrictionInpast, creation.FailureMessage);
         Assert.DoesNotContain(detail.Keys, k => k.Name == "Last week");
     }
 
