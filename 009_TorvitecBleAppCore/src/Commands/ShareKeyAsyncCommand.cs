@@ -129,7 +129,7 @@ namespace Torvitec.BleApp.Core.Commands
             {
                 // For biometric keys, existing share tokens are deleted before a new one is
                 // created. Other key types keep theirs.
-                if (_key.Type == KeyType.ROOT_ACCESS_KEY)
+                if (_key.Type == KeyType.BIOMETRIC_KEY)
                 {
                     await _keyExchangeService
                         .DeleteShareTokensForKeyAsync(_appliance, _key)

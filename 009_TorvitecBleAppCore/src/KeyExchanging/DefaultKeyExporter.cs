@@ -40,7 +40,7 @@ internal class DefaultKeyExporter : IKeyExporting
 
     // An EnOcean share needs the registration key. Only null or the exact AuthenticationKey.Empty
     // instance counts as missing and throws.
-    if (key.Type == KeyType.ROOT_ACCESS_KEY)
+    if (key.Type == KeyType.ENOCEAN_KEY)
     {
       var registrationKey = keyChain.RegistrationKeyForDevice(deviceId);
       if (registrationKey is null || ReferenceEquals(registrationKey, AuthenticationKey.Empty))

@@ -112,7 +112,8 @@ namespace Torvitec.BleApp.Core.Services
             // Attention: If you get any length problems with the SAL, you have to check the Admin tool !
             var device = _deviceScannerService.ConnectedDeviceById(appliance.DeviceId);
             // These checks run before the command lock is taken. A missing device or missing right
-            // therefore fails without holding up other device commands.
+            // therefore fails without holding up other device commands. The rights are those of the
+            // reads below: service data, service errors and properties.
             device.EnsureNotEmpty();
             device.EnsureGrantedAction(DeviceAction.READ_SERVICE_DATA);
             device.EnsureGrantedAction(DeviceAction.READ_SERVICE_ERRORS);

@@ -1,4 +1,3 @@
-using Torvitec.App.Core.Interfaces;
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
@@ -12,6 +11,7 @@ using Torvitec.App.Core.Extensions.System.Collections.ObjectModel;
 using Torvitec.App.Core.Input;
 using Torvitec.App.Core.ViewModels;
 using Torvitec.BleApp.Core.Commands;
+using Torvitec.BleApp.Core.Helpers;
 using Torvitec.BleApp.Core.Messages;
 using Torvitec.BleApp.Core.Models;
 using Torvitec.BleApp.Core.Models.Connectivity;
@@ -196,11 +196,11 @@ namespace Torvitec.BleApp.Core.ViewModels
             get
             {
                 var standardAdmins = _keyCollection
-                    .Where(key => key.Type == KeyType.ROOT_ACCESS_KEY)
+                    .Where(key => key.Type == KeyType.StandardAdmin)
                     .ToList();
 
                 var hasOnlyOneStandardAdmin = standardAdmins.Count == 1;
-                var hasPrimaryAccount = _keyCollection.Any(key => key.Type == KeyType.ROOT_KEY);
+                var hasPrimaryAccount = _keyCollection.Any(key => key.Type == KeyType.PrimaryAdmin);
 
                 if (!hasOnlyOneStandardAdmin || hasPrimaryAccount)
                 {
@@ -410,7 +410,7 @@ namespace Torvitec.BleApp.Core.ViewModels
             {
                 // User and one-time keys share one creation page; only the KeyType in the
                 // parameter differs.
-                var parameter = new KeyCreationParameter(_appliance, KeyType.USER_KEY);
+                var parameter = new KeyCreationParameter(_appliance, KeyType.User);
                 await _navigationService
                     .Navigate<CreateUserKeyViewModel, KeyCreationParameter, CreateKeyResult>(parameter)
                     .ConfigureAwait(false);
@@ -427,7 +427,7 @@ namespace Torvitec.BleApp.Core.ViewModels
         {
             try
             {
-                var parameter = new KeyCreationParameter(_appliance, KeyType.ONE_TIME_KEY);
+                var parameter = new KeyCreationParameter(_appliance, KeyType.OneTime);
                 await _navigationService
                     .Navigate<CreateUserKeyViewModel, KeyCreationParameter, CreateKeyResult>(parameter)
                     .ConfigureAwait(false);

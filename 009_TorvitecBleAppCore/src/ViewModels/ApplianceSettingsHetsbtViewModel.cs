@@ -1,15 +1,15 @@
-using Torvitec.BleApp.Core.ViewModels.TabOverview;
-using Torvitec.App.Core.Services.Permissions;
-using Torvitec.App.Core.Models.DiagnosticModels;
 using System.Linq;
 using Torvitec.App.Core.Input;
+using Torvitec.BleApp.Core.Commands.Channel;
 using Torvitec.BleApp.Core.Configurations;
+using Torvitec.BleApp.Core.Helpers;
 using Torvitec.BleApp.Core.Models;
 using Torvitec.BleApp.Core.Models.Connectivity;
 using Torvitec.BleApp.Core.Models.Settings;
 using Torvitec.BleApp.Core.Models.Settings.Devices;
 using Torvitec.BleApp.Core.Models.ViewModelParameters;
 using Torvitec.BleApp.Core.Services;
+using Torvitec.BleApp.Core.Services.Permissions;
 using MvvmCross.Commands;
 using MvvmCross.Logging;
 using MvvmCross.Navigation;
@@ -69,13 +69,13 @@ namespace Torvitec.BleApp.Core.ViewModels
         /// The double cast goes through NonemptyString before becoming a string.
         /// </summary>
         public string ChannelOneName =>
-            (string)(NonemptyString)ChannelWithAction(DeviceAction.CHANNEL_1).Name;
+            (string)(NonemptyString)ChannelWithAction(DeviceAction.Channel1).Name;
 
         public string ChannelTwoName =>
-            (string)(NonemptyString)ChannelWithAction(DeviceAction.CHANNEL_2).Name;
+            (string)(NonemptyString)ChannelWithAction(DeviceAction.Channel2).Name;
 
-        public ChannelCategory ChannelOneCategory => ChannelWithAction(DeviceAction.CHANNEL_1).Category;
-        public ChannelCategory ChannelTwoCategory => ChannelWithAction(DeviceAction.CHANNEL_2).Category;
+        public ChannelCategory ChannelOneCategory => ChannelWithAction(DeviceAction.Channel1).Category;
+        public ChannelCategory ChannelTwoCategory => ChannelWithAction(DeviceAction.Channel2).Category;
 
         /// <summary>
         /// Channel names and categories are computed on read, so bindings must be told to re-read

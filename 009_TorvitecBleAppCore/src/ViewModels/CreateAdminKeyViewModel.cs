@@ -280,12 +280,12 @@ namespace Torvitec.BleApp.Core.ViewModels
 
             _collection.InfoKeySummary(_key);
 
-            var hasUserKey = _collection.Any(k => k.Type == KeyType.ROOT_KEY);
+            var hasUserKey = _collection.Any(k => k.Type == KeyType.USER_KEY);
             var isAuthenticationKey = _key.Type == KeyType.ROOT_KEY || _key.Type == KeyType.ROOT_ACCESS_KEY;
             var isUserKey = _key.Type == KeyType.USER_KEY;
 
-            // Only master, admin and user keys can be shared, and only if the collection holds at
-            // least one key of type Authentication. The exception reaches the catch in ShareNow.
+            // Only root, root-access and user keys can be shared, and only if the collection holds
+            // at least one user key. The exception reaches the catch in ShareNow.
             if (!((isAuthenticationKey || isUserKey) && hasUserKey))
                 throw new InvalidOperationException("The represented key can't be shared");
 

@@ -326,13 +326,13 @@ namespace Torvitec.BleApp.Core.ViewModels
             _collection = new KeyInfoCollection(keys, infos);
 			_collection.InfoKeySummary(_key);
 
-			// Sharing needs an owner key among the device's keys, and a key of type User, OneTime
-			// or Guest. Otherwise it throws, and ShareNow shows the exception as a failure
+			// Sharing needs a root key among the device's keys, and a user, one-time or guest
+			// key. Otherwise it throws, and ShareNow shows the exception as a failure
 			// message.
 			var ownKeyExists = _collection.Any(k => k.Type == KeyType.ROOT_KEY);
 			var allowSharing = _key.Type == KeyType.USER_KEY
 				|| _key.Type == KeyType.ONE_TIME_KEY
-				|| _key.Type == KeyType.ROOT_ACCESS_KEY;
+				|| _key.Type == KeyType.GUEST_KEY;
 
 			if (!allowSharing || !ownKeyExists)
                 throw new InvalidOperationException("The represented key can't be shared");

@@ -115,7 +115,7 @@ namespace Torvitec.BleApp.Core.ViewModels
             IMvxMessenger messenger = iocProvider.Resolve<IMvxMessenger>();
             bool isAuthOrServiceKey = key.Type == KeyType.USER_KEY || key.Type == KeyType.ONE_TIME_KEY;
             bool isLanKey = key.Type == KeyType.ROOT_ACCESS_KEY;
-            // A key counts as valid root only if it is a Master key valid at the current local
+            // A key counts as valid root only if it is a root key valid at the current local
             // time. Without one, blocking and sharing are disabled for every key in the list.
             bool hasValidRootKey = collection.Any(k => k.Type == KeyType.ROOT_KEY && k.IsValid(DateTimeReference.Now.LocalDateTime));
 
@@ -714,9 +714,9 @@ namespace Torvitec.BleApp.Core.ViewModels
                     CanShareKey = false;
                     return Strings.KeysharestateShared;
                 case SharingState.RetrievalTimeout:
-                    // After an activation timeout, sharing is allowed again unless the key is
-                    // Master or Lan, and only with a valid master key. Lan keys can therefore be
-                    // shared at first but not after a timeout.
+                    // After an activation timeout, sharing is allowed again unless the key is a
+                    // root or root-access key, and only with a valid root key. Root-access keys can
+                    // therefore be shared at first but not after a timeout.
                     CanShareKey = this._key.Type != KeyType.ROOT_KEY && this._key.Type != KeyType.ROOT_ACCESS_KEY && this._hasValidRootKey;
                     return Strings.KeysharestateActivationtimeout;
                 case SharingState.Retrieved: // activated

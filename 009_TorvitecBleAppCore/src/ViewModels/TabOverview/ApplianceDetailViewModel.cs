@@ -176,8 +176,8 @@ namespace Torvitec.BleApp.Core.ViewModels.TabOverview
         public bool HasRootAccess => _keyCollection.HasRootAccess;
 
         /// <summary>
-        /// False unless there is exactly one Admin key and no Alarm key, and then true only when
-        /// that key's RootID is 1. For example, two Admin keys give false, and one Admin key with
+        /// False unless there is exactly one root-access key and no alarm key, and then true only
+        /// when that key's RootID is 1. For example, two root-access keys give false, and one with
         /// RootID 2 gives false.
         /// </summary>
         public bool CanAddAdmin
@@ -185,7 +185,7 @@ namespace Torvitec.BleApp.Core.ViewModels.TabOverview
             get
             {
                 var regules = _keyCollection.Where(key => key.Type == KeyType.ROOT_ACCESS_KEY).ToList();
-                var hasAlarmKey = _keyCollection.Any(key => key.Type == KeyType.ROOT_KEY);
+                var hasAlarmKey = _keyCollection.Any(key => key.Type == KeyType.ALARM_KEY);
                 if (regules.Count != 1 || hasAlarmKey)
                     return false;
 

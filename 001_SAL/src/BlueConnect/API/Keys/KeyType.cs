@@ -6,8 +6,8 @@ namespace SAL.BlueConnect.API.Keys
     public enum KeyType
     {
         /// <summary>
-        /// Implicit values from 0 to 8 in declaration order. TIME_CLOCK_KEY comes after UNKNOWN,
-        /// so the numbers stored before it stay the same.
+        /// Implicit values from 0 to 12 in declaration order. TIME_CLOCK_KEY and the kinds after
+        /// it come after UNKNOWN, so the numbers stored before them stay the same.
         /// </summary>
         ROOT_KEY,
         USER_KEY,
@@ -17,6 +17,10 @@ namespace SAL.BlueConnect.API.Keys
         ROOT_ACCESS_KEY,
         PUBLIC_REGISTRATION_KEY,
         UNKNOWN,
-        TIME_CLOCK_KEY
+        TIME_CLOCK_KEY,
+        GUEST_KEY,
+        BIOMETRIC_KEY,
+        ENOCEAN_KEY,
+        ALARM_KEY
     }
 }
