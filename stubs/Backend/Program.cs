@@ -107,12 +107,13 @@ public static class Program
                 return Success(Code.ChangePasswordSucceeded, ("token", store.Login(account)));
             }
         });
+        // Asked before a password reset (its only caller): an unknown address gets the reset's code.
         app.MapPost("/showMobileNumber", (AuthBody b) =>
         {
             lock (store)
             {
                 if (!store.Accounts.TryGetValue(b.Email ?? "", out var account))
-                    return Error(HttpStatusCode.NotFound, Code.NoUserWithGivenMail);
+                    return Error(HttpStatusCode.NotFound, Code.NoUserFoundForReset);
                 if (string.IsNullOrEmpty(account.MobileNumber))
                     return Error(HttpStatusCode.NotFound, Code.NoMobileNumber);
                 return Success(Code.RequestSucceeded, ("mobilenumber", account.MobileNumber));

@@ -1,0 +1,1 @@
+// The FAQ page needs no script.
