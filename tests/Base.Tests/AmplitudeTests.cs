@@ -13,7 +13,7 @@ public class AmplitudeTests
     public async Task Sent_event_is_accepted_and_stamps_the_shared_properties_with_its_insert_id()
     {
         var properties = new ApplicationProperties { UserId = "user", DeviceId = "phone" };
-        var amplitude = Amplitude.Initialize("key", "http://127.0.0.1:1/", properties);
+        var amplitude = Amplitude.Initialize("key", null, properties);
 
         var before = DateTime.Now.AsUtcTimeStamp();
         Assert.True(await amplitude.SendScreenVisitsAsync(new ScreenVisitsEventProperties("ApplianceList")));

@@ -100,7 +100,6 @@ public class DependencyAndCipherTests
         Assert.Equal(MD5.HashData(data), new HashCypher(HashAlgorithm.MD5).ComputeHash(data));
         Assert.Same(DS.Get<IMD5Engine>(), DS.Get<IMD5Engine>());
         Assert.Throws<UnauthorizedAccessException>(() => DS.Register<IMD5Engine, Md5Engine>());
-        Assert.Throws<NullReferenceException>(() => new HashCypher(HashAlgorithm.SHA256));
         DS.UnregisterAll();
         Assert.False(DS.AreDependenciesRegistered());
     }

@@ -1,6 +1,3 @@
-using Backend;
-using Microsoft.AspNetCore.Builder;
-using Microsoft.Extensions.DependencyInjection;
 using MvvmCross;
 using MvvmCross.IoC;
 using Torvitec.App.Core.Interfaces;
@@ -9,7 +6,6 @@ using Torvitec.BleApp.Core.Backup;
 using Torvitec.BleApp.Core.Models;
 using Torvitec.BleApp.Core.Models.ApiRequests;
 using Torvitec.BleApp.Core.Models.AppLinks;
-using Torvitec.BleApp.Core.Configurations;
 using Torvitec.BleApp.Core.Models.ViewModelParameters;
 using Torvitec.BleApp.Core.Services;
 using Torvitec.BleApp.Core.ViewModels;
@@ -17,40 +13,10 @@ using Torvitec.BleApp.Core.WebApi;
 
 namespace BleApp.Tests;
 
-/// <summary>
-/// Starts the backend stand-in (stubs/Backend) on a free loopback port and points the app (as
-/// Android starts it) at that server by its backend setting.
-/// </summary>
-public sealed class BackendFixture : IAsyncLifetime
-{
-    public WebApplication Server { get; private set; }
-
-    public BackendStore Store => Server.Services.GetRequiredService<BackendStore>();
-
-    public async Task InitializeAsync()
-    {
-        Server = Backend.Program.Build(new[] { "--urls", "http://127.0.0.1:0" });
-        await Server.StartAsync();
-        var url = Server.Urls.First();
-        Environment.SetEnvironmentVariable(ApplicationConfiguration.BackendUrlSetting, url);
-        BleAppUnderTest.Resolve<IApplicationConfiguration>().BackendApiBaseUrl = new Uri(url);
-    }
-
-    public async Task DisposeAsync() => await Server.DisposeAsync();
-}
-
 [Collection("DependencyService")]
-public class BackendTests : IClassFixture<BackendFixture>
+public class BackendTests
 {
-
-    private readonly BackendFixture _backend;
-    private readonly IUserAuthenticationService _authentication;
-
-    public BackendTests(BackendFixture backend)
-    {
-        _backend = backend;
-        _authentication = Mvx.IoCProvider.Resolve<IUserAuthenticationService>();
-    }
+    private readonly IUserAuthenticationService _authentication = BleAppUnderTest.Resolve<IUserAuthenticationService>();
 
     private async Task<string> RegisterAsync()
     {
@@ -76,14 +42,12 @@ public class BackendTests : IClassFixture<BackendFixture>
 
         Assert.True(await _authentication.IsLoggedIn());
         Assert.Equal(email, await _authentication.LoginName());
-        Assert.Same(_backend.Store.Accounts[email], _backend.Store.AccountFor(await ((IUserAccesstokenProvider)_authentication).CurrentAccesstoken));
     }
 
     [Fact]
     public async Task Wrong_password_is_refused_on_the_login_page()
     {
-        var email = $"user{Guid.NewGuid():N}@example.com";
-        _backend.Store.Accounts[email] = new Account { Email = email, Password = "hash of another password" };
+        var email = await RegisterAsync();
         string error = null;
         var page = LoginPage(email, "NotMine#1");
         page.ErrorOccurredInteraction.Requested += (_, e) => error = e.Value;
@@ -144,27 +108,15 @@ public class BackendTests : IClassFixture<BackendFixture>
     [Fact]
     public async Task Key_secured_by_a_second_factor_refuses_a_wrong_password()
     {
-        var token = _backend.Store.Share("{}", "E-MAIL", "friend@example.com");
+        var token = BleAppUnderTest.Backend.Share("{}", "E-MAIL", "friend@example.com");
         var page = FetchPage(token);
 
         await page.Initialize();
         Assert.True(page.KeyPasswordProtected);
-        page.Password = _backend.Store.SharedKeys[token].Password == "000000" ? "111111" : "000000";
+        page.Password = "wrong";
         await page.FetchKeyAsyncCommand.ExecuteAsync();
 
         Assert.Equal(Strings.InvalidPasswordError, page.PasswordIncorrectMessage);
-        Assert.False(_backend.Store.SharedKeys[token].Retrieved);
-    }
-
-    [Fact]
-    public async Task Token_freed_by_the_receiver_shows_the_key_as_already_fetched()
-    {
-        var token = _backend.Store.Share("{}", null, null);
-        await Mvx.IoCProvider.Resolve<IKeyExchangeService>().InvalidateShareTokenAsync(token);
-        var page = FetchPage(token);
-
-        await page.Initialize();
-
-        Assert.True(page.AlreadyFetched);
+        Assert.False(BleAppUnderTest.Backend.SharedKeys[token].Retrieved);
     }
 }

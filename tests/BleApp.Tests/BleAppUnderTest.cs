@@ -1,4 +1,7 @@
 using System.Collections.Concurrent;
+using Backend;
+using Microsoft.AspNetCore.Builder;
+using Microsoft.Extensions.DependencyInjection;
 using Android.App;
 using Android.Runtime;
 using MvvmCross;
@@ -25,7 +28,7 @@ internal static class BleAppUnderTest
     private static readonly Lazy<ApplianceListViewModel> Started = new(Start);
     private static readonly ConcurrentQueue<IMvxViewModel> Shown = new();
     private static readonly Lazy<Task<IAppliance>> Added = new(() => AddAppliance());
-    private static readonly Lazy<Task<Uri>> BackendStarted = new(StartBackend);
+    private static WebApplication _backend;
 
     public static ApplianceListViewModel ApplianceList => Started.Value;
 
@@ -40,8 +43,25 @@ internal static class BleAppUnderTest
     /// </summary>
     public static Task<IAppliance> Appliance => Added.Value;
 
+    /// <summary>
+    /// The web backend stand-in, its logins lasting two seconds.
+    /// </summary>
+    public static BackendStore Backend
+    {
+        get
+        {
+            _ = Started.Value;
+            return _backend.Services.GetRequiredService<BackendStore>();
+        }
+    }
+
     private static ApplianceListViewModel Start()
     {
+        // One backend stand-in on this machine for the run; the app's backend setting points at it.
+        _backend = global::Backend.Program.Build(new[] { "--urls", "http://127.0.0.1:0", "--AccessTokenLifetime", "00:00:02" });
+        _backend.StartAsync().GetAwaiter().GetResult();
+        Environment.SetEnvironmentVariable(ApplicationConfiguration.BackendUrlSetting, _backend.Urls.First() + "/");
+
         var instrumentation = new Instrumentation();
         instrumentation.CallApplicationOnCreate(new MainApplication(IntPtr.Zero, JniHandleOwnership.DoNotTransfer));
         Mvx.IoCProvider.Resolve<IMvxNavigationService>().DidNavigate += (_, e) => Shown.Enqueue(e.ViewModel);
@@ -107,27 +127,5 @@ internal static class BleAppUnderTest
     {
         await Until(() => ApplianceList.Appliances.Any(i => i.Appliance.DeviceId == appliance.DeviceId), "the list shows the appliance");
         return ApplianceList.Appliances.Single(i => i.Appliance.DeviceId == appliance.DeviceId);
-    }
-
-    /// <summary>
-    /// The web backend stand-in on this machine, its logins lasting two seconds, and the app's
-    /// backend setting pointing at it.
-    /// </summary>
-    public static async Task<Uri> Backend()
-    {
-        var url = await BackendStarted.Value;
-        Resolve<IApplicationConfiguration>().BackendApiBaseUrl = url;
-        return url;
-    }
-
-    private static async Task<Uri> StartBackend()
-    {
-        var listener = new System.Net.Sockets.TcpListener(System.Net.IPAddress.Loopback, 0);
-        listener.Start();
-        var port = ((System.Net.IPEndPoint)listener.LocalEndpoint).Port;
-        listener.Stop();
-        var url = new Uri($"http://127.0.0.1:{port}/");
-        await global::Backend.Program.Build(new[] { "--urls", url.AbsoluteUri, "--AccessTokenLifetime", "00:00:02" }).StartAsync();
-        return url;
     }
 }

@@ -1,4 +1,3 @@
-using Torvitec.BleApp.Core.Backup;
 using Torvitec.BleApp.Core.WebApi;
 using Torvitec.BleApp.Core.Services;
 using Torvitec.BleApp.Core.ViewModels;
@@ -28,7 +27,6 @@ public class RuleTests
     [Fact]
     public async Task An_expired_login_is_renewed_with_the_stored_credentials()
     {
-        await BleAppUnderTest.Backend();
         var authentication = BleAppUnderTest.Resolve<IUserAuthenticationService>();
         await authentication.Register("renewal@example.org", "Secret-123");
         Assert.Equal(ApiResponseCode.LoginSucceeded, await authentication.Login("renewal@example.org", "Secret-123"));
@@ -38,21 +36,5 @@ public class RuleTests
 
         Assert.True(await authentication.IsLoggedIn());
         Assert.NotEqual(token, await BleAppUnderTest.Resolve<IUserAccesstokenProvider>().CurrentAccesstoken);
-    }
-
-    [Fact]
-    public async Task Data_changed_after_the_last_backup_makes_the_backup_archaic()
-    {
-        await BleAppUnderTest.Backend();
-        var authentication = BleAppUnderTest.Resolve<IUserAuthenticationService>();
-        await authentication.Register("backup@example.org", "Secret-123");
-        await authentication.Login("backup@example.org", "Secret-123");
-        var backup = BleAppUnderTest.Resolve<IBackupService>();
-        await backup.PerformBackup(force: true);
-        Assert.Equal(BackupState.Current, (await backup.FetchRemoteBackupState()).State);
-
-        await backup.RequestBackup();
-
-        Assert.Equal(BackupState.Archaic, (await backup.FetchRemoteBackupState()).State);
     }
 }

@@ -56,9 +56,14 @@ namespace Torvitec.BleApp.Core.Models.Persistance
 
         public PurchaseItem ToInstance()
         {
-            return new PurchaseItem(RowID, ProductSkuId, SignatureData, Signature,
-                DateTime.ParseExact(TransactionDateTimeUTC, PersistanceConfiguration.DateTimeFormats, CultureInfo.CurrentCulture, DateTimeStyles.None),
-                PurchaseToken, PurchaseOrderId, Payload, TransactionId, (Plugin.InAppBilling.PurchaseState)PurchaseState, Platform);
+            // The stored item's constructor, which takes the purchase item service its retry uses.
+            return new PurchaseItem(RowID, Platform)
+            {
+                ProductSkuId = ProductSkuId, SignatureData = SignatureData, Signature = Signature,
+                LocalTransactionDate = DateTime.ParseExact(TransactionDateTimeUTC, PersistanceConfiguration.DateTimeFormats, CultureInfo.CurrentCulture, DateTimeStyles.None),
+                Token = PurchaseToken, PurchaseOrderId = PurchaseOrderId, Payload = Payload, TransactionId = TransactionId,
+                State = (Plugin.InAppBilling.PurchaseState)PurchaseState,
+            };
         }
 
         public Guid RowID { get; set; }

@@ -1,0 +1,95 @@
+using MvvmCross.Commands;
+using PhoneNumbers;
+using Torvitec.App.Core.ViewModels.SimpleImageTextline;
+using Torvitec.BleApp.Core;
+using Torvitec.BleApp.Core.Services;
+using Torvitec.BleApp.Core.ViewModels;
+
+namespace BleApp.Tests;
+
+[Collection("DependencyService")]
+public class AccountJobTests
+{
+    /// <summary>
+    /// Opens the region list of a phone number page and taps the row of the calling code.
+    /// </summary>
+    private static async Task PickRegion(IMvxAsyncCommand showRegions, int callingCode)
+    {
+        await showRegions.ExecuteAsync();
+        var regions = await BleAppUnderTest.NextShown<SimpleImageTextlineOverviewViewModel>();
+        regions.SearchQuery = $"({callingCode})";
+        var row = regions.SearchedSimpleImageTextLineCells.Single();
+        Assert.NotEmpty(row.Image);
+        await ((MvxAsyncCommand<SimpleImageTextlineCellViewModel>)regions.SimpleImageTextlineCellClicked).ExecuteAsync(row);
+    }
+
+    private static async Task<AccountViewModel> OpenAccount()
+    {
+        BleAppUnderTest.ApplianceList.NavigateToAccountCommand.Execute(null);
+        return await BleAppUnderTest.NextShown<AccountViewModel>();
+    }
+
+    private static string National(string number) => PhoneNumberUtil.GetInstance().Format(PhoneNumberUtil.GetInstance().Parse(number, null), PhoneNumberFormat.NATIONAL);
+
+    private static async Task<string> Register(string mobileNumber)
+    {
+        BleAppUnderTest.ApplianceList.NavigateToRegisterCommand.Execute(null);
+        var page = await BleAppUnderTest.NextShown<RegistrationViewModel>();
+        await PickRegion(page.ShowMobileNumberPhoneRegionsCommand, 351);
+        Assert.Equal("+351", page.MobilePhoneNumberRegionCode);
+        var email = $"user{Guid.NewGuid():N}@example.com";
+        page.EmailEntry.Value = page.RepeatedEmail = email;
+        page.PasswordEntry.Value = page.RepeatedPassword = "Secret#1";
+        page.MobileNumberEntry.Value = mobileNumber;
+        page.AcceptedPrivacyAgreement = true;
+        string message = null;
+        page.AuthenticationCallFinishedInteraction.Requested += (_, e) => message = e.Value;
+
+        await page.SignUpCommand.ExecuteAsync();
+
+        Assert.Equal(Strings.RegistrationSuccess, message);
+        return email;
+    }
+
+    [Fact]
+    public async Task A_user_registers_with_a_mobile_number_of_the_region_picked_by_its_flag()
+    {
+        var email = await Register("912345678");
+
+        var account = await OpenAccount();
+        await BleAppUnderTest.Until(() => account.UserEmail == email && account.MobileNumber == National("+351912345678"), "the account shows the number");
+    }
+
+    [Fact]
+    public async Task The_mobile_number_is_changed_to_one_of_another_region()
+    {
+        await Register("912345678");
+        var account = await OpenAccount();
+        await ((IMvxAsyncCommand)account.OpenChangeMobileNumberCommand).ExecuteAsync();
+        var page = await BleAppUnderTest.NextShown<ChangeMobileNumberViewModel>();
+        await PickRegion(page.ShowMobileNumberPhoneRegionsCommand, 49);
+        page.MobileNumberEntry.Value = "15112345678";
+
+        await page.ChangeMobileNumberCommand.ExecuteAsync();
+
+        Assert.Null(page.MobileNumberError);
+        var reopened = await OpenAccount();
+        await BleAppUnderTest.Until(() => reopened.MobileNumber == National("+4915112345678"), "the account shows the new number");
+    }
+
+    [Fact]
+    public async Task Resetting_the_password_of_an_unknown_address_says_so()
+    {
+        BleAppUnderTest.ApplianceList.NavigateToLoginCommand.Execute(null);
+        var login = await BleAppUnderTest.NextShown<LoginViewModel>();
+        await login.OpenResetPasswordCommand.ExecuteAsync();
+        var reset = await BleAppUnderTest.NextShown<ResetPasswordViewModel>();
+        reset.EmailEntry.Value = $"nobody{Guid.NewGuid():N}@example.com";
+        string message = null;
+        reset.ResetFinishedInteraction.Requested += (_, e) => message = e.Value;
+
+        await reset.ResetPasswordCommand.ExecuteAsync();
+
+        Assert.Equal(Strings.ErrorResetPasswordWrongEmail, message);
+    }
+}
