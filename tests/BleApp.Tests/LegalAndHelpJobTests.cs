@@ -55,9 +55,9 @@ public class LegalAndHelpJobTests
         await legal.NavigateToPrivacyCommand.ExecuteAsync();
         var privacy = await BleAppUnderTest.NextShown<PrivacyViewModel>();
 
-        Assert.Contains("Imprint", imprint.ImprintText);
-        Assert.Contains("Terms of use", terms.Text);
-        Assert.Contains("Privacy", privacy.Text);
+        Assert.Contains("This app is published by", imprint.ImprintText);
+        Assert.Contains("Operate only gates you are entitled to operate", terms.Text);
+        Assert.Contains("The app stores your appliances", privacy.Text);
     }
 
     [Fact]
