@@ -47,7 +47,7 @@ public class KeyJobTests
             Console.SetOut(console);
         }
 
-        Assert.Contains("keycontingent_insufficient", dialogs.ToString());
+        Assert.Contains(Torvitec.BleApp.Core.Strings.KeycontingentInsufficient, dialogs.ToString());
         Assert.Null(creation.FailureMessage);
     }
 }

@@ -38,6 +38,7 @@ public class LegalAndHelpJobTests
             await BleAppUnderTest.Until(() => page.PrivacyPolicyText != null && page.ApprovePrivacyPolicy == stored, "the page shows the policy and its approval");
             Assert.Contains("<h1>Privacy policy</h1>", page.PrivacyPolicyText);
 
+            await Task.Delay(500); // the user reads the page, which meanwhile stores the approval it shows
             page.ApprovePrivacyPolicy = approve;
 
             await BleAppUnderTest.Until(() => approvals.IsPrivacyPolicyApproved().Result == approve, "the approval is stored");

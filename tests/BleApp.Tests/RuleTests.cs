@@ -1,3 +1,4 @@
+using Torvitec.BleApp.Core;
 using Torvitec.BleApp.Core.WebApi;
 using Torvitec.BleApp.Core.Services;
 using Torvitec.BleApp.Core.ViewModels;
@@ -20,7 +21,7 @@ public class RuleTests
 
         await creation.ShareLaterCommand.ExecuteAsync();
 
-        Assert.Contains("key_daterestriction_inpast", creation.FailureMessage);
+        Assert.Equal(Strings.KeyDaterestrictionInpast, creation.FailureMessage);
         Assert.DoesNotContain(detail.Keys, k => k.Name == "Last week");
     }
 
