@@ -259,11 +259,8 @@ namespace Acr.UserDialogs
 
         public Task AlertAsync(AlertConfig config)
         {
-            var done = new TaskCompletionSource<object>(TaskCreationOptions.RunContinuationsAsynchronously);
             var action = config.OnAction;
-            config.OnAction = () => { action?.Invoke(); done.TrySetResult(null); };
-            Alert(config);
-            return done.Task;
+            return Answer<object>(_ => action?.Invoke(), a => config.OnAction = () => a(null), () => Alert(config));
         }
 
         public virtual IDisposable Confirm(ConfirmConfig config)
@@ -283,12 +280,14 @@ namespace Acr.UserDialogs
                 CancelText = cancelText ?? ConfirmConfig.DefaultCancelText
             });
 
-        public Task<bool> ConfirmAsync(ConfirmConfig config)
+        public Task<bool> ConfirmAsync(ConfirmConfig config) => Answer<bool>(config.OnAction, a => config.OnAction = a, () => Confirm(config));
+
+        /// <summary>Shows the dialog with its action extended to end the task with the answer.</summary>
+        private static Task<T> Answer<T>(Action<T> action, Action<Action<T>> setAction, Action show)
         {
-            var done = new TaskCompletionSource<bool>(TaskCreationOptions.RunContinuationsAsynchronously);
-            var action = config.OnAction;
-            config.OnAction = ok => { action?.Invoke(ok); done.TrySetResult(ok); };
-            Confirm(config);
+            var done = new TaskCompletionSource<T>(TaskCreationOptions.RunContinuationsAsynchronously);
+            setAction(answer => { action?.Invoke(answer); done.TrySetResult(answer); });
+            show();
             return done.Task;
         }
 
@@ -302,14 +301,7 @@ namespace Acr.UserDialogs
             return new DisposableAction(() => { });
         }
 
-        public Task<PromptResult> PromptAsync(PromptConfig config)
-        {
-            var done = new TaskCompletionSource<PromptResult>(TaskCreationOptions.RunContinuationsAsynchronously);
-            var action = config.OnAction;
-            config.OnAction = result => { action?.Invoke(result); done.TrySetResult(result); };
-            Prompt(config);
-            return done.Task;
-        }
+        public Task<PromptResult> PromptAsync(PromptConfig config) => Answer<PromptResult>(config.OnAction, a => config.OnAction = a, () => Prompt(config));
 
         public virtual IDisposable ActionSheet(ActionSheetConfig config)
         {

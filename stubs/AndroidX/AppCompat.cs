@@ -173,20 +173,11 @@ namespace AndroidX.AppCompat.App
         /// <summary>The dialog's buttons, one plain button per id.</summary>
         public Android.Widget.Button GetButton(int whichButton) => FindViewById<Android.Widget.Button>(whichButton);
 
-        public class Builder : Java.Lang.Object
+        public class Builder : Android.App.AlertDialogBuilder<Builder, AlertDialog>
         {
-            private readonly Context _context;
-            public Builder(Context context) { _context = context; }
-            public Builder(Context context, int themeResId) { _context = context; }
-            public Builder SetTitle(string title) => this;
-            public Builder SetMessage(string message) => this;
-            public Builder SetView(Android.Views.View view) => this;
-            public Builder SetCancelable(bool cancelable) => this;
-            public Builder SetPositiveButton(string text, EventHandler<DialogClickEventArgs> handler) => this;
-            public Builder SetNegativeButton(string text, EventHandler<DialogClickEventArgs> handler) => this;
-            public Builder SetSingleChoiceItems(string[] items, int checkedItem, EventHandler<DialogClickEventArgs> handler) => this;
-            public AlertDialog Create() => new AlertDialog(_context);
-            public AlertDialog Show() { var dialog = Create(); dialog.Show(); return dialog; }
+            public Builder(Context context) : base(context) { }
+            public Builder(Context context, int themeResId) : base(context) { }
+            public override AlertDialog Create() => new AlertDialog(Context);
         }
     }
 
@@ -297,23 +288,14 @@ namespace AndroidX.Core.App
     /// <summary>Notifications as built; nothing is posted anywhere.</summary>
     public static class NotificationCompat
     {
-        public class Builder : Java.Lang.Object
+        public class Builder : Android.App.NotificationBuilder<Builder, Style>
         {
             public Builder(Context context) { }
             public Builder(Context context, string channelId) { }
-            public Builder SetSmallIcon(int icon) => this;
-            public Builder SetContentTitle(string title) => this;
-            public Builder SetContentText(string text) => this;
-            public Builder SetPriority(int priority) => this;
-            public Builder SetAutoCancel(bool autoCancel) => this;
-            public Builder SetOnlyAlertOnce(bool onlyAlertOnce) => this;
-            public Builder SetContentIntent(Android.App.PendingIntent intent) => this;
-            public Builder SetStyle(Style style) => this;
             public Builder SetOngoing(bool ongoing) => this;
             public Builder SetVibrate(long[] pattern) => this;
             public Builder SetSound(Android.Net.Uri sound) => this;
             public Builder AddAction(Action action) => this;
-            public Android.App.Notification Build() => new Android.App.Notification();
         }
 
         public abstract class Style : Java.Lang.Object { }

@@ -9,26 +9,6 @@ using Microsoft.Maui.Graphics;
 
 namespace Microsoft.Maui.ApplicationModel.Communication
 {
-    public enum EmailBodyFormat { PlainText, Html }
-
-    public class EmailAttachment
-    {
-        public EmailAttachment(string fullPath) => FullPath = fullPath;
-
-        public string FullPath { get; }
-    }
-
-    public class EmailMessage
-    {
-        public string Subject { get; set; }
-        public string Body { get; set; }
-        public EmailBodyFormat BodyFormat { get; set; }
-        public List<string> To { get; set; }
-        public List<string> Cc { get; set; }
-        public List<string> Bcc { get; set; }
-        public List<EmailAttachment> Attachments { get; set; }
-    }
-
     public interface IEmail
     {
         Task ComposeAsync(EmailMessage message);
@@ -93,25 +73,6 @@ namespace Microsoft.Maui.ApplicationModel.DataTransfer
     {
         public string Text { get; set; }
         public Rect PresentationSourceBounds { get; set; }
-    }
-
-    public class ShareFile
-    {
-        public ShareFile(string fullPath, string contentType)
-        {
-            FullPath = fullPath;
-            ContentType = contentType;
-        }
-
-        public string FullPath { get; }
-        public string ContentType { get; }
-    }
-
-    public class ShareFileRequest
-    {
-        public ShareFileRequest(ShareFile file) => File = file;
-
-        public ShareFile File { get; set; }
     }
 
     public interface IShare

@@ -5,23 +5,13 @@ using Android.OS;
 
 namespace Microsoft.Maui.Devices
 {
-    public readonly struct DevicePlatform : IEquatable<DevicePlatform>
+    /// <summary>A platform, equal to another of the same name.</summary>
+    public readonly record struct DevicePlatform(string Name)
     {
-        private readonly string _name;
-
-        private DevicePlatform(string name) => _name = name;
-
         public static DevicePlatform Android { get; } = new DevicePlatform("Android");
         public static DevicePlatform iOS { get; } = new DevicePlatform("iOS");
-
         public static DevicePlatform Create(string devicePlatform) => new DevicePlatform(devicePlatform);
-
-        public bool Equals(DevicePlatform other) => string.Equals(_name, other._name, StringComparison.Ordinal);
-        public override bool Equals(object obj) => obj is DevicePlatform other && Equals(other);
-        public override int GetHashCode() => _name?.GetHashCode() ?? 0;
-        public override string ToString() => _name ?? string.Empty;
-        public static bool operator ==(DevicePlatform left, DevicePlatform right) => left.Equals(right);
-        public static bool operator !=(DevicePlatform left, DevicePlatform right) => !left.Equals(right);
+        public override string ToString() => Name ?? string.Empty;
     }
 
     public readonly struct DeviceIdiom

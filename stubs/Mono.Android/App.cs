@@ -223,21 +223,30 @@ namespace Android.App
         /// <summary>The dialog's buttons, one plain button per id.</summary>
         public Widget.Button GetButton(int whichButton) => FindViewById<Widget.Button>(whichButton);
 
-        public class Builder : Java.Lang.Object
+        public class Builder : AlertDialogBuilder<Builder, AlertDialog>
         {
-            private readonly Context _context;
-            public Builder(Context context) { _context = context; }
-            public Builder(Context context, int themeResId) { _context = context; }
-            public Builder SetTitle(string title) => this;
-            public Builder SetMessage(string message) => this;
-            public Builder SetView(View view) => this;
-            public Builder SetCancelable(bool cancelable) => this;
-            public Builder SetPositiveButton(string text, EventHandler<DialogClickEventArgs> handler) => this;
-            public Builder SetNegativeButton(string text, EventHandler<DialogClickEventArgs> handler) => this;
-            public Builder SetSingleChoiceItems(string[] items, int checkedItem, EventHandler<DialogClickEventArgs> handler) => this;
-            public AlertDialog Create() => new AlertDialog(_context);
-            public AlertDialog Show() { var dialog = Create(); dialog.Show(); return dialog; }
+            public Builder(Context context) : base(context) { }
+            public Builder(Context context, int themeResId) : base(context) { }
+            public override AlertDialog Create() => new AlertDialog(Context);
         }
+    }
+
+    /// <summary>What Android's and AppCompat's alert dialog builders do here: keep nothing but the context; Create makes the dialog.</summary>
+    public abstract class AlertDialogBuilder<TBuilder, TDialog> : Java.Lang.Object
+        where TBuilder : AlertDialogBuilder<TBuilder, TDialog>
+        where TDialog : Dialog
+    {
+        protected AlertDialogBuilder(Context context) { Context = context; }
+        protected Context Context { get; }
+        public TBuilder SetTitle(string title) => (TBuilder)this;
+        public TBuilder SetMessage(string message) => (TBuilder)this;
+        public TBuilder SetView(View view) => (TBuilder)this;
+        public TBuilder SetCancelable(bool cancelable) => (TBuilder)this;
+        public TBuilder SetPositiveButton(string text, EventHandler<DialogClickEventArgs> handler) => (TBuilder)this;
+        public TBuilder SetNegativeButton(string text, EventHandler<DialogClickEventArgs> handler) => (TBuilder)this;
+        public TBuilder SetSingleChoiceItems(string[] items, int checkedItem, EventHandler<DialogClickEventArgs> handler) => (TBuilder)this;
+        public abstract TDialog Create();
+        public TDialog Show() { var dialog = Create(); dialog.Show(); return dialog; }
     }
 
     public class DatePickerDialog : AlertDialog
@@ -284,24 +293,30 @@ namespace Android.App
     /// <summary>A notification as built; nothing is posted anywhere.</summary>
     public class Notification : Java.Lang.Object
     {
-        public class Builder : Java.Lang.Object
+        public class Builder : NotificationBuilder<Builder, Style>
         {
             public Builder(Context context, string channelId) { }
-            public Builder SetSmallIcon(int icon) => this;
-            public Builder SetContentTitle(string title) => this;
-            public Builder SetContentText(string text) => this;
-            public Builder SetPriority(int priority) => this;
-            public Builder SetAutoCancel(bool autoCancel) => this;
-            public Builder SetOnlyAlertOnce(bool onlyAlertOnce) => this;
-            public Builder SetContentIntent(PendingIntent intent) => this;
-            public Builder SetStyle(Style style) => this;
             public Builder SetColor(int argb) => this;
             public Builder SetColorized(bool colorize) => this;
-            public Notification Build() => new Notification();
         }
 
         public abstract class Style : Java.Lang.Object { }
         public class BigTextStyle : Style { }
+    }
+
+    /// <summary>What Android's and AndroidX's notification builders do here: keep nothing; Build makes a notification.</summary>
+    public abstract class NotificationBuilder<TBuilder, TStyle> : Java.Lang.Object
+        where TBuilder : NotificationBuilder<TBuilder, TStyle>
+    {
+        public TBuilder SetSmallIcon(int icon) => (TBuilder)this;
+        public TBuilder SetContentTitle(string title) => (TBuilder)this;
+        public TBuilder SetContentText(string text) => (TBuilder)this;
+        public TBuilder SetPriority(int priority) => (TBuilder)this;
+        public TBuilder SetAutoCancel(bool autoCancel) => (TBuilder)this;
+        public TBuilder SetOnlyAlertOnce(bool onlyAlertOnce) => (TBuilder)this;
+        public TBuilder SetContentIntent(PendingIntent intent) => (TBuilder)this;
+        public TBuilder SetStyle(TStyle style) => (TBuilder)this;
+        public Notification Build() => new Notification();
     }
 
     public enum NotificationPriority { Min = -2, Low = -1, Default = 0, High = 1, Max = 2 }

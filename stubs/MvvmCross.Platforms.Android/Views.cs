@@ -210,52 +210,38 @@ namespace MvvmCross.Platforms.Android.Views
 
 namespace MvvmCross.Platforms.Android.Views.Fragments
 {
-    /// <summary>The navigation request a fragment is made for; its OnCreate loads the view model from it.</summary>
+    /// <summary>
+    /// What the MvvmCross fragments share: a binding context whose data context is the view model,
+    /// and the navigation request a fragment is made for, from which its OnCreate loads the view
+    /// model.
+    /// </summary>
     internal static class MvxFragmentRequest
     {
         private static readonly ConditionalWeakTable<Fragment, MvxViewModelRequest> Requests = new ConditionalWeakTable<Fragment, MvxViewModelRequest>();
+
+        public static IMvxBindingContext NewBindingContext(Fragment fragment)
+            => new MvxAndroidBindingContext(null, new MvxSimpleLayoutInflaterHolder(() => LayoutInflater.From(fragment.Activity)));
 
         public static void Attach(Fragment fragment, MvxViewModelRequest request) => Requests.AddOrUpdate(fragment, request);
 
         public static void LoadViewModel(Fragment fragment)
         {
-            if (fragment is IMvxView view && view.ViewModel == null && Requests.TryGetValue(fragment, out var request))
+            var view = (IMvxView)fragment;
+            if (view.ViewModel == null && Requests.TryGetValue(fragment, out var request))
                 view.ViewModel = Mvx.IoCProvider.Resolve<IMvxViewModelLoader>().LoadViewModel(request, null);
+            view.ViewModel?.ViewCreated();
         }
     }
 
     public class MvxFragment : Fragment, IMvxFragmentView
     {
-        protected MvxFragment() { BindingContext = new MvxAndroidBindingContext(null, new MvxSimpleLayoutInflaterHolder(() => LayoutInflater.From(Activity))); }
-        protected MvxFragment(IntPtr javaReference, global::Android.Runtime.JniHandleOwnership transfer) : base(javaReference, transfer) { BindingContext = new MvxAndroidBindingContext(null, new MvxSimpleLayoutInflaterHolder(() => LayoutInflater.From(Activity))); }
+        protected MvxFragment() { BindingContext = MvxFragmentRequest.NewBindingContext(this); }
+        protected MvxFragment(IntPtr javaReference, global::Android.Runtime.JniHandleOwnership transfer) : base(javaReference, transfer) { BindingContext = MvxFragmentRequest.NewBindingContext(this); }
 
         public IMvxBindingContext BindingContext { get; set; }
+        public IMvxViewModel ViewModel { get => BindingContext.DataContext as IMvxViewModel; set => BindingContext.DataContext = value; }
 
-        public object DataContext
-        {
-            get => BindingContext.DataContext;
-            set => BindingContext.DataContext = value;
-        }
-
-        public IMvxViewModel ViewModel
-        {
-            get => DataContext as IMvxViewModel;
-            set
-            {
-                DataContext = value;
-                OnViewModelSet();
-            }
-        }
-
-        protected virtual void OnViewModelSet() { }
-
-        public override void OnCreate(Bundle savedInstanceState)
-        {
-            base.OnCreate(savedInstanceState);
-            MvxFragmentRequest.LoadViewModel(this);
-            ViewModel?.ViewCreated();
-        }
-
+        public override void OnCreate(Bundle savedInstanceState) { base.OnCreate(savedInstanceState); MvxFragmentRequest.LoadViewModel(this); }
         public override void OnStart() { base.OnStart(); ViewModel?.ViewAppearing(); }
         public override void OnResume() { base.OnResume(); ViewModel?.ViewAppeared(); }
         public override void OnPause() { ViewModel?.ViewDisappearing(); base.OnPause(); }
@@ -277,36 +263,13 @@ namespace MvvmCross.Platforms.Android.Views.Fragments
 
     public class MvxDialogFragment : DialogFragment, IMvxFragmentView
     {
-        protected MvxDialogFragment() { BindingContext = new MvxAndroidBindingContext(null, new MvxSimpleLayoutInflaterHolder(() => LayoutInflater.From(Activity))); }
-        protected MvxDialogFragment(IntPtr javaReference, global::Android.Runtime.JniHandleOwnership transfer) : base(javaReference, transfer) { BindingContext = new MvxAndroidBindingContext(null, new MvxSimpleLayoutInflaterHolder(() => LayoutInflater.From(Activity))); }
+        protected MvxDialogFragment() { BindingContext = MvxFragmentRequest.NewBindingContext(this); }
+        protected MvxDialogFragment(IntPtr javaReference, global::Android.Runtime.JniHandleOwnership transfer) : base(javaReference, transfer) { BindingContext = MvxFragmentRequest.NewBindingContext(this); }
 
         public IMvxBindingContext BindingContext { get; set; }
+        public IMvxViewModel ViewModel { get => BindingContext.DataContext as IMvxViewModel; set => BindingContext.DataContext = value; }
 
-        public object DataContext
-        {
-            get => BindingContext.DataContext;
-            set => BindingContext.DataContext = value;
-        }
-
-        public IMvxViewModel ViewModel
-        {
-            get => DataContext as IMvxViewModel;
-            set
-            {
-                DataContext = value;
-                OnViewModelSet();
-            }
-        }
-
-        protected virtual void OnViewModelSet() { }
-
-        public override void OnCreate(Bundle savedInstanceState)
-        {
-            base.OnCreate(savedInstanceState);
-            MvxFragmentRequest.LoadViewModel(this);
-            ViewModel?.ViewCreated();
-        }
-
+        public override void OnCreate(Bundle savedInstanceState) { base.OnCreate(savedInstanceState); MvxFragmentRequest.LoadViewModel(this); }
         public override void OnDestroy() { ViewModel?.ViewDestroy(); base.OnDestroy(); }
     }
 
