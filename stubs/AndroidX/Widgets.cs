@@ -1,6 +1,7 @@
 // Stand-in for AndroidX RecyclerView, ViewPager, ViewPager2, ConstraintLayout, CoordinatorLayout,
 // CardView, SwipeRefreshLayout, Flexbox and Google.Android.Material: plain widgets. A recycler view
-// keeps its adapter; nothing is laid out.
+// keeps its adapter; a view pager makes its current page and those beside it, as its layout does;
+// nothing is drawn.
 using System;
 using Android.Content;
 using Android.Util;
@@ -100,15 +101,66 @@ namespace AndroidX.RecyclerView.Widget
 
 namespace AndroidX.ViewPager.Widget
 {
+    /// <summary>
+    /// Once the main thread is free after its adapter, its pages or its current item change (its
+    /// next layout), the pager has the adapter make the current page and those beside it and sets
+    /// the current one as primary. A new current item is told to PageSelected.
+    /// </summary>
     public class ViewPager : ViewGroup
     {
+        private PagerAdapter _adapter;
+        private int _currentItem;
+        private bool _layoutPending;
+
         public ViewPager(Context context) : base(context) { }
         public ViewPager(Context context, IAttributeSet attrs) : base(context, attrs) { }
         public ViewPager(IntPtr javaReference, Android.Runtime.JniHandleOwnership transfer) : base(javaReference, transfer) { }
-        public PagerAdapter Adapter { get; set; }
-        public int CurrentItem { get; set; }
+
+        public PagerAdapter Adapter
+        {
+            get => _adapter;
+            set
+            {
+                _adapter = value;
+                if (value != null)
+                    value.Pager = this;
+                RequestLayout();
+            }
+        }
+
+        public int CurrentItem { get => _currentItem; set => SetCurrentItem(value, true); }
         public event EventHandler<PageSelectedEventArgs> PageSelected;
-        public void SetCurrentItem(int item, bool smoothScroll) => CurrentItem = item;
+
+        public void SetCurrentItem(int item, bool smoothScroll)
+        {
+            if (item == _currentItem)
+                return;
+            _currentItem = item;
+            PageSelected?.Invoke(this, new PageSelectedEventArgs(item));
+            RequestLayout();
+        }
+
+        internal void RequestLayout()
+        {
+            if (_layoutPending)
+                return;
+            _layoutPending = true;
+            new Android.OS.Handler(Android.OS.Looper.MainLooper).Post(() =>
+            {
+                _layoutPending = false;
+                var adapter = _adapter;
+                if (adapter == null || _currentItem >= adapter.Count)
+                    return;
+                Java.Lang.Object current = null;
+                for (var position = Math.Max(0, _currentItem - 1); position <= Math.Min(adapter.Count - 1, _currentItem + 1); position++)
+                {
+                    var page = adapter.InstantiateItem(this, position);
+                    if (position == _currentItem)
+                        current = page;
+                }
+                adapter.SetPrimaryItem(this, _currentItem, current);
+            });
+        }
 
         public class PageSelectedEventArgs : EventArgs
         {
@@ -121,8 +173,11 @@ namespace AndroidX.ViewPager.Widget
     {
         protected PagerAdapter() { }
         protected PagerAdapter(IntPtr javaReference, Android.Runtime.JniHandleOwnership transfer) : base(javaReference, transfer) { }
+        internal ViewPager Pager { get; set; }
         public abstract int Count { get; }
-        public void NotifyDataSetChanged() { }
+        public virtual Java.Lang.Object InstantiateItem(ViewGroup container, int position) => null;
+        public virtual void SetPrimaryItem(ViewGroup container, int position, Java.Lang.Object objectValue) { }
+        public void NotifyDataSetChanged() => Pager?.RequestLayout();
     }
 }
 

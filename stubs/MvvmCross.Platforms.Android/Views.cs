@@ -305,7 +305,10 @@ namespace MvvmCross.Platforms.Android.Views.ViewPager
         public MvxViewModelRequest Request { get; }
     }
 
-    /// <summary>Pages made from fragment infos; each page's fragment is made once, with its view model, when asked for.</summary>
+    /// <summary>
+    /// Pages made from fragment infos; each page's fragment is made once, with its view model, when
+    /// asked for, and added to the fragment manager under its tag when the pager makes its page.
+    /// </summary>
     public class MvxCachingFragmentStatePagerAdapter : AndroidX.ViewPager.Widget.PagerAdapter
     {
         private readonly Context _context;
@@ -337,7 +340,13 @@ namespace MvvmCross.Platforms.Android.Views.ViewPager
             return fragment;
         }
 
-        public virtual void SetPrimaryItem(ViewGroup container, int position, Java.Lang.Object objectValue) { }
+        public override Java.Lang.Object InstantiateItem(ViewGroup container, int position)
+        {
+            var fragment = GetItem(position);
+            if (!_fragmentManager.Fragments.Contains(fragment))
+                _fragmentManager.BeginTransaction().Add(container.Id, fragment, FragmentsInfo[position].Tag).Commit();
+            return fragment;
+        }
     }
 }
 
