@@ -14,6 +14,7 @@ using Torvitec.App.Android.Bindings.Targets;
 using Torvitec.App.Android.Localization;
 using Torvitec.App.Android.Permissions;
 using Torvitec.App.Android.Presenters;
+using Torvitec.App.Android.Platform;
 using Torvitec.App.Android.Services;
 using Torvitec.App.Core;
 using Torvitec.App.Core.BlueConnect.BluetoothLE;

@@ -26,6 +26,7 @@ using Microsoft.AppCenter.Crashes;
 
 using Plugin.CurrentActivity;
 
+using Torvitec.App.Core.Navigation;
 using Torvitec.App.Core.Threading;
 using Torvitec.App.Core.Services;
 using Torvitec.App.Core.ViewModels;
@@ -34,6 +35,7 @@ using Torvitec.App.Core.BlueConnect.BluetoothLE;
 
 using Torvitec.App.Android.Services;
 using Torvitec.App.Android.Localization;
+using Torvitec.App.Android.Platform;
 using Torvitec.App.Android.Presenters;
 using Torvitec.App.Android.Bindings.Targets;
 
@@ -194,6 +196,18 @@ namespace Torvitec.BlueControl.Android
             var fragmentPresenter = new AndroidNavigationPresenter(AndroidViewAssemblies);
             iocProvider.RegisterSingleton<IFragmentNavigationEventEmitting>(fragmentPresenter);
             return fragmentPresenter;
+        }
+
+        /// <summary>
+        /// The base service is wrapped: the wrapper blocks duplicate navigations and is the
+        /// IMvxExtendedNavigationService too.
+        /// </summary>
+        protected override IMvxNavigationService CreateNavigationService(IMvxIoCProvider iocProvider)
+        {
+            var navigationService = new PreventDuplicateNavigationService(base.CreateNavigationService(iocProvider), iocProvider.Resolve<IMvxViewDispatcher>(),
+                iocProvider.Resolve<IMvxViewModelLoader>(), iocProvider.Resolve<Microsoft.Extensions.Logging.ILogger>());
+            iocProvider.RegisterSingleton<IMvxExtendedNavigationService>(navigationService);
+            return navigationService;
         }
 
         /// <summary>

@@ -48,6 +48,10 @@ namespace Torvitec.App.Android.Services
             [VibrationIntent.SwitchOn] = new[] {0L, 100L, 100L, 100L},
             [VibrationIntent.Alarm] = new[] {0L, 300L},
             [VibrationIntent.FatalAlarm] = new[] {0L, 100L, 100L, 150L},
+            [VibrationIntent.Click] = new[] {0L, 30L},
+            [VibrationIntent.Attempt] = new[] {0L, 50L},
+            [VibrationIntent.Success] = new[] {0L, 100L, 100L, 100L},
+            [VibrationIntent.Error] = new[] {0L, 300L, 100L, 300L},
         };
 
         /// <summary>

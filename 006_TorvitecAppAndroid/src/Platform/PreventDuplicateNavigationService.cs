@@ -13,7 +13,7 @@ using MvvmCross.ViewModels;
 using MvvmCross.Views;
 using TorvitecViewModels = Torvitec.App.Core.ViewModels.MvvmCross;
 
-namespace Torvitec.BleApp.Android
+namespace Torvitec.App.Android.Platform
 {
 	/// <summary>
 	/// Wraps the navigation service so that one view model type is not opened twice at once: a
