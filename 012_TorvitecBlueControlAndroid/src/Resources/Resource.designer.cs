@@ -266,6 +266,7 @@ namespace Torvitec.BlueControl.Android
             public const int view_holder_header = 0x7f0c012c;
             public const int view_holder_header_tempatecalibration = 0x7f0c012d;
             public const int view_scan_code = 0x7f0c012e;
+            public const int view_ble_unavailable = 0x7f0c012f;
         }
         public partial class Menu
         {
