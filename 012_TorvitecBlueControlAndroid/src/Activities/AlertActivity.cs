@@ -5,6 +5,7 @@ using Android.Views;
 using Android.Widget;
 using Torvitec.App.Android.Activities;
 using Torvitec.App.Core.Binding.BindingContext;
+using Torvitec.BlueControl.Android.Binding.BindingContext;
 using Torvitec.BlueControl.Core.Views.Alert;
 using MvvmCross.Platforms.Android.Presenters.Attributes;
 
@@ -41,17 +42,17 @@ namespace Torvitec.BlueControl.Android.Activities
 
             // OK runs CancelCommand, so confirming closes the dialog the same way as cancelling
             // and reports no separate result.
-            var set = this.CreateBindingSet<AlertActivity, AlertViewModel>(ViewModel);
-            set.Bind(OkButton)
+            this.CreateBindingSet<AlertActivity, AlertViewModel>()
+                .Bind(OkButton)
                     .To(vm => vm.CancelCommand)
-                    .OneWay();
-            set.Bind(DialogTitle)
+                    .OneWay()
+                .Bind(DialogTitle)
                     .To(vm => vm.DialogTitle)
-                    .OneWay();
-            set.Bind(MessageText)
+                    .OneWay()
+                .Bind(MessageText)
                     .To(vm => vm.Message)
-                    .OneWay();
-            set.Apply();
+                    .OneWay()
+                .Apply();
         }
     }
 }

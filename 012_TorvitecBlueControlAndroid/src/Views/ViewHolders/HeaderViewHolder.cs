@@ -4,6 +4,7 @@ using Android.Views;
 using Android.Widget;
 using Torvitec.App.Android.Views.ViewHolders;
 using Torvitec.App.Core.Binding.BindingContext;
+using Torvitec.BlueControl.Android.Binding.BindingContext;
 using Torvitec.BlueControl.Core.ViewModels.Headers;
 using MvvmCross.Platforms.Android.Binding.BindingContext;
 
@@ -49,10 +50,10 @@ namespace Torvitec.BlueControl.Android.Views.ViewHolders
         {
             base.CreateBindings();
 
-            var set = this.CreateBindingSet<HeaderViewHolder, HeaderViewModel>(ViewModel);
-            set.Bind(_title).To(vm => vm.Title);
-            set.Bind(_caption).To(vm => vm.Caption);
-            set.Apply();
+            this.CreateBindingSet<HeaderViewHolder, HeaderViewModel>()
+                .Bind(_title).To(vm => vm.Title)
+                .Bind(_caption).To(vm => vm.Caption)
+                .Apply();
         }
     }
 }

@@ -4,6 +4,7 @@ using Android.Views;
 using Android.Widget;
 using Torvitec.App.Android.Views.ViewHolders;
 using Torvitec.App.Core.Binding.BindingContext;
+using Torvitec.BlueControl.Android.Binding.BindingContext;
 using Torvitec.BlueControl.Core.ViewModels.ListItems;
 using MvvmCross.Platforms.Android.Binding.BindingContext;
 using MvvmCross.Platforms.Android.Binding;
@@ -44,9 +45,9 @@ namespace Torvitec.BlueControl.Android.Views.ViewHolders
 
             // OneWay: only changes to the view model's Title update the text. The text view never
             // writes back to the view model.
-            var set = this.CreateBindingSet<PrimaryTitleViewHolder, PrimaryTitleViewModel>(ViewModel);
-            set.Bind(Title).For(v => v.BindText()).To(vm => vm.Title).OneWay();
-            set.Apply();
+            this.CreateBindingSet<PrimaryTitleViewHolder, PrimaryTitleViewModel>()
+                .Bind(Title).For(v => v.BindText()).To(vm => vm.Title).OneWay()
+                .Apply();
         }
     }
 }

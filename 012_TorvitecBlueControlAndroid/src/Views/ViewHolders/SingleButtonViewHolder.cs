@@ -4,6 +4,7 @@ using Android.Views;
 using Android.Widget;
 using Torvitec.App.Android.Views.ViewHolders;
 using Torvitec.App.Core.Binding.BindingContext;
+using Torvitec.BlueControl.Android.Binding.BindingContext;
 using Torvitec.BlueControl.Core.ViewModels.ListItems;
 using MvvmCross.Platforms.Android.Binding;
 using MvvmCross.Platforms.Android.Binding.BindingContext;
@@ -46,10 +47,10 @@ namespace Torvitec.BlueControl.Android.Views.ViewHolders
             base.CreateBindings();
 
             // The label follows ButtonText. A tap runs the view model's Command.
-            var set = this.CreateBindingSet<SingleButtonViewHolder, SingleButtonViewModel>(ViewModel);
-            set.Bind(_button).For(b => b.BindText()).To(vm => vm.ButtonText);
-            set.Bind(_button).For(b => b.BindClick()).To(vm => vm.Command);
-            set.Apply();
+            this.CreateBindingSet<SingleButtonViewHolder, SingleButtonViewModel>()
+                .Bind(_button).For(b => b.BindText()).To(vm => vm.ButtonText)
+                .Bind(_button).For(b => b.BindClick()).To(vm => vm.Command)
+                .Apply();
         }
     }
 }

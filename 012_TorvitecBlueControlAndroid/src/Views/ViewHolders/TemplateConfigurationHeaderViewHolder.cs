@@ -9,7 +9,7 @@ using Torvitec.App.Android.Views.ViewHolders;
 using Torvitec.App.Core.Binding.BindingContext;
 using Torvitec.BlueControl.Core.Templating.ViewModels;
 using MvvmCross.DroidX.RecyclerView;
-using MvvmCross.Binding.BindingContext;
+using Torvitec.BlueControl.Android.Binding.BindingContext;
 using MvvmCross.Platforms.Android.Binding.BindingContext;
 using MvvmCross.Platforms.Android.Binding;
 
@@ -59,12 +59,12 @@ namespace Torvitec.BlueControl.Android.Views.ViewHolders
             // the text. Hint and Error are set on the TextInputLayout, so Material draws a
             // floating hint and an error line under the field. A null error string clears the
             // error.
-            var set = this.CreateBindingSet<TemplateConfigurationHeaderViewHolder, TemplateConfigurationHeaderViewModel>(ViewModel);
-            set.Bind(TemplateNameEditText).To(vm => vm.TemplateName).TwoWay();
-            set.Bind(_templateNameInput).For(v => v.Hint).To(vm => vm.Title);
-            set.Bind(_templateNameInput).For(v => v.Error).To(vm => vm.InvalidTemplateNameErrorString);
-            set.Bind(_basedOnTextView).To(vm => vm.Caption);
-            set.Apply();
+            this.CreateBindingSet<TemplateConfigurationHeaderViewHolder, TemplateConfigurationHeaderViewModel>()
+                .Bind(TemplateNameEditText).To(vm => vm.TemplateName).TwoWay()
+                .Bind(_templateNameInput).For(v => v.Hint).To(vm => vm.Title)
+                .Bind(_templateNameInput).For(v => v.Error).To(vm => vm.InvalidTemplateNameErrorString)
+                .Bind(_basedOnTextView).To(vm => vm.Caption)
+                .Apply();
         }
 
     }
