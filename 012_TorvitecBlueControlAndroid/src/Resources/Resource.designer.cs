@@ -1,6 +1,7 @@
 // Stands in for Resource.designer.cs, which the Android build generates from the app's resources.
-// Holds the ids the code names; the ids the code writes as numbers keep their values there, so the
-// named ones here are numbered past them.
+// Holds the ids the code names. Where the code also writes an id as a number, the name keeps that
+// number (the tab fragments' view pager and tabs, the info, imprint and licence menu items, the info
+// menu); the other named ids are numbered past the numbers the code writes.
 namespace Torvitec.BlueControl.Android
 {
     public partial class Resource
@@ -45,9 +46,9 @@ namespace Torvitec.BlueControl.Android
         public partial class Id
         {
             public const int action_export = 0x7f090300;
-            public const int action_imprint = 0x7f090301;
-            public const int action_info = 0x7f090302;
-            public const int action_license_infos = 0x7f090303;
+            public const int action_imprint = 2131296527;
+            public const int action_info = 2131296530;
+            public const int action_license_infos = 2131296548;
             public const int action_reset = 0x7f090304;
             public const int action_save_template = 0x7f090305;
             public const int action_supported_controls = 0x7f090306;
@@ -177,7 +178,7 @@ namespace Torvitec.BlueControl.Android
             public const int StoreLoginData = 0x7f090382;
             public const int subtitleLabel = 0x7f090383;
             public const int SupportedControls_Text_SupportedControls = 0x7f090384;
-            public const int tabs = 0x7f090385;
+            public const int tabs = 2131296757;
             public const int templatecalibration_header_based_on_textview = 0x7f090386;
             public const int templatecalibration_header_template_name_edittext = 0x7f090387;
             public const int templatecalibration_header_template_name_layout = 0x7f090388;
@@ -213,7 +214,7 @@ namespace Torvitec.BlueControl.Android
             public const int view_event_history_event__timestamp_label = 0x7f0903a6;
             public const int view_event_history_event__top_connector = 0x7f0903a7;
             public const int view_holder_button = 0x7f0903a8;
-            public const int viewPager = 0x7f0903a9;
+            public const int viewPager = 2131296824;
             public const int waiting_now_text = 0x7f0903aa;
             public const int Warning = 0x7f0903ab;
         }
@@ -272,7 +273,7 @@ namespace Torvitec.BlueControl.Android
         {
             public const int discover_devices_in_range_menu = 0x7f0d0010;
             public const int maintenance_settings_menu = 0x7f0d0011;
-            public const int menu_info_button = 0x7f0d0012;
+            public const int menu_info_button = 2131558400;
             public const int menu_legal_infos = 0x7f0d0013;
             public const int menu_list_menu = 0x7f0d0014;
             public const int menu_more = 0x7f0d0015;
