@@ -140,12 +140,14 @@ namespace Torvitec.BlueControl.Android.Presenters
                 throw new ViewNotPresentInBackstackException(viewModelType);
             }
 
-            // Activities are finished newest first; the first match stays open and everything
-            // above it is closed.
+            // Activities are finished newest first; the first match stays open (unless the hint
+            // asks to remove it too) and everything above it is closed.
             foreach (var activity in NavigationLifecycle.NavigationBackstack.Reverse())
             {
                 if (activity.IsViewModelOfType(viewModelType))
                 {
+                    if (hint.Body.Data.ContainsKey(Torvitec.BlueControl.Core.Extensions.IMvxNavigationServiceExtensions.RemoveTopOnMatch))
+                        activity.Finish();
                     break;
                 }
 

@@ -144,7 +144,8 @@ namespace Torvitec.BlueControl.Core.Connection
 
         private Task NavigateToConnectViewModelAsync()
         {
-            return _navigationService.PopTo(typeof(ScanDataCodeAndConnectViewModel));
+            // removeTopOnMatch also removes the scan page itself from the stack.
+            return _navigationService.PopTo(typeof(ScanDataCodeAndConnectViewModel), removeTopOnMatch: true);
         }
     }
 }

@@ -12,16 +12,24 @@ namespace Torvitec.BlueControl.Core.Extensions
     public static class IMvxNavigationServiceExtensions
     {
         /// <summary>
+        /// Key of the pop hint's body entry that asks the presenter to remove the matching page too.
+        /// </summary>
+        public const string RemoveTopOnMatch = "removeTopOnMatch";
+
+        /// <summary>
         /// Pops the navigation stack back to the given view model, then disposes the optional
-        /// handle, for example to close a loading dialog.
+        /// handle, for example to close a loading dialog. With removeTopOnMatch the page of the
+        /// given view model goes as well.
         /// </summary>
         public static async Task PopTo(this IMvxNavigationService navigationService, Type viewModelType,
-            IDisposable disposable = null, bool animate = true)
+            IDisposable disposable = null, bool animate = true, bool removeTopOnMatch = false)
         {
             Guard.NotNull(viewModelType, nameof(viewModelType));
             Guard.NotNull(navigationService, nameof(navigationService));
 
             var closePresentationHint = new MvxPopPresentationHint(viewModelType, animate);
+            if (removeTopOnMatch)
+                closePresentationHint.Body.Data[RemoveTopOnMatch] = bool.TrueString;
 
             await navigationService.ChangePresentation(closePresentationHint)
                                    .ConfigureAwait(false);

@@ -22,7 +22,7 @@ namespace Torvitec.BlueControl.Core.ServiceAndMaintenance.Overview.Loading
 {
     /// <summary>
     /// Builds the control information overview from maintenance time, door cycle counters, optional
-    /// oil data and firmware date.
+    /// oil data and initial commissioning date.
     /// </summary>
     public class ControlInformationLoadJob : ContentLoadJob<OverviewType, BaseItemViewModel>
     {
@@ -79,8 +79,8 @@ namespace Torvitec.BlueControl.Core.ServiceAndMaintenance.Overview.Loading
             }
 
             // Only the timestamp of this entry is used, reduced to its date.
-            DateOnly firmwareDate = data[ServiceType.INITIAL_START_UP_TIMESTAMP].Timestamp.GetDate();
-            return new ControlOverviewInformation(incompleteDoorCycles, completeDoorCycles, lastMaintenanceDate, motOil, firmwareDate, deviceIdentifier);
+            DateOnly initialCommissioningDate = data[ServiceType.INITIAL_START_UP_TIMESTAMP].Timestamp.GetDate();
+            return new ControlOverviewInformation(incompleteDoorCycles, completeDoorCycles, lastMaintenanceDate, motOil, initialCommissioningDate, deviceIdentifier);
         }
     }
 }

@@ -82,11 +82,11 @@ namespace Torvitec.BlueControl.Core.ServiceAndMaintenance.Overview.Loading
 
 			// The four door cycle entries use the indexer, so a missing one throws
 			// KeyNotFoundException and fails the whole load, unlike the optional entries below.
-			var motorDoorCycles = new DoorOperatingCyclesInformation(
+			var incompleteDoorCycles = new DoorOperatingCyclesInformation(
 				serviceData[ServiceType.INCOMPLETE_DOOR_CYCLES].Value,
 				serviceData[ServiceType.INCOMPLETE_DOOR_CYCLES_SINCE_MAINTENANCE].Value);
 
-			var manualDoorCycles = new DoorOperatingCyclesInformation(
+			var completeDoorCycles = new DoorOperatingCyclesInformation(
 				serviceData[ServiceType.COMPLETE_DOOR_CYCLES].Value,
 				serviceData[ServiceType.COMPLETE_DOOR_CYCLES_SINCE_MAINTENANCE].Value);
 
@@ -94,29 +94,29 @@ namespace Torvitec.BlueControl.Core.ServiceAndMaintenance.Overview.Loading
 				TryGetStringOrDefault(serviceData, ServiceType.OPERATING_HOURS),
 				TryGetStringOrDefault(serviceData, ServiceType.OPERATING_HOURS_SINCE_MAINTENANCE));
 
-			uint inspection = TryGetValueOrDefault(serviceData, ServiceType.ENGINE_RUNTIME);
-			uint maintenance = TryGetValueOrDefault(serviceData, ServiceType.ENGINE_RUNTIME_MAINTENANCE);
-			// Interval values are seconds; for example 86400 becomes a one day interval.
-			var inspectionInterval = System.TimeSpan.FromSeconds(inspection);
-			var maintenanceInterval = System.TimeSpan.FromSeconds(maintenance);
+			uint runningTime = TryGetValueOrDefault(serviceData, ServiceType.ENGINE_RUNTIME);
+			uint runningTimeSinceMaintenance = TryGetValueOrDefault(serviceData, ServiceType.ENGINE_RUNTIME_MAINTENANCE);
+			// Running times are seconds; for example 86400 becomes one day.
+			var runningTimeSpan = System.TimeSpan.FromSeconds(runningTime);
+			var runningTimeSinceMaintenanceSpan = System.TimeSpan.FromSeconds(runningTimeSinceMaintenance);
 
-			string doorType = TryGetStringOrDefault(serviceData, ServiceType.POWER_ON_COUNTER);
-			string serialNumberLine1 = TryGetStringOrDefault(serviceData, ServiceType.RE_LEARNING_TRIP_FORCE_DOOR_CYCLES);
-			string serialNumberLine2 = TryGetStringOrDefault(serviceData, ServiceType.RE_LEARNING_TRIP_POSITION_DOOR_CYCLES);
-			string serialNumberLine3 = TryGetStringOrDefault(serviceData, ServiceType.COUNTER_DRIVE_INSTRUCTIONS);
-			string serialNumberLine4 = TryGetStringOrDefault(serviceData, ServiceType.COUNTER_REVERSE_DRIVES);
+			string powerOnCount = TryGetStringOrDefault(serviceData, ServiceType.POWER_ON_COUNTER);
+			string reLearningTripForce = TryGetStringOrDefault(serviceData, ServiceType.RE_LEARNING_TRIP_FORCE_DOOR_CYCLES);
+			string reLearningTripPosition = TryGetStringOrDefault(serviceData, ServiceType.RE_LEARNING_TRIP_POSITION_DOOR_CYCLES);
+			string counterDriveInstructions = TryGetStringOrDefault(serviceData, ServiceType.COUNTER_DRIVE_INSTRUCTIONS);
+			string counterReverseDrives = TryGetStringOrDefault(serviceData, ServiceType.COUNTER_REVERSE_DRIVES);
 
 			return new DeviceStatistics(
-				manualDoorCycles,
-				motorDoorCycles,
+				completeDoorCycles,
+				incompleteDoorCycles,
 				operatingHours,
-				inspectionInterval,
-				maintenanceInterval,
-				doorType,
-				serialNumberLine1,
-				serialNumberLine2,
-				serialNumberLine3,
-				serialNumberLine4);
+				runningTimeSpan,
+				runningTimeSinceMaintenanceSpan,
+				powerOnCount,
+				reLearningTripForce,
+				reLearningTripPosition,
+				counterDriveInstructions,
+				counterReverseDrives);
 		}
 	}
 }

@@ -277,6 +277,10 @@ namespace Torvitec.App.Core.BlueConnect.Api.Devices.Mocking
             .SetServiceData(ServiceType.INCOMPLETE_DOOR_CYCLES, 12).SetServiceData(ServiceType.INCOMPLETE_DOOR_CYCLES_SINCE_MAINTENANCE, 2)
             .SetServiceData(ServiceType.COMPLETE_DOOR_CYCLES, 1200).SetServiceData(ServiceType.COMPLETE_DOOR_CYCLES_SINCE_MAINTENANCE, 100)
             .SetServiceData(ServiceType.INITIAL_START_UP_TIMESTAMP, 1600000000).SetServiceData(ServiceType.OPERATING_HOURS, 300)
+            .SetServiceData(ServiceType.OPERATING_HOURS_SINCE_MAINTENANCE, 25).SetServiceData(ServiceType.POWER_ON_COUNTER, 40)
+            .SetServiceData(ServiceType.ENGINE_RUNTIME, 90000).SetServiceData(ServiceType.ENGINE_RUNTIME_MAINTENANCE, 7200)
+            .SetServiceData(ServiceType.RE_LEARNING_TRIP_FORCE_DOOR_CYCLES, 3).SetServiceData(ServiceType.RE_LEARNING_TRIP_POSITION_DOOR_CYCLES, 2)
+            .SetServiceData(ServiceType.COUNTER_DRIVE_INSTRUCTIONS, 1500).SetServiceData(ServiceType.COUNTER_REVERSE_DRIVES, 7)
             .AddError(1, 1, ServiceErrorCategory.RUN_CONTROL, DateTime.Now.AddDays(-1), 0x03)
             .AddDailyRide(DriveDirection.OPEN, DateTime.Now.AddHours(-2))
             .AddMenuChange(4, 0, 1, DateTime.Now.AddDays(-3));
@@ -708,10 +712,10 @@ namespace Torvitec.App.Core.BlueConnect.Api.Devices.Mocking
             new DelayedExecution(ExecuteSequenceEventDelay).ExecuteConditional(SucceedBehaviour, () =>
             {
                 MenuChangedInformer.NotifySequenceEventStarted(menuNumber, menuValue);
-                // The callback runs before the event, so the caller's own handler sees Started
-                // before other subscribers do.
-                sequenceEventState?.Invoke(this, SequenceEventState.RUNNING);
-                OnBlueControlSequenceEventStateChanged?.Invoke(this, SequenceEventState.RUNNING);
+                // The sequence has run to its end after the delay. The callback runs before the event,
+                // so the caller's own handler sees the state before other subscribers do.
+                sequenceEventState?.Invoke(this, SequenceEventState.OK);
+                OnBlueControlSequenceEventStateChanged?.Invoke(this, SequenceEventState.OK);
             }, () =>
             {
                 Dispatch(errorOccurred, DeviceAction.BLUECONTROL_START_SEQUENCE_EVENT);

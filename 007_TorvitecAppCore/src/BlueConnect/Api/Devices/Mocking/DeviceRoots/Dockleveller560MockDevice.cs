@@ -17,6 +17,8 @@ namespace Torvitec.App.Core.BlueConnect.Api.Devices.Mocking.DeviceRoots
 
         public override bool IsIndustry => true;
 
+        public override string SoftwareVersionControlUnit { get; set; } = "EE001780-05.aa";
+
         public override List<DeviceAction> GrantedChannels => new List<DeviceAction>
         {
             DeviceAction.CHANNEL_1,
