@@ -21,7 +21,7 @@ namespace BlueControl.Tests;
 /// <summary>
 /// The app as Android starts it (the application, then the launcher), once per test run. Each
 /// test starts on the role page: the pages a test left open are closed with Back, as a user
-/// closes them, answering their questions with yes.
+/// closes them, answering their questions with yes, and a role a test granted is revoked.
 /// </summary>
 internal sealed class BlueControlTestHost
 {
@@ -37,6 +37,7 @@ internal sealed class BlueControlTestHost
     {
         var host = Started.Value;
         host.BackToRoleSelection().GetAwaiter().GetResult();
+        host.IoC.Resolve<IAuthorizationService>().CurrentContext.Revoke(Role.Service).GetAwaiter().GetResult();
         return host;
     }
 
