@@ -1,5 +1,6 @@
 using Android.App;
 using Android.Runtime;
+using Android.Widget;
 using MvvmCross;
 using MvvmCross.IoC;
 using MvvmCross.ViewModels;
@@ -28,7 +29,10 @@ internal sealed class BlueControlTestHost
     private static readonly Instrumentation Android = new Instrumentation();
     private static readonly Lazy<BlueControlTestHost> Started = new(() =>
     {
-        Android.CallApplicationOnCreate(new MainApplication(IntPtr.Zero, JniHandleOwnership.DoNotTransfer));
+        var app = new MainApplication(IntPtr.Zero, JniHandleOwnership.DoNotTransfer);
+        // A freshly installed app: no files of an earlier run.
+        Directory.Delete(app.FilesDir.AbsolutePath, true);
+        Android.CallApplicationOnCreate(app);
         Android.CallActivityOnCreate(new SelectRoleActivity(), null);
         return new BlueControlTestHost();
     });
@@ -62,6 +66,16 @@ internal sealed class BlueControlTestHost
     }
 
     /// <summary>
+    /// The text the page on top shows in the view with that id.
+    /// </summary>
+    public string TextOn(int viewId)
+    {
+        string text = null;
+        Android.RunOnMainSync(() => text = NavigationLifecycle.GetTopActivity().FindViewById<TextView>(viewId).Text);
+        return text;
+    }
+
+    /// <summary>
     /// Presses Back on the page on top, as the phone's Back button does.
     /// </summary>
     public void Back() => Android.RunOnMainSync(() => NavigationLifecycle.GetTopActivity().OnBackPressed());
@@ -84,7 +98,20 @@ internal sealed class BlueControlTestHost
         {
             Console.SetIn(answers);
         }
-        Assert.IsType<SelectRoleViewModel>(Top);
+
+        // The pages closed last end a moment after the role page shows; its buttons answer then.
+        var roles = Assert.IsType<SelectRoleViewModel>(Top);
+        await Until(() => roles.ProceedAsServiceEngineerCommand.CanExecute() && roles.ProceedAsOperatorCommand.CanExecute(), "the role buttons answer");
+    }
+
+    /// <summary>
+    /// Waits until the condition holds, as a person waits for a page to answer.
+    /// </summary>
+    public static async Task Until(Func<bool> condition, string what)
+    {
+        for (var until = DateTime.UtcNow.AddSeconds(20); !condition() && DateTime.UtcNow < until;)
+            await Task.Delay(20);
+        Assert.True(condition(), what);
     }
 
     /// <summary>
@@ -105,9 +132,7 @@ internal sealed class BlueControlTestHost
     public static async Task ShowAndLoad(ContentLoadingViewModel<IConnectionAwareContext> page)
     {
         page.OnViewVisibleChanged(true);
-        for (var until = DateTime.UtcNow.AddSeconds(20); !page.State.IsLoaded && DateTime.UtcNow < until;)
-            await Task.Delay(20);
-        Assert.True(page.State.IsLoaded);
+        await Until(() => page.State.IsLoaded, "the page loads");
     }
 
     /// <summary>

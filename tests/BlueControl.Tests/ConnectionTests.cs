@@ -8,6 +8,7 @@ using Torvitec.BlueControl.Core.Connection;
 using Torvitec.BlueControl.Core.DataCodes.Scanning;
 using Torvitec.BlueControl.Core.Discovery;
 using Torvitec.App.Core.BlueConnect.Api.Model;
+using Torvitec.BlueControl.Android;
 using Torvitec.BlueControl.Core.Menus.Concept.ViewModels;
 using Torvitec.BlueControl.Core.ServiceAndMaintenance;
 using Torvitec.BlueControl.Core.Views.Alert;
@@ -46,6 +47,7 @@ public class ConnectionTests
         try
         {
             await host.WaitFor<BleUnavailableViewModel>();
+            await BlueControlTestHost.Until(() => host.TextOn(Resource.Id.BluetoothErrorDescription) == "Bluetooth is turned off.", "the page tells why");
         }
         finally
         {
@@ -82,5 +84,6 @@ public class ConnectionTests
 
         var info = await host.WaitFor<AlertViewModel>();
         Assert.False(string.IsNullOrEmpty(info.Message));
+        Assert.Equal(info.Message, host.TextOn(Resource.Id.activity_alert_message_text_view));
     }
 }

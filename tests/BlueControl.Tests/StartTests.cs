@@ -21,7 +21,7 @@ public class StartTests
         host.Back();
 
         await host.WaitFor<SelectRoleViewModel>();
-        Assert.True(roles.ProceedAsServiceEngineerCommand.CanExecute());
+        await BlueControlTestHost.Until(() => roles.ProceedAsServiceEngineerCommand.CanExecute(), "the service button answers");
         _ = roles.ProceedAsServiceEngineerCommand.ExecuteAsync();
         await host.WaitFor<PasswordEntryViewModel>();
     }
