@@ -16,7 +16,7 @@ public class PasswordRuleTests
         await login.AuthorizationCommand.ExecuteAsync();
 
         Assert.True(login.HasErrorMessage);
-        Assert.Same(login, host.Presenter.Top);
+        Assert.Same(login, await host.WaitFor<PasswordEntryViewModel>());
         Assert.False(host.IoC.Resolve<IAuthorizationService>().CurrentContext.IsGranted(Role.Service));
     }
 }

@@ -1,6 +1,7 @@
 using Torvitec.App.Core.BlueConnect.Api.Devices;
 using Torvitec.App.Core.BlueConnect.Api.Model;
 using Torvitec.BlueControl.Core.Menus;
+using Torvitec.BlueControl.Core.Menus.Concept.ViewModels;
 using Torvitec.BlueControl.Core.Menus.Data;
 using Torvitec.BlueControl.Core.ServiceAndMaintenance;
 
@@ -11,10 +12,7 @@ public class SettingsJobTests
     [Fact]
     public async Task A_changed_menu_value_is_sent_to_the_control_and_a_later_change_reverted()
     {
-        var host = BlueControlTestHost.Start();
-        await host.ScanAsServiceAsync("mock:control560:wa500fu:bestcase:teached");
-        var settings = (await host.WaitFor<ServiceAndMaintenanceViewModel>()).SettingsViewModel;
-        await BlueControlTestHost.ShowAndLoad(settings);
+        var (_, settings) = await OpenSettingsAsync();
         var doorType = settings.Menus.Single(m => m.MenuIndex == MenuIndex.GateType);
 
         await doorType.UpdateValue(1, ValueOrigin.UserInitiated);
@@ -22,10 +20,77 @@ public class SettingsJobTests
         await doorType.UpdateValue(0, ValueOrigin.UserInitiated);
         await settings.RevertChangesCommand.ExecuteAsync();
 
-        var sent = await settings.Context.Device.LoadPropertiesAsync(new byte[] { MenuIndex.GateType });
-        Assert.Equal(1, sent[MenuIndex.GateType].First());
+        Assert.Equal(1, await ValueAtAsync(settings.Context.Device, MenuIndex.GateType));
         Assert.Equal(1, settings.Context.Lifecycle.Values.Single(v => v.Index == MenuIndex.GateType).Value);
         Assert.False(settings.Context.Lifecycle.HasPendingChanges());
         Assert.Equal("Torart", doorType.Name);
     }
+
+    [Fact]
+    public async Task Marked_manual_control_and_a_learning_trip_parameter_run_on_the_control_when_sent()
+    {
+        var (host, settings) = await OpenSettingsAsync();
+        Console.SetIn(new StringReader(string.Empty));
+        await settings.Menus.Single(m => m.MenuIndex == (MenuIndex)12).OpenDetailViewCommand.ExecuteAsync();
+        await SendWhileTheControlLearnsAsync(host, settings);
+
+        await settings.Menus.Single(m => m.MenuIndex == (MenuIndex)21).OpenDetailViewCommand.ExecuteAsync();
+        (await host.WaitFor<ListMenuViewModel>()).MenuParameters.Single(p => p.RequiresFollowingProcedure).ItemSelectedCommand.Execute(null);
+        await host.WaitFor<ServiceAndMaintenanceViewModel>();
+        await SendWhileTheControlLearnsAsync(host, settings);
+    }
+
+    [Fact]
+    public async Task Restoring_the_factory_settings_gives_the_control_its_first_values_back()
+    {
+        var (host, settings) = await OpenSettingsAsync();
+        await settings.Menus.Single(m => m.MenuIndex == MenuIndex.GateType).UpdateValue(1, ValueOrigin.UserInitiated);
+        await settings.SendSettingsCommand.ExecuteAsync();
+        Assert.Equal(1, await ValueAtAsync(settings.Context.Device, MenuIndex.GateType));
+
+        Console.SetIn(new StringReader(string.Empty));
+        await settings.NavigateToResetMenuCommand.ExecuteAsync();
+        (await host.WaitFor<FunctionalListMenuViewModel>()).MenuParameters.Single(p => p.Value == 4).ItemSelectedCommand.Execute(null);
+        await host.WaitFor<ServiceAndMaintenanceViewModel>();
+        await settings.SendSettingsCommand.ExecuteAsync();
+
+        Assert.Equal(0, await ValueAtAsync(settings.Context.Device, MenuIndex.GateType));
+    }
+
+    [Fact]
+    public async Task Opening_a_control_sets_its_clock_to_the_phone_time()
+    {
+        var (_, settings) = await OpenSettingsAsync();
+
+        for (var until = DateTime.UtcNow.AddSeconds(10); await ValueAtAsync(settings.Context.Device, MenuIndex.Year) != DateTime.Now.Year && DateTime.UtcNow < until;)
+            await Task.Delay(100);
+
+        Assert.Equal(DateTime.Now.Year, await ValueAtAsync(settings.Context.Device, MenuIndex.Year));
+    }
+
+    private static async Task<(BlueControlTestHost, MaintenanceSettingsViewModel)> OpenSettingsAsync()
+    {
+        var host = BlueControlTestHost.Start();
+        await host.ScanAsServiceAsync("mock:control560:wa500fu:bestcase:teached");
+        var settings = (await host.WaitFor<ServiceAndMaintenanceViewModel>()).SettingsViewModel;
+        await BlueControlTestHost.ShowAndLoad(settings);
+        return (host, settings);
+    }
+
+    /// <summary>
+    /// Sends the pending changes: the manual control page stands while the control learns and
+    /// goes when it reports the trip done.
+    /// </summary>
+    private static async Task SendWhileTheControlLearnsAsync(BlueControlTestHost host, MaintenanceSettingsViewModel settings)
+    {
+        Assert.True(settings.IsModified);
+        var sending = settings.SendSettingsCommand.ExecuteAsync();
+        await host.WaitFor<ManualControlViewModel>();
+        await sending;
+        await host.WaitFor<ServiceAndMaintenanceViewModel>();
+        Assert.False(settings.IsModified);
+    }
+
+    private static async Task<short> ValueAtAsync(IAsyncDevice device, MenuIndex index)
+        => (await device.LoadPropertiesAsync(new byte[] { index }))[index].First();
 }

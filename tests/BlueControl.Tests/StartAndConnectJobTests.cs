@@ -1,30 +1,42 @@
+using Torvitec.App.Core.Models.Scanning.DataCodes;
 using Torvitec.BlueControl.Core.Authorization.ViewModels;
-using Torvitec.BlueControl.Core.Commissioning;
 using Torvitec.BlueControl.Core.DataCodes.Scanning;
+using Torvitec.BlueControl.Core.Device;
+using Torvitec.BlueControl.Core.ServiceAndMaintenance;
 
 namespace BlueControl.Tests;
 
 public class StartAndConnectJobTests
 {
     [Fact]
-    public async Task App_starts_on_role_selection_and_the_operator_goes_to_the_scanner()
+    public async Task Two_controls_are_connected_one_after_the_other()
     {
         var host = BlueControlTestHost.Start();
-        var selectRole = await host.WaitFor<SelectRoleViewModel>();
+        await host.ScanAsServiceAsync("mock:control560:wa500fu:bestcase:teached");
+        var first = await host.WaitFor<ServiceAndMaintenanceViewModel>();
+        Assert.Equal(new DeviceIdentifier(WellknownControl.Torsteuerung560, WellknownEngine.WA500FU).ToString(), first.Context.Device.GetDeviceIdentifier().ToString());
 
-        await selectRole.ProceedAsOperatorCommand.ExecuteAsync();
+        Console.SetIn(new StringReader("yes\n"));
+        await first.DisconnectCommand.ExecuteAsync();
+        await host.WaitFor<SelectRoleViewModel>();
+        await host.ScanAsServiceAsync("mock:control545:ito500fu:bestcase:teached");
 
-        await host.WaitFor<ScanDataCodeAndConnectViewModel>();
+        var second = await host.WaitFor<ServiceAndMaintenanceViewModel>();
+        Assert.Equal(new DeviceIdentifier(WellknownControl.Torsteuerung545, WellknownEngine.ITO500FU).ToString(), second.Context.Device.GetDeviceIdentifier().ToString());
     }
 
     [Fact]
-    public async Task Scanning_an_unteached_mock_control_connects_and_offers_commissioning()
+    public async Task A_code_that_names_no_control_is_refused_and_scanning_goes_on()
     {
         var host = BlueControlTestHost.Start();
+        await host.ScanAsServiceAsync("https://example.org/not-a-control");
+        var scanner = await host.WaitFor<ScanDataCodeAndConnectViewModel>();
+        for (var until = DateTime.UtcNow.AddSeconds(10); scanner.State != ScanState.Scanning && DateTime.UtcNow < until;)
+            await Task.Delay(20);
+        Assert.Equal(ScanState.Scanning, scanner.State);
 
-        await host.ScanAsServiceAsync("mock:control560:wa500fu:bestcase");
+        await scanner.ScanResultCommand.ExecuteAsync(DataCodeScanResult.FromQrCode("mock:control560:wa500fu:bestcase:teached"));
 
-        var commissioning = await host.WaitFor<SelectKindOfCommissioningViewModel>();
-        Assert.True(commissioning.CanScanCode);
+        await host.WaitFor<ServiceAndMaintenanceViewModel>();
     }
 }

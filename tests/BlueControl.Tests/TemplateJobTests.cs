@@ -1,6 +1,14 @@
+using Android.App;
+using Android.Content;
 using Torvitec.App.Core.BlueConnect.Api.Model;
-using Torvitec.BlueControl.Core.ServiceAndMaintenance;
-using Torvitec.BlueControl.Core.Templating;
+using Torvitec.BlueControl.Android.Activities;
+using Torvitec.BlueControl.Core.Authorization;
+using Torvitec.BlueControl.Core.Authorization.ViewModels;
+using Torvitec.BlueControl.Core.DataCodes.Scanning;
+using Torvitec.BlueControl.Core.Device;
+using Torvitec.BlueControl.Core.Menus.Concept.ViewModels;
+using Torvitec.BlueControl.Core.Menus.Data;
+using Torvitec.BlueControl.Core.Sharing;
 using Torvitec.BlueControl.Core.Templating.ViewModels;
 using Xamarin.Essentials;
 
@@ -9,26 +17,56 @@ namespace BlueControl.Tests;
 public class TemplateJobTests
 {
     [Fact]
-    public async Task A_template_made_from_the_settings_is_exported_and_imported_back()
+    public async Task A_template_is_created_edited_exported_deleted_and_imported_back()
     {
         var host = BlueControlTestHost.Start();
-        await host.ScanAsServiceAsync("mock:control560:wa500fu:bestcase:teached");
-        var settings = (await host.WaitFor<ServiceAndMaintenanceViewModel>()).SettingsViewModel;
-        await BlueControlTestHost.ShowAndLoad(settings);
-        var templates = host.IoC.Resolve<ITemplateService>();
+        await host.IoC.Resolve<IAuthorizationService>().CurrentContext.Grant(Role.Service);
+        await (await host.WaitFor<SelectRoleViewModel>()).ProceedAsServiceEngineerCommand.ExecuteAsync();
+        await (await host.WaitFor<ScanDataCodeAndConnectViewModel>()).BottomButtonCommand.ExecuteAsync();
+        var list = await host.WaitFor<TemplateSelectionViewModel>();
+        var name = "Door-" + Guid.NewGuid().ToString("N");
 
-        Console.SetIn(new StringReader("Vorlage 1\n"));
-        await settings.SaveTemplateCommand.ExecuteAsync();
-        var saved = await templates.LoadTemplateWithName("Vorlage 1");
-        await host.IoC.Resolve<ITemplateExportService>().ShareAsync(saved);
-        await templates.Delete(saved.Configuration);
-        var exported = Path.Combine(FileSystem.CacheDirectory, "Vorlage_1.bluecontrol");
-        _ = host.IoC.Resolve<ITemplateImportService>().ImportTemplateAsync(File.OpenRead(exported));
+        await list.OpenNewTemplateViewCommand.ExecuteAsync();
+        var controls = await host.WaitFor<ControlSelectionViewModel>();
+        await controls.ItemClickResultCommand.ExecuteAsync(controls.Items.Single(i => ((ControlItemViewModel)i).Model == WellknownControl.Torsteuerung560));
+        var engines = await host.WaitFor<EngineSelectionViewModel>();
+        await engines.ItemClickResultCommand.ExecuteAsync(engines.Items.Single(i => ((EngineItemViewModel)i).Model == WellknownEngine.WA500FU));
+        var created = await host.WaitFor<TemplateConfigurationViewModel>();
+        created.HeaderViewModel.TemplateName = name;
+        await created.CreateTemplateCommand.ExecuteAsync();
+        list = await host.WaitFor<TemplateSelectionViewModel>();
+
+        await list.ItemClickResultCommand.ExecuteAsync(Item(list, name));
+        var edited = await host.WaitFor<TemplateConfigurationViewModel>();
+        await edited.Menus.Single(m => m.MenuIndex == MenuIndex.GateType).UpdateValue(1, ValueOrigin.UserInitiated);
+        await edited.CreateTemplateCommand.ExecuteAsync();
+        list = await host.WaitFor<TemplateSelectionViewModel>();
+
+        list.StartEditingModeCommand.Execute();
+        await list.ItemClickResultCommand.ExecuteAsync(Item(list, name));
+        await list.ExportSelectedTemplatesCommand.ExecuteAsync(SharingApp.User);
+        list.StartEditingModeCommand.Execute();
+        await list.ItemClickResultCommand.ExecuteAsync(Item(list, name));
+        Console.SetIn(new StringReader("yes\n"));
+        await list.DeleteSelectedTemplatesCommand.ExecuteAsync();
+        Assert.DoesNotContain(list.FilteredTemplates, t => t.Model.TemplateName == name);
+
+        // The user opens the shared file with the app: Android starts its import page.
+        Application.Context.StartActivity(new Intent(Application.Context, typeof(TemplateImportLoadingActivity))
+        {
+            Action = Intent.ActionView,
+            Type = "text/xml",
+            Data = Android.Net.Uri.Parse(Path.Combine(FileSystem.CacheDirectory, name + ".bluecontrol")),
+        });
         await (await host.WaitFor<TemplateImportViewModel>()).CreateTemplateCommand.ExecuteAsync();
+        list = await host.WaitFor<TemplateSelectionViewModel>();
+        await list.ItemClickResultCommand.ExecuteAsync(Item(list, name));
 
-        var imported = (await templates.LoadTemplateWithName("Vorlage 1")).Configuration;
-        Assert.NotNull(imported);
-        Assert.Contains(imported.MenuValues, v => v.Index == MenuIndex.GateType);
-        Assert.All(imported.MenuValues, v => Assert.Contains(v, saved.Snapshot));
+        var imported = await host.WaitFor<TemplateConfigurationViewModel>();
+        var doorType = (ListMenuViewModel)imported.Menus.Single(m => m.MenuIndex == MenuIndex.GateType);
+        Assert.Equal(1, doorType.MenuParameters.Single(p => p.IsSelected).Value);
     }
+
+    private static TemplateItemViewModel Item(TemplateSelectionViewModel list, string name)
+        => list.FilteredTemplates.Single(t => t.Model.TemplateName == name);
 }

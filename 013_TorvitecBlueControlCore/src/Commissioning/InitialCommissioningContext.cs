@@ -110,9 +110,9 @@ namespace Torvitec.BlueControl.Core.Commissioning
         {
             if (sender is IManualControlMenu)
             {
-                // OK closes only the manual-control menu, while Cancel asks the running pipeline
+                // Back closes only the manual-control menu, while Cancel asks the running pipeline
                 // to stop.
-                if (mode == NavigationMode.Ok) // End of sub pipeline
+                if (mode == NavigationMode.Back) // End of sub pipeline
                 {
                     return NavigationService.Close(sender);
                 }

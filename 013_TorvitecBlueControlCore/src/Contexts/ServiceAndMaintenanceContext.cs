@@ -162,12 +162,12 @@ namespace Torvitec.BlueControl.Core.Contexts
         }
 
         /// <summary>
-        /// In Direct mode the view model is used as it is. In any other mode it is wrapped in a
+        /// In Default mode the view model is used as it is. In any other mode it is wrapped in a
         /// WrappedMenuControlViewModel that gets this context through Prepare.
         /// </summary>
         private MenuBaseViewModel DetermineNavigatableViewModelFor(MenuBaseViewModel viewModel, MenuPresentationMode presentationMode)
         {
-            if (presentationMode == MenuPresentationMode.Direct)
+            if (presentationMode == MenuPresentationMode.Default)
                 return DetermineNavigatableViewModelFor(viewModel);
 
             var menuControlViewModel = IocProvider

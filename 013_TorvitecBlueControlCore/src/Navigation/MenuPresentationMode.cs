@@ -14,7 +14,5 @@ namespace Torvitec.BlueControl.Core.Navigation
 		///     Switches to input mode, presenting menu in an appropriate view.
 		/// </summary>
 		ManualInput,
-
-		Direct,
 	}
 }

@@ -16,7 +16,5 @@ namespace Torvitec.BlueControl.Core.Navigation
 		/// Back navigation that cancels menu manual input and any changes in progress.
 		/// </summary>
 		Cancel,
-
-		Ok,
 	}
 }

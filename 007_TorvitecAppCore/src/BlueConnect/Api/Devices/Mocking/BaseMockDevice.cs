@@ -278,7 +278,7 @@ namespace Torvitec.App.Core.BlueConnect.Api.Devices.Mocking
             .SetServiceData(ServiceType.COMPLETE_DOOR_CYCLES, 1200).SetServiceData(ServiceType.COMPLETE_DOOR_CYCLES_SINCE_MAINTENANCE, 100)
             .SetServiceData(ServiceType.INITIAL_START_UP_TIMESTAMP, 1600000000).SetServiceData(ServiceType.OPERATING_HOURS, 300)
             .SetServiceData(ServiceType.OPERATING_HOURS_SINCE_MAINTENANCE, 25).SetServiceData(ServiceType.POWER_ON_COUNTER, 40)
-            .SetServiceData(ServiceType.ENGINE_RUNTIME, 90000).SetServiceData(ServiceType.ENGINE_RUNTIME_MAINTENANCE, 7200)
+            .SetServiceData(ServiceType.ENGINE_RUNTIME, 45000).SetServiceData(ServiceType.ENGINE_RUNTIME_MAINTENANCE, 7200)
             .SetServiceData(ServiceType.RE_LEARNING_TRIP_FORCE_DOOR_CYCLES, 3).SetServiceData(ServiceType.RE_LEARNING_TRIP_POSITION_DOOR_CYCLES, 2)
             .SetServiceData(ServiceType.COUNTER_DRIVE_INSTRUCTIONS, 1500).SetServiceData(ServiceType.COUNTER_REVERSE_DRIVES, 7)
             .AddError(1, 1, ServiceErrorCategory.RUN_CONTROL, DateTime.Now.AddDays(-1), 0x03)
@@ -290,6 +290,27 @@ namespace Torvitec.App.Core.BlueConnect.Api.Devices.Mocking
         public virtual string SoftwareVersionDisplay { get; set; } = "EE001682-03.aa";
 
         public string SapManufacturingNumber { get; set; } = "Demo-Steuerung";
+
+        /// <summary>
+        /// The declaration-of-performance number last written, read back as the control does.
+        /// </summary>
+        public string DopNumber { get; set; } = string.Empty;
+
+        /// <summary>
+        /// Answers a control's function menu (a functional list): value 1 resets the maintenance
+        /// interval, which records a maintenance, and value 4 restores the factory settings, which
+        /// gives the menus their first values back.
+        /// </summary>
+        protected void AnswerFunctionMenu(byte menuNumber)
+        {
+            MenuChangedInformer.Subscribe(SequenceEventSubscription.ForNumber(menuNumber).AndValue(1).Do((_, _) =>
+                ControlInfo.AddMaintenanceData(ControlInfo.GetServiceData(ServiceType.COMPLETE_DOOR_CYCLES).Value, DateTime.Now)));
+            MenuChangedInformer.Subscribe(SequenceEventSubscription.ForNumber(menuNumber).AndValue(4).Do((_, _) =>
+            {
+                foreach (var (index, values) in GenerateMockProperties())
+                    Properties[index] = values;
+            }));
+        }
 
         protected MenuChangedInformer MenuChangedInformer { get; } = new MenuChangedInformer();
 
@@ -576,6 +597,7 @@ namespace Torvitec.App.Core.BlueConnect.Api.Devices.Mocking
         {
             Delayed.ExecuteConditional(SucceedBehaviour, () =>
             {
+                DopNumber = dopNumber;
                 callback?.Invoke(this);
             }, () =>
             {
@@ -895,7 +917,7 @@ namespace Torvitec.App.Core.BlueConnect.Api.Devices.Mocking
         {
             Delayed.ExecuteConditional(SucceedBehaviour, () =>
             {
-                callback?.Invoke(this, string.Empty);
+                callback?.Invoke(this, DopNumber);
             }, () =>
             {
                 Dispatch(errorOccurred, DeviceAction.BLUECONTROL_READ_DOP_NUMBER);

@@ -13,6 +13,8 @@ namespace Torvitec.App.Core.BlueConnect.Api.Devices.Mocking.DeviceRoots
         public Dockleveller560MockDevice(Guid deviceId) : base(deviceId, MockAdvertisement.Industrial(DeviceClassConstants.ST560_DOCK_LEVELLER))
         {
             Engine = MockEngines.IndustryEngine(EngineType.Engine.DOCK_LEVELLER_560_T);
+            // Menu 60 is the function menu of the controls' menu concepts.
+            AnswerFunctionMenu(60);
         }
 
         public override bool IsIndustry => true;

@@ -13,6 +13,8 @@ namespace Torvitec.App.Core.BlueConnect.Api.Devices.Mocking.DeviceRoots
         public ITO500FUEngineMockDevice(Guid deviceId) : base(deviceId, MockAdvertisement.Industrial(DeviceClassConstants.ST560))
         {
             Engine = MockEngines.IndustryEngine(EngineType.Engine.ITO_500_FU);
+            // Menu 60 is the function menu of the controls' menu concepts.
+            AnswerFunctionMenu(60);
         }
 
         public override bool IsIndustry => true;
