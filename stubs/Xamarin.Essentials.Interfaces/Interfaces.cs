@@ -71,7 +71,7 @@ namespace Xamarin.Essentials.Implementation
         public Task ComposeAsync(EmailMessage message)
         {
             ArgumentNullException.ThrowIfNull(message);
-            Console.WriteLine($"[Email] to {string.Join(", ", message.To ?? new List<string>())}: {message.Subject}");
+            Console.WriteLine($"[Email] to {string.Join(", ", message.To ?? new List<string>())}: {message.Subject}{Environment.NewLine}{message.Body}");
             return Task.CompletedTask;
         }
     }

@@ -1,21 +1,27 @@
 using Torvitec.BlueControl.Core.ServiceAndMaintenance;
 using Xamarin.Essentials;
+using Strings = Torvitec.BlueControl.Core.Localization.Strings;
 
 namespace BlueControl.Tests;
 
 public class ControlReportJobTests
 {
     [Fact]
-    public async Task The_control_report_is_written_as_html_and_excel_files()
+    public async Task The_control_report_is_mailed_as_text_with_html_and_excel_files()
     {
         var host = BlueControlTestHost.Start();
         await host.ScanAsServiceAsync("mock:control560:wa500fu:bestcase:teached");
         var overview = (await host.WaitFor<ServiceAndMaintenanceViewModel>()).OverviewViewModel;
         await BlueControlTestHost.ShowAndLoad(overview);
         var before = DateTime.Now.AddSeconds(-1);
+        var mail = new StringWriter();
+        var console = Console.Out;
+        Console.SetOut(mail);
 
-        await overview.ShareControlReportCommand.ExecuteAsync();
+        try { await overview.ShareControlReportCommand.ExecuteAsync(); }
+        finally { Console.SetOut(console); }
 
+        Assert.Contains(Strings.ServiceAndMaintenanceOverviewStatisticsPowerOnCount + ":\t40", mail.ToString());
         var written = new DirectoryInfo(FileSystem.CacheDirectory).GetFiles("Report_*").Where(f => f.LastWriteTime >= before).ToList();
         var html = File.ReadAllText(Assert.Single(written, f => f.Extension == ".html").FullName);
         Assert.Contains("<style>", html);
