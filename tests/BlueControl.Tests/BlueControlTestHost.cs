@@ -26,14 +26,14 @@ namespace BlueControl.Tests;
 /// </summary>
 internal sealed class BlueControlTestHost
 {
-    private static readonly Instrumentation Android = new Instrumentation();
+    private static readonly Instrumentation Phone = new Instrumentation();
     private static readonly Lazy<BlueControlTestHost> Started = new(() =>
     {
         var app = new MainApplication(IntPtr.Zero, JniHandleOwnership.DoNotTransfer);
         // A freshly installed app: no files of an earlier run.
         Directory.Delete(app.FilesDir.AbsolutePath, true);
-        Android.CallApplicationOnCreate(app);
-        Android.CallActivityOnCreate(new SelectRoleActivity(), null);
+        Phone.CallApplicationOnCreate(app);
+        Phone.CallActivityOnCreate(new SelectRoleActivity(), null);
         return new BlueControlTestHost();
     });
 
@@ -48,19 +48,14 @@ internal sealed class BlueControlTestHost
     public IMvxIoCProvider IoC => Mvx.IoCProvider;
 
     /// <summary>
-    /// The tests read the page on top as host.Presenter.Top.
-    /// </summary>
-    public BlueControlTestHost Presenter => this;
-
-    /// <summary>
     /// The view model of the activity the app shows on top.
     /// </summary>
-    public IMvxViewModel Top
+    private IMvxViewModel Top
     {
         get
         {
             IMvxViewModel top = null;
-            Android.RunOnMainSync(() => top = (NavigationLifecycle.GetTopActivity() as IMvxView)?.ViewModel);
+            Phone.RunOnMainSync(() => top = (NavigationLifecycle.GetTopActivity() as IMvxView)?.ViewModel);
             return top;
         }
     }
@@ -71,14 +66,14 @@ internal sealed class BlueControlTestHost
     public string TextOn(int viewId)
     {
         string text = null;
-        Android.RunOnMainSync(() => text = NavigationLifecycle.GetTopActivity().FindViewById<TextView>(viewId).Text);
+        Phone.RunOnMainSync(() => text = NavigationLifecycle.GetTopActivity().FindViewById<TextView>(viewId).Text);
         return text;
     }
 
     /// <summary>
     /// Presses Back on the page on top, as the phone's Back button does.
     /// </summary>
-    public void Back() => Android.RunOnMainSync(() => NavigationLifecycle.GetTopActivity().OnBackPressed());
+    public void Back() => Phone.RunOnMainSync(() => NavigationLifecycle.GetTopActivity().OnBackPressed());
 
     private async Task BackToRoleSelection()
     {
