@@ -1,41 +1,64 @@
-using Android.App;
-using Android.Runtime;
-using MvvmCross;
-using MvvmCross.Views;
-using Torvitec.App.Android.Platform;
-using Torvitec.BlueControl.Android;
-using Torvitec.BlueControl.Android.Activities;
+using Torvitec.App.Core.ViewModels;
 using Torvitec.BlueControl.Core.Authorization.ViewModels;
-using UTIL.DependencyService;
+using Torvitec.BlueControl.Core.DataCodes.Scanning;
+using Torvitec.BlueControl.Core.ViewModels;
 
-namespace BlueControl.Tests
+namespace BlueControl.Tests;
+
+/// <summary>
+/// The role page and the pages its menus open.
+/// </summary>
+public class StartTests
 {
-    public class StartTests : IDisposable
+    [Fact]
+    public async Task Back_from_the_password_page_leaves_the_role_buttons_working()
     {
-        /// <summary>
-        /// Each start gets a fresh process, as on the phone: the container and the HAL registry
-        /// are statics here, shared with the other tests.
-        /// </summary>
-        public StartTests() => Dispose();
+        var host = BlueControlTestHost.Start();
+        var roles = await host.WaitFor<SelectRoleViewModel>();
+        _ = roles.ProceedAsServiceEngineerCommand.ExecuteAsync();
+        await host.WaitFor<PasswordEntryViewModel>();
 
-        public void Dispose()
-        {
-            MvxSingleton.ClearAllSingletons();
-            DependencyService.UnregisterAll();
-        }
+        host.Back();
 
-        /// <summary>
-        /// Plays Android as examples/BlueControl.Start does: the application, then the launcher.
-        /// </summary>
-        [Fact]
-        public void AppStartShowsSelectRole()
-        {
-            var instrumentation = new Instrumentation();
-            instrumentation.CallApplicationOnCreate(new MainApplication(IntPtr.Zero, JniHandleOwnership.DoNotTransfer));
-            instrumentation.CallActivityOnCreate(new SelectRoleActivity(), null);
+        await host.WaitFor<SelectRoleViewModel>();
+        await BlueControlTestHost.Until(() => roles.ProceedAsServiceEngineerCommand.CanExecute(), "the service button answers");
+        _ = roles.ProceedAsServiceEngineerCommand.ExecuteAsync();
+        await host.WaitFor<PasswordEntryViewModel>();
+    }
 
-            var shown = Assert.IsType<SelectRoleActivity>(NavigationLifecycle.GetTopActivity());
-            Assert.IsType<SelectRoleViewModel>(((IMvxView)shown).ViewModel);
-        }
+    [Fact]
+    public async Task The_imprint_shows_the_app_version()
+    {
+        var host = BlueControlTestHost.Start();
+
+        await (await host.WaitFor<SelectRoleViewModel>()).NavigateToImprintCommand.ExecuteAsync();
+
+        var imprint = await host.WaitFor<ImprintViewModel>();
+        Assert.False(string.IsNullOrEmpty(imprint.Version));
+        Assert.Equal("Imprint", imprint.Title);
+    }
+
+    [Fact]
+    public async Task The_licences_list_the_packages_and_open_a_licence_text()
+    {
+        var host = BlueControlTestHost.Start();
+        await (await host.WaitFor<SelectRoleViewModel>()).NavigateToLicenseInfoCommand.ExecuteAsync();
+        var licences = await host.WaitFor<PackageInfoListViewModel>();
+
+        await licences.ItemSelectedCommand.ExecuteAsync(licences.Packages.First());
+
+        var licence = await host.WaitFor<PackageInfoViewModel>();
+        Assert.False(string.IsNullOrEmpty(licence.LicenseText));
+    }
+
+    [Fact]
+    public async Task The_scanner_menu_lists_the_supported_controls()
+    {
+        var host = BlueControlTestHost.Start();
+        await (await host.WaitFor<SelectRoleViewModel>()).ProceedAsOperatorCommand.ExecuteAsync();
+
+        await (await host.WaitFor<ScanDataCodeAndConnectViewModel>()).NavigateToSupportedControlsCommand.ExecuteAsync();
+
+        Assert.Contains("560", (await host.WaitFor<SupportedControlsViewModel>()).SupportedControlsText);
     }
 }
