@@ -14,6 +14,7 @@ using Torvitec.App.Android.Bindings.Targets;
 using Torvitec.App.Android.Localization;
 using Torvitec.App.Android.Permissions;
 using Torvitec.App.Android.Presenters;
+using Torvitec.App.Android.Platform;
 using Torvitec.App.Android.Services;
 using Torvitec.App.Core;
 using Torvitec.App.Core.BlueConnect.BluetoothLE;
@@ -188,7 +189,8 @@ namespace Torvitec.BleApp.Android
 		private void InitializeNotificationService(IMvxIoCProvider iocProvider)
 		{
 			// this service is on-demand, because it immediately subscribes to the messages
-			iocProvider?.LazyConstructAndRegisterSingleton<INotificationService>(() => new AndroidNotificationService(ApplicationContext));
+			iocProvider?.LazyConstructAndRegisterSingleton<IApplianceNotificationService>(() => new AndroidNotificationService(ApplicationContext));
+			iocProvider?.LazyConstructAndRegisterSingleton<INotificationService>(() => iocProvider.Resolve<IApplianceNotificationService>());
 
 			// Also lazy, so Firebase is constructed only on first resolve.
 			iocProvider?.LazyConstructAndRegisterSingleton<AndroidFirebaseService, AndroidFirebaseService>();

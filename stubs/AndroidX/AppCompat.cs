@@ -1,5 +1,5 @@
 // Stand-in for AndroidX AppCompat, Fragment, Core and Lifecycle: plain host objects; fragments
-// and the action bar keep what is set, nothing is drawn.
+// follow their host's lifecycle, they and the action bar keep what is set, nothing is drawn.
 using System;
 using System.Collections.Generic;
 using Android.Content;
@@ -15,6 +15,12 @@ namespace AndroidX.Fragment.App
         public FragmentActivity(IntPtr javaReference, Android.Runtime.JniHandleOwnership transfer) : base(javaReference, transfer) { }
         private FragmentManager _fragmentManager;
         public FragmentManager SupportFragmentManager => _fragmentManager ??= new FragmentManager(this);
+
+        protected override void OnStart() { base.OnStart(); SupportFragmentManager.MoveTo(Fragment.Started); }
+        protected override void OnResume() { base.OnResume(); SupportFragmentManager.MoveTo(Fragment.Resumed); }
+        protected override void OnPause() { SupportFragmentManager.MoveTo(Fragment.Started); base.OnPause(); }
+        protected override void OnStop() { SupportFragmentManager.MoveTo(Fragment.Created); base.OnStop(); }
+        protected override void OnDestroy() { SupportFragmentManager.MoveTo(Fragment.Destroyed); base.OnDestroy(); }
     }
 
     public class Fragment : Java.Lang.Object
@@ -29,6 +35,19 @@ namespace AndroidX.Fragment.App
         private FragmentManager _childFragmentManager;
         public FragmentManager ChildFragmentManager => _childFragmentManager ??= new FragmentManager(Activity);
         public bool IsDetached => Activity == null;
+
+        internal const int Destroyed = -1, Created = 0, Started = 1, Resumed = 2;
+        private int _stage;
+
+        /// <summary>Steps the fragment, then its children, to the stage of its host.</summary>
+        internal void MoveTo(int stage)
+        {
+            for (; _stage < stage; _stage++)
+                if (_stage == Created) OnStart(); else OnResume();
+            for (; _stage > stage; _stage--)
+                if (_stage == Resumed) OnPause(); else if (_stage == Started) OnStop(); else OnDestroy();
+            _childFragmentManager?.MoveTo(stage);
+        }
 
         public virtual void OnCreate(Bundle savedInstanceState) { }
         public virtual View OnCreateView(LayoutInflater inflater, ViewGroup container, Bundle savedInstanceState) => null;
@@ -56,13 +75,25 @@ namespace AndroidX.Fragment.App
         void IDialogInterface.Dismiss() => Dismiss();
     }
 
-    /// <summary>The fragments of a host activity; a committed add attaches the fragment and runs its creation.</summary>
+    /// <summary>
+    /// The fragments of a host; a committed add attaches the fragment, runs its creation and brings
+    /// it to the host's stage, a committed remove destroys it.
+    /// </summary>
     public class FragmentManager : Java.Lang.Object
     {
         private readonly FragmentActivity _host;
         private readonly List<Fragment> _fragments = new List<Fragment>();
         internal FragmentManager(FragmentActivity host) { _host = host; }
         private int _backStack;
+        private int _stage;
+
+        internal void MoveTo(int stage)
+        {
+            _stage = stage;
+            foreach (var fragment in _fragments.ToArray())
+                fragment.MoveTo(stage);
+        }
+
         public IList<Fragment> Fragments => _fragments.AsReadOnly();
         public int BackStackEntryCount => _backStack;
         public event EventHandler BackStackChanged;
@@ -84,8 +115,13 @@ namespace AndroidX.Fragment.App
             fragment.View = fragment.OnCreateView(LayoutInflater.From(_host), null, null);
             if (fragment.View != null)
                 fragment.OnViewCreated(fragment.View, null);
+            fragment.MoveTo(_stage);
         }
-        internal void Remove(Fragment fragment) => _fragments.Remove(fragment);
+        internal void Remove(Fragment fragment)
+        {
+            if (_fragments.Remove(fragment))
+                fragment.MoveTo(Fragment.Destroyed);
+        }
         internal void PushBackStack() { _backStack++; BackStackChanged?.Invoke(this, EventArgs.Empty); }
     }
 
@@ -137,20 +173,11 @@ namespace AndroidX.AppCompat.App
         /// <summary>The dialog's buttons, one plain button per id.</summary>
         public Android.Widget.Button GetButton(int whichButton) => FindViewById<Android.Widget.Button>(whichButton);
 
-        public class Builder : Java.Lang.Object
+        public class Builder : Android.App.AlertDialogBuilder<Builder, AlertDialog>
         {
-            private readonly Context _context;
-            public Builder(Context context) { _context = context; }
-            public Builder(Context context, int themeResId) { _context = context; }
-            public Builder SetTitle(string title) => this;
-            public Builder SetMessage(string message) => this;
-            public Builder SetView(Android.Views.View view) => this;
-            public Builder SetCancelable(bool cancelable) => this;
-            public Builder SetPositiveButton(string text, EventHandler<DialogClickEventArgs> handler) => this;
-            public Builder SetNegativeButton(string text, EventHandler<DialogClickEventArgs> handler) => this;
-            public Builder SetSingleChoiceItems(string[] items, int checkedItem, EventHandler<DialogClickEventArgs> handler) => this;
-            public AlertDialog Create() => new AlertDialog(_context);
-            public AlertDialog Show() { var dialog = Create(); dialog.Show(); return dialog; }
+            public Builder(Context context) : base(context) { }
+            public Builder(Context context, int themeResId) : base(context) { }
+            public override AlertDialog Create() => new AlertDialog(Context);
         }
     }
 
@@ -261,23 +288,14 @@ namespace AndroidX.Core.App
     /// <summary>Notifications as built; nothing is posted anywhere.</summary>
     public static class NotificationCompat
     {
-        public class Builder : Java.Lang.Object
+        public class Builder : Android.App.NotificationBuilder<Builder, Style>
         {
             public Builder(Context context) { }
             public Builder(Context context, string channelId) { }
-            public Builder SetSmallIcon(int icon) => this;
-            public Builder SetContentTitle(string title) => this;
-            public Builder SetContentText(string text) => this;
-            public Builder SetPriority(int priority) => this;
-            public Builder SetAutoCancel(bool autoCancel) => this;
-            public Builder SetOnlyAlertOnce(bool onlyAlertOnce) => this;
-            public Builder SetContentIntent(Android.App.PendingIntent intent) => this;
-            public Builder SetStyle(Style style) => this;
             public Builder SetOngoing(bool ongoing) => this;
             public Builder SetVibrate(long[] pattern) => this;
             public Builder SetSound(Android.Net.Uri sound) => this;
             public Builder AddAction(Action action) => this;
-            public Android.App.Notification Build() => new Android.App.Notification();
         }
 
         public abstract class Style : Java.Lang.Object { }
@@ -301,6 +319,7 @@ namespace AndroidX.Core.App
         /// <summary>The host has no notification settings that could switch them off.</summary>
         public bool AreNotificationsEnabled() => true;
         public void Notify(int id, Android.App.Notification notification) => _manager.Notify(id, notification);
+        public void Cancel(int id) => _manager.Cancel(id);
         public void CancelAll() { }
     }
 }

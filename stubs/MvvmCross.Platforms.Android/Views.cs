@@ -4,13 +4,16 @@
 // core's view model loader, and pass the Android lifecycle on to it (and to the lifetime monitor).
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using System.Runtime.CompilerServices;
+using System.Threading.Tasks;
 using Android.App;
 using Android.Content;
 using Android.OS;
 using Android.Views;
 using AndroidX.AppCompat.App;
 using AndroidX.Fragment.App;
+using MvvmCross.Base;
 using MvvmCross.Binding.BindingContext;
 using MvvmCross.Platforms.Android.Binding.BindingContext;
 using MvvmCross.ViewModels;
@@ -66,14 +69,30 @@ namespace MvvmCross.Platforms.Android.Views
         }
     }
 
-    /// <summary>Runs work at once on the calling thread, which stands for the UI thread here.</summary>
+    /// <summary>Runs work on Android's main thread: at once when called there, else posted to its looper.</summary>
     public class MvxAndroidMainThreadDispatcher : MvvmCross.Base.MvxMainThreadAsyncDispatcher
     {
+        public override bool IsOnMainThread => Looper.MainLooper.IsCurrentThread;
+
+        public override bool RequestMainThreadAction(Action action, bool maskExceptions = true)
+            => new Handler(Looper.MainLooper).Post(action);
+    }
+
+    /// <summary>Hands shows and presentation changes to the presenter on the main thread.</summary>
+    public class MvxAndroidViewDispatcher : MvxAndroidMainThreadDispatcher, IMvxViewDispatcher
+    {
+        private readonly MvvmCross.Presenters.IMvxViewPresenter _presenter;
+
+        public MvxAndroidViewDispatcher(MvvmCross.Presenters.IMvxViewPresenter presenter) { _presenter = presenter; }
+
+        public Task<bool> ShowViewModel(MvxViewModelRequest request) => MvxMainThreadDispatcherExtensions.ExecuteOnMainThreadAsync(this, () => _presenter.Show(request));
+
+        public Task<bool> ChangePresentation(MvvmCross.Presenters.Hints.MvxPresentationHint hint) => MvxMainThreadDispatcherExtensions.ExecuteOnMainThreadAsync(this, () => _presenter.ChangePresentation(hint));
     }
 
     public class MvxActivity : Base.MvxEventSourceActivity, IMvxAndroidView
     {
-        private static WeakReference<Activity> _current;
+        private static readonly List<WeakReference<Activity>> Living = new List<WeakReference<Activity>>();
 
         protected MvxActivity()
         {
@@ -85,8 +104,15 @@ namespace MvvmCross.Platforms.Android.Views
             BindingContext = new MvxAndroidBindingContext(this, new MvxSimpleLayoutInflaterHolder(() => LayoutInflater));
         }
 
-        /// <summary>The newest activity created here that is not finishing.</summary>
-        internal static Activity Current => _current != null && _current.TryGetTarget(out var activity) && !activity.IsFinishing ? activity : null;
+        /// <summary>The newest activity created here that is neither destroyed nor finishing.</summary>
+        internal static Activity Current
+        {
+            get
+            {
+                lock (Living)
+                    return Living.Select(r => r.TryGetTarget(out var activity) ? activity : null).LastOrDefault(a => a != null && !a.IsFinishing);
+            }
+        }
 
         public IMvxBindingContext BindingContext { get; set; }
 
@@ -117,7 +143,7 @@ namespace MvvmCross.Platforms.Android.Views
         protected override void OnCreate(Bundle bundle)
         {
             base.OnCreate(bundle);
-            _current = new WeakReference<Activity>(this);
+            lock (Living) Living.Add(new WeakReference<Activity>(this));
             LifetimeMonitor?.OnCreate();
             if (ViewModel == null)
                 ViewModel = Mvx.IoCProvider.Resolve<IMvxAndroidViewModelLoader>().Load(Intent, null, ViewModelType);
@@ -134,7 +160,6 @@ namespace MvvmCross.Platforms.Android.Views
         protected override void OnResume()
         {
             base.OnResume();
-            _current = new WeakReference<Activity>(this);
             ViewModel?.ViewAppeared();
         }
 
@@ -153,7 +178,9 @@ namespace MvvmCross.Platforms.Android.Views
 
         protected override void OnDestroy()
         {
+            lock (Living) Living.RemoveAll(r => !r.TryGetTarget(out var activity) || activity == this);
             ViewModel?.ViewDestroy(IsFinishing);
+            BindingContext?.ClearAllBindings();
             base.OnDestroy();
         }
     }
@@ -183,52 +210,38 @@ namespace MvvmCross.Platforms.Android.Views
 
 namespace MvvmCross.Platforms.Android.Views.Fragments
 {
-    /// <summary>The navigation request a fragment is made for; its OnCreate loads the view model from it.</summary>
+    /// <summary>
+    /// What the MvvmCross fragments share: a binding context whose data context is the view model,
+    /// and the navigation request a fragment is made for, from which its OnCreate loads the view
+    /// model.
+    /// </summary>
     internal static class MvxFragmentRequest
     {
         private static readonly ConditionalWeakTable<Fragment, MvxViewModelRequest> Requests = new ConditionalWeakTable<Fragment, MvxViewModelRequest>();
+
+        public static IMvxBindingContext NewBindingContext(Fragment fragment)
+            => new MvxAndroidBindingContext(null, new MvxSimpleLayoutInflaterHolder(() => LayoutInflater.From(fragment.Activity)));
 
         public static void Attach(Fragment fragment, MvxViewModelRequest request) => Requests.AddOrUpdate(fragment, request);
 
         public static void LoadViewModel(Fragment fragment)
         {
-            if (fragment is IMvxView view && view.ViewModel == null && Requests.TryGetValue(fragment, out var request))
+            var view = (IMvxView)fragment;
+            if (view.ViewModel == null && Requests.TryGetValue(fragment, out var request))
                 view.ViewModel = Mvx.IoCProvider.Resolve<IMvxViewModelLoader>().LoadViewModel(request, null);
+            view.ViewModel?.ViewCreated();
         }
     }
 
     public class MvxFragment : Fragment, IMvxFragmentView
     {
-        protected MvxFragment() { BindingContext = new MvxAndroidBindingContext(null, new MvxSimpleLayoutInflaterHolder(() => LayoutInflater.From(Activity))); }
-        protected MvxFragment(IntPtr javaReference, global::Android.Runtime.JniHandleOwnership transfer) : base(javaReference, transfer) { BindingContext = new MvxAndroidBindingContext(null, new MvxSimpleLayoutInflaterHolder(() => LayoutInflater.From(Activity))); }
+        protected MvxFragment() { BindingContext = MvxFragmentRequest.NewBindingContext(this); }
+        protected MvxFragment(IntPtr javaReference, global::Android.Runtime.JniHandleOwnership transfer) : base(javaReference, transfer) { BindingContext = MvxFragmentRequest.NewBindingContext(this); }
 
         public IMvxBindingContext BindingContext { get; set; }
+        public IMvxViewModel ViewModel { get => BindingContext.DataContext as IMvxViewModel; set => BindingContext.DataContext = value; }
 
-        public object DataContext
-        {
-            get => BindingContext.DataContext;
-            set => BindingContext.DataContext = value;
-        }
-
-        public IMvxViewModel ViewModel
-        {
-            get => DataContext as IMvxViewModel;
-            set
-            {
-                DataContext = value;
-                OnViewModelSet();
-            }
-        }
-
-        protected virtual void OnViewModelSet() { }
-
-        public override void OnCreate(Bundle savedInstanceState)
-        {
-            base.OnCreate(savedInstanceState);
-            MvxFragmentRequest.LoadViewModel(this);
-            ViewModel?.ViewCreated();
-        }
-
+        public override void OnCreate(Bundle savedInstanceState) { base.OnCreate(savedInstanceState); MvxFragmentRequest.LoadViewModel(this); }
         public override void OnStart() { base.OnStart(); ViewModel?.ViewAppearing(); }
         public override void OnResume() { base.OnResume(); ViewModel?.ViewAppeared(); }
         public override void OnPause() { ViewModel?.ViewDisappearing(); base.OnPause(); }
@@ -250,36 +263,13 @@ namespace MvvmCross.Platforms.Android.Views.Fragments
 
     public class MvxDialogFragment : DialogFragment, IMvxFragmentView
     {
-        protected MvxDialogFragment() { BindingContext = new MvxAndroidBindingContext(null, new MvxSimpleLayoutInflaterHolder(() => LayoutInflater.From(Activity))); }
-        protected MvxDialogFragment(IntPtr javaReference, global::Android.Runtime.JniHandleOwnership transfer) : base(javaReference, transfer) { BindingContext = new MvxAndroidBindingContext(null, new MvxSimpleLayoutInflaterHolder(() => LayoutInflater.From(Activity))); }
+        protected MvxDialogFragment() { BindingContext = MvxFragmentRequest.NewBindingContext(this); }
+        protected MvxDialogFragment(IntPtr javaReference, global::Android.Runtime.JniHandleOwnership transfer) : base(javaReference, transfer) { BindingContext = MvxFragmentRequest.NewBindingContext(this); }
 
         public IMvxBindingContext BindingContext { get; set; }
+        public IMvxViewModel ViewModel { get => BindingContext.DataContext as IMvxViewModel; set => BindingContext.DataContext = value; }
 
-        public object DataContext
-        {
-            get => BindingContext.DataContext;
-            set => BindingContext.DataContext = value;
-        }
-
-        public IMvxViewModel ViewModel
-        {
-            get => DataContext as IMvxViewModel;
-            set
-            {
-                DataContext = value;
-                OnViewModelSet();
-            }
-        }
-
-        protected virtual void OnViewModelSet() { }
-
-        public override void OnCreate(Bundle savedInstanceState)
-        {
-            base.OnCreate(savedInstanceState);
-            MvxFragmentRequest.LoadViewModel(this);
-            ViewModel?.ViewCreated();
-        }
-
+        public override void OnCreate(Bundle savedInstanceState) { base.OnCreate(savedInstanceState); MvxFragmentRequest.LoadViewModel(this); }
         public override void OnDestroy() { ViewModel?.ViewDestroy(); base.OnDestroy(); }
     }
 
@@ -315,7 +305,10 @@ namespace MvvmCross.Platforms.Android.Views.ViewPager
         public MvxViewModelRequest Request { get; }
     }
 
-    /// <summary>Pages made from fragment infos; each page's fragment is made once, with its view model, when asked for.</summary>
+    /// <summary>
+    /// Pages made from fragment infos; each page's fragment is made once, with its view model, when
+    /// asked for, and added to the fragment manager under its tag when the pager makes its page.
+    /// </summary>
     public class MvxCachingFragmentStatePagerAdapter : AndroidX.ViewPager.Widget.PagerAdapter
     {
         private readonly Context _context;
@@ -347,7 +340,13 @@ namespace MvvmCross.Platforms.Android.Views.ViewPager
             return fragment;
         }
 
-        public virtual void SetPrimaryItem(ViewGroup container, int position, Java.Lang.Object objectValue) { }
+        public override Java.Lang.Object InstantiateItem(ViewGroup container, int position)
+        {
+            var fragment = GetItem(position);
+            if (!_fragmentManager.Fragments.Contains(fragment))
+                _fragmentManager.BeginTransaction().Add(container.Id, fragment, FragmentsInfo[position].Tag).Commit();
+            return fragment;
+        }
     }
 }
 

@@ -1,8 +1,6 @@
-using SAL.DynamicStorage;
 using Torvitec.App.Core.BlueConnect.Api.Devices;
 using Torvitec.App.Core.BlueConnect.Api.Devices.Mocking.Codes;
 using Torvitec.App.Core.Interfaces;
-using Torvitec.BleApp.Core.Models.Persistance;
 using Torvitec.BleApp.Core.Services;
 using Torvitec.BleApp.Core.ViewModels.TabOverview;
 
@@ -25,11 +23,11 @@ public class ApplianceJobTests
     public async Task A_channel_of_the_appliance_triggers_its_relay()
     {
         var item = await BleAppUnderTest.ListItemOf(await BleAppUnderTest.Appliance);
-        var executions = ChannelExecutions();
+        var executions = BleAppUnderTest.ChannelExecutions();
 
         await item.DeviceChannels.First().TriggerRelayCommand.ExecuteAsync(ChannelExecutionSource.App);
 
-        await BleAppUnderTest.Until(() => ChannelExecutions() == executions + 1, "the execution is counted");
+        await BleAppUnderTest.Until(() => BleAppUnderTest.ChannelExecutions() == executions + 1, "the execution is counted");
     }
 
     [Fact]
@@ -87,7 +85,4 @@ public class ApplianceJobTests
         await BleAppUnderTest.Until(() => BleAppUnderTest.ApplianceList.Appliances.All(i => i.Appliance.DeviceId != appliance.DeviceId), "the appliance is gone from the list");
         Assert.DoesNotContain(BleAppUnderTest.Resolve<IAppliancesService>().KnownDevices, a => a.DeviceId == appliance.DeviceId);
     }
-
-    private static int ChannelExecutions()
-        => BleAppUnderTest.Resolve<IDynamicStorageManager<PersistableCommonData>>().Get().FirstOrDefault()?.ChannelExecutedCounter ?? 0;
 }

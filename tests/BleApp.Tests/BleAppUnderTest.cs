@@ -1,16 +1,20 @@
 using System.Collections.Concurrent;
+using Backend;
+using Microsoft.AspNetCore.Builder;
+using Microsoft.Extensions.DependencyInjection;
 using Android.App;
 using Android.Runtime;
 using MvvmCross;
 using MvvmCross.Navigation;
 using MvvmCross.ViewModels;
+using SAL.DynamicStorage;
 using Torvitec.App.Core.BlueConnect.Api.Devices.Mocking.Codes;
 using Torvitec.App.Core.Interfaces;
 using Torvitec.App.Core.Navigation;
-using Torvitec.App.Core.Services;
 using Torvitec.BleApp.Android;
 using Torvitec.BleApp.Android.Activities;
 using Torvitec.BleApp.Core.Configurations;
+using Torvitec.BleApp.Core.Models.Persistance;
 using Torvitec.BleApp.Core.Models.ViewModelParameters;
 using Torvitec.BleApp.Core.Services;
 using Torvitec.BleApp.Core.ViewModels;
@@ -26,8 +30,7 @@ internal static class BleAppUnderTest
     private static readonly Lazy<ApplianceListViewModel> Started = new(Start);
     private static readonly ConcurrentQueue<IMvxViewModel> Shown = new();
     private static readonly ConcurrentDictionary<string, Lazy<Task<IAppliance>>> Added = new();
-    private static readonly Lazy<Task> Forgotten = new(ForgetKnownAppliances);
-    private static readonly Lazy<Task<Uri>> BackendStarted = new(StartBackend);
+    private static WebApplication _backend;
 
     public static ApplianceListViewModel ApplianceList => Started.Value;
 
@@ -47,13 +50,34 @@ internal static class BleAppUnderTest
     /// </summary>
     public static Task<IAppliance> ApplianceOf(string code) => Added.GetOrAdd(code, c => new(() => AddAppliance(c))).Value;
 
+    /// <summary>
+    /// The web backend stand-in, its logins lasting two seconds.
+    /// </summary>
+    public static BackendStore Backend
+    {
+        get
+        {
+            _ = Started.Value;
+            return _backend.Services.GetRequiredService<BackendStore>();
+        }
+    }
+
     private static ApplianceListViewModel Start()
     {
+        // One backend stand-in on this machine for the run; the app's backend setting points at it.
+        _backend = global::Backend.Program.Build(new[] { "--urls", "http://127.0.0.1:0", "--AccessTokenLifetime", "00:00:02" });
+        _backend.StartAsync().GetAwaiter().GetResult();
+        Environment.SetEnvironmentVariable(ApplicationConfiguration.BackendUrlSetting, _backend.Urls.First() + "/");
+
         var instrumentation = new Instrumentation();
         instrumentation.CallApplicationOnCreate(new MainApplication(IntPtr.Zero, JniHandleOwnership.DoNotTransfer));
         Mvx.IoCProvider.Resolve<IMvxNavigationService>().DidNavigate += (_, e) => Shown.Enqueue(e.ViewModel);
-        // A phone with Bluetooth on: the host stand-in has no adapter, the devices are the mocks.
-        Mvx.IoCProvider.RegisterSingleton<IBluetoothLowEnergyAvailabilityService>(new AlwaysAvailableBluetoothLowEnergyAvailabilityService());
+        // The host stand-in keeps the app's files between runs: the app starts without appliances
+        // (removed before its list shows, which stores the positions of those it shows).
+        var appliances = Mvx.IoCProvider.Resolve<IAppliancesService>();
+        appliances.FetchKnownDevicesBlocking();
+        foreach (var known in appliances.KnownDevices.ToList())
+            appliances.DeleteKnownDeviceAsync(known).GetAwaiter().GetResult();
 
         var launcher = new ApplianceListActivity();
         instrumentation.CallActivityOnCreate(launcher, null);
@@ -89,7 +113,6 @@ internal static class BleAppUnderTest
     /// </summary>
     private static async Task<IAppliance> AddAppliance(string code)
     {
-        await Forgotten.Value;
         var appliances = Resolve<IAppliancesService>();
         var before = appliances.KnownDevices.Select(a => a.DeviceId).ToList();
         await Resolve<IMvxExtendedNavigationService>().Navigate<TeachingViewModel, QRCodeParameter>(new QRCodeParameter(code));
@@ -97,17 +120,6 @@ internal static class BleAppUnderTest
         await Until(() => teaching.IsNamingDevice || teaching.IsTeachFailure, "teaching ends");
         Assert.Null(teaching.FailureMessage);
         return appliances.KnownDevices.Single(a => !before.Contains(a.DeviceId));
-    }
-
-    /// <summary>
-    /// The host stand-in keeps the app's files between runs: start without appliances.
-    /// </summary>
-    private static async Task ForgetKnownAppliances()
-    {
-        var appliances = Resolve<IAppliancesService>();
-        await appliances.FetchKnownDevicesAsync();
-        foreach (var known in appliances.KnownDevices.ToList())
-            await appliances.DeleteKnownDeviceAsync(known);
     }
 
     /// <summary>
@@ -143,31 +155,15 @@ internal static class BleAppUnderTest
         }
     }
 
+    /// <summary>
+    /// How often the app has counted a channel run.
+    /// </summary>
+    public static int ChannelExecutions()
+        => Resolve<IDynamicStorageManager<PersistableCommonData>>().Get().FirstOrDefault()?.ChannelExecutedCounter ?? 0;
+
     public static async Task<ApplianceItemViewModel> ListItemOf(IAppliance appliance)
     {
         await Until(() => ApplianceList.Appliances.Any(i => i.Appliance.DeviceId == appliance.DeviceId), "the list shows the appliance");
         return ApplianceList.Appliances.Single(i => i.Appliance.DeviceId == appliance.DeviceId);
-    }
-
-    /// <summary>
-    /// The web backend stand-in on this machine, its logins lasting two seconds, and the app's
-    /// backend setting pointing at it.
-    /// </summary>
-    public static async Task<Uri> Backend()
-    {
-        var url = await BackendStarted.Value;
-        Resolve<IApplicationConfiguration>().BackendApiBaseUrl = url;
-        return url;
-    }
-
-    private static async Task<Uri> StartBackend()
-    {
-        var listener = new System.Net.Sockets.TcpListener(System.Net.IPAddress.Loopback, 0);
-        listener.Start();
-        var port = ((System.Net.IPEndPoint)listener.LocalEndpoint).Port;
-        listener.Stop();
-        var url = new Uri($"http://127.0.0.1:{port}/");
-        await global::Backend.Program.Build(new[] { "--urls", url.AbsoluteUri, "--AccessTokenLifetime", "00:00:02" }).StartAsync();
-        return url;
     }
 }

@@ -52,7 +52,6 @@ public class KeyJobTests
     [Fact]
     public async Task A_one_time_key_shared_at_creation_is_blocked_on_the_operator()
     {
-        await BleAppUnderTest.Backend();
         var detail = await BleAppUnderTest.OpenApplianceDetail();
         await detail.TriggerAddNewOneTimeKeyCommand.ExecuteAsync();
         var creation = await BleAppUnderTest.NextShown<CreateUserKeyViewModel>();
@@ -99,7 +98,7 @@ public class KeyJobTests
             Console.SetOut(console);
         }
 
-        Assert.Contains("keycontingent_insufficient", dialogs.ToString());
+        Assert.Contains(Torvitec.BleApp.Core.Strings.KeycontingentInsufficient, dialogs.ToString());
         Assert.Null(creation.FailureMessage);
     }
 }
