@@ -33,8 +33,9 @@ public class ApplianceJobTests
     [Fact]
     public async Task The_appliance_renamed_in_its_settings_shows_its_new_name_in_the_list()
     {
-        var appliance = await BleAppUnderTest.Appliance;
-        var settings = await BleAppUnderTest.OpenTab<ApplianceSettingsSilentDrive2ViewModel>(appliance);
+        await BleAppUnderTest.Appliance;
+        var appliance = await BleAppUnderTest.ApplianceOf(MockCodes.BestCaseHETS24BLE);
+        var settings = await BleAppUnderTest.OpenTab<ApplianceSettingsHetsbtViewModel>(appliance);
 
         await settings.SetDeviceNameCommand.ExecuteAsync("Garage");
 

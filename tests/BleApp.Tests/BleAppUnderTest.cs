@@ -10,6 +10,7 @@ using MvvmCross.ViewModels;
 using SAL.DynamicStorage;
 using Torvitec.App.Core.BlueConnect.Api.Devices.Mocking.Codes;
 using Torvitec.App.Core.Interfaces;
+using Torvitec.App.Android.Platform;
 using Torvitec.App.Core.Navigation;
 using Torvitec.BleApp.Android;
 using Torvitec.BleApp.Android.Activities;
@@ -70,14 +71,12 @@ internal static class BleAppUnderTest
         Environment.SetEnvironmentVariable(ApplicationConfiguration.BackendUrlSetting, _backend.Urls.First() + "/");
 
         var instrumentation = new Instrumentation();
-        instrumentation.CallApplicationOnCreate(new MainApplication(IntPtr.Zero, JniHandleOwnership.DoNotTransfer));
+        var app = new MainApplication(IntPtr.Zero, JniHandleOwnership.DoNotTransfer);
+        // A freshly installed app: no files (appliances, keys) of an earlier run.
+        if (Directory.Exists(app.FilesDir.AbsolutePath))
+            Directory.Delete(app.FilesDir.AbsolutePath, true);
+        instrumentation.CallApplicationOnCreate(app);
         Mvx.IoCProvider.Resolve<IMvxNavigationService>().DidNavigate += (_, e) => Shown.Enqueue(e.ViewModel);
-        // The host stand-in keeps the app's files between runs: the app starts without appliances
-        // (removed before its list shows, which stores the positions of those it shows).
-        var appliances = Mvx.IoCProvider.Resolve<IAppliancesService>();
-        appliances.FetchKnownDevicesBlocking();
-        foreach (var known in appliances.KnownDevices.ToList())
-            appliances.DeleteKnownDeviceAsync(known).GetAwaiter().GetResult();
 
         var launcher = new ApplianceListActivity();
         instrumentation.CallActivityOnCreate(launcher, null);
@@ -133,9 +132,32 @@ internal static class BleAppUnderTest
     /// </summary>
     public static async Task<T> OpenTab<T>(IAppliance appliance) where T : class, IMvxViewModel
     {
+        await BackToApplianceList();
         var item = await ListItemOf(appliance);
         item.ShowItemDetailsCommand.Execute(null);
         return await NextShown<T>();
+    }
+
+    /// <summary>
+    /// Back on each page above the appliance list, as a user returns to it: the pages an earlier
+    /// step left open close.
+    /// </summary>
+    private static async Task BackToApplianceList()
+    {
+        var phone = new Instrumentation();
+        Activity Top()
+        {
+            Activity top = null;
+            phone.RunOnMainSync(() => top = NavigationLifecycle.GetTopActivity());
+            return top;
+        }
+
+        for (var presses = 0; presses < 10 && Top() is { } page and not ApplianceListActivity; presses++)
+        {
+            phone.RunOnMainSync(page.OnBackPressed);
+            for (var until = DateTime.UtcNow.AddSeconds(10); Top() == page && DateTime.UtcNow < until;)
+                await Task.Delay(20);
+        }
     }
 
     /// <summary>

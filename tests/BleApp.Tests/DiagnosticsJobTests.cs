@@ -26,7 +26,7 @@ public class DiagnosticsJobTests
     [Fact]
     public async Task Extended_diagnostics_are_read_from_the_operator()
     {
-        var diagnostics = await BleAppUnderTest.OpenTab<BasicDiagnosticsDataViewModel>(await BleAppUnderTest.Appliance);
+        var diagnostics = await BleAppUnderTest.OpenTab<BasicDiagnosticsDataViewModel>(await BleAppUnderTest.ApplianceOf(MockCodes.BestCaseRollMatic2));
         diagnostics.ShowExtendedDiagnosticsData.Execute(null);
         var extended = await BleAppUnderTest.NextShown<ExtendedDiagnosticsDataViewModel>();
 
@@ -40,11 +40,9 @@ public class DiagnosticsJobTests
     [Fact]
     public async Task The_device_log_lists_the_operator_s_entries()
     {
-        var diagnostics = await BleAppUnderTest.OpenTab<BasicDiagnosticsDataViewModel>(await BleAppUnderTest.Appliance);
+        var diagnostics = await BleAppUnderTest.OpenTab<BasicDiagnosticsDataViewModel>(await BleAppUnderTest.ApplianceOf(MockCodes.BestCaseRollMatic2));
         diagnostics.TriggerShowDeviceLogListCommand.Execute(null);
         var log = await BleAppUnderTest.NextShown<DeviceLogItemListViewModel>();
-
-        log.ViewAppeared();
 
         await BleAppUnderTest.Until(() => log.DeviceLogItems?.Count > 0 || log.HasErrorMessage, "the log is read");
         Assert.Null(log.ErrorMessage);

@@ -1,4 +1,5 @@
 using SAL.BlueConnect.API.Keys;
+using Torvitec.App.Core.BlueConnect.Api.Devices.Mocking.Codes;
 using Torvitec.BleApp.Core.ViewModels;
 using Torvitec.BleApp.Core.ViewModels.TabOverview;
 
@@ -15,6 +16,15 @@ public class KeyJobTests
         return creation;
     }
 
+    /// <summary>
+    /// The key tab of the weltario, whose settings tab reads no parameters of its own.
+    /// </summary>
+    private static async Task<ApplianceDetailViewModel> KeyTab()
+    {
+        await BleAppUnderTest.Appliance;
+        return await BleAppUnderTest.OpenTab<ApplianceDetailViewModel>(await BleAppUnderTest.ApplianceOf(MockCodes.BestCaseHETS24BLE));
+    }
+
     private static async Task<KeyItemViewModel> Listed(ApplianceDetailViewModel detail, string name)
     {
         await BleAppUnderTest.Until(() => detail.Keys.Any(k => k.Name == name), $"the key page lists {name}");
@@ -24,7 +34,7 @@ public class KeyJobTests
     [Fact]
     public async Task An_unshared_user_key_is_created_and_removed_when_blocked()
     {
-        var detail = await BleAppUnderTest.OpenApplianceDetail();
+        var detail = await KeyTab();
         var creation = await OpenUserKeyCreation(detail, "Neighbour");
 
         await creation.ShareLaterCommand.ExecuteAsync();
@@ -39,7 +49,7 @@ public class KeyJobTests
     [Fact]
     public async Task An_admin_key_is_created()
     {
-        var detail = await BleAppUnderTest.OpenApplianceDetail();
+        var detail = await KeyTab();
         await detail.TriggerAddNewAdminKeyCommand.ExecuteAsync();
         var creation = await BleAppUnderTest.NextShown<CreateAdminKeyViewModel>();
         creation.KeyNameEntry.Value = "Partner";
@@ -52,7 +62,7 @@ public class KeyJobTests
     [Fact]
     public async Task A_one_time_key_shared_at_creation_is_blocked_on_the_operator()
     {
-        var detail = await BleAppUnderTest.OpenApplianceDetail();
+        var detail = await KeyTab();
         await detail.TriggerAddNewOneTimeKeyCommand.ExecuteAsync();
         var creation = await BleAppUnderTest.NextShown<CreateUserKeyViewModel>();
         creation.KeyNameEntry.Value = "Plumber";
@@ -71,11 +81,15 @@ public class KeyJobTests
     [Fact]
     public async Task A_key_renamed_by_the_user_keeps_its_new_name()
     {
-        var detail = await BleAppUnderTest.OpenApplianceDetail();
+        var detail = await KeyTab();
         await (await OpenUserKeyCreation(detail, "Cleaner")).ShareLaterCommand.ExecuteAsync();
         var key = await Listed(detail, "Cleaner");
 
-        await BleAppUnderTest.Answering("Window cleaner\n", () => { key.TriggerRenameKeyCommand.Execute(null); return Task.CompletedTask; });
+        await BleAppUnderTest.Answering("Window cleaner\n", async () =>
+        {
+            key.TriggerRenameKeyCommand.Execute(null);
+            await BleAppUnderTest.Until(() => key.Name == "Window cleaner", "the key takes the name");
+        });
 
         detail.ViewAppearing();
         await Listed(detail, "Window cleaner");
@@ -84,7 +98,7 @@ public class KeyJobTests
     [Fact]
     public async Task Sharing_a_key_is_refused_without_key_contingent()
     {
-        var detail = await BleAppUnderTest.OpenApplianceDetail();
+        var detail = await KeyTab();
         var creation = await OpenUserKeyCreation(detail, "Courier");
         var dialogs = new StringWriter();
         var console = Console.Out;

@@ -7,9 +7,6 @@ using Torvitec.BleApp.Core.ViewModels.TabOverview;
 
 namespace BleApp.Tests;
 
-/// <summary>
-/// The settings tabs load when the user turns to them (ViewAppeared).
-/// </summary>
 [Collection("DependencyService")]
 public class SettingsJobTests
 {
@@ -19,7 +16,6 @@ public class SettingsJobTests
     {
         var appliance = await BleAppUnderTest.Appliance;
         var settings = await BleAppUnderTest.OpenTab<ApplianceSettingsSilentDrive2ViewModel>(appliance);
-        settings.ViewAppeared();
         await BleAppUnderTest.Until(() => settings.DeviceParameterItems.Count > 0, "the settings are read from the operator");
         return settings.DeviceParameterItems.Single(i => i.ParameterLabel == appliance.GetMenuLabel(AfterglowTime));
     }
@@ -30,11 +26,13 @@ public class SettingsJobTests
         var appliance = await BleAppUnderTest.Appliance;
         var setting = await AfterglowTimeSetting();
 
-        // The third entry of the choices: 3 minutes.
-        await BleAppUnderTest.Answering("3\n", () => { setting.TriggerChangeValueCommand.Execute(null); return Task.CompletedTask; });
-
         var expected = appliance.GetParameterValueLabel(AfterglowTime, 3);
-        await BleAppUnderTest.Until(() => setting.ParameterValue == expected && !setting.Busy, "the written value is read back");
+        // The third entry of the choices: 3 minutes.
+        await BleAppUnderTest.Answering("3\n", async () =>
+        {
+            setting.TriggerChangeValueCommand.Execute(null);
+            await BleAppUnderTest.Until(() => setting.ParameterValue == expected && !setting.Busy, "the written value is read back");
+        });
         Assert.Equal(expected, (await AfterglowTimeSetting()).ParameterValue);
     }
 
@@ -57,7 +55,7 @@ public class SettingsJobTests
     [Fact]
     public async Task The_device_time_is_set_to_the_phone_s_time()
     {
-        var settings = await BleAppUnderTest.OpenTab<ApplianceSettingsSilentDrive2ViewModel>(await BleAppUnderTest.Appliance);
+        var settings = await BleAppUnderTest.OpenTab<ApplianceSettingsHetsbtViewModel>(await BleAppUnderTest.ApplianceOf(MockCodes.BestCaseHETS24BLE));
 
         await settings.SetTimeCommand.ExecuteAsync();
 
@@ -69,7 +67,6 @@ public class SettingsJobTests
     {
         settings.TriggerShowChannelSettingsCommand.Execute(cell);
         var channel = await BleAppUnderTest.NextShown<ChannelSettingsViewModel>();
-        channel.ViewAppeared();
         await BleAppUnderTest.Until(() => !channel.Busy, "the channel settings are read from the operator");
         return channel;
     }

@@ -576,8 +576,11 @@ namespace Torvitec.BleApp.Core.Services
                     }
                 }
 
-                // persist the updated appliance
-                await _appliancesService.PersistKnownDeviceAsync(appliance).ConfigureAwait(false);
+                // persist the updated appliance, unless it was deleted while its versions were read
+                if (_appliancesService.KnownApplianceForDevice(device) != null)
+                {
+                    await _appliancesService.PersistKnownDeviceAsync(appliance).ConfigureAwait(false);
+                }
             }
         }
 
