@@ -1,7 +1,8 @@
 // Stand-in for MvvmCross.Platforms.Android.Views (with .Fragments, .ViewPager) and .Services:
-// activities and fragments that get their view model on OnCreate, from the navigation request the
-// presenter put in their intent (or the default request for their view model type), through the
-// core's view model loader, and pass the Android lifecycle on to it (and to the lifetime monitor).
+// activities that get their view model on OnCreate, from the navigation request the presenter put
+// in their intent (or the default request for their view model type), fragments that get it as
+// they are made for a request, both through the core's view model loader; they pass the Android
+// lifecycle on to it (and to the lifetime monitor).
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -212,25 +213,16 @@ namespace MvvmCross.Platforms.Android.Views.Fragments
 {
     /// <summary>
     /// What the MvvmCross fragments share: a binding context whose data context is the view model,
-    /// and the navigation request a fragment is made for, from which its OnCreate loads the view
-    /// model.
+    /// given to a fragment as it is made for a navigation request (the navigation's instance, else
+    /// a new one from the loader), so it has it in OnCreate.
     /// </summary>
     internal static class MvxFragmentRequest
     {
-        private static readonly ConditionalWeakTable<Fragment, MvxViewModelRequest> Requests = new ConditionalWeakTable<Fragment, MvxViewModelRequest>();
-
         public static IMvxBindingContext NewBindingContext(Fragment fragment)
             => new MvxAndroidBindingContext(null, new MvxSimpleLayoutInflaterHolder(() => LayoutInflater.From(fragment.Activity)));
 
-        public static void Attach(Fragment fragment, MvxViewModelRequest request) => Requests.AddOrUpdate(fragment, request);
-
-        public static void LoadViewModel(Fragment fragment)
-        {
-            var view = (IMvxView)fragment;
-            if (view.ViewModel == null && Requests.TryGetValue(fragment, out var request))
-                view.ViewModel = Mvx.IoCProvider.Resolve<IMvxViewModelLoader>().LoadViewModel(request, null);
-            view.ViewModel?.ViewCreated();
-        }
+        public static void Attach(Fragment fragment, MvxViewModelRequest request)
+            => ((IMvxView)fragment).ViewModel = Mvx.IoCProvider.Resolve<IMvxViewModelLoader>().LoadViewModel(request, null);
     }
 
     public class MvxFragment : Fragment, IMvxFragmentView
@@ -241,7 +233,7 @@ namespace MvvmCross.Platforms.Android.Views.Fragments
         public IMvxBindingContext BindingContext { get; set; }
         public IMvxViewModel ViewModel { get => BindingContext.DataContext as IMvxViewModel; set => BindingContext.DataContext = value; }
 
-        public override void OnCreate(Bundle savedInstanceState) { base.OnCreate(savedInstanceState); MvxFragmentRequest.LoadViewModel(this); }
+        public override void OnCreate(Bundle savedInstanceState) { base.OnCreate(savedInstanceState); ViewModel?.ViewCreated(); }
         public override void OnStart() { base.OnStart(); ViewModel?.ViewAppearing(); }
         public override void OnResume() { base.OnResume(); ViewModel?.ViewAppeared(); }
         public override void OnPause() { ViewModel?.ViewDisappearing(); base.OnPause(); }
@@ -269,7 +261,7 @@ namespace MvvmCross.Platforms.Android.Views.Fragments
         public IMvxBindingContext BindingContext { get; set; }
         public IMvxViewModel ViewModel { get => BindingContext.DataContext as IMvxViewModel; set => BindingContext.DataContext = value; }
 
-        public override void OnCreate(Bundle savedInstanceState) { base.OnCreate(savedInstanceState); MvxFragmentRequest.LoadViewModel(this); }
+        public override void OnCreate(Bundle savedInstanceState) { base.OnCreate(savedInstanceState); ViewModel?.ViewCreated(); }
         public override void OnDestroy() { ViewModel?.ViewDestroy(); base.OnDestroy(); }
     }
 
