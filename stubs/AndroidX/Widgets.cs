@@ -1,7 +1,7 @@
 // Stand-in for AndroidX RecyclerView, ViewPager, ViewPager2, ConstraintLayout, CoordinatorLayout,
 // CardView, SwipeRefreshLayout, Flexbox and Google.Android.Material: plain widgets. A recycler view
-// keeps its adapter; a view pager makes its current page and those beside it, as its layout does;
-// nothing is drawn.
+// shows every item of its adapter and a view pager makes its current page and those beside it, as
+// their layout does; nothing is drawn.
 using System;
 using Android.Content;
 using Android.Util;
@@ -9,8 +9,17 @@ using Android.Views;
 
 namespace AndroidX.RecyclerView.Widget
 {
+    /// <summary>
+    /// Once the main thread is free after its adapter or the adapter's items change (its next
+    /// layout), it shows every item: a view holder for each position, made anew where the position
+    /// is new or its view type changed, bound to the item; the holders of positions gone are
+    /// recycled.
+    /// </summary>
     public class RecyclerView : ViewGroup
     {
+        private readonly System.Collections.Generic.List<ViewHolder> _holders = new System.Collections.Generic.List<ViewHolder>();
+        private bool _layoutPending;
+
         public RecyclerView(Context context) : base(context) { }
         public RecyclerView(Context context, IAttributeSet attrs) : base(context, attrs) { }
         public RecyclerView(Context context, IAttributeSet attrs, int defStyle) : base(context, attrs, defStyle) { }
@@ -18,7 +27,54 @@ namespace AndroidX.RecyclerView.Widget
 
         private Adapter _adapter;
         public virtual Adapter GetAdapter() => _adapter;
-        public virtual void SetAdapter(Adapter adapter) => _adapter = adapter;
+
+        public virtual void SetAdapter(Adapter adapter)
+        {
+            while (_holders.Count > 0)
+                Recycle(_holders.Count - 1);
+            _adapter = adapter;
+            if (adapter != null)
+                adapter.Owner = this;
+            RequestLayout();
+        }
+
+        internal void RequestLayout()
+        {
+            if (_layoutPending)
+                return;
+            _layoutPending = true;
+            new Android.OS.Handler(Android.OS.Looper.MainLooper).Post(() =>
+            {
+                _layoutPending = false;
+                var count = _adapter?.ItemCount ?? 0;
+                for (var position = 0; position < count; position++)
+                {
+                    var viewType = _adapter.GetItemViewType(position);
+                    if (position < _holders.Count && _holders[position].ItemViewType != viewType)
+                        Recycle(position);
+                    if (position >= _holders.Count || _holders[position] == null)
+                    {
+                        var holder = _adapter.OnCreateViewHolder(this, viewType);
+                        holder.ItemViewType = viewType;
+                        AddView(holder.ItemView);
+                        if (position < _holders.Count) _holders[position] = holder; else _holders.Add(holder);
+                    }
+                    _holders[position].AdapterPosition = position;
+                    _adapter.OnBindViewHolder(_holders[position], position);
+                }
+                while (_holders.Count > count)
+                    Recycle(_holders.Count - 1);
+            });
+        }
+
+        /// <summary>The holder leaves: its view is removed and the adapter told; a gap stays where it stood among others.</summary>
+        private void Recycle(int position)
+        {
+            var holder = _holders[position];
+            if (position == _holders.Count - 1) _holders.RemoveAt(position); else _holders[position] = null;
+            RemoveView(holder.ItemView);
+            _adapter?.OnViewRecycled(holder);
+        }
         public LayoutManager GetLayoutManager() => _layoutManager;
         public void SetLayoutManager(LayoutManager layout) => _layoutManager = layout;
         private LayoutManager _layoutManager;
@@ -33,12 +89,14 @@ namespace AndroidX.RecyclerView.Widget
             public abstract void OnBindViewHolder(ViewHolder holder, int position);
             public abstract ViewHolder OnCreateViewHolder(ViewGroup parent, int viewType);
             public virtual int GetItemViewType(int position) => 0;
-            public void NotifyDataSetChanged() { }
-            public void NotifyItemRemoved(int position) { }
-            public void NotifyItemMoved(int fromPosition, int toPosition) { }
-            public void NotifyItemRangeChanged(int positionStart, int itemCount) { }
-            public void NotifyItemRangeInserted(int positionStart, int itemCount) { }
-            public void NotifyItemRangeRemoved(int positionStart, int itemCount) { }
+            public virtual void OnViewRecycled(ViewHolder holder) { }
+            internal RecyclerView Owner { get; set; }
+            public void NotifyDataSetChanged() => Owner?.RequestLayout();
+            public void NotifyItemRemoved(int position) => Owner?.RequestLayout();
+            public void NotifyItemMoved(int fromPosition, int toPosition) => Owner?.RequestLayout();
+            public void NotifyItemRangeChanged(int positionStart, int itemCount) => Owner?.RequestLayout();
+            public void NotifyItemRangeInserted(int positionStart, int itemCount) => Owner?.RequestLayout();
+            public void NotifyItemRangeRemoved(int positionStart, int itemCount) => Owner?.RequestLayout();
         }
 
         public abstract class ViewHolder : Java.Lang.Object

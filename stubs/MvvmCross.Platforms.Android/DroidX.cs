@@ -175,6 +175,13 @@ namespace MvvmCross.DroidX.RecyclerView
 
         protected virtual void OnMvxViewHolderBound(MvxViewHolderBoundEventArgs obj) { }
 
+        /// <summary>A holder that no longer shows an item lets go of it.</summary>
+        public override void OnViewRecycled(AndroidX.RecyclerView.Widget.RecyclerView.ViewHolder holder)
+        {
+            if (holder is IMvxRecyclerViewHolder mvxHolder)
+                mvxHolder.DataContext = null;
+        }
+
         protected virtual void OnItemViewClick(object sender, EventArgs e) => Execute(ItemClick, ((IMvxRecyclerViewHolder)sender).DataContext);
 
         protected virtual void OnItemViewLongClick(object sender, EventArgs e) => Execute(ItemLongClick, ((IMvxRecyclerViewHolder)sender).DataContext);

@@ -475,7 +475,7 @@ namespace MvvmCross.Binding.BindingContext
     /// One applied binding: the target binding (a registered one for the target's type and name,
     /// else the named property of the target) takes the source's value from the context's data
     /// context, converted, at once and whenever the data context or a property on the source path
-    /// changes (once only for OneTime). In TwoWay mode, what the target reports goes back to the
+    /// changes (once only for OneTime); without a data context it takes null. In TwoWay mode, what the target reports goes back to the
     /// source. A command bound with a CommandParameter runs with it.
     /// </summary>
     internal sealed class MvxFluentBinding : IDisposable
@@ -529,11 +529,9 @@ namespace MvvmCross.Binding.BindingContext
                     source.PropertyChanged -= OnSourceChanged;
                 _observed.Clear();
                 var dataContext = _context.DataContext;
-                if (dataContext == null)
-                    return;
                 try
                 {
-                    var value = Evaluate(_description.Source, dataContext, observe);
+                    var value = dataContext == null ? null : Evaluate(_description.Source, dataContext, observe);
                     if (_description.CommandParameter != null && value is ICommand command)
                         value = new MvxParameterCommand(command, _description.CommandParameter);
                     _target.SetValue(value);
