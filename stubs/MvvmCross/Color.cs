@@ -1,5 +1,5 @@
 // Stands in for MvvmCross (core): the Color plugin's hex parser (MvvmCross.Plugin.Color) and the
-// MvvmCross.UI namespace.
+// MvvmCross.UI namespace, which the apps import without calling anything in it.
 using System;
 using System.Drawing;
 using System.Globalization;
@@ -23,12 +23,4 @@ namespace MvvmCross.Plugin.Color
     }
 }
 
-namespace MvvmCross.UI
-{
-    public enum MvxVisibility
-    {
-        Visible,
-        Collapsed,
-        Hidden
-    }
-}
+namespace MvvmCross.UI { internal static class NamespaceMarker { } }

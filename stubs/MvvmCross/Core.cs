@@ -160,13 +160,6 @@ namespace MvvmCross.Core
             }
         }
 
-        public virtual async Task InitializeAndMonitor(IMvxSetupMonitor setupMonitor)
-        {
-            EnsureInitialized();
-            if (setupMonitor != null)
-                await setupMonitor.InitializationComplete().ConfigureAwait(false);
-        }
-
         /// <summary>
         /// Runs the app start the app registered, if it has not run yet, without waiting for its
         /// first page: the thread that starts the app is the one that shows it. A failure is logged.
