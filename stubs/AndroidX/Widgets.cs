@@ -18,7 +18,6 @@ namespace AndroidX.RecyclerView.Widget
     public class RecyclerView : ViewGroup
     {
         private readonly System.Collections.Generic.List<ViewHolder> _holders = new System.Collections.Generic.List<ViewHolder>();
-        private bool _layoutPending;
 
         public RecyclerView(Context context) : base(context) { }
         public RecyclerView(Context context, IAttributeSet attrs) : base(context, attrs) { }
@@ -38,33 +37,26 @@ namespace AndroidX.RecyclerView.Widget
             RequestLayout();
         }
 
-        internal void RequestLayout()
+        protected override void OnLayout(bool changed, int left, int top, int right, int bottom)
         {
-            if (_layoutPending)
-                return;
-            _layoutPending = true;
-            new Android.OS.Handler(Android.OS.Looper.MainLooper).Post(() =>
+            var count = _adapter?.ItemCount ?? 0;
+            for (var position = 0; position < count; position++)
             {
-                _layoutPending = false;
-                var count = _adapter?.ItemCount ?? 0;
-                for (var position = 0; position < count; position++)
+                var viewType = _adapter.GetItemViewType(position);
+                if (position < _holders.Count && _holders[position].ItemViewType != viewType)
+                    Recycle(position);
+                if (position >= _holders.Count || _holders[position] == null)
                 {
-                    var viewType = _adapter.GetItemViewType(position);
-                    if (position < _holders.Count && _holders[position].ItemViewType != viewType)
-                        Recycle(position);
-                    if (position >= _holders.Count || _holders[position] == null)
-                    {
-                        var holder = _adapter.OnCreateViewHolder(this, viewType);
-                        holder.ItemViewType = viewType;
-                        AddView(holder.ItemView);
-                        if (position < _holders.Count) _holders[position] = holder; else _holders.Add(holder);
-                    }
-                    _holders[position].AdapterPosition = position;
-                    _adapter.OnBindViewHolder(_holders[position], position);
+                    var holder = _adapter.OnCreateViewHolder(this, viewType);
+                    holder.ItemViewType = viewType;
+                    AddView(holder.ItemView);
+                    if (position < _holders.Count) _holders[position] = holder; else _holders.Add(holder);
                 }
-                while (_holders.Count > count)
-                    Recycle(_holders.Count - 1);
-            });
+                _holders[position].AdapterPosition = position;
+                _adapter.OnBindViewHolder(_holders[position], position);
+            }
+            while (_holders.Count > count)
+                Recycle(_holders.Count - 1);
         }
 
         /// <summary>The holder leaves: its view is removed and the adapter told; a gap stays where it stood among others.</summary>
@@ -168,7 +160,6 @@ namespace AndroidX.ViewPager.Widget
     {
         private PagerAdapter _adapter;
         private int _currentItem;
-        private bool _layoutPending;
 
         public ViewPager(Context context) : base(context) { }
         public ViewPager(Context context, IAttributeSet attrs) : base(context, attrs) { }
@@ -198,26 +189,19 @@ namespace AndroidX.ViewPager.Widget
             RequestLayout();
         }
 
-        internal void RequestLayout()
+        protected override void OnLayout(bool changed, int left, int top, int right, int bottom)
         {
-            if (_layoutPending)
+            var adapter = _adapter;
+            if (adapter == null || _currentItem >= adapter.Count)
                 return;
-            _layoutPending = true;
-            new Android.OS.Handler(Android.OS.Looper.MainLooper).Post(() =>
+            Java.Lang.Object current = null;
+            for (var position = Math.Max(0, _currentItem - 1); position <= Math.Min(adapter.Count - 1, _currentItem + 1); position++)
             {
-                _layoutPending = false;
-                var adapter = _adapter;
-                if (adapter == null || _currentItem >= adapter.Count)
-                    return;
-                Java.Lang.Object current = null;
-                for (var position = Math.Max(0, _currentItem - 1); position <= Math.Min(adapter.Count - 1, _currentItem + 1); position++)
-                {
-                    var page = adapter.InstantiateItem(this, position);
-                    if (position == _currentItem)
-                        current = page;
-                }
-                adapter.SetPrimaryItem(this, _currentItem, current);
-            });
+                var page = adapter.InstantiateItem(this, position);
+                if (position == _currentItem)
+                    current = page;
+            }
+            adapter.SetPrimaryItem(this, _currentItem, current);
         }
 
         public class PageSelectedEventArgs : EventArgs

@@ -84,6 +84,23 @@ namespace Android.Views
         }
 
         public void SetOnClickListener(IOnClickListener l) { if (l != null) Click += (s, e) => l.OnClick(this); }
+        private bool _layoutRequested;
+
+        /// <summary>The view is laid out once the main thread is free: OnLayout runs then, once for any number of requests.</summary>
+        public void RequestLayout()
+        {
+            if (_layoutRequested)
+                return;
+            _layoutRequested = true;
+            new Android.OS.Handler(Android.OS.Looper.MainLooper).Post(() =>
+            {
+                _layoutRequested = false;
+                OnLayout(true, 0, 0, Width, Height);
+            });
+        }
+
+        protected virtual void OnLayout(bool changed, int left, int top, int right, int bottom) { }
+
         /// <summary>A tap on the view: its click handlers run.</summary>
         public bool PerformClick() { Click?.Invoke(this, EventArgs.Empty); return true; }
         public void SetBackgroundColor(Color color) { }
