@@ -38,10 +38,10 @@ namespace MvvmCross.Binding.Extensions
     public static class MvxEnumerableExtensions
     {
         public static int Count(this IEnumerable enumerable)
-            => enumerable is ICollection collection ? collection.Count : enumerable.Cast<object>().Count();
+            => enumerable is ICollection collection ? collection.Count : Enumerable.Count(enumerable.Cast<object>());
 
         public static object ElementAt(this IEnumerable enumerable, int position)
-            => enumerable is IList list ? list[position] : enumerable.Cast<object>().ElementAt(position);
+            => enumerable is IList list ? list[position] : Enumerable.ElementAt(enumerable.Cast<object>(), position);
 
         public static int GetPosition(this IEnumerable items, object item)
         {
