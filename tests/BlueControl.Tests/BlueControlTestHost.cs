@@ -84,7 +84,11 @@ internal sealed class BlueControlTestHost
         {
             Console.SetIn(answers);
         }
-        Assert.IsType<SelectRoleViewModel>(Top);
+        // A role button whose last tap is still under way (its page just closed) comes back a
+        // moment later, as a person waits for it.
+        var roles = Assert.IsType<SelectRoleViewModel>(Top);
+        for (var until = DateTime.UtcNow.AddSeconds(10); !(roles.ProceedAsServiceEngineerCommand.CanExecute() && roles.ProceedAsOperatorCommand.CanExecute()) && DateTime.UtcNow < until;)
+            await Task.Delay(20);
     }
 
     /// <summary>

@@ -63,7 +63,7 @@ public class CommissioningJobTests
         var kind = await ConnectUnteachedAsync(host);
         var opening = kind.OpenTemplateSelectionCommand.ExecuteAsync();
         var selection = await host.WaitFor<TemplateSelectionViewModel>();
-        await selection.ItemClickResultCommand.ExecuteAsync(selection.FilteredTemplates.Single(t => t.Model.TemplateName == name));
+        await selection.ItemClickResultCommand.ExecuteAsync(await TemplateJobTests.ItemAsync(selection, name));
         await opening;
         var device = await TransmitAsync(host, await host.WaitFor<OverviewInitialMenuSettingsViewModel>());
 

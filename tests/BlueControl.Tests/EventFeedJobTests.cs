@@ -1,4 +1,5 @@
 using Torvitec.BlueControl.Core.ServiceAndMaintenance;
+using Torvitec.BlueControl.Core.ServiceAndMaintenance.EventFeed;
 using Torvitec.BlueControl.Core.ServiceAndMaintenance.EventFeed.ViewModels;
 
 namespace BlueControl.Tests;
@@ -6,17 +7,22 @@ namespace BlueControl.Tests;
 public class EventFeedJobTests
 {
     [Fact]
-    public async Task A_toggled_event_type_filter_hides_the_events_of_that_type()
+    public async Task A_toggled_event_type_filter_hides_and_shows_the_events_of_that_type()
     {
         var host = BlueControlTestHost.Start();
         await host.ScanAsServiceAsync("mock:control560:wa500fu:bestcase:teached");
         var feed = (await host.WaitFor<ServiceAndMaintenanceViewModel>()).WarningsViewModel;
         await BlueControlTestHost.ShowAndLoad(feed);
-        var shown = feed.Content.OfType<EventViewModel>().ToList();
-        var toggle = feed.HeaderViewModel.FilterViewModels.First(f => shown.Any(e => e.EventType == f.EventType));
+        var errors = feed.HeaderViewModel.FilterViewModels.Single(f => f.EventType == EventType.Error);
+        bool ErrorsShown() => feed.Content.OfType<EventViewModel>().Any(e => e.EventType == EventType.Error);
+        // The filters are kept across starts, as the app keeps them.
+        if (!errors.Active)
+            errors.ToggleCommand.Execute(null);
+        Assert.True(ErrorsShown());
 
-        toggle.ToggleCommand.Execute(null);
-
-        Assert.DoesNotContain(feed.Content.OfType<EventViewModel>(), e => e.EventType == toggle.EventType);
+        errors.ToggleCommand.Execute(null);
+        Assert.False(ErrorsShown());
+        errors.ToggleCommand.Execute(null);
+        Assert.True(ErrorsShown());
     }
 }

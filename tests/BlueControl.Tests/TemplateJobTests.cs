@@ -36,17 +36,17 @@ public class TemplateJobTests
         await created.CreateTemplateCommand.ExecuteAsync();
         list = await host.WaitFor<TemplateSelectionViewModel>();
 
-        await list.ItemClickResultCommand.ExecuteAsync(Item(list, name));
+        await list.ItemClickResultCommand.ExecuteAsync(await ItemAsync(list, name));
         var edited = await host.WaitFor<TemplateConfigurationViewModel>();
         await edited.Menus.Single(m => m.MenuIndex == MenuIndex.GateType).UpdateValue(1, ValueOrigin.UserInitiated);
         await edited.CreateTemplateCommand.ExecuteAsync();
         list = await host.WaitFor<TemplateSelectionViewModel>();
 
         list.StartEditingModeCommand.Execute();
-        await list.ItemClickResultCommand.ExecuteAsync(Item(list, name));
+        await list.ItemClickResultCommand.ExecuteAsync(await ItemAsync(list, name));
         await list.ExportSelectedTemplatesCommand.ExecuteAsync(SharingApp.User);
         list.StartEditingModeCommand.Execute();
-        await list.ItemClickResultCommand.ExecuteAsync(Item(list, name));
+        await list.ItemClickResultCommand.ExecuteAsync(await ItemAsync(list, name));
         Console.SetIn(new StringReader("yes\n"));
         await list.DeleteSelectedTemplatesCommand.ExecuteAsync();
         Assert.DoesNotContain(list.FilteredTemplates, t => t.Model.TemplateName == name);
@@ -60,13 +60,20 @@ public class TemplateJobTests
         });
         await (await host.WaitFor<TemplateImportViewModel>()).CreateTemplateCommand.ExecuteAsync();
         list = await host.WaitFor<TemplateSelectionViewModel>();
-        await list.ItemClickResultCommand.ExecuteAsync(Item(list, name));
+        await list.ItemClickResultCommand.ExecuteAsync(await ItemAsync(list, name));
 
         var imported = await host.WaitFor<TemplateConfigurationViewModel>();
         var doorType = (ListMenuViewModel)imported.Menus.Single(m => m.MenuIndex == MenuIndex.GateType);
         Assert.Equal(1, doorType.MenuParameters.Single(p => p.IsSelected).Value);
     }
 
-    private static TemplateItemViewModel Item(TemplateSelectionViewModel list, string name)
-        => list.FilteredTemplates.Single(t => t.Model.TemplateName == name);
+    /// <summary>
+    /// The list reloads as it comes back on top; a person waits for the template to show.
+    /// </summary>
+    internal static async Task<TemplateItemViewModel> ItemAsync(TemplateSelectionViewModel list, string name)
+    {
+        for (var until = DateTime.UtcNow.AddSeconds(10); !list.FilteredTemplates.Any(t => t.Model.TemplateName == name) && DateTime.UtcNow < until;)
+            await Task.Delay(20);
+        return list.FilteredTemplates.Single(t => t.Model.TemplateName == name);
+    }
 }

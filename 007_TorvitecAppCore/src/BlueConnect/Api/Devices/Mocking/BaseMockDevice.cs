@@ -277,7 +277,7 @@ namespace Torvitec.App.Core.BlueConnect.Api.Devices.Mocking
             .SetServiceData(ServiceType.INCOMPLETE_DOOR_CYCLES, 12).SetServiceData(ServiceType.INCOMPLETE_DOOR_CYCLES_SINCE_MAINTENANCE, 2)
             .SetServiceData(ServiceType.COMPLETE_DOOR_CYCLES, 1200).SetServiceData(ServiceType.COMPLETE_DOOR_CYCLES_SINCE_MAINTENANCE, 100)
             .SetServiceData(ServiceType.INITIAL_START_UP_TIMESTAMP, 1600000000).SetServiceData(ServiceType.OPERATING_HOURS, 300)
-            .SetServiceData(ServiceType.OPERATING_HOURS_SINCE_MAINTENANCE, 25).SetServiceData(ServiceType.POWER_ON_COUNTER, 40)
+            .SetServiceData(ServiceType.OPERATING_HOURS_SINCE_MAINTENANCE, 40).SetServiceData(ServiceType.POWER_ON_COUNTER, 40)
             .SetServiceData(ServiceType.ENGINE_RUNTIME, 45000).SetServiceData(ServiceType.ENGINE_RUNTIME_MAINTENANCE, 7200)
             .SetServiceData(ServiceType.RE_LEARNING_TRIP_FORCE_DOOR_CYCLES, 3).SetServiceData(ServiceType.RE_LEARNING_TRIP_POSITION_DOOR_CYCLES, 2)
             .SetServiceData(ServiceType.COUNTER_DRIVE_INSTRUCTIONS, 1500).SetServiceData(ServiceType.COUNTER_REVERSE_DRIVES, 7)
