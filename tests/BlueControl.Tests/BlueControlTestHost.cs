@@ -1,5 +1,6 @@
 using Android.App;
 using Android.Runtime;
+using Android.Widget;
 using MvvmCross;
 using MvvmCross.IoC;
 using MvvmCross.ViewModels;
@@ -25,11 +26,14 @@ namespace BlueControl.Tests;
 /// </summary>
 internal sealed class BlueControlTestHost
 {
-    private static readonly Instrumentation Android = new Instrumentation();
+    private static readonly Instrumentation Phone = new Instrumentation();
     private static readonly Lazy<BlueControlTestHost> Started = new(() =>
     {
-        Android.CallApplicationOnCreate(new MainApplication(IntPtr.Zero, JniHandleOwnership.DoNotTransfer));
-        Android.CallActivityOnCreate(new SelectRoleActivity(), null);
+        var app = new MainApplication(IntPtr.Zero, JniHandleOwnership.DoNotTransfer);
+        // A freshly installed app: no files of an earlier run.
+        Directory.Delete(app.FilesDir.AbsolutePath, true);
+        Phone.CallApplicationOnCreate(app);
+        Phone.CallActivityOnCreate(new SelectRoleActivity(), null);
         return new BlueControlTestHost();
     });
 
@@ -44,27 +48,32 @@ internal sealed class BlueControlTestHost
     public IMvxIoCProvider IoC => Mvx.IoCProvider;
 
     /// <summary>
-    /// The tests read the page on top as host.Presenter.Top.
-    /// </summary>
-    public BlueControlTestHost Presenter => this;
-
-    /// <summary>
     /// The view model of the activity the app shows on top.
     /// </summary>
-    public IMvxViewModel Top
+    private IMvxViewModel Top
     {
         get
         {
             IMvxViewModel top = null;
-            Android.RunOnMainSync(() => top = (NavigationLifecycle.GetTopActivity() as IMvxView)?.ViewModel);
+            Phone.RunOnMainSync(() => top = (NavigationLifecycle.GetTopActivity() as IMvxView)?.ViewModel);
             return top;
         }
     }
 
     /// <summary>
+    /// The text the page on top shows in the view with that id.
+    /// </summary>
+    public string TextOn(int viewId)
+    {
+        string text = null;
+        Phone.RunOnMainSync(() => text = NavigationLifecycle.GetTopActivity().FindViewById<TextView>(viewId).Text);
+        return text;
+    }
+
+    /// <summary>
     /// Presses Back on the page on top, as the phone's Back button does.
     /// </summary>
-    public void Back() => Android.RunOnMainSync(() => NavigationLifecycle.GetTopActivity().OnBackPressed());
+    public void Back() => Phone.RunOnMainSync(() => NavigationLifecycle.GetTopActivity().OnBackPressed());
 
     private async Task BackToRoleSelection()
     {
@@ -84,11 +93,20 @@ internal sealed class BlueControlTestHost
         {
             Console.SetIn(answers);
         }
-        // A role button whose last tap is still under way (its page just closed) comes back a
-        // moment later, as a person waits for it.
+
+        // The pages closed last end a moment after the role page shows; its buttons answer then.
         var roles = Assert.IsType<SelectRoleViewModel>(Top);
-        for (var until = DateTime.UtcNow.AddSeconds(10); !(roles.ProceedAsServiceEngineerCommand.CanExecute() && roles.ProceedAsOperatorCommand.CanExecute()) && DateTime.UtcNow < until;)
+        await Until(() => roles.ProceedAsServiceEngineerCommand.CanExecute() && roles.ProceedAsOperatorCommand.CanExecute(), "the role buttons answer");
+    }
+
+    /// <summary>
+    /// Waits until the condition holds, as a person waits for a page to answer.
+    /// </summary>
+    public static async Task Until(Func<bool> condition, string what)
+    {
+        for (var until = DateTime.UtcNow.AddSeconds(20); !condition() && DateTime.UtcNow < until;)
             await Task.Delay(20);
+        Assert.True(condition(), what);
     }
 
     /// <summary>
@@ -109,9 +127,7 @@ internal sealed class BlueControlTestHost
     public static async Task ShowAndLoad(ContentLoadingViewModel<IConnectionAwareContext> page)
     {
         page.OnViewVisibleChanged(true);
-        for (var until = DateTime.UtcNow.AddSeconds(20); !page.State.IsLoaded && DateTime.UtcNow < until;)
-            await Task.Delay(20);
-        Assert.True(page.State.IsLoaded);
+        await Until(() => page.State.IsLoaded, "the page loads");
     }
 
     /// <summary>

@@ -52,7 +52,7 @@ using System.Windows.Input;
 
 namespace Torvitec.BleApp.Core.ViewModels
 {
-    public class ApplianceListViewModel : PageViewModel<ExecuteChannel>
+    public class ApplianceListViewModel : PageViewModel<AppLinkParameter>
     {
         private readonly IDeviceScannerService _devicesService;
         private readonly IAppliancesService _appliancesService;
@@ -107,7 +107,9 @@ namespace Torvitec.BleApp.Core.ViewModels
         private bool _isUserAuthenticated;
         private int _newInAppMessageCounter;
 
-        private ExecuteChannel _parameter;
+        // Shared by the list's instances: a link navigates to the list while it is shown, so the
+        // page on top (single top) keeps its own view model and runs the request.
+        private static ExecuteChannel _parameter;
         private bool _shouldShowDisclosure;
 
         private CancellationTokenSource _cancellationTokenSourceStartup;
@@ -183,12 +185,12 @@ namespace Torvitec.BleApp.Core.ViewModels
             SubscribeToEvents();
         }
 
-        public override void Prepare(ExecuteChannel parameter)
+        public override void Prepare(AppLinkParameter parameter)
         {
             base.Prepare(parameter);
-            // Holds the shortcut request that OnConnectedDevicesCountChanged executes once its
-            // device connects.
-            _parameter = parameter;
+            // Holds the shortcut request of an "executechannel" app link, which
+            // OnConnectedDevicesCountChanged executes once its device connects.
+            _parameter = (ExecuteChannel)parameter.AppLink.Payload;
         }
 
         public override async Task Initialize()
