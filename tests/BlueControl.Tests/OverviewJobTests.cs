@@ -29,16 +29,14 @@ public class OverviewJobTests
     public async Task A_reset_maintenance_interval_is_recorded_as_todays_maintenance()
     {
         var (_, overview) = await OpenOverviewAsync();
-        string LastMaintenance() => overview.Content.OfType<ValueInfoViewModel>().Single(r => r.Label == Strings.ServiceAndMaintenanceHeaderRowLastMaintenance).Value;
+        string LastMaintenance() => overview.Content.OfType<ValueInfoViewModel>().FirstOrDefault(r => r.Label == Strings.ServiceAndMaintenanceHeaderRowLastMaintenance)?.Value;
         Assert.Equal(Strings.ServiceAndMaintenanceNeverMaintained, LastMaintenance());
 
         Console.SetIn(new StringReader("yes\n"));
         await overview.ResetMaintenanceIntervalCommand.ExecuteAsync();
 
         var today = DateOnly.FromDateTime(DateTime.Now).ToString(CultureInfo.CurrentCulture);
-        for (var until = DateTime.UtcNow.AddSeconds(10); LastMaintenance() != today && DateTime.UtcNow < until;)
-            await Task.Delay(50);
-        Assert.Equal(today, LastMaintenance());
+        await BlueControlTestHost.Until(() => LastMaintenance() == today, "today's maintenance shows");
     }
 
     [Fact]

@@ -31,9 +31,7 @@ public class StartAndConnectJobTests
         var host = BlueControlTestHost.Start();
         await host.ScanAsServiceAsync("https://example.org/not-a-control");
         var scanner = await host.WaitFor<ScanDataCodeAndConnectViewModel>();
-        for (var until = DateTime.UtcNow.AddSeconds(10); scanner.State != ScanState.Scanning && DateTime.UtcNow < until;)
-            await Task.Delay(20);
-        Assert.Equal(ScanState.Scanning, scanner.State);
+        await BlueControlTestHost.Until(() => scanner.State == ScanState.Scanning, "the scanner scans on");
 
         await scanner.ScanResultCommand.ExecuteAsync(DataCodeScanResult.FromQrCode("mock:control560:wa500fu:bestcase:teached"));
 

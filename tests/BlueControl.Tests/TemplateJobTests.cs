@@ -72,8 +72,7 @@ public class TemplateJobTests
     /// </summary>
     internal static async Task<TemplateItemViewModel> ItemAsync(TemplateSelectionViewModel list, string name)
     {
-        for (var until = DateTime.UtcNow.AddSeconds(10); !list.FilteredTemplates.Any(t => t.Model.TemplateName == name) && DateTime.UtcNow < until;)
-            await Task.Delay(20);
+        await BlueControlTestHost.Until(() => list.FilteredTemplates.Any(t => t.Model.TemplateName == name), "the template shows");
         return list.FilteredTemplates.Single(t => t.Model.TemplateName == name);
     }
 }
