@@ -784,14 +784,6 @@ namespace Torvitec.BleApp.Core.Services
 
             using (await _interactionLock.LockAsync().ConfigureAwait(false))
             {
-                // Only a significant change stores an appliance that is not the one listed: one that
-                // a found device persists in the background may meanwhile have been deleted or
-                // saved anew, and stays so; hence it is also listed again only under this lock.
-                if (!isSignificantChange && !_knownAppliances.Any(known => ReferenceEquals(known, appliance)))
-                {
-                    return;
-                }
-
                 await _applianceRepository.PersistAsync(appliance).ConfigureAwait(false);
                 var changedChannels = new List<PersistableChannel>();
                 foreach (var channel in appliance.Channels.Where(c => c.Changed))
@@ -805,10 +797,9 @@ namespace Torvitec.BleApp.Core.Services
                 {
                     await _channelStorage.SetAsync(changedChannels.ToArray()).ConfigureAwait(false);
                 }
-
-                UpdateKnownDevice(appliance);
             }
 
+            UpdateKnownDevice(appliance);
             RaiseKnownDeviceUpdated(new ApplianceUpdatedEventArgs(appliance, channelsChanged));
             _messageBus.Publish(new AppliancePersistedMessage(this, appliance));
             DoNotifyChangedAppliance(currentKnownAppliance, appliance, channelsChanged && isSignificantChange)

@@ -37,8 +37,7 @@ namespace Torvitec.BleApp.Core.Models.Persistance
                 IsEnabled = IsEnabled != 0,
                 IsAutomaticCommandEnabled = IsAutomaticCommandEnabled != 0,
                 Category = (ChannelCategory)Category,
-                Priority = Priority,
-                Changed = false
+                Priority = Priority
             };
         }
 
