@@ -10,7 +10,6 @@ using MvvmCross.ViewModels;
 using SAL.DynamicStorage;
 using Torvitec.App.Core.BlueConnect.Api.Devices.Mocking.Codes;
 using Torvitec.App.Core.Interfaces;
-using Torvitec.App.Android.Platform;
 using Torvitec.App.Core.Navigation;
 using Torvitec.BleApp.Android;
 using Torvitec.BleApp.Android.Activities;
@@ -132,32 +131,9 @@ internal static class BleAppUnderTest
     /// </summary>
     public static async Task<T> OpenTab<T>(IAppliance appliance) where T : class, IMvxViewModel
     {
-        await BackToApplianceList();
         var item = await ListItemOf(appliance);
         item.ShowItemDetailsCommand.Execute(null);
         return await NextShown<T>();
-    }
-
-    /// <summary>
-    /// Back on each page above the appliance list, as a user returns to it: the pages an earlier
-    /// step left open close.
-    /// </summary>
-    private static async Task BackToApplianceList()
-    {
-        var phone = new Instrumentation();
-        Activity Top()
-        {
-            Activity top = null;
-            phone.RunOnMainSync(() => top = NavigationLifecycle.GetTopActivity());
-            return top;
-        }
-
-        for (var presses = 0; presses < 10 && Top() is { } page and not ApplianceListActivity; presses++)
-        {
-            phone.RunOnMainSync(page.OnBackPressed);
-            for (var until = DateTime.UtcNow.AddSeconds(10); Top() == page && DateTime.UtcNow < until;)
-                await Task.Delay(20);
-        }
     }
 
     /// <summary>

@@ -91,8 +91,7 @@ public class KeyJobTests
             await BleAppUnderTest.Until(() => key.Name == "Window cleaner", "the key takes the name");
         });
 
-        detail.ViewAppearing();
-        await Listed(detail, "Window cleaner");
+        await Listed(await KeyTab(), "Window cleaner");
     }
 
     [Fact]
