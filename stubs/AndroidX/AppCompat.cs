@@ -246,8 +246,15 @@ namespace AndroidX.Lifecycle
             [AttributeUsage(AttributeTargets.Method)] public sealed class OnStopAttribute : Attribute { }
         }
 
-        private readonly List<ILifecycleObserver> _observers = new List<ILifecycleObserver>();
-        public void AddObserver(ILifecycleObserver observer) => _observers.Add(observer);
+        // Java's registry holds the observer's Java object, not its managed peer once that is
+        // disposed (a finished activity is): the peers are held weakly, the gone ones pruned.
+        private readonly List<WeakReference<ILifecycleObserver>> _observers = new List<WeakReference<ILifecycleObserver>>();
+
+        public void AddObserver(ILifecycleObserver observer)
+        {
+            _observers.RemoveAll(r => !r.TryGetTarget(out _));
+            _observers.Add(new WeakReference<ILifecycleObserver>(observer));
+        }
     }
 
     public class ProcessLifecycleOwner : Java.Lang.Object
