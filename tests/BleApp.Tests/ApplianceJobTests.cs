@@ -1,7 +1,10 @@
 using Torvitec.App.Core.BlueConnect.Api.Devices;
 using Torvitec.App.Core.BlueConnect.Api.Devices.Mocking.Codes;
 using Torvitec.App.Core.Interfaces;
+using Torvitec.App.Core.Navigation;
+using Torvitec.BleApp.Core.Models.ViewModelParameters;
 using Torvitec.BleApp.Core.Services;
+using Torvitec.BleApp.Core.ViewModels;
 using Torvitec.BleApp.Core.ViewModels.TabOverview;
 
 namespace BleApp.Tests;
@@ -85,5 +88,18 @@ public class ApplianceJobTests
 
         await BleAppUnderTest.Until(() => BleAppUnderTest.ApplianceList.Appliances.All(i => i.Appliance.DeviceId != appliance.DeviceId), "the appliance is gone from the list");
         Assert.DoesNotContain(BleAppUnderTest.Resolve<IAppliancesService>().KnownDevices, a => a.DeviceId == appliance.DeviceId);
+    }
+
+    [Fact]
+    public async Task A_code_that_names_no_device_fails_teaching_and_adds_nothing()
+    {
+        var known = BleAppUnderTest.Resolve<IAppliancesService>().KnownDevices.Count;
+        await BleAppUnderTest.Resolve<IMvxExtendedNavigationService>().Navigate<TeachingViewModel, QRCodeParameter>(new QRCodeParameter("not a device code"));
+        var teaching = await BleAppUnderTest.NextShown<TeachingViewModel>();
+
+        await BleAppUnderTest.Until(() => teaching.IsTeachFailure, "teaching fails");
+        Assert.NotNull(teaching.FailureMessage);
+        await teaching.CancelCommand.ExecuteAsync();
+        Assert.Equal(known, BleAppUnderTest.Resolve<IAppliancesService>().KnownDevices.Count);
     }
 }
