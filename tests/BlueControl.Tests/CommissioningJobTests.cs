@@ -18,7 +18,7 @@ public class CommissioningJobTests
     [Fact]
     public async Task An_unteached_control_is_commissioned_through_the_setup_wizard()
     {
-        var host = BlueControlTestHost.Start();
+        var host = BlueControlUnderTest.Start();
         var kind = await ConnectUnteachedAsync(host);
         await kind.OpenManualCommissioningCommand.ExecuteAsync();
 
@@ -30,7 +30,7 @@ public class CommissioningJobTests
     [Fact]
     public async Task A_door_data_code_fills_the_setup_and_its_DoP_number_is_written_to_the_control()
     {
-        var host = BlueControlTestHost.Start();
+        var host = BlueControlUnderTest.Start();
         var kind = await ConnectUnteachedAsync(host);
         var opening = kind.OpenDoorDataCodeScannerCommand.ExecuteAsync();
         var scanner = await host.WaitFor<ScanGateInfoDataCodeViewModel>();
@@ -48,10 +48,10 @@ public class CommissioningJobTests
     [Fact]
     public async Task A_template_saved_from_one_control_commissions_another()
     {
-        var host = BlueControlTestHost.Start();
+        var host = BlueControlUnderTest.Start();
         await host.ScanAsServiceAsync("mock:control560:wa500fu:bestcase:teached");
         var source = await host.WaitFor<ServiceAndMaintenanceViewModel>();
-        await BlueControlTestHost.ShowAndLoad(source.SettingsViewModel);
+        await BlueControlUnderTest.ShowAndLoad(source.SettingsViewModel);
         await source.SettingsViewModel.Menus.Single(m => m.MenuIndex == MenuIndex.GateType).UpdateValue(1, ValueOrigin.UserInitiated);
         var name = "Door " + Guid.NewGuid().ToString("N");
         Console.SetIn(new StringReader(name + "\n"));
@@ -73,7 +73,7 @@ public class CommissioningJobTests
     [Fact]
     public async Task A_commissioning_whose_learning_trip_fails_is_rolled_back_to_be_sent_again()
     {
-        var host = BlueControlTestHost.Start();
+        var host = BlueControlUnderTest.Start();
         await host.ScanAsServiceAsync("mock:control560:wa500fu:failslearningtrip:bestcase");
         var kind = await host.WaitFor<SelectKindOfCommissioningViewModel>();
         await kind.OpenManualCommissioningCommand.ExecuteAsync();
@@ -87,7 +87,7 @@ public class CommissioningJobTests
         Assert.Same(overview, await host.WaitFor<OverviewInitialMenuSettingsViewModel>());
     }
 
-    private static async Task<SelectKindOfCommissioningViewModel> ConnectUnteachedAsync(BlueControlTestHost host)
+    private static async Task<SelectKindOfCommissioningViewModel> ConnectUnteachedAsync(BlueControlUnderTest host)
     {
         await host.ScanAsServiceAsync("mock:control560:wa500fu:bestcase");
         return await host.WaitFor<SelectKindOfCommissioningViewModel>();
@@ -97,7 +97,7 @@ public class CommissioningJobTests
     /// Goes through the setup pages as a user taps through them: the door type page takes the
     /// given type (if any), the others keep their values.
     /// </summary>
-    private static async Task<OverviewInitialMenuSettingsViewModel> WalkSetupWizardAsync(BlueControlTestHost host, short? doorType)
+    private static async Task<OverviewInitialMenuSettingsViewModel> WalkSetupWizardAsync(BlueControlUnderTest host, short? doorType)
     {
         for (IMvxViewModel done = null; ;)
         {
@@ -117,7 +117,7 @@ public class CommissioningJobTests
         }
     }
 
-    private static async Task<Torvitec.App.Core.BlueConnect.Api.Devices.IAsyncDevice> TransmitAsync(BlueControlTestHost host, OverviewInitialMenuSettingsViewModel overview)
+    private static async Task<Torvitec.App.Core.BlueConnect.Api.Devices.IAsyncDevice> TransmitAsync(BlueControlUnderTest host, OverviewInitialMenuSettingsViewModel overview)
     {
         await ((IMvxAsyncCommand)overview.FooterViewModel.Command).ExecuteAsync();
         return (await host.WaitFor<ServiceAndMaintenanceViewModel>(60)).Context.Device;

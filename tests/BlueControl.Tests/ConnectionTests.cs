@@ -23,7 +23,7 @@ public class ConnectionTests
     [Fact]
     public async Task A_control_in_range_is_listed_and_connected_to()
     {
-        var host = BlueControlTestHost.Start();
+        var host = BlueControlUnderTest.Start();
         await (await host.WaitFor<SelectRoleViewModel>()).ProceedAsOperatorCommand.ExecuteAsync();
         await (await host.WaitFor<ScanDataCodeAndConnectViewModel>()).TextButtonDevicesInRangeCommand.ExecuteAsync();
         var inRange = await host.WaitFor<DiscoverDevicesInRangeViewModel>();
@@ -38,7 +38,7 @@ public class ConnectionTests
     [Fact]
     public async Task Bluetooth_switched_off_shows_the_unavailable_page_until_it_is_back()
     {
-        var host = BlueControlTestHost.Start();
+        var host = BlueControlUnderTest.Start();
         await host.ScanAsServiceAsync("mock:control560:wa500fu:bestcase:teached");
         await host.WaitFor<ServiceAndMaintenanceViewModel>();
         var adapter = ((BluetoothManager)Application.Context.GetSystemService(Context.BluetoothService)).Adapter;
@@ -47,7 +47,7 @@ public class ConnectionTests
         try
         {
             await host.WaitFor<BleUnavailableViewModel>();
-            await BlueControlTestHost.Until(() => host.TextOn(Resource.Id.BluetoothErrorDescription) == "Bluetooth is turned off.", "the page tells why");
+            await BlueControlUnderTest.Until(() => host.TextOn(Resource.Id.BluetoothErrorDescription) == "Bluetooth is turned off.", "the page tells why");
         }
         finally
         {
@@ -60,7 +60,7 @@ public class ConnectionTests
     [Fact]
     public async Task A_lost_connection_is_reconnected()
     {
-        var host = BlueControlTestHost.Start();
+        var host = BlueControlUnderTest.Start();
         await host.ScanAsServiceAsync("mock:control560:wa500fu:bestcase:teached:disconnecting");
         await host.WaitFor<ServiceAndMaintenanceViewModel>();
 
@@ -73,10 +73,10 @@ public class ConnectionTests
     [Fact]
     public async Task A_menu_shows_its_info()
     {
-        var host = BlueControlTestHost.Start();
+        var host = BlueControlUnderTest.Start();
         await host.ScanAsServiceAsync("mock:control560:wa500fu:bestcase:teached");
         var settings = (await host.WaitFor<ServiceAndMaintenanceViewModel>()).SettingsViewModel;
-        await BlueControlTestHost.ShowAndLoad(settings);
+        await BlueControlUnderTest.ShowAndLoad(settings);
         await settings.Menus.Single(m => m.MenuIndex == MenuIndex.GateType).OpenDetailViewCommand.ExecuteAsync();
         var menu = await host.WaitFor<MenuBaseViewModel>();
 

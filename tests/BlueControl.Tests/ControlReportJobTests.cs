@@ -9,10 +9,10 @@ public class ControlReportJobTests
     [Fact]
     public async Task The_control_report_is_mailed_as_text_with_html_and_excel_files()
     {
-        var host = BlueControlTestHost.Start();
+        var host = BlueControlUnderTest.Start();
         await host.ScanAsServiceAsync("mock:control560:wa500fu:bestcase:teached");
         var overview = (await host.WaitFor<ServiceAndMaintenanceViewModel>()).OverviewViewModel;
-        await BlueControlTestHost.ShowAndLoad(overview);
+        await BlueControlUnderTest.ShowAndLoad(overview);
         var before = DateTime.Now.AddSeconds(-1);
         var mail = new StringWriter();
         var console = Console.Out;

@@ -14,7 +14,7 @@ public class OverviewJobTests
 
         await overview.ShowControlInformationCommand.ExecuteAsync();
         var information = await host.WaitFor<ControlInformationListViewModel>();
-        await BlueControlTestHost.ShowAndLoad(information);
+        await BlueControlUnderTest.ShowAndLoad(information);
 
         var rows = information.Content.OfType<ValueInfoViewModel>().ToDictionary(r => r.Label, r => r.Value);
         Assert.Equal("EE001780-03.aa", rows[Strings.ServiceAndMaintenanceHeaderRowControlSoftwareVersion]);
@@ -36,7 +36,7 @@ public class OverviewJobTests
         await overview.ResetMaintenanceIntervalCommand.ExecuteAsync();
 
         var today = DateOnly.FromDateTime(DateTime.Now).ToString(CultureInfo.CurrentCulture);
-        await BlueControlTestHost.Until(() => LastMaintenance() == today, "today's maintenance shows");
+        await BlueControlUnderTest.Until(() => LastMaintenance() == today, "today's maintenance shows");
     }
 
     [Fact]
@@ -55,12 +55,12 @@ public class OverviewJobTests
         Assert.Equal("ABCD-0123456789T001", (await host.WaitFor<DopViewModel>()).DopNumber);
     }
 
-    private static async Task<(BlueControlTestHost, MaintenanceOverviewViewModel)> OpenOverviewAsync()
+    private static async Task<(BlueControlUnderTest, MaintenanceOverviewViewModel)> OpenOverviewAsync()
     {
-        var host = BlueControlTestHost.Start();
+        var host = BlueControlUnderTest.Start();
         await host.ScanAsServiceAsync("mock:control560:wa500fu:bestcase:teached");
         var overview = (await host.WaitFor<ServiceAndMaintenanceViewModel>()).OverviewViewModel;
-        await BlueControlTestHost.ShowAndLoad(overview);
+        await BlueControlUnderTest.ShowAndLoad(overview);
         return (host, overview);
     }
 }

@@ -8,7 +8,7 @@ public class PasswordRuleTests
     [Fact]
     public async Task A_wrong_service_password_is_refused_and_grants_no_role()
     {
-        var host = BlueControlTestHost.Start();
+        var host = BlueControlUnderTest.Start();
         _ = (await host.WaitFor<SelectRoleViewModel>()).ProceedAsServiceEngineerCommand.ExecuteAsync();
         var login = await host.WaitFor<PasswordEntryViewModel>();
 

@@ -68,12 +68,12 @@ public class SettingsJobTests
         Assert.Equal(DateTime.Now.Year, await ValueAtAsync(settings.Context.Device, MenuIndex.Year));
     }
 
-    private static async Task<(BlueControlTestHost, MaintenanceSettingsViewModel)> OpenSettingsAsync()
+    private static async Task<(BlueControlUnderTest, MaintenanceSettingsViewModel)> OpenSettingsAsync()
     {
-        var host = BlueControlTestHost.Start();
+        var host = BlueControlUnderTest.Start();
         await host.ScanAsServiceAsync("mock:control560:wa500fu:bestcase:teached");
         var settings = (await host.WaitFor<ServiceAndMaintenanceViewModel>()).SettingsViewModel;
-        await BlueControlTestHost.ShowAndLoad(settings);
+        await BlueControlUnderTest.ShowAndLoad(settings);
         return (host, settings);
     }
 
@@ -81,7 +81,7 @@ public class SettingsJobTests
     /// Sends the pending changes: the manual control page stands while the control learns and
     /// goes when it reports the trip done.
     /// </summary>
-    private static async Task SendWhileTheControlLearnsAsync(BlueControlTestHost host, MaintenanceSettingsViewModel settings)
+    private static async Task SendWhileTheControlLearnsAsync(BlueControlUnderTest host, MaintenanceSettingsViewModel settings)
     {
         Assert.True(settings.IsModified);
         var sending = settings.SendSettingsCommand.ExecuteAsync();

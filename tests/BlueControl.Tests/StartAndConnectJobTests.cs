@@ -11,7 +11,7 @@ public class StartAndConnectJobTests
     [Fact]
     public async Task Two_controls_are_connected_one_after_the_other()
     {
-        var host = BlueControlTestHost.Start();
+        var host = BlueControlUnderTest.Start();
         await host.ScanAsServiceAsync("mock:control560:wa500fu:bestcase:teached");
         var first = await host.WaitFor<ServiceAndMaintenanceViewModel>();
         Assert.Equal(new DeviceIdentifier(WellknownControl.Torsteuerung560, WellknownEngine.WA500FU).ToString(), first.Context.Device.GetDeviceIdentifier().ToString());
@@ -28,10 +28,10 @@ public class StartAndConnectJobTests
     [Fact]
     public async Task A_code_that_names_no_control_is_refused_and_scanning_goes_on()
     {
-        var host = BlueControlTestHost.Start();
+        var host = BlueControlUnderTest.Start();
         await host.ScanAsServiceAsync("https://example.org/not-a-control");
         var scanner = await host.WaitFor<ScanDataCodeAndConnectViewModel>();
-        await BlueControlTestHost.Until(() => scanner.State == ScanState.Scanning, "the scanner scans on");
+        await BlueControlUnderTest.Until(() => scanner.State == ScanState.Scanning, "the scanner scans on");
 
         await scanner.ScanResultCommand.ExecuteAsync(DataCodeScanResult.FromQrCode("mock:control560:wa500fu:bestcase:teached"));
 

@@ -13,7 +13,7 @@ public class StartTests
     [Fact]
     public async Task Back_from_the_password_page_leaves_the_role_buttons_working()
     {
-        var host = BlueControlTestHost.Start();
+        var host = BlueControlUnderTest.Start();
         var roles = await host.WaitFor<SelectRoleViewModel>();
         _ = roles.ProceedAsServiceEngineerCommand.ExecuteAsync();
         await host.WaitFor<PasswordEntryViewModel>();
@@ -21,7 +21,7 @@ public class StartTests
         host.Back();
 
         await host.WaitFor<SelectRoleViewModel>();
-        await BlueControlTestHost.Until(() => roles.ProceedAsServiceEngineerCommand.CanExecute(), "the service button answers");
+        await BlueControlUnderTest.Until(() => roles.ProceedAsServiceEngineerCommand.CanExecute(), "the service button answers");
         _ = roles.ProceedAsServiceEngineerCommand.ExecuteAsync();
         await host.WaitFor<PasswordEntryViewModel>();
     }
@@ -29,7 +29,7 @@ public class StartTests
     [Fact]
     public async Task The_imprint_shows_the_app_version()
     {
-        var host = BlueControlTestHost.Start();
+        var host = BlueControlUnderTest.Start();
 
         await (await host.WaitFor<SelectRoleViewModel>()).NavigateToImprintCommand.ExecuteAsync();
 
@@ -41,7 +41,7 @@ public class StartTests
     [Fact]
     public async Task The_licences_list_the_packages_and_open_a_licence_text()
     {
-        var host = BlueControlTestHost.Start();
+        var host = BlueControlUnderTest.Start();
         await (await host.WaitFor<SelectRoleViewModel>()).NavigateToLicenseInfoCommand.ExecuteAsync();
         var licences = await host.WaitFor<PackageInfoListViewModel>();
 
@@ -54,7 +54,7 @@ public class StartTests
     [Fact]
     public async Task The_scanner_menu_lists_the_supported_controls()
     {
-        var host = BlueControlTestHost.Start();
+        var host = BlueControlUnderTest.Start();
         await (await host.WaitFor<SelectRoleViewModel>()).ProceedAsOperatorCommand.ExecuteAsync();
 
         await (await host.WaitFor<ScanDataCodeAndConnectViewModel>()).NavigateToSupportedControlsCommand.ExecuteAsync();

@@ -19,7 +19,7 @@ public class TemplateJobTests
     [Fact]
     public async Task A_template_is_created_edited_exported_deleted_and_imported_back()
     {
-        var host = BlueControlTestHost.Start();
+        var host = BlueControlUnderTest.Start();
         await host.IoC.Resolve<IAuthorizationService>().CurrentContext.Grant(Role.Service);
         await (await host.WaitFor<SelectRoleViewModel>()).ProceedAsServiceEngineerCommand.ExecuteAsync();
         await (await host.WaitFor<ScanDataCodeAndConnectViewModel>()).BottomButtonCommand.ExecuteAsync();
@@ -72,7 +72,7 @@ public class TemplateJobTests
     /// </summary>
     internal static async Task<TemplateItemViewModel> ItemAsync(TemplateSelectionViewModel list, string name)
     {
-        await BlueControlTestHost.Until(() => list.FilteredTemplates.Any(t => t.Model.TemplateName == name), "the template shows");
+        await BlueControlUnderTest.Until(() => list.FilteredTemplates.Any(t => t.Model.TemplateName == name), "the template shows");
         return list.FilteredTemplates.Single(t => t.Model.TemplateName == name);
     }
 }

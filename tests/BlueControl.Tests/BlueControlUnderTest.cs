@@ -24,20 +24,20 @@ namespace BlueControl.Tests;
 /// test starts on the role page: the pages a test left open are closed with Back, as a user
 /// closes them, answering their questions with yes, and a role a test granted is revoked.
 /// </summary>
-internal sealed class BlueControlTestHost
+internal sealed class BlueControlUnderTest
 {
     private static readonly Instrumentation Phone = new Instrumentation();
-    private static readonly Lazy<BlueControlTestHost> Started = new(() =>
+    private static readonly Lazy<BlueControlUnderTest> Started = new(() =>
     {
         var app = new MainApplication(IntPtr.Zero, JniHandleOwnership.DoNotTransfer);
         // A freshly installed app: no files of an earlier run.
         Directory.Delete(app.FilesDir.AbsolutePath, true);
         Phone.CallApplicationOnCreate(app);
         Phone.CallActivityOnCreate(new SelectRoleActivity(), null);
-        return new BlueControlTestHost();
+        return new BlueControlUnderTest();
     });
 
-    public static BlueControlTestHost Start()
+    public static BlueControlUnderTest Start()
     {
         var host = Started.Value;
         host.BackToRoleSelection().GetAwaiter().GetResult();
