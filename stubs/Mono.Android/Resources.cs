@@ -2,6 +2,7 @@
 // in the assembly of its Application class (Resources/values/strings.xml, Resources/layout/*.xml),
 // with the ids of that assembly's designer class Resource (nested String, Layout, Id, Drawable...).
 using System;
+using System.Collections.Concurrent;
 using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
@@ -23,6 +24,7 @@ namespace Android.Content.Res
         private readonly Type _designer;
         private readonly List<string> _names = new List<string>();
         private readonly Dictionary<string, string> _strings = new Dictionary<string, string>();
+        private readonly ConcurrentDictionary<string, Dictionary<string, int>> _ids = new ConcurrentDictionary<string, Dictionary<string, int>>(StringComparer.OrdinalIgnoreCase);
 
         private ResourceTable(Assembly assembly)
         {
@@ -59,22 +61,26 @@ namespace Android.Content.Res
         private static string Unescape(string text)
             => System.Text.RegularExpressions.Regex.Replace(text, @"\\(['""n\\])", m => m.Groups[1].Value == "n" ? "\n" : m.Groups[1].Value);
 
-        private IEnumerable<FieldInfo> Fields(string type)
-            => _designer?.GetNestedTypes().FirstOrDefault(t => string.Equals(t.Name, type, StringComparison.OrdinalIgnoreCase))
-                   ?.GetFields(BindingFlags.Public | BindingFlags.Static) ?? Enumerable.Empty<FieldInfo>();
+        /// <summary>The designer's ids of one resource type by name, read once.</summary>
+        private Dictionary<string, int> Ids(string type) => _ids.GetOrAdd(type, _ =>
+            (_designer?.GetNestedTypes().FirstOrDefault(t => string.Equals(t.Name, type, StringComparison.OrdinalIgnoreCase))
+                 ?.GetFields(BindingFlags.Public | BindingFlags.Static) ?? Enumerable.Empty<FieldInfo>())
+            .ToDictionary(f => f.Name, f => (int)f.GetValue(null)));
+
+        private string NameOf(string type, int id) => Ids(type).FirstOrDefault(entry => entry.Value == id).Key;
 
         /// <summary>The designer's value for the name, else for a string of strings.xml an id of its own, else 0.</summary>
         public int Identifier(string name, string type)
         {
-            if (Fields(type).FirstOrDefault(f => f.Name == name) is { } field)
-                return (int)field.GetValue(null);
+            if (Ids(type).TryGetValue(name, out var id))
+                return id;
             var index = type == "string" ? _names.IndexOf(name) : -1;
             return index < 0 ? 0 : OwnStringIds + index;
         }
 
         public string String(int id)
         {
-            var name = Fields("string").FirstOrDefault(f => (int)f.GetValue(null) == id)?.Name
+            var name = NameOf("string", id)
                        ?? (id >= OwnStringIds && id - OwnStringIds < _names.Count ? _names[id - OwnStringIds] : null);
             return name != null && _strings.TryGetValue(name, out var text) ? text : null;
         }
@@ -85,7 +91,7 @@ namespace Android.Content.Res
         /// </summary>
         public View Inflate(int layoutId, Context context)
         {
-            var name = Fields("layout").FirstOrDefault(f => (int)f.GetValue(null) == layoutId)?.Name;
+            var name = NameOf("layout", layoutId);
             using var stream = name == null ? null : _assembly.GetManifestResourceStream($"Resources/layout/{name}.xml");
             return stream == null ? null : Create(XDocument.Load(stream).Root, context);
         }
