@@ -154,6 +154,25 @@ internal static class BleAppUnderTest
     }
 
     /// <summary>
+    /// What the app's dialogs show while the action runs (the action may read it as it goes).
+    /// </summary>
+    public static async Task<string> Printed(Func<StringWriter, Task> action)
+    {
+        var dialogs = new StringWriter();
+        var console = Console.Out;
+        Console.SetOut(dialogs);
+        try
+        {
+            await action(dialogs);
+        }
+        finally
+        {
+            Console.SetOut(console);
+        }
+        return dialogs.ToString();
+    }
+
+    /// <summary>
     /// How often the app has counted a channel run.
     /// </summary>
     public static int ChannelExecutions()

@@ -55,18 +55,11 @@ public class ChannelTriggerJobTests
     {
         var appliance = await BleAppUnderTest.Appliance;
         var executions = BleAppUnderTest.ChannelExecutions();
-        var dialogs = new StringWriter();
-        var console = Console.Out;
-        Console.SetOut(dialogs);
-        try
+        await BleAppUnderTest.Printed(async dialogs =>
         {
             OpenLink($"executechannel/{appliance.DeviceId}");
             await BleAppUnderTest.Until(() => dialogs.ToString().Contains(Strings.ApplinkParsefailedMessage), "the link is refused");
-        }
-        finally
-        {
-            Console.SetOut(console);
-        }
+        });
 
         Assert.Equal(executions, BleAppUnderTest.ChannelExecutions());
     }

@@ -99,19 +99,9 @@ public class KeyJobTests
     {
         var detail = await KeyTab();
         var creation = await OpenUserKeyCreation(detail, "Courier");
-        var dialogs = new StringWriter();
-        var console = Console.Out;
-        Console.SetOut(dialogs);
-        try
-        {
-            await creation.ShareNowCommand.ExecuteAsync();
-        }
-        finally
-        {
-            Console.SetOut(console);
-        }
+        var dialogs = await BleAppUnderTest.Printed(_ => creation.ShareNowCommand.ExecuteAsync());
 
-        Assert.Contains(Torvitec.BleApp.Core.Strings.KeycontingentInsufficient, dialogs.ToString());
+        Assert.Contains(Torvitec.BleApp.Core.Strings.KeycontingentInsufficient, dialogs);
         Assert.Null(creation.FailureMessage);
     }
 }

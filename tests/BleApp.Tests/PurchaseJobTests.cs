@@ -36,17 +36,7 @@ public class PurchaseJobTests
         await detail.TriggerAddNewUserKeyCommand.ExecuteAsync();
         var creation = await BleAppUnderTest.NextShown<CreateUserKeyViewModel>();
         creation.KeyNameEntry.Value = "Gardener";
-        var dialogs = new StringWriter();
-        var console = Console.Out;
-        Console.SetOut(dialogs);
-        try
-        {
-            await creation.ShareNowCommand.ExecuteAsync();
-        }
-        finally
-        {
-            Console.SetOut(console);
-        }
-        Assert.Contains(Strings.KeycontingentInsufficient, dialogs.ToString());
+        var dialogs = await BleAppUnderTest.Printed(_ => creation.ShareNowCommand.ExecuteAsync());
+        Assert.Contains(Strings.KeycontingentInsufficient, dialogs);
     }
 }
