@@ -13,7 +13,7 @@ public sealed class BackendStore
     public Dictionary<string, Account> Accounts { get; } = new(StringComparer.OrdinalIgnoreCase);
     public Dictionary<string, (Account Account, DateTimeOffset ValidUntil)> Sessions { get; } = new();
     public Dictionary<string, SharedKey> SharedKeys { get; } = new();
-    /// <summary>In-app messages served to the apps; none at start.</summary>
+    /// <summary>In-app messages served to the apps; those of the InAppMessages file at start.</summary>
     public List<InAppMessage> InAppMessages { get; } = new();
     /// <summary>What the backend sent by e-mail or SMS (password resets, key passwords).</summary>
     public List<SentMessage> Outbox { get; } = new();

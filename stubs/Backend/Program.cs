@@ -14,7 +14,8 @@ public static class Program
     public static void Main(string[] args) => Build(args).Run();
 
     /// <summary>
-    /// Settings (command line, environment or appsettings): urls, AccessTokenLifetime, ShareTokenLifetime.
+    /// Settings (command line, environment or appsettings): urls, AccessTokenLifetime, ShareTokenLifetime,
+    /// InAppMessages (a JSON file: an array of the in-app messages to serve).
     /// </summary>
     public static WebApplication Build(string[] args)
     {
@@ -27,6 +28,9 @@ public static class Program
             AccessTokenLifetime = builder.Configuration.GetValue("AccessTokenLifetime", TimeSpan.FromHours(1)),
             ShareTokenLifetime = builder.Configuration.GetValue("ShareTokenLifetime", TimeSpan.FromDays(2)),
         };
+        var messages = builder.Configuration["InAppMessages"];
+        if (!string.IsNullOrEmpty(messages))
+            store.InAppMessages.AddRange(JsonSerializer.Deserialize<List<InAppMessage>>(File.ReadAllText(messages), JsonSerializerOptions.Web));
         builder.Services.AddSingleton(store);
         var app = builder.Build();
         store.Logger = app.Logger;
