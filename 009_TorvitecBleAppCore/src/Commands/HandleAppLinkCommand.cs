@@ -76,11 +76,10 @@ namespace Torvitec.BleApp.Core.Commands
 
                 if (appLink.Kind == WellknownAppLinkKind.InAppMessage)
                 {
-                    // Messages are fetched in the UI language as a lowercase two-letter code, for
-                    // example "de" for German.
-                    var deviceLanguage = System.Threading.Thread.CurrentThread.CurrentUICulture.TwoLetterISOLanguageName.ToLowerInvariant();
+                    // Messages are fetched in the app's language, as the list and its counter fetch
+                    // them: another language would clear the stored ones and their read state.
                     await _inAppMessageService
-                        .FetchAllInAppMessagesFromBackendAsync(deviceLanguage)
+                        .FetchAllInAppMessagesFromBackendAsync(Strings.Id)
                         .ConfigureAwait(false);
 
                     await Task.Delay(300).ConfigureAwait(false);
