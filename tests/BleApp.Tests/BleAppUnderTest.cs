@@ -65,7 +65,7 @@ internal static class BleAppUnderTest
     private static ApplianceListViewModel Start()
     {
         // One backend stand-in on this machine for the run; the app's backend setting points at it.
-        _backend = global::Backend.Program.Build(new[] { "--urls", "http://127.0.0.1:0", "--AccessTokenLifetime", "00:00:02" });
+        _backend = global::Backend.Program.Build(new[] { "--urls", "http://127.0.0.1:0", "--AccessTokenLifetime", "00:00:02", "--InAppMessages", Path.Combine(AppContext.BaseDirectory, "InAppMessages.json") });
         _backend.StartAsync().GetAwaiter().GetResult();
         Environment.SetEnvironmentVariable(ApplicationConfiguration.BackendUrlSetting, _backend.Urls.First() + "/");
 
