@@ -1,7 +1,9 @@
+using System.Collections.Concurrent;
 using Torvitec.App.Core.BlueConnect.Api.Devices;
 using Torvitec.App.Core.BlueConnect.Api.Devices.Mocking.Codes;
 using Torvitec.App.Core.Interfaces;
 using Torvitec.App.Core.Navigation;
+using Torvitec.BleApp.Core.Events;
 using Torvitec.BleApp.Core.Models.ViewModelParameters;
 using Torvitec.BleApp.Core.Services;
 using Torvitec.BleApp.Core.ViewModels;
@@ -36,13 +38,20 @@ public class ApplianceJobTests
     [Fact]
     public async Task The_appliance_renamed_in_its_settings_shows_its_new_name_in_the_list()
     {
-        await BleAppUnderTest.Appliance;
-        var appliance = await BleAppUnderTest.ApplianceOf(MockCodes.BestCaseHETS24BLE);
-        var settings = await BleAppUnderTest.OpenTab<ApplianceSettingsHetsbtViewModel>(appliance);
+        // A new silent drive: its software versions are still being read as its tabs open.
+        var appliance = await BleAppUnderTest.AddAppliance(MockCodes.BestCaseSilentdrive2);
+        var settings = await BleAppUnderTest.OpenTab<ApplianceSettingsSilentDrive2ViewModel>(appliance);
+        var appliances = BleAppUnderTest.Resolve<IAppliancesService>();
+        var stored = new ConcurrentQueue<string>();
+        EventHandler<ApplianceUpdatedEventArgs> onStored = (_, e) => { if (e.Appliance.DeviceId == appliance.DeviceId) stored.Enqueue(e.Appliance.Name.ToString()); };
 
-        await settings.SetDeviceNameCommand.ExecuteAsync("Garage");
+        await settings.SetDeviceNameCommand.ExecuteAsync("Einfahrt West");
+        appliances.KnownDeviceUpdated += onStored;
+        await BleAppUnderTest.Until(() => settings.DeviceParameterItems.Count > 0, "the versions and settings are read");
+        appliances.KnownDeviceUpdated -= onStored;
 
-        await BleAppUnderTest.Until(() => BleAppUnderTest.ApplianceList.Appliances.Any(i => i.Appliance.DeviceId == appliance.DeviceId && i.DeviceName == "Garage"), "the list shows the new name");
+        Assert.All(stored, name => Assert.Equal("Einfahrt West", name));
+        await BleAppUnderTest.Until(() => BleAppUnderTest.ApplianceList.Appliances.Any(i => i.Appliance.DeviceId == appliance.DeviceId && i.DeviceName == "Einfahrt West"), "the list shows the new name");
     }
 
     [Fact]

@@ -109,7 +109,7 @@ internal static class BleAppUnderTest
     /// Adds an appliance the way a scanned code does: the scanner hands the code to the teaching
     /// page, which teaches the device and stores the appliance under its default name.
     /// </summary>
-    private static async Task<IAppliance> AddAppliance(string code)
+    public static async Task<IAppliance> AddAppliance(string code)
     {
         var appliances = Resolve<IAppliancesService>();
         var before = appliances.KnownDevices.Select(a => a.DeviceId).ToList();

@@ -576,10 +576,14 @@ namespace Torvitec.BleApp.Core.Services
                     }
                 }
 
-                // persist the updated appliance, unless it was deleted while its versions were read
-                if (_appliancesService.KnownApplianceForDevice(device) != null)
+                // persist the versions in the appliance known now (a rename while they were read
+                // replaced it), unless it was deleted meanwhile
+                var currentAppliance = _appliancesService.KnownApplianceForDevice(device);
+                if (currentAppliance != null)
                 {
-                    await _appliancesService.PersistKnownDeviceAsync(appliance).ConfigureAwait(false);
+                    currentAppliance.SoftwareVersionControlUnit = knownAppliance.SoftwareVersionControlUnit;
+                    currentAppliance.SoftwareVersionDisplay = knownAppliance.SoftwareVersionDisplay;
+                    await _appliancesService.PersistKnownDeviceAsync(currentAppliance).ConfigureAwait(false);
                 }
             }
         }
