@@ -16,6 +16,8 @@ namespace BlueControl.Tests;
 
 public class TemplateJobTests
 {
+    private static readonly MenuIndex OperatingMode = (MenuIndex)11;
+
     [Fact]
     public async Task A_template_is_created_edited_exported_deleted_and_imported_back()
     {
@@ -33,12 +35,14 @@ public class TemplateJobTests
         await engines.ItemClickResultCommand.ExecuteAsync(engines.Items.Single(i => ((EngineItemViewModel)i).Model == WellknownEngine.WA500FU));
         var created = await host.WaitFor<TemplateConfigurationViewModel>();
         created.HeaderViewModel.TemplateName = name;
+        await created.Menus.Single(m => m.MenuIndex == MenuIndex.GateType).UpdateValue(1, ValueOrigin.UserInitiated);
         await created.CreateTemplateCommand.ExecuteAsync();
+        Assert.Null(created.HeaderViewModel.InvalidTemplateNameErrorString);
         list = await host.WaitFor<TemplateSelectionViewModel>();
 
         await list.ItemClickResultCommand.ExecuteAsync(await ItemAsync(list, name));
         var edited = await host.WaitFor<TemplateConfigurationViewModel>();
-        await edited.Menus.Single(m => m.MenuIndex == MenuIndex.GateType).UpdateValue(1, ValueOrigin.UserInitiated);
+        await edited.Menus.Single(m => m.MenuIndex == OperatingMode).UpdateValue(1, ValueOrigin.UserInitiated);
         await edited.CreateTemplateCommand.ExecuteAsync();
         list = await host.WaitFor<TemplateSelectionViewModel>();
 
@@ -63,8 +67,8 @@ public class TemplateJobTests
         await list.ItemClickResultCommand.ExecuteAsync(await ItemAsync(list, name));
 
         var imported = await host.WaitFor<TemplateConfigurationViewModel>();
-        var doorType = (ListMenuViewModel)imported.Menus.Single(m => m.MenuIndex == MenuIndex.GateType);
-        Assert.Equal(1, doorType.MenuParameters.Single(p => p.IsSelected).Value);
+        foreach (var index in new[] { MenuIndex.GateType, OperatingMode })
+            Assert.Equal(1, ((ListMenuViewModel)imported.Menus.Single(m => m.MenuIndex == index)).MenuParameters.Single(p => p.IsSelected).Value);
     }
 
     /// <summary>

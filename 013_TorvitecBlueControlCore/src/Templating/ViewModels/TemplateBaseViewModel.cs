@@ -314,10 +314,10 @@ namespace Torvitec.BlueControl.Core.Templating.ViewModels
 
         protected virtual async Task<bool> OnCreateTemplate()
         {
-            var isTemplateNameAlreadyUsed = await TemplateService.IsTemplateNameAlreadyUsed(HeaderViewModel.TemplateName).ConfigureAwait(false);
+            var isTemplateNameUnique = await TemplateService.IsTemplateNameUniqueOf(HeaderViewModel.TemplateConfiguration).ConfigureAwait(false);
             // A taken name only blocks saving if the user changed it, so a template keeps its own
             // name without a clash.
-            if (HeaderViewModel.NameHasChanged && isTemplateNameAlreadyUsed)
+            if (HeaderViewModel.NameHasChanged && !isTemplateNameUnique)
             {
                 var errorText = Strings.TemplateConfigurationTemplateNameAlreadyUsedError;
                 UserDialogs.Toast(errorText, ToastLength.Long);
