@@ -11,14 +11,15 @@ namespace BleApp.Tests;
 public class AccountJobTests
 {
     /// <summary>
-    /// Opens the region list of a phone number page and taps the row of the calling code.
+    /// Opens the region list of a phone number page, searches it for a name and taps the row of the
+    /// calling code.
     /// </summary>
-    private static async Task PickRegion(IMvxAsyncCommand showRegions, int callingCode)
+    private static async Task PickRegion(IMvxAsyncCommand showRegions, string name, int callingCode)
     {
         await showRegions.ExecuteAsync();
         var regions = await BleAppUnderTest.NextShown<SimpleImageTextlineOverviewViewModel>();
-        regions.SearchQuery = $"({callingCode})";
-        var row = regions.SearchedSimpleImageTextLineCells.Single();
+        regions.SearchQuery = name;
+        var row = regions.SearchedSimpleImageTextLineCells.Single(c => c.Textline.EndsWith($"({callingCode})"));
         Assert.NotEmpty(row.Image);
         await ((MvxAsyncCommand<SimpleImageTextlineCellViewModel>)regions.SimpleImageTextlineCellClicked).ExecuteAsync(row);
     }
@@ -35,7 +36,7 @@ public class AccountJobTests
     {
         BleAppUnderTest.ApplianceList.NavigateToRegisterCommand.Execute(null);
         var page = await BleAppUnderTest.NextShown<RegistrationViewModel>();
-        await PickRegion(page.ShowMobileNumberPhoneRegionsCommand, 351);
+        await PickRegion(page.ShowMobileNumberPhoneRegionsCommand, "portugal", 351);
         Assert.Equal("+351", page.MobilePhoneNumberRegionCode);
         var email = $"user{Guid.NewGuid():N}@example.com";
         page.EmailEntry.Value = page.RepeatedEmail = email;
@@ -67,14 +68,15 @@ public class AccountJobTests
         var account = await OpenAccount();
         await ((IMvxAsyncCommand)account.OpenChangeMobileNumberCommand).ExecuteAsync();
         var page = await BleAppUnderTest.NextShown<ChangeMobileNumberViewModel>();
-        await PickRegion(page.ShowMobileNumberPhoneRegionsCommand, 49);
-        page.MobileNumberEntry.Value = "15112345678";
+        // Named in the phone's language: "austr" finds Australia and Austria.
+        await PickRegion(page.ShowMobileNumberPhoneRegionsCommand, "austr", 43);
+        page.MobileNumberEntry.Value = "6641234567";
 
         await page.ChangeMobileNumberCommand.ExecuteAsync();
 
         Assert.Null(page.MobileNumberError);
         var reopened = await OpenAccount();
-        await BleAppUnderTest.Until(() => reopened.MobileNumber == National("+4915112345678"), "the account shows the new number");
+        await BleAppUnderTest.Until(() => reopened.MobileNumber == National("+436641234567"), "the account shows the new number");
     }
 
     [Fact]
