@@ -1,7 +1,9 @@
 // Stand-in for AndroidX AppCompat, Fragment, Core and Lifecycle: plain host objects; fragments
-// follow their host's lifecycle, they and the action bar keep what is set, nothing is drawn.
+// follow their host's lifecycle, they and the action bar keep what is set, nothing is drawn; the
+// process lifecycle tells its observers of the activities' start and stop.
 using System;
 using System.Collections.Generic;
+using System.Reflection;
 using Android.Content;
 using Android.OS;
 using Android.Util;
@@ -177,7 +179,7 @@ namespace AndroidX.AppCompat.App
         {
             public Builder(Context context) : base(context) { }
             public Builder(Context context, int themeResId) : base(context) { }
-            public override AlertDialog Create() => new AlertDialog(Context);
+            protected override AlertDialog NewDialog() => new AlertDialog(Context);
         }
     }
 
@@ -249,19 +251,73 @@ namespace AndroidX.Lifecycle
         // Java's registry holds the observer's Java object, not its managed peer once that is
         // disposed (a finished activity is): the peers are held weakly, the gone ones pruned.
         private readonly List<WeakReference<ILifecycleObserver>> _observers = new List<WeakReference<ILifecycleObserver>>();
+        private bool _started;
 
+        /// <summary>An observer added while started is brought up to it: it receives ON_START at once.</summary>
         public void AddObserver(ILifecycleObserver observer)
         {
             _observers.RemoveAll(r => !r.TryGetTarget(out _));
             _observers.Add(new WeakReference<ILifecycleObserver>(observer));
+            if (_started)
+                Dispatch(observer, typeof(Event.OnStartAttribute));
+        }
+
+        /// <summary>ON_START or ON_STOP: each observer's methods marked with that event are called.</summary>
+        internal void MoveTo(bool started)
+        {
+            _started = started;
+            var mark = started ? typeof(Event.OnStartAttribute) : typeof(Event.OnStopAttribute);
+            foreach (var reference in _observers.ToArray())
+                if (reference.TryGetTarget(out var observer))
+                    Dispatch(observer, mark);
+        }
+
+        private static void Dispatch(ILifecycleObserver observer, Type mark)
+        {
+            foreach (var method in observer.GetType().GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic))
+                if (method.IsDefined(mark, true))
+                    method.Invoke(observer, null);
         }
     }
 
+    /// <summary>
+    /// The process's lifecycle: ON_START when the first activity starts, ON_STOP when the last
+    /// started one stops, as the application's activity lifecycle callbacks tell. It listens from
+    /// when it is first asked for, which the apps do as their first activity is created.
+    /// </summary>
     public class ProcessLifecycleOwner : Java.Lang.Object
     {
-        private static readonly ProcessLifecycleOwner Instance = new ProcessLifecycleOwner();
-        public static ProcessLifecycleOwner Get() => Instance;
+        private static ProcessLifecycleOwner _instance;
+        private int _started;
+
+        private ProcessLifecycleOwner() => (Android.App.Application.Context as Android.App.Application)?.RegisterActivityLifecycleCallbacks(new ActivityCounter(this));
+
+        public static ProcessLifecycleOwner Get() => _instance ??= new ProcessLifecycleOwner();
         public Lifecycle Lifecycle { get; } = new Lifecycle();
+
+        private sealed class ActivityCounter : Java.Lang.Object, Android.App.Application.IActivityLifecycleCallbacks
+        {
+            private readonly ProcessLifecycleOwner _owner;
+            public ActivityCounter(ProcessLifecycleOwner owner) { _owner = owner; }
+
+            public void OnActivityStarted(Android.App.Activity activity)
+            {
+                if (_owner._started++ == 0)
+                    _owner.Lifecycle.MoveTo(true);
+            }
+
+            public void OnActivityStopped(Android.App.Activity activity)
+            {
+                if (--_owner._started == 0)
+                    _owner.Lifecycle.MoveTo(false);
+            }
+
+            public void OnActivityCreated(Android.App.Activity activity, Bundle savedInstanceState) { }
+            public void OnActivityResumed(Android.App.Activity activity) { }
+            public void OnActivityPaused(Android.App.Activity activity) { }
+            public void OnActivityDestroyed(Android.App.Activity activity) { }
+            public void OnActivitySaveInstanceState(Android.App.Activity activity, Bundle outState) { }
+        }
     }
 }
 

@@ -1,6 +1,7 @@
 // Stand-in for Mono.Android's Android.App, Android.Content (with PM and Res) and Android.OS:
 // plain host objects. Members keep what is set and do nothing else; Instrumentation, StartActivity
-// and Finish run the lifecycle entry points Android would call, on the main thread (MainThread.cs).
+// and Finish run the lifecycle entry points Android would call, on the main thread (MainThread.cs);
+// an alert dialog shown asks its user on the console (AlertContent).
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -202,8 +203,23 @@ namespace Android.App
         public event EventHandler DismissEvent;
         public event EventHandler ShowEvent;
         public event EventHandler<DialogKeyEventArgs> KeyPress;
-        public virtual void Show() => ShowEvent?.Invoke(this, EventArgs.Empty);
-        public virtual void Dismiss() => DismissEvent?.Invoke(this, EventArgs.Empty);
+        public bool IsShowing { get; private set; }
+        internal AlertContent Alert { get; set; }
+
+        /// <summary>An alert dialog asks its user once the main thread is free, unless dismissed by then.</summary>
+        public virtual void Show()
+        {
+            IsShowing = true;
+            ShowEvent?.Invoke(this, EventArgs.Empty);
+            if (Alert != null)
+                new Handler(Looper.MainLooper).Post(() => { if (IsShowing) Alert.Ask(this); });
+        }
+
+        public virtual void Dismiss()
+        {
+            IsShowing = false;
+            DismissEvent?.Invoke(this, EventArgs.Empty);
+        }
         public virtual void Cancel() => Dismiss();
         public void SetContentView(View view) { }
         public void SetTitle(string title) { }
@@ -227,26 +243,79 @@ namespace Android.App
         {
             public Builder(Context context) : base(context) { }
             public Builder(Context context, int themeResId) : base(context) { }
-            public override AlertDialog Create() => new AlertDialog(Context);
+            protected override AlertDialog NewDialog() => new AlertDialog(Context);
         }
     }
 
-    /// <summary>What Android's and AppCompat's alert dialog builders do here: keep nothing but the context; Create makes the dialog.</summary>
+    /// <summary>What Android's and AppCompat's alert dialog builders do here: keep what they are given for the dialog Create makes.</summary>
     public abstract class AlertDialogBuilder<TBuilder, TDialog> : Java.Lang.Object
         where TBuilder : AlertDialogBuilder<TBuilder, TDialog>
         where TDialog : Dialog
     {
+        private readonly AlertContent _content = new AlertContent();
         protected AlertDialogBuilder(Context context) { Context = context; }
         protected Context Context { get; }
-        public TBuilder SetTitle(string title) => (TBuilder)this;
-        public TBuilder SetMessage(string message) => (TBuilder)this;
+        public TBuilder SetTitle(string title) { _content.Title = title; return (TBuilder)this; }
+        public TBuilder SetMessage(string message) { _content.Message = message; return (TBuilder)this; }
         public TBuilder SetView(View view) => (TBuilder)this;
         public TBuilder SetCancelable(bool cancelable) => (TBuilder)this;
-        public TBuilder SetPositiveButton(string text, EventHandler<DialogClickEventArgs> handler) => (TBuilder)this;
-        public TBuilder SetNegativeButton(string text, EventHandler<DialogClickEventArgs> handler) => (TBuilder)this;
-        public TBuilder SetSingleChoiceItems(string[] items, int checkedItem, EventHandler<DialogClickEventArgs> handler) => (TBuilder)this;
-        public abstract TDialog Create();
+        public TBuilder SetPositiveButton(string text, EventHandler<DialogClickEventArgs> handler) { _content.Buttons.Add((text, -1, handler)); return (TBuilder)this; }
+        public TBuilder SetNegativeButton(string text, EventHandler<DialogClickEventArgs> handler) { _content.Buttons.Add((text, -2, handler)); return (TBuilder)this; }
+        public TBuilder SetSingleChoiceItems(string[] items, int checkedItem, EventHandler<DialogClickEventArgs> handler)
+        {
+            _content.Items = items;
+            _content.ItemHandler = handler;
+            return (TBuilder)this;
+        }
+        public TDialog Create()
+        {
+            var dialog = NewDialog();
+            dialog.Alert = _content;
+            return dialog;
+        }
+        protected abstract TDialog NewDialog();
         public TDialog Show() { var dialog = Create(); dialog.Show(); return dialog; }
+    }
+
+    /// <summary>
+    /// An alert dialog on the console, as the dialogs of Acr.UserDialogs' stand-in: it is written
+    /// out and one line of standard input answers it. An item's number or text calls the
+    /// single-choice handler with its index; a button's text calls that button's handler (which
+    /// Android passes BUTTON_POSITIVE -1 or BUTTON_NEGATIVE -2) and dismisses; any other line, or
+    /// the end of input, cancels.
+    /// </summary>
+    internal sealed class AlertContent
+    {
+        private static readonly object ConsoleLock = new object();
+        public string Title { get; set; }
+        public string Message { get; set; }
+        public string[] Items { get; set; } = Array.Empty<string>();
+        public EventHandler<DialogClickEventArgs> ItemHandler { get; set; }
+        public List<(string Text, int Which, EventHandler<DialogClickEventArgs> Handler)> Buttons { get; } = new List<(string, int, EventHandler<DialogClickEventArgs>)>();
+
+        public void Ask(Dialog dialog)
+        {
+            string answer;
+            lock (ConsoleLock)
+            {
+                Console.WriteLine($"[Dialog] {string.Join(": ", new[] { Title, Message }.Where(s => !string.IsNullOrEmpty(s)))}");
+                Console.WriteLine($"  {string.Join("  ", Items.Select((item, i) => $"{i + 1}) {item}").Concat(Buttons.Select(b => b.Text)))}");
+                answer = Console.In.ReadLine()?.Trim();
+            }
+            var item = int.TryParse(answer, out var number) && number >= 1 && number <= Items.Length
+                ? number - 1
+                : Array.FindIndex(Items, i => string.Equals(i, answer, StringComparison.OrdinalIgnoreCase));
+            var button = Buttons.FindIndex(b => string.Equals(b.Text, answer, StringComparison.OrdinalIgnoreCase));
+            if (item >= 0)
+                ItemHandler?.Invoke(dialog, new DialogClickEventArgs(item));
+            else if (button >= 0)
+            {
+                Buttons[button].Handler?.Invoke(dialog, new DialogClickEventArgs(Buttons[button].Which));
+                dialog.Dismiss();
+            }
+            else
+                dialog.Cancel();
+        }
     }
 
     public class DatePickerDialog : AlertDialog
