@@ -29,6 +29,10 @@ internal static class BleAppUnderTest
 {
     private static readonly Lazy<ApplianceListViewModel> Started = new(Start);
     private static readonly ConcurrentQueue<IMvxViewModel> Shown = new();
+    /// <summary>
+    /// The types of the pages the app has shown since its start, in order.
+    /// </summary>
+    public static readonly ConcurrentQueue<Type> ShownSinceStart = new();
     private static readonly ConcurrentDictionary<string, Lazy<Task<IAppliance>>> Added = new();
     private static WebApplication _backend;
 
@@ -75,7 +79,11 @@ internal static class BleAppUnderTest
         if (Directory.Exists(app.FilesDir.AbsolutePath))
             Directory.Delete(app.FilesDir.AbsolutePath, true);
         instrumentation.CallApplicationOnCreate(app);
-        Mvx.IoCProvider.Resolve<IMvxNavigationService>().DidNavigate += (_, e) => Shown.Enqueue(e.ViewModel);
+        Mvx.IoCProvider.Resolve<IMvxNavigationService>().DidNavigate += (_, e) =>
+        {
+            Shown.Enqueue(e.ViewModel);
+            ShownSinceStart.Enqueue(e.ViewModel.GetType());
+        };
 
         var launcher = new ApplianceListActivity();
         instrumentation.CallActivityOnCreate(launcher, null);

@@ -1,7 +1,7 @@
 using Torvitec.App.Core.BlueConnect.Api.Devices.Mocking.Codes;
 using Torvitec.BleApp.Core.Extensions;
+using Torvitec.BleApp.Core.Models;
 using Torvitec.BleApp.Core.Models.Settings.Devices.HETSBT;
-using Torvitec.BleApp.Core.Models.Settings.ValueSelection;
 using Torvitec.BleApp.Core.ViewModels;
 using Torvitec.BleApp.Core.ViewModels.TabOverview;
 
@@ -44,8 +44,9 @@ public class SettingsJobTests
         var channel = await OpenChannelSettings(settings, 0);
         Assert.Equal(settings.ChannelOneName, channel.ChannelName);
 
-        await Set(channel, channel.ChannelRelayHoldingTime, RelayHoldingTime.For3Seconds);
-        await Set(channel, channel.ChannelRelayFunction, RelayFunction.Switching);
+        // The second entry of the holding times: 3 seconds.
+        await Pick(channel, channel.ChannelRelayHoldingTime, "2");
+        await Pick(channel, channel.ChannelRelayFunction, "Switching");
 
         var reopened = await OpenChannelSettings(settings, 0);
         Assert.Equal(RelayFunction.Switching, reopened.RelayFunctionValue);
@@ -72,11 +73,17 @@ public class SettingsJobTests
     }
 
     /// <summary>
-    /// The value the user picks among the choices the page offers for the setting.
+    /// The user taps the setting's cell and answers the page's dialog of its choices.
     /// </summary>
-    private static async Task Set(ChannelSettingsViewModel channel, byte setting, object value)
+    private static async Task Pick(ChannelSettingsViewModel channel, byte setting, string answer)
     {
-        channel.SetValueCommand.Execute(new SelectableValueCollection(setting) { new SelectableValue(value) });
+        var stored = channel.PersistanceCompleted;
+        await BleAppUnderTest.Answering(answer + "\n", async () =>
+        {
+            // The sender stands for the tapped cell.
+            channel.TriggerChangeValueCommand.Execute(new SelectableValueContainer(setting, new object()));
+            await BleAppUnderTest.Until(() => channel.PersistanceCompleted != stored, "the picked value is being stored");
+        });
         await channel.PersistanceCompleted;
     }
 }

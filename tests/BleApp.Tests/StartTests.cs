@@ -1,3 +1,4 @@
+using Torvitec.App.Core.ViewModels;
 using Torvitec.BleApp.Core.ViewModels;
 
 namespace BleApp.Tests;
@@ -6,8 +7,10 @@ namespace BleApp.Tests;
 public class StartTests
 {
     [Fact]
-    public void App_starts_as_android_starts_it_and_shows_the_appliance_list()
+    public async Task App_starts_as_android_starts_it_and_shows_the_appliance_list_then_the_permissions_disclosure()
     {
         Assert.IsType<ApplianceListViewModel>(BleAppUnderTest.ApplianceList);
+        // Nothing else is called: the process lifecycle tells the list that the app came to the front.
+        await BleAppUnderTest.Until(() => BleAppUnderTest.ShownSinceStart.Contains(typeof(ProminentPermissionDisclosureViewModel)), "the permissions disclosure shows");
     }
 }
