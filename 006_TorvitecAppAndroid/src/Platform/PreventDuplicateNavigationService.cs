@@ -162,7 +162,7 @@ namespace Torvitec.App.Android.Platform
 
 		/// <summary>
 		/// Shows the view model with a fresh close completion source and gives back what it is
-		/// closed with; default when it was not shown or closed without a result.
+		/// closed with; default when it was not shown, closed without a result or destroyed.
 		/// </summary>
 		private async Task<TResult> NavigateForResult<TResult>(TorvitecViewModels.IMvxViewModelResult<TResult> viewModel,
 			Func<TorvitecViewModels.IMvxViewModelResult<TResult>, Task<bool>> show, CancellationToken cancellationToken)
@@ -185,7 +185,15 @@ namespace Torvitec.App.Android.Platform
 				return default;
 			}
 
-			return await completion.Task.ConfigureAwait(false) is TResult result ? result : default;
+			try
+			{
+				return await completion.Task.ConfigureAwait(false) is TResult result ? result : default;
+			}
+			catch (OperationCanceledException)
+			{
+				// The view was destroyed while its result was awaited (MvxViewModelResult.ViewDestroy).
+				return default;
+			}
 		}
 
 		#endregion
