@@ -151,6 +151,12 @@ namespace AndroidX.AppCompat.App
         public ActionBar SupportActionBar { get; private set; }
         public void SetSupportActionBar(AndroidX.AppCompat.Widget.Toolbar toolbar) => SupportActionBar = toolbar == null ? null : new ActionBar(toolbar);
         public virtual bool OnSupportNavigateUp() { OnBackPressed(); return true; }
+
+        /// <summary>Until its content is set, the activity's window holds no view of the app to find.</summary>
+        private bool _hasContent;
+        public override void SetContentView(int layoutResID) { _hasContent = true; base.SetContentView(layoutResID); }
+        public override void SetContentView(Android.Views.View view) { _hasContent = true; base.SetContentView(view); }
+        public override T FindViewById<T>(int id) => _hasContent ? base.FindViewById<T>(id) : null;
     }
 
     public class ActionBar : Java.Lang.Object

@@ -72,6 +72,7 @@ namespace AndroidX.RecyclerView.Widget
         private LayoutManager _layoutManager;
         public void AddItemDecoration(ItemDecoration decor) { }
         public int GetChildAdapterPosition(View child) => (child.Tag as ViewHolder)?.AdapterPosition ?? -1;
+        public ViewHolder FindViewHolderForAdapterPosition(int position) => position >= 0 && position < _holders.Count ? _holders[position] : null;
 
         public abstract class Adapter : Java.Lang.Object
         {

@@ -86,8 +86,9 @@ namespace Android.Content.Res
         }
 
         /// <summary>
-        /// The views of the shipped layout with that id, made by their types and given the ids of
-        /// their designer fields; null where no such layout is shipped.
+        /// The views of the shipped layout with that id, made by their types with their element's
+        /// attributes and given the ids of their designer fields (of Android.Resource for
+        /// "@android:id/..."); null where no such layout is shipped.
         /// </summary>
         public View Inflate(int layoutId, Context context)
         {
@@ -100,11 +101,13 @@ namespace Android.Content.Res
         {
             var type = ViewType(element.Name.LocalName)
                        ?? throw new InvalidOperationException($"Layout element {element.Name.LocalName}: no such view class");
-            var view = (View)(type.GetConstructor(new[] { typeof(Context) })?.Invoke(new object[] { context })
-                              ?? Activator.CreateInstance(type, context, null));
+            var view = (View)Activator.CreateInstance(type, context, new ElementAttributes(element));
             var id = (string)element.Attribute(AndroidXml + "id");
+            var name = id?.Substring(id.IndexOf('/') + 1);
             if (id != null)
-                view.Id = Identifier(id.Substring(id.IndexOf('/') + 1), "id");
+                view.Id = id.StartsWith("@android:", StringComparison.Ordinal)
+                    ? (int)typeof(global::Android.Resource.Id).GetField(name, BindingFlags.Public | BindingFlags.Static | BindingFlags.IgnoreCase).GetValue(null)
+                    : Identifier(name, "id");
             foreach (var child in element.Elements())
                 ((ViewGroup)view).AddView(Create(child, context));
             return view;
@@ -135,5 +138,13 @@ namespace Android.Content.Res
             try { return assembly.GetTypes(); }
             catch (ReflectionTypeLoadException e) { return e.Types.Where(t => t != null); }
         }
+    }
+
+    /// <summary>The attributes of a layout element, as a view's (Context, IAttributeSet) constructor reads them.</summary>
+    internal sealed class ElementAttributes : Java.Lang.Object, Util.IAttributeSet
+    {
+        private readonly XElement _element;
+        public ElementAttributes(XElement element) { _element = element; }
+        public string GetAttributeValue(string @namespace, string name) => (string)_element.Attribute(XName.Get(name, @namespace ?? ""));
     }
 }

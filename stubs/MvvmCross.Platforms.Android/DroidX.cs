@@ -1,6 +1,7 @@
 // Stand-in for MvvmCross.DroidX (RecyclerView with .ItemTemplates and .Model, SwipeRefreshLayout):
-// the bindable recycler view, its adapter over an items source (with collection change
-// notifications) and view holders whose data context is the item.
+// the bindable recycler view (its adapter given the template selector its layout names), its
+// adapter over an items source (with collection change notifications) and view holders whose data
+// context is the item.
 using System;
 using System.Collections;
 using System.Collections.Specialized;
@@ -42,8 +43,12 @@ namespace MvvmCross.DroidX.RecyclerView
     {
         public MvxRecyclerView(Context context, IAttributeSet attrs) : this(context, attrs, 0, new MvxRecyclerAdapter()) { }
         public MvxRecyclerView(Context context, IAttributeSet attrs, int defStyle) : this(context, attrs, defStyle, new MvxRecyclerAdapter()) { }
+        /// <summary>The adapter gets the template selector the layout names in MvxTemplateSelector ("Type, Assembly").</summary>
         public MvxRecyclerView(Context context, IAttributeSet attrs, int defStyle, IMvxRecyclerAdapter adapter) : base(context, attrs, defStyle)
         {
+            var selector = attrs?.GetAttributeValue("http://schemas.android.com/apk/res-auto", "MvxTemplateSelector");
+            if (selector != null)
+                adapter.ItemTemplateSelector = (IMvxTemplateSelector)Activator.CreateInstance(Type.GetType(selector, true));
             SetAdapter(adapter as Adapter);
         }
         protected MvxRecyclerView(IntPtr javaReference, global::Android.Runtime.JniHandleOwnership transfer) : base(javaReference, transfer) { }
