@@ -475,7 +475,7 @@ namespace MvvmCross.Binding.BindingContext
     /// One applied binding: the target binding (a registered one for the target's type and name,
     /// else the named property of the target) takes the source's value from the context's data
     /// context, converted, at once and whenever the data context or a property on the source path
-    /// changes (once only for OneTime); without a data context it takes null. In TwoWay mode, what the target reports goes back to the
+    /// changes (once only for OneTime); without a data context it takes the default of its value type. In TwoWay mode, what the target reports goes back to the
     /// source. A command bound with a CommandParameter runs with it.
     /// </summary>
     internal sealed class MvxFluentBinding : IDisposable
@@ -531,7 +531,8 @@ namespace MvvmCross.Binding.BindingContext
                 var dataContext = _context.DataContext;
                 try
                 {
-                    var value = dataContext == null ? null : Evaluate(_description.Source, dataContext, observe);
+                    var value = dataContext != null ? Evaluate(_description.Source, dataContext, observe)
+                        : _target.TargetValueType is { IsValueType: true } type ? Activator.CreateInstance(type) : null;
                     if (_description.CommandParameter != null && value is ICommand command)
                         value = new MvxParameterCommand(command, _description.CommandParameter);
                     _target.SetValue(value);
