@@ -1,7 +1,12 @@
+using AndroidX.ConstraintLayout.Widget;
+using AndroidX.RecyclerView.Widget;
+using MvvmCross.DroidX.RecyclerView;
 using Torvitec.App.Core.BlueConnect.Api.Devices;
 using Torvitec.App.Core.BlueConnect.Api.Devices.Mocking.Codes;
 using Torvitec.App.Core.Interfaces;
 using Torvitec.App.Core.Navigation;
+using Torvitec.BleApp.Android;
+using Torvitec.BleApp.Android.Views.ViewHolders;
 using Torvitec.BleApp.Core.Models.ViewModelParameters;
 using Torvitec.BleApp.Core.Services;
 using Torvitec.BleApp.Core.ViewModels;
@@ -23,12 +28,24 @@ public class ApplianceJobTests
     }
 
     [Fact]
-    public async Task A_channel_of_the_appliance_triggers_its_relay()
+    public async Task A_channel_tapped_on_its_appliance_row_triggers_its_relay()
     {
         var item = await BleAppUnderTest.ListItemOf(await BleAppUnderTest.Appliance);
         var executions = BleAppUnderTest.ChannelExecutions();
 
-        await item.DeviceChannels.First().TriggerRelayCommand.ExecuteAsync(ChannelExecutionSource.App);
+        // Each row of the list is an appliance row, showing a row for each of its channels.
+        var rows = await BleAppUnderTest.Rows(BleAppUnderTest.ApplianceList, Android.Resource.Id.List);
+        Assert.All(rows, row => Assert.IsType<ApplianceViewHolder>(row));
+        var channels = new List<RecyclerView.ViewHolder>();
+        foreach (ApplianceViewHolder row in rows)
+        {
+            var channelRows = await BleAppUnderTest.Rows(row.ItemView.FindViewById<MvxRecyclerView>(Resource.Id.raw_appliance_channel_items));
+            Assert.All(channelRows, channel => Assert.IsType<ChannelItemViewHolder>(channel));
+            if (row.ViewModel == item)
+                channels = channelRows;
+        }
+
+        channels[0].ItemView.FindViewById<ConstraintLayout>(Resource.Id.channel_view).PerformClick();
 
         await BleAppUnderTest.Until(() => BleAppUnderTest.ChannelExecutions() == executions + 1, "the execution is counted");
     }

@@ -3,16 +3,25 @@ using Backend;
 using Microsoft.AspNetCore.Builder;
 using Microsoft.Extensions.DependencyInjection;
 using Android.App;
+using Android.OS;
 using Android.Runtime;
+using AndroidX.Fragment.App;
+using AndroidX.RecyclerView.Widget;
+using AndroidX.ViewPager.Widget;
+using Microsoft.Maui.ApplicationModel;
 using MvvmCross;
+using MvvmCross.DroidX.RecyclerView;
 using MvvmCross.Navigation;
+using MvvmCross.Platforms.Android.Views.ViewPager;
 using MvvmCross.ViewModels;
+using MvvmCross.Views;
 using SAL.DynamicStorage;
 using Torvitec.App.Core.BlueConnect.Api.Devices.Mocking.Codes;
 using Torvitec.App.Core.Interfaces;
 using Torvitec.App.Core.Navigation;
 using Torvitec.BleApp.Android;
 using Torvitec.BleApp.Android.Activities;
+using Torvitec.BleApp.Android.Extensions;
 using Torvitec.BleApp.Core.Configurations;
 using Torvitec.BleApp.Core.Models.Persistance;
 using Torvitec.BleApp.Core.Models.ViewModelParameters;
@@ -31,6 +40,7 @@ internal static class BleAppUnderTest
     private static readonly ConcurrentQueue<IMvxViewModel> Shown = new();
     private static readonly ConcurrentDictionary<string, Lazy<Task<IAppliance>>> Added = new();
     private static WebApplication _backend;
+    private static ApplianceListActivity _launcher;
 
     public static ApplianceListViewModel ApplianceList => Started.Value;
 
@@ -77,9 +87,9 @@ internal static class BleAppUnderTest
         instrumentation.CallApplicationOnCreate(app);
         Mvx.IoCProvider.Resolve<IMvxNavigationService>().DidNavigate += (_, e) => Shown.Enqueue(e.ViewModel);
 
-        var launcher = new ApplianceListActivity();
-        instrumentation.CallActivityOnCreate(launcher, null);
-        return (ApplianceListViewModel)launcher.ViewModel;
+        _launcher = new ApplianceListActivity();
+        instrumentation.CallActivityOnCreate(_launcher, null);
+        return (ApplianceListViewModel)_launcher.ViewModel;
     }
 
     /// <summary>
@@ -177,6 +187,42 @@ internal static class BleAppUnderTest
     /// </summary>
     public static int ChannelExecutions()
         => Resolve<IDynamicStorageManager<PersistableCommonData>>().Get().FirstOrDefault()?.ChannelExecutedCounter ?? 0;
+
+    /// <summary>
+    /// The rows of the list with that id on the page of the view model (the launcher, the current
+    /// activity or a fragment of it, a tab's once the user taps the tab), once it shows each of its
+    /// items.
+    /// </summary>
+    public static async Task<List<RecyclerView.ViewHolder>> Rows(IMvxViewModel page, int listId)
+    {
+        var current = (FragmentActivity)(page == ApplianceList ? _launcher : Platform.CurrentActivity);
+        Android.Views.View FragmentView() => current.SupportFragmentManager.Fragments.FirstOrDefault(f => (f as IMvxView)?.ViewModel == page)?.View;
+        var tabs = current.FindViewById<ViewPager>(Resource.Id.pager);
+        var tab = (tabs?.Adapter as MvxCachingFragmentStatePagerAdapter)?.FragmentsInfo.FindIndex(info => info.GetViewModel() == page) ?? -1;
+        if (tab >= 0)
+        {
+            // The user taps the page's tab.
+            new Handler(Looper.MainLooper).Post(() => tabs.CurrentItem = tab);
+            await Until(() => FragmentView() != null, "the tab shows its page");
+        }
+        return await Rows(FragmentView()?.FindViewById<MvxRecyclerView>(listId) ?? current.FindViewById<MvxRecyclerView>(listId));
+    }
+
+    /// <summary>
+    /// The list's rows once it shows each of its items.
+    /// </summary>
+    public static async Task<List<RecyclerView.ViewHolder>> Rows(RecyclerView list)
+    {
+        List<RecyclerView.ViewHolder> Shown()
+        {
+            var adapter = (MvxRecyclerAdapter)list.GetAdapter();
+            var rows = Enumerable.Range(0, adapter.ItemCount).Select(list.FindViewHolderForAdapterPosition).ToList();
+            return rows.Count > 0 && Enumerable.Range(0, rows.Count).All(i => (rows[i] as IMvxRecyclerViewHolder)?.DataContext == adapter.GetItem(i)) ? rows : null;
+        }
+
+        await Until(() => Shown() != null, "the list shows its rows");
+        return Shown();
+    }
 
     public static async Task<ApplianceItemViewModel> ListItemOf(IAppliance appliance)
     {

@@ -1,4 +1,6 @@
 using Torvitec.App.Core.BlueConnect.Api.Devices.Mocking.Codes;
+using Torvitec.BleApp.Android;
+using Torvitec.BleApp.Android.Views.ViewHolders;
 using Torvitec.BleApp.Core.ViewModels;
 using Torvitec.BleApp.Core.ViewModels.TabOverview;
 
@@ -21,6 +23,7 @@ public class DiagnosticsJobTests
         Assert.Null(diagnostics.ErrorMessage);
         Assert.Equal(12L, diagnostics.IncompleteDoorCycles);
         Assert.Single(diagnostics.ServiceIndicators);
+        Assert.IsType<DiagnosticsItemViewHolder>(Assert.Single(await BleAppUnderTest.Rows(diagnostics, Resource.Id.service_indicators_recycler_view)));
     }
 
     [Fact]
@@ -35,6 +38,7 @@ public class DiagnosticsJobTests
         await BleAppUnderTest.Until(() => !extended.Busy, "the refresh ends");
         Assert.Null(extended.ErrorMessage);
         Assert.Equal(1200u, extended.CompleteDoorCycles);
+        Assert.All(await BleAppUnderTest.Rows(extended, Resource.Id.last_errors_recycler_view), row => Assert.IsType<DiagnosticsItemViewHolder>(row));
     }
 
     [Fact]
@@ -47,5 +51,6 @@ public class DiagnosticsJobTests
         await BleAppUnderTest.Until(() => log.DeviceLogItems?.Count > 0 || log.HasErrorMessage, "the log is read");
         Assert.Null(log.ErrorMessage);
         Assert.Equal(11, log.DeviceLogItems!.Count);
+        Assert.All(await BleAppUnderTest.Rows(log, Resource.Id.gateway_log_list), row => Assert.IsType<DeviceLogViewHolder>(row));
     }
 }

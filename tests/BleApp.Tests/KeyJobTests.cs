@@ -1,5 +1,9 @@
+using Android.Views;
 using SAL.BlueConnect.API.Keys;
 using Torvitec.App.Core.BlueConnect.Api.Devices.Mocking.Codes;
+using Torvitec.BleApp.Android;
+using Torvitec.BleApp.Android.Views.ViewHolders;
+using Torvitec.BleApp.Core;
 using Torvitec.BleApp.Core.ViewModels;
 using Torvitec.BleApp.Core.ViewModels.TabOverview;
 
@@ -32,7 +36,7 @@ public class KeyJobTests
     }
 
     [Fact]
-    public async Task An_unshared_user_key_is_created_and_removed_when_blocked()
+    public async Task An_unshared_user_key_is_created_and_removed_when_its_block_is_confirmed_on_its_row()
     {
         var detail = await KeyTab();
         var creation = await OpenUserKeyCreation(detail, "Neighbour");
@@ -40,10 +44,21 @@ public class KeyJobTests
         await creation.ShareLaterCommand.ExecuteAsync();
         var key = await Listed(detail, "Neighbour");
         Assert.True(key.CanBlockKey);
+        var row = (await BleAppUnderTest.Rows(detail, Android.Resource.Id.List)).OfType<KeyViewHolder>().Single(r => r.ViewModel == key);
+        var block = new Menu().Add(0, Resource.Id.block, 0, Strings.KeyActionBlock);
 
-        await key.BlockKeyCommand.ExecuteAsync();
+        // The block picked in the row's menu asks first; "no" keeps the key.
+        await BlockAnswering("no\n");
+        Assert.Contains(key, detail.Keys);
+        await BlockAnswering("yes\n");
 
         await BleAppUnderTest.Until(() => detail.Keys.All(k => k.Name != "Neighbour"), "the key is gone");
+
+        Task BlockAnswering(string answer) => BleAppUnderTest.Answering(answer, () => BleAppUnderTest.Printed(async dialogs =>
+        {
+            row.OnMenuItemClick(block);
+            await BleAppUnderTest.Until(() => dialogs.ToString().Contains(Strings.KeyActionBlockDescription), "the block is asked");
+        }));
     }
 
     [Fact]

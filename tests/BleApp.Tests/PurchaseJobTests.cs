@@ -1,6 +1,8 @@
 using Android.App;
 using Plugin.InAppBilling;
+using Torvitec.BleApp.Android;
 using Torvitec.BleApp.Android.Activities;
+using Torvitec.BleApp.Android.Views.ViewHolders;
 using Torvitec.BleApp.Core;
 using Torvitec.BleApp.Core.ViewModels;
 
@@ -25,10 +27,12 @@ public class PurchaseJobTests
         BleAppUnderTest.ApplianceList.NavigateToKeyContingentCommand.Execute(null);
         var contingent = await BleAppUnderTest.NextShown<KeyContingentViewModel>();
         await BleAppUnderTest.Until(() => contingent.HasNoProducts, "the page shows the store offers nothing");
+        Assert.IsType<KeyContingentViewHolder>(Assert.Single(await BleAppUnderTest.Rows(contingent, Android.Resource.Id.List)));
         await contingent.ShowKeyProductValidationAsync();
         var purchases = await BleAppUnderTest.NextShown<PurchaseItemListViewModel>();
         await BleAppUnderTest.Until(() => purchases.PurchaseItems?.Any(p => p.ProductIdText == id) == true, "the purchase is listed");
         var purchase = purchases.PurchaseItems.Single(p => p.ProductIdText == id);
+        Assert.All(await BleAppUnderTest.Rows(purchases, Resource.Id.recycler_view), row => Assert.IsType<KeyProductValidationViewHolder>(row));
         await ((MvvmCross.Commands.IMvxAsyncCommand)purchase.TriggerRetryValidatingInAppPurchase).ExecuteAsync();
 
         Assert.Equal(nameof(PurchaseState.Invalid), purchase.ValidationStateText);
