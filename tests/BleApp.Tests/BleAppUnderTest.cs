@@ -39,9 +39,9 @@ internal static class BleAppUnderTest
     private static readonly Lazy<ApplianceListViewModel> Started = new(Start);
     private static readonly ConcurrentQueue<IMvxViewModel> Shown = new();
     /// <summary>
-    /// The types of the pages the app has shown since its start, in order.
+    /// The permissions disclosure the app showed at its first start.
     /// </summary>
-    public static readonly ConcurrentQueue<Type> ShownSinceStart = new();
+    public static Activity FirstStartDisclosure { get; private set; }
     private static readonly ConcurrentDictionary<string, Lazy<Task<IAppliance>>> Added = new();
     private static WebApplication _backend;
     private static ApplianceListActivity _launcher;
@@ -92,7 +92,8 @@ internal static class BleAppUnderTest
         Mvx.IoCProvider.Resolve<IMvxNavigationService>().DidNavigate += (_, e) =>
         {
             Shown.Enqueue(e.ViewModel);
-            ShownSinceStart.Enqueue(e.ViewModel.GetType());
+            if (e.ViewModel is Torvitec.App.Core.ViewModels.ProminentPermissionDisclosureViewModel)
+                FirstStartDisclosure ??= Platform.CurrentActivity;
         };
 
         _launcher = new ApplianceListActivity();
@@ -116,11 +117,25 @@ internal static class BleAppUnderTest
         throw new TimeoutException($"The app showed no {typeof(T).Name}");
     }
 
+    /// <summary>
+    /// Waits until the condition holds, read on the main thread as the user sees the pages.
+    /// </summary>
     public static async Task Until(Func<bool> condition, string what)
     {
-        for (var attempt = 0; attempt < 200 && !condition(); attempt++)
+        Task<bool> Holds()
+        {
+            var read = new TaskCompletionSource<bool>(TaskCreationOptions.RunContinuationsAsynchronously);
+            new Handler(Looper.MainLooper).Post(() =>
+            {
+                try { read.SetResult(condition()); }
+                catch (Exception e) { read.SetException(e); }
+            });
+            return read.Task;
+        }
+
+        for (var attempt = 0; attempt < 200 && !await Holds(); attempt++)
             await Task.Delay(50);
-        Assert.True(condition(), what);
+        Assert.True(await Holds(), what);
     }
 
     /// <summary>

@@ -5,7 +5,9 @@ using Android.App;
 using Android.Content;
 using MvvmCross.Navigation;
 using Torvitec.App.Core.ViewModels.InAppMessage;
+using Torvitec.BleApp.Android;
 using Torvitec.BleApp.Android.Activities;
+using Torvitec.BleApp.Android.Views.ViewHolders;
 using Torvitec.BleApp.Core.Configurations;
 using Torvitec.BleApp.Core.Presenters.Hints;
 
@@ -29,6 +31,7 @@ public class InAppMessageJobTests
         var list = await BleAppUnderTest.NextShown<InAppMessageListViewModel>();
         await BleAppUnderTest.Until(() => list.InAppMessages.Count == 2, "the list shows two messages");
         Assert.Equal(new[] { Maintenance, Firmware }, list.InAppMessages.Select(m => m.Title).Order());
+        Assert.All(await BleAppUnderTest.Rows(list, Resource.Id.inapp_message_recycler_view), row => Assert.IsType<InAppMessageItemViewHolder>(row));
 
         var firmware = list.InAppMessages.Single(m => m.Title == Firmware);
         firmware.ShowItemDetailsCommand.Execute(null);

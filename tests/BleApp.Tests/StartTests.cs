@@ -1,4 +1,7 @@
-using Torvitec.App.Core.ViewModels;
+using MvvmCross.DroidX.RecyclerView;
+using Torvitec.BleApp.Android;
+using Torvitec.BleApp.Android.Activities;
+using Torvitec.BleApp.Android.Views.ViewHolders;
 using Torvitec.BleApp.Core.ViewModels;
 
 namespace BleApp.Tests;
@@ -11,6 +14,9 @@ public class StartTests
     {
         Assert.IsType<ApplianceListViewModel>(BleAppUnderTest.ApplianceList);
         // Nothing else is called: the process lifecycle tells the list that the app came to the front.
-        await BleAppUnderTest.Until(() => BleAppUnderTest.ShownSinceStart.Contains(typeof(ProminentPermissionDisclosureViewModel)), "the permissions disclosure shows");
+        await BleAppUnderTest.Until(() => BleAppUnderTest.FirstStartDisclosure is ProminentPermissionsDisclosureActivity, "the permissions disclosure shows");
+        // One bubble for each permission it asks for.
+        var bubbles = await BleAppUnderTest.Rows(BleAppUnderTest.FirstStartDisclosure.FindViewById<MvxRecyclerView>(Resource.Id.bubblesRecyclerView));
+        Assert.All(bubbles, row => Assert.IsType<BubbleViewHolder>(row));
     }
 }
