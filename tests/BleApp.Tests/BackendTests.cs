@@ -1,5 +1,6 @@
 using MvvmCross;
 using MvvmCross.IoC;
+using Torvitec.App.Core.BlueConnect.Api.Devices.Mocking.Codes;
 using Torvitec.App.Core.Interfaces;
 using Torvitec.BleApp.Core;
 using Torvitec.BleApp.Core.Backup;
@@ -9,6 +10,7 @@ using Torvitec.BleApp.Core.Models.AppLinks;
 using Torvitec.BleApp.Core.Models.ViewModelParameters;
 using Torvitec.BleApp.Core.Services;
 using Torvitec.BleApp.Core.ViewModels;
+using Torvitec.BleApp.Core.ViewModels.TabOverview;
 using Torvitec.BleApp.Core.WebApi;
 
 namespace BleApp.Tests;
@@ -61,6 +63,10 @@ public class BackendTests
     [Fact]
     public async Task Backup_is_saved_at_the_backend_and_restored()
     {
+        var appliance = await BleAppUnderTest.ApplianceOf(MockCodes.BestCaseRollMatic2);
+        var diagnostics = await BleAppUnderTest.OpenTab<BasicDiagnosticsDataViewModel>(appliance);
+        diagnostics.TriggerRefreshDiagnosticsDataCommand.Execute(null);
+        await BleAppUnderTest.Until(() => !diagnostics.Busy, "the diagnostics are read");
         await LoginPage(await RegisterAsync(), "Secret#1").LoginCommand.ExecuteAsync();
         var backups = Mvx.IoCProvider.Resolve<IBackupService>();
 
@@ -70,6 +76,7 @@ public class BackendTests
         Assert.Equal((await backups.GetLocalBackupState()).Id.ToString(), remote.DeviceId);
 
         Assert.Equal(OperationResultState.Updated, (await backups.PerformRestore(force: true)).State);
+        Assert.NotEmpty(BleAppUnderTest.Resolve<IAppliancesService>().KnownDevices.Single(a => a.DeviceId == appliance.DeviceId).UserConfiguration.DiagnosticsDataSetModel.Errors);
     }
 
     private static async Task<(IAppliance Appliance, SAL.BlueConnect.API.Keys.AuthenticationKey Key)> OneTimeKeyOfMockApplianceAsync()
