@@ -515,10 +515,18 @@ namespace MvvmCross.Binding.BindingContext
 
         private void OnDataContextChanged(object sender, EventArgs e) => Update(true);
 
+        /// <summary>The target (a view) takes the change on the main thread: at once there, else posted to it, if the source is still watched then.</summary>
         private void OnSourceChanged(object sender, PropertyChangedEventArgs e)
         {
-            if (string.IsNullOrEmpty(e.PropertyName) || _observed.Any(o => o.Source == sender && o.Name == e.PropertyName))
-                Update(true);
+            void Changed()
+            {
+                if (_observed.Any(o => o.Source == sender && (string.IsNullOrEmpty(e.PropertyName) || o.Name == e.PropertyName)))
+                    Update(true);
+            }
+            if (Mvx.IoCProvider?.TryResolve<IMvxMainThreadAsyncDispatcher>(out var dispatcher) == true)
+                dispatcher.ExecuteOnMainThreadAsync(Changed);
+            else
+                Changed();
         }
 
         private void Update(bool observe)
