@@ -128,6 +128,8 @@ internal static class BleAppUnderTest
             new Handler(Looper.MainLooper).Post(() =>
             {
                 try { read.SetResult(condition()); }
+                // The app changes some lists on other threads: read while one changed, not yet.
+                catch (InvalidOperationException) { read.SetResult(false); }
                 catch (Exception e) { read.SetException(e); }
             });
             return read.Task;
