@@ -224,25 +224,12 @@ namespace Acr.UserDialogs
     /// <summary>The dialogs on the console; the async forms go through the callback forms.</summary>
     public abstract class AbstractUserDialogs : IUserDialogs
     {
-        private static readonly object ConsoleLock = new object();
         private IProgressDialog _loading;
 
-        internal static void Write(string kind, string title, string message)
-        {
-            lock (ConsoleLock)
-                Console.WriteLine($"[{kind}] {string.Join(": ", new[] { title, message }.Where(s => !string.IsNullOrEmpty(s)))}");
-        }
+        internal static void Write(string kind, string title, string message) => Android.App.ConsoleDialog.Write(kind, title, message);
 
         /// <summary>Writes the dialog and the choices, then reads one line of standard input (null at its end).</summary>
-        protected static string Ask(string kind, string title, string message, string choices)
-        {
-            lock (ConsoleLock)
-            {
-                Write(kind, title, message);
-                Console.WriteLine($"  {choices}");
-                return Console.In.ReadLine();
-            }
-        }
+        protected static string Ask(string kind, string title, string message, string choices) => Android.App.ConsoleDialog.Ask(kind, title, message, choices);
 
         public virtual IDisposable Alert(string message, string title = null, string okText = null) =>
             Alert(new AlertConfig { Message = message, Title = title, OkText = okText ?? AlertConfig.DefaultOkText });

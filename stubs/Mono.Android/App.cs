@@ -1,7 +1,8 @@
 // Stand-in for Mono.Android's Android.App, Android.Content (with PM and Res) and Android.OS:
 // plain host objects. Members keep what is set and do nothing else; Instrumentation, StartActivity
 // and Finish run the lifecycle entry points Android would call, on the main thread (MainThread.cs);
-// an alert dialog shown asks its user on the console (AlertContent).
+// an alert dialog shown asks its user on the console (AlertContent, through ConsoleDialog, which
+// Acr.UserDialogs' stand-in writes its dialogs with too).
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -10,6 +11,8 @@ using Android.Content.PM;
 using Android.Content.Res;
 using Android.OS;
 using Android.Views;
+
+[assembly: System.Runtime.CompilerServices.InternalsVisibleTo("Acr.UserDialogs")]
 
 namespace Android.App
 {
@@ -286,7 +289,6 @@ namespace Android.App
     /// </summary>
     internal sealed class AlertContent
     {
-        private static readonly object ConsoleLock = new object();
         public string Title { get; set; }
         public string Message { get; set; }
         public string[] Items { get; set; } = Array.Empty<string>();
@@ -295,13 +297,8 @@ namespace Android.App
 
         public void Ask(Dialog dialog)
         {
-            string answer;
-            lock (ConsoleLock)
-            {
-                Console.WriteLine($"[Dialog] {string.Join(": ", new[] { Title, Message }.Where(s => !string.IsNullOrEmpty(s)))}");
-                Console.WriteLine($"  {string.Join("  ", Items.Select((item, i) => $"{i + 1}) {item}").Concat(Buttons.Select(b => b.Text)))}");
-                answer = Console.In.ReadLine()?.Trim();
-            }
+            var answer = ConsoleDialog.Ask("Dialog", Title, Message,
+                string.Join("  ", Items.Select((item, i) => $"{i + 1}) {item}").Concat(Buttons.Select(b => b.Text))))?.Trim();
             var item = int.TryParse(answer, out var number) && number >= 1 && number <= Items.Length
                 ? number - 1
                 : Array.FindIndex(Items, i => string.Equals(i, answer, StringComparison.OrdinalIgnoreCase));
@@ -315,6 +312,32 @@ namespace Android.App
             }
             else
                 dialog.Cancel();
+        }
+    }
+
+    /// <summary>
+    /// A dialog on the console, for the host's alert dialogs and Acr.UserDialogs' stand-in alike:
+    /// "[kind] title: message", and for a question its choices and one line of standard input
+    /// (null at its end); one dialog at a time.
+    /// </summary>
+    internal static class ConsoleDialog
+    {
+        private static readonly object ConsoleLock = new object();
+
+        public static void Write(string kind, string title, string message)
+        {
+            lock (ConsoleLock)
+                Console.WriteLine($"[{kind}] {string.Join(": ", new[] { title, message }.Where(s => !string.IsNullOrEmpty(s)))}");
+        }
+
+        public static string Ask(string kind, string title, string message, string choices)
+        {
+            lock (ConsoleLock)
+            {
+                Write(kind, title, message);
+                Console.WriteLine($"  {choices}");
+                return Console.In.ReadLine();
+            }
         }
     }
 

@@ -245,8 +245,9 @@ internal static class BleAppUnderTest
             return rows.Count > 0 && Enumerable.Range(0, rows.Count).All(i => (rows[i] as IMvxRecyclerViewHolder)?.DataContext == adapter.GetItem(i)) ? rows : null;
         }
 
-        await Until(() => Shown() != null, "the list shows its rows");
-        return Shown();
+        List<RecyclerView.ViewHolder> rows = null;
+        await Until(() => (rows = Shown()) != null, "the list shows its rows");
+        return rows;
     }
 
     public static async Task<ApplianceItemViewModel> ListItemOf(IAppliance appliance)
