@@ -298,10 +298,8 @@ namespace Android.App
         public void Ask(Dialog dialog)
         {
             var answer = ConsoleDialog.Ask("Dialog", Title, Message,
-                string.Join("  ", Items.Select((item, i) => $"{i + 1}) {item}").Concat(Buttons.Select(b => b.Text))))?.Trim();
-            var item = int.TryParse(answer, out var number) && number >= 1 && number <= Items.Length
-                ? number - 1
-                : Array.FindIndex(Items, i => string.Equals(i, answer, StringComparison.OrdinalIgnoreCase));
+                string.Join("  ", Numbered(Items).Concat(Buttons.Select(b => b.Text))))?.Trim();
+            var item = Picked(answer, Items);
             var button = Buttons.FindIndex(b => string.Equals(b.Text, answer, StringComparison.OrdinalIgnoreCase));
             if (item >= 0)
                 ItemHandler?.Invoke(dialog, new DialogClickEventArgs(item));
@@ -313,6 +311,15 @@ namespace Android.App
             else
                 dialog.Cancel();
         }
+
+        /// <summary>The items as offered: "1) first", "2) second"...</summary>
+        internal static IEnumerable<string> Numbered(string[] items) => items.Select((item, i) => $"{i + 1}) {item}");
+
+        /// <summary>The index of the item an answer picks by its number or its text, else -1.</summary>
+        internal static int Picked(string answer, string[] items)
+            => int.TryParse(answer, out var number) && number >= 1 && number <= items.Length
+                ? number - 1
+                : Array.FindIndex(items, i => string.Equals(i, answer, StringComparison.OrdinalIgnoreCase));
     }
 
     /// <summary>

@@ -241,8 +241,9 @@ namespace Android.Views
         public void Clear() => _items.Clear();
         public IMenuItem GetItem(int index) => _items[index];
         public void RemoveItem(int id) => _items.RemoveAll(i => i.ItemId == id);
+        internal IReadOnlyList<MenuItem> Items => _items;
 
-        private sealed class MenuItem : Java.Lang.Object, IMenuItem
+        internal sealed class MenuItem : Java.Lang.Object, IMenuItem
         {
             public MenuItem(int groupId, int itemId) { GroupId = groupId; ItemId = itemId; }
             public int ItemId { get; }

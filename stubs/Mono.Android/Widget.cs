@@ -1,7 +1,9 @@
 // Stand-in for Mono.Android's Android.Widget: plain widgets whose properties keep what is set.
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using Android.Content;
+using Android.OS;
 using Android.Util;
 using Android.Views;
 
@@ -273,7 +275,20 @@ namespace Android.Widget
         public PopupMenu(Context context, View anchor) { }
         public IMenu Menu { get; } = new Menu();
         public void SetOnMenuItemClickListener(IOnMenuItemClickListener listener) => _listener = listener;
-        public void Show() { }
+
+        /// <summary>
+        /// Shown once the main thread is free, as the alert dialogs are: its items are offered on
+        /// the console and one line of standard input picks one by its number or title, which goes
+        /// to the listener; any other line, or the end of input, dismisses it.
+        /// </summary>
+        public void Show() => new Handler(Looper.MainLooper).Post(() =>
+        {
+            var items = ((Menu)Menu).Items;
+            var titles = items.Select(i => i.Title).ToArray();
+            var picked = App.AlertContent.Picked(App.ConsoleDialog.Ask("Menu", null, null, string.Join("  ", App.AlertContent.Numbered(titles)))?.Trim(), titles);
+            if (picked >= 0)
+                _listener?.OnMenuItemClick(items[picked]);
+        });
 
         public interface IOnMenuItemClickListener : Runtime.IJavaObject
         {

@@ -41,7 +41,11 @@ namespace MvvmCross.Platforms.Android.Core
     {
         public Context ApplicationContext { get; private set; }
 
-        public virtual void PlatformInitialize(Context applicationContext) => ApplicationContext = applicationContext;
+        public virtual void PlatformInitialize(Context applicationContext)
+        {
+            ApplicationContext = applicationContext;
+            (applicationContext as Application)?.RegisterActivityLifecycleCallbacks(MvxApplicationCallbacksCurrentTopActivity.Instance);
+        }
 
         /// <summary>The assemblies holding the views: the app's Android assembly, where the setup is.</summary>
         public virtual IEnumerable<Assembly> AndroidViewAssemblies => new[] { GetType().Assembly };

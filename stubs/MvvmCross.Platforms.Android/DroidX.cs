@@ -165,16 +165,19 @@ namespace MvvmCross.DroidX.RecyclerView
         {
             var itemBindingContext = new MvxAndroidBindingContext(parent.Context, BindingContext?.LayoutInflaterHolder);
             var view = InflateViewForHolder(parent, viewType, itemBindingContext);
-            var holder = new MvxRecyclerViewHolder(view, itemBindingContext);
-            holder.Click += OnItemViewClick;
-            holder.LongClick += OnItemViewLongClick;
-            return holder;
+            return new MvxRecyclerViewHolder(view, itemBindingContext);
         }
 
+        /// <summary>The holder shows the item; its clicks raise the list's commands, joined once however often it is bound.</summary>
         public override void OnBindViewHolder(AndroidX.RecyclerView.Widget.RecyclerView.ViewHolder holder, int position)
         {
             var item = GetItem(position);
-            ((IMvxRecyclerViewHolder)holder).DataContext = item;
+            var mvxHolder = (IMvxRecyclerViewHolder)holder;
+            mvxHolder.DataContext = item;
+            mvxHolder.Click -= OnItemViewClick;
+            mvxHolder.LongClick -= OnItemViewLongClick;
+            mvxHolder.Click += OnItemViewClick;
+            mvxHolder.LongClick += OnItemViewLongClick;
             OnMvxViewHolderBound(new MvxViewHolderBoundEventArgs(position, item, holder));
         }
 

@@ -86,7 +86,7 @@ namespace MvvmCross.Platforms.Android.Presenters
         protected IMvxViewsContainer ViewsContainer => Mvx.IoCProvider.Resolve<IMvxViewsContainer>();
 
         /// <summary>The newest MvvmCross activity that is not finishing.</summary>
-        protected virtual Activity CurrentActivity => MvxActivity.Current;
+        protected virtual Activity CurrentActivity => MvxApplicationCallbacksCurrentTopActivity.Instance.Activity;
 
         protected virtual FragmentManager CurrentFragmentManager => (CurrentActivity as FragmentActivity)?.SupportFragmentManager;
 

@@ -2,7 +2,8 @@
 // activities that get their view model on OnCreate, from the navigation request the presenter put
 // in their intent (or the default request for their view model type), fragments that get it as
 // they are made for a request, both through the core's view model loader; they pass the Android
-// lifecycle on to it (and to the lifetime monitor).
+// lifecycle on to it (and to the lifetime monitor); the current top activity, of any kind, from
+// the application's activity lifecycle callbacks.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -20,6 +21,44 @@ using MvvmCross.Platforms.Android.Binding.BindingContext;
 using MvvmCross.ViewModels;
 using MvvmCross.Views;
 using Fragment = AndroidX.Fragment.App.Fragment;
+
+namespace MvvmCross.Platforms.Android
+{
+    /// <summary>
+    /// The app's top activity, of any kind, as the application's activity lifecycle callbacks tell
+    /// them: the newest created that is neither finishing nor destroyed.
+    /// </summary>
+    internal sealed class MvxApplicationCallbacksCurrentTopActivity : Java.Lang.Object, Application.IActivityLifecycleCallbacks
+    {
+        public static readonly MvxApplicationCallbacksCurrentTopActivity Instance = new MvxApplicationCallbacksCurrentTopActivity();
+        private readonly List<WeakReference<Activity>> _living = new List<WeakReference<Activity>>();
+
+        public Activity Activity
+        {
+            get
+            {
+                lock (_living)
+                    return _living.Select(r => r.TryGetTarget(out var activity) ? activity : null).LastOrDefault(a => a != null && !a.IsFinishing);
+            }
+        }
+
+        public void OnActivityCreated(Activity activity, Bundle savedInstanceState)
+        {
+            lock (_living) _living.Add(new WeakReference<Activity>(activity));
+        }
+
+        public void OnActivityDestroyed(Activity activity)
+        {
+            lock (_living) _living.RemoveAll(r => !r.TryGetTarget(out var living) || living == activity);
+        }
+
+        public void OnActivityPaused(Activity activity) { }
+        public void OnActivityResumed(Activity activity) { }
+        public void OnActivitySaveInstanceState(Activity activity, Bundle outState) { }
+        public void OnActivityStarted(Activity activity) { }
+        public void OnActivityStopped(Activity activity) { }
+    }
+}
 
 namespace MvvmCross.Platforms.Android.Views.Base
 {
@@ -93,8 +132,6 @@ namespace MvvmCross.Platforms.Android.Views
 
     public class MvxActivity : Base.MvxEventSourceActivity, IMvxAndroidView
     {
-        private static readonly List<WeakReference<Activity>> Living = new List<WeakReference<Activity>>();
-
         protected MvxActivity()
         {
             BindingContext = new MvxAndroidBindingContext(this, new MvxSimpleLayoutInflaterHolder(() => LayoutInflater));
@@ -103,16 +140,6 @@ namespace MvvmCross.Platforms.Android.Views
         protected MvxActivity(IntPtr javaReference, global::Android.Runtime.JniHandleOwnership transfer) : base(javaReference, transfer)
         {
             BindingContext = new MvxAndroidBindingContext(this, new MvxSimpleLayoutInflaterHolder(() => LayoutInflater));
-        }
-
-        /// <summary>The newest activity created here that is neither destroyed nor finishing.</summary>
-        internal static Activity Current
-        {
-            get
-            {
-                lock (Living)
-                    return Living.Select(r => r.TryGetTarget(out var activity) ? activity : null).LastOrDefault(a => a != null && !a.IsFinishing);
-            }
         }
 
         public IMvxBindingContext BindingContext { get; set; }
@@ -144,7 +171,6 @@ namespace MvvmCross.Platforms.Android.Views
         protected override void OnCreate(Bundle bundle)
         {
             base.OnCreate(bundle);
-            lock (Living) Living.Add(new WeakReference<Activity>(this));
             LifetimeMonitor?.OnCreate();
             if (ViewModel == null)
                 ViewModel = Mvx.IoCProvider.Resolve<IMvxAndroidViewModelLoader>().Load(Intent, null, ViewModelType);
@@ -179,7 +205,6 @@ namespace MvvmCross.Platforms.Android.Views
 
         protected override void OnDestroy()
         {
-            lock (Living) Living.RemoveAll(r => !r.TryGetTarget(out var activity) || activity == this);
             ViewModel?.ViewDestroy(IsFinishing);
             BindingContext?.ClearAllBindings();
             base.OnDestroy();

@@ -1,6 +1,9 @@
+using Android.OS;
 using MvvmCross.Commands;
+using MvvmCross.DroidX.RecyclerView;
 using PhoneNumbers;
 using Torvitec.App.Core.ViewModels.SimpleImageTextline;
+using Torvitec.BleApp.Android;
 using Torvitec.BleApp.Core;
 using Torvitec.BleApp.Core.Services;
 using Torvitec.BleApp.Core.ViewModels;
@@ -12,16 +15,18 @@ public class AccountJobTests
 {
     /// <summary>
     /// Opens the region list of a phone number page, searches it for a name and taps the row of the
-    /// calling code.
+    /// calling code, which the page then takes.
     /// </summary>
-    private static async Task PickRegion(IMvxAsyncCommand showRegions, string name, int callingCode)
+    private static async Task PickRegion(IMvxAsyncCommand showRegions, Func<string> regionCode, string name, int callingCode)
     {
         await showRegions.ExecuteAsync();
         var regions = await BleAppUnderTest.NextShown<SimpleImageTextlineOverviewViewModel>();
         regions.SearchQuery = name;
-        var row = regions.SearchedSimpleImageTextLineCells.Single(c => c.Textline.EndsWith($"({callingCode})"));
-        Assert.NotEmpty(row.Image);
-        await ((MvxAsyncCommand<SimpleImageTextlineCellViewModel>)regions.SimpleImageTextlineCellClicked).ExecuteAsync(row);
+        var cell = regions.SearchedSimpleImageTextLineCells.Single(c => c.Textline.EndsWith($"({callingCode})"));
+        Assert.NotEmpty(cell.Image);
+        var row = (await BleAppUnderTest.Rows(regions, Resource.Id.simple_image_textline_recycler_view)).Single(r => ((IMvxRecyclerViewHolder)r).DataContext == cell);
+        new Handler(Looper.MainLooper).Post(() => row.ItemView.PerformClick());
+        await BleAppUnderTest.Until(() => regionCode() == $"+{callingCode}", "the page takes the region's calling code");
     }
 
     private static async Task<AccountViewModel> OpenAccount()
@@ -36,8 +41,7 @@ public class AccountJobTests
     {
         BleAppUnderTest.ApplianceList.NavigateToRegisterCommand.Execute(null);
         var page = await BleAppUnderTest.NextShown<RegistrationViewModel>();
-        await PickRegion(page.ShowMobileNumberPhoneRegionsCommand, "portugal", 351);
-        Assert.Equal("+351", page.MobilePhoneNumberRegionCode);
+        await PickRegion(page.ShowMobileNumberPhoneRegionsCommand, () => page.MobilePhoneNumberRegionCode, "portugal", 351);
         var email = $"user{Guid.NewGuid():N}@example.com";
         page.EmailEntry.Value = page.RepeatedEmail = email;
         page.PasswordEntry.Value = page.RepeatedPassword = "Secret#1";
@@ -69,7 +73,7 @@ public class AccountJobTests
         await ((IMvxAsyncCommand)account.OpenChangeMobileNumberCommand).ExecuteAsync();
         var page = await BleAppUnderTest.NextShown<ChangeMobileNumberViewModel>();
         // Named in the phone's language: "austr" finds Australia and Austria.
-        await PickRegion(page.ShowMobileNumberPhoneRegionsCommand, "austr", 43);
+        await PickRegion(page.ShowMobileNumberPhoneRegionsCommand, () => page.MobilePhoneNumberRegionCode, "austr", 43);
         page.MobileNumberEntry.Value = "6641234567";
 
         await page.ChangeMobileNumberCommand.ExecuteAsync();

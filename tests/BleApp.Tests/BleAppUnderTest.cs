@@ -12,12 +12,14 @@ using Microsoft.Maui.ApplicationModel;
 using MvvmCross;
 using MvvmCross.DroidX.RecyclerView;
 using MvvmCross.Navigation;
+using MvvmCross.Presenters.Hints;
 using MvvmCross.Platforms.Android.Views.ViewPager;
 using MvvmCross.ViewModels;
 using MvvmCross.Views;
 using SAL.DynamicStorage;
 using Torvitec.App.Core.BlueConnect.Api.Devices.Mocking.Codes;
 using Torvitec.App.Core.Interfaces;
+using Torvitec.App.Android.Platform;
 using Torvitec.App.Core.Navigation;
 using Torvitec.BleApp.Android;
 using Torvitec.BleApp.Android.Activities;
@@ -36,7 +38,7 @@ namespace BleApp.Tests;
 /// </summary>
 internal static class BleAppUnderTest
 {
-    private static readonly Lazy<ApplianceListViewModel> Started = new(Start);
+    private static readonly Lazy<ApplianceListActivity> Started = new(Start);
     private static readonly ConcurrentQueue<IMvxViewModel> Shown = new();
     /// <summary>
     /// The permissions disclosure the app showed at its first start.
@@ -46,7 +48,18 @@ internal static class BleAppUnderTest
     private static WebApplication _backend;
     private static ApplianceListActivity _launcher;
 
-    public static ApplianceListViewModel ApplianceList => Started.Value;
+    /// <summary>
+    /// The view model of the list page at the bottom: the launcher's, or the one that opened when
+    /// the app was reopened.
+    /// </summary>
+    public static ApplianceListViewModel ApplianceList
+    {
+        get
+        {
+            _ = Started.Value;
+            return (ApplianceListViewModel)_launcher.ViewModel;
+        }
+    }
 
     public static T Resolve<T>() where T : class
     {
@@ -76,7 +89,7 @@ internal static class BleAppUnderTest
         }
     }
 
-    private static ApplianceListViewModel Start()
+    private static ApplianceListActivity Start()
     {
         // One backend stand-in on this machine for the run; the app's backend setting points at it.
         _backend = global::Backend.Program.Build(new[] { "--urls", "http://127.0.0.1:0", "--AccessTokenLifetime", "00:00:02", "--InAppMessages", Path.Combine(AppContext.BaseDirectory, "InAppMessages.json") });
@@ -98,7 +111,23 @@ internal static class BleAppUnderTest
 
         _launcher = new ApplianceListActivity();
         instrumentation.CallActivityOnCreate(_launcher, null);
-        return (ApplianceListViewModel)_launcher.ViewModel;
+        return _launcher;
+    }
+
+    /// <summary>
+    /// The user leaves the app (back to its list, then Back there: no page is open, Android keeps
+    /// the process) and opens it again as the action does; the list page that opens is the list
+    /// from then on. The list page left is never disposed.
+    /// </summary>
+    public static async Task LeaveAndReopen(Action open)
+    {
+        await Resolve<IMvxNavigationService>().ChangePresentation(new MvxPopToRootPresentationHint());
+        await Until(() => Platform.CurrentActivity == _launcher, "the list is on top");
+        new Handler(Looper.MainLooper).Post(() => _launcher.OnBackPressed());
+        await Until(() => NavigationLifecycle.NavigationBackstack.Count == 0, "no page is open");
+        open();
+        await Until(() => NavigationLifecycle.NavigationBackstack.OfType<ApplianceListActivity>().Any(list => list.ViewModel != null), "the list opens");
+        _launcher = NavigationLifecycle.NavigationBackstack.OfType<ApplianceListActivity>().Single();
     }
 
     /// <summary>
@@ -222,7 +251,8 @@ internal static class BleAppUnderTest
     {
         var current = (FragmentActivity)(page == ApplianceList ? _launcher : Platform.CurrentActivity);
         Android.Views.View FragmentView() => current.SupportFragmentManager.Fragments.FirstOrDefault(f => (f as IMvxView)?.ViewModel == page)?.View;
-        var tabs = current.FindViewById<ViewPager>(Resource.Id.pager);
+        ViewPager tabs = null;
+        await Until(() => (tabs = current.FindViewById<ViewPager>(Resource.Id.pager)) != null, "the page shows");
         var tab = (tabs?.Adapter as MvxCachingFragmentStatePagerAdapter)?.FragmentsInfo.FindIndex(info => info.GetViewModel() == page) ?? -1;
         if (tab >= 0)
         {
@@ -230,7 +260,9 @@ internal static class BleAppUnderTest
             new Handler(Looper.MainLooper).Post(() => tabs.CurrentItem = tab);
             await Until(() => FragmentView() != null, "the tab shows its page");
         }
-        return await Rows(FragmentView()?.FindViewById<MvxRecyclerView>(listId) ?? current.FindViewById<MvxRecyclerView>(listId));
+        MvxRecyclerView list = null;
+        await Until(() => (list = FragmentView()?.FindViewById<MvxRecyclerView>(listId) ?? current.FindViewById<MvxRecyclerView>(listId)) != null, "the page has the list");
+        return await Rows(list);
     }
 
     /// <summary>

@@ -16,16 +16,24 @@ namespace BleApp.Tests;
 [Collection("DependencyService")]
 public class ChannelTriggerJobTests
 {
-    [Fact]
-    public async Task A_channel_link_runs_the_channel_once_the_appliance_connects()
+    [Theory]
+    [InlineData(false)]
+    // With no page open the link's page starts alone, as on a cold start; the list page left
+    // stays subscribed.
+    [InlineData(true)]
+    public async Task A_channel_link_runs_the_channel_once_the_appliance_connects(bool appLeft)
     {
         var appliance = await BleAppUnderTest.Appliance;
         var channel = appliance.Channels.First();
         var scanner = BleAppUnderTest.Resolve<IDeviceScannerService>();
         var device = scanner.ConnectedDeviceById(appliance.DeviceId);
         var executions = BleAppUnderTest.ChannelExecutions();
+        var link = $"executechannel/{appliance.DeviceId}/{(uint)channel.Action}";
 
-        OpenLink($"executechannel/{appliance.DeviceId}/{(uint)channel.Action}");
+        if (appLeft)
+            await BleAppUnderTest.LeaveAndReopen(() => OpenLink(link));
+        else
+            OpenLink(link);
         await BleAppUnderTest.NextShown<ApplianceListViewModel>();
         // The phone loses the appliance and connects to it again.
         scanner.NotifyDeviceLost(appliance.DeviceId);
@@ -33,6 +41,8 @@ public class ChannelTriggerJobTests
         scanner.NotifyDeviceFound(device);
 
         await BleAppUnderTest.Until(() => BleAppUnderTest.ChannelExecutions() == executions + 1, "the execution is counted");
+        await Task.Delay(2000);
+        Assert.Equal(executions + 1, BleAppUnderTest.ChannelExecutions());
     }
 
     [Fact]

@@ -1,4 +1,5 @@
-using Android.Views;
+using Android.OS;
+using Android.Widget;
 using SAL.BlueConnect.API.Keys;
 using Torvitec.App.Core.BlueConnect.Api.Devices.Mocking.Codes;
 using Torvitec.BleApp.Android;
@@ -45,7 +46,7 @@ public class KeyJobTests
         var key = await Listed(detail, "Neighbour");
         Assert.True(key.CanBlockKey);
         var row = (await BleAppUnderTest.Rows(detail, Android.Resource.Id.List)).OfType<KeyViewHolder>().Single(r => r.ViewModel == key);
-        var block = new Menu().Add(0, Resource.Id.block, 0, Strings.KeyActionBlock);
+        var menu = row.ItemView.FindViewById<ImageButton>(Resource.Id.DropDownButton);
 
         // The block picked in the row's menu asks first; "no" keeps the key.
         await BlockAnswering("no\n");
@@ -54,9 +55,9 @@ public class KeyJobTests
 
         await BleAppUnderTest.Until(() => detail.Keys.All(k => k.Name != "Neighbour"), "the key is gone");
 
-        Task BlockAnswering(string answer) => BleAppUnderTest.Answering(answer, () => BleAppUnderTest.Printed(async dialogs =>
+        Task BlockAnswering(string answer) => BleAppUnderTest.Answering($"{Strings.KeyActionBlock}\n{answer}", () => BleAppUnderTest.Printed(async dialogs =>
         {
-            row.OnMenuItemClick(block);
+            new Handler(Looper.MainLooper).Post(() => menu.PerformClick());
             await BleAppUnderTest.Until(() => dialogs.ToString().Contains(Strings.KeyActionBlockDescription), "the block is asked");
         }));
     }

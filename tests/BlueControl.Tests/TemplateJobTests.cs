@@ -11,6 +11,7 @@ using Torvitec.BlueControl.Core.Menus.Data;
 using Torvitec.BlueControl.Core.Sharing;
 using Torvitec.BlueControl.Core.Templating.ViewModels;
 using Xamarin.Essentials;
+using Strings = Torvitec.BlueControl.Core.Localization.Strings;
 
 namespace BlueControl.Tests;
 
@@ -28,16 +29,30 @@ public class TemplateJobTests
         var list = await host.WaitFor<TemplateSelectionViewModel>();
         var name = "Door-" + Guid.NewGuid().ToString("N");
 
-        await list.OpenNewTemplateViewCommand.ExecuteAsync();
-        var controls = await host.WaitFor<ControlSelectionViewModel>();
-        await controls.ItemClickResultCommand.ExecuteAsync(controls.Items.Single(i => ((ControlItemViewModel)i).Model == WellknownControl.Torsteuerung560));
-        var engines = await host.WaitFor<EngineSelectionViewModel>();
-        await engines.ItemClickResultCommand.ExecuteAsync(engines.Items.Single(i => ((EngineItemViewModel)i).Model == WellknownEngine.WA500FU));
-        var created = await host.WaitFor<TemplateConfigurationViewModel>();
-        created.HeaderViewModel.TemplateName = name;
-        await created.Menus.Single(m => m.MenuIndex == MenuIndex.GateType).UpdateValue(1, ValueOrigin.UserInitiated);
+        async Task<TemplateConfigurationViewModel> NamedNewTemplate()
+        {
+            await list.OpenNewTemplateViewCommand.ExecuteAsync();
+            var controls = await host.WaitFor<ControlSelectionViewModel>();
+            await controls.ItemClickResultCommand.ExecuteAsync(controls.Items.Single(i => ((ControlItemViewModel)i).Model == WellknownControl.Torsteuerung560));
+            var engines = await host.WaitFor<EngineSelectionViewModel>();
+            await engines.ItemClickResultCommand.ExecuteAsync(engines.Items.Single(i => ((EngineItemViewModel)i).Model == WellknownEngine.WA500FU));
+            var template = await host.WaitFor<TemplateConfigurationViewModel>();
+            template.HeaderViewModel.TemplateName = name;
+            await template.Menus.Single(m => m.MenuIndex == MenuIndex.GateType).UpdateValue(1, ValueOrigin.UserInitiated);
+            return template;
+        }
+
+        var created = await NamedNewTemplate();
         await created.CreateTemplateCommand.ExecuteAsync();
         Assert.Null(created.HeaderViewModel.InvalidTemplateNameErrorString);
+        list = await host.WaitFor<TemplateSelectionViewModel>();
+
+        // Another new template may not take the name, though its value change stored it so named.
+        var twin = await NamedNewTemplate();
+        await twin.CreateTemplateCommand.ExecuteAsync();
+        Assert.Equal(Strings.TemplateConfigurationTemplateNameAlreadyUsedError, twin.HeaderViewModel.InvalidTemplateNameErrorString);
+        Console.SetIn(new StringReader("yes\n"));
+        await twin.DiscardChangesCommand.ExecuteAsync();
         list = await host.WaitFor<TemplateSelectionViewModel>();
 
         await list.ItemClickResultCommand.ExecuteAsync(await ItemAsync(list, name));

@@ -819,10 +819,18 @@ namespace Torvitec.BleApp.Core.ViewModels
                     {
                         // If the target device is not connected yet, _parameter is kept, so a
                         // later count change inside the window can still fire it.
-                        if (!_devicesService.ConnectedDevices.ToList().Exists(arg =>
+                        var parameter = _parameter;
+                        if (parameter == null || !_devicesService.ConnectedDevices.ToList().Exists(arg =>
                             {
-                                return arg.DeviceId == _parameter.ApplianceDeviceId;
+                                return arg.DeviceId == parameter.ApplianceDeviceId;
                             }))
+                        {
+                            return;
+                        }
+
+                        // The list that takes the request runs it, so one request opens a channel
+                        // at most once; any other list finds none.
+                        if (Interlocked.CompareExchange(ref _parameter, null, parameter) != parameter)
                         {
                             return;
                         }
@@ -830,12 +838,12 @@ namespace Torvitec.BleApp.Core.ViewModels
                         var appliance = _appliances
                             .Where(arg =>
                             {
-                                return arg.Appliance.DeviceId == _parameter.ApplianceDeviceId;
+                                return arg.Appliance.DeviceId == parameter.ApplianceDeviceId;
                             }).FirstOrDefault();
 
                         var executeChannel = appliance.DeviceChannels.FirstOrDefault(channel =>
                         {
-                            return channel.Channel.Action == _parameter.ChannelAction;
+                            return channel.Channel.Action == parameter.ChannelAction;
                         });
 
                         await Task.Delay(50).ContinueWith(async _ =>
@@ -845,12 +853,8 @@ namespace Torvitec.BleApp.Core.ViewModels
                             await Task.Delay(100).ConfigureAwait(false);
                         }).ConfigureAwait(false);
 
-                        await executeChannel.TriggerRelayCommand.ExecuteAsync(_parameter.ChannelExecutionSource)
+                        await executeChannel.TriggerRelayCommand.ExecuteAsync(parameter.ChannelExecutionSource)
                                             .ConfigureAwait(false);
-
-                        // Cleared only after execution, so one shortcut request opens a channel at
-                        // most once.
-                        _parameter = null;
                     })
                     .InterceptFailures();
             }

@@ -122,8 +122,7 @@ namespace Torvitec.BlueControl.Core.Templating
         }
 
         /// <summary>
-        /// True when no stored template has this name, or when one of the templates with this name
-        /// is this same configuration, matched by Id.
+        /// True when no stored template but this same configuration, matched by Id, has this name.
         /// </summary>
         public Task<bool> IsTemplateNameUniqueOf(TemplateConfiguration config)
         {
@@ -134,7 +133,7 @@ namespace Torvitec.BlueControl.Core.Templating
                 return Task.FromResult(true);
             }
 
-            return Task.FromResult(templates.Any(templateConfig => templateConfig.Id == config.Id));
+            return Task.FromResult(templates.All(templateConfig => templateConfig.Id == config.Id));
         }
 
         public Task<bool> IsTemplateNameAlreadyUsed(string templateName)
