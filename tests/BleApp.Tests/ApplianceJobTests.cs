@@ -35,8 +35,9 @@ public class ApplianceJobTests
         var item = await BleAppUnderTest.ListItemOf(await BleAppUnderTest.Appliance);
         var executions = BleAppUnderTest.ChannelExecutions();
 
-        // Each row of the list is an appliance row, showing a row for each of its channels.
-        var rows = await BleAppUnderTest.Rows(BleAppUnderTest.ApplianceList, Android.Resource.Id.List);
+        // Each row of the list is an appliance row, showing a row for each of its channels; the
+        // appliance's row shows its item once a reload of the appliances has reached the list.
+        var rows = await BleAppUnderTest.Rows(BleAppUnderTest.ApplianceList, Android.Resource.Id.List, row => row.DataContext == item);
         Assert.All(rows, row => Assert.IsType<ApplianceViewHolder>(row));
         var channels = new List<RecyclerView.ViewHolder>();
         foreach (ApplianceViewHolder row in rows)

@@ -245,9 +245,9 @@ internal static class BleAppUnderTest
     /// <summary>
     /// The rows of the list with that id on the page of the view model (the launcher, the current
     /// activity or a fragment of it, a tab's once the user taps the tab), once it shows each of its
-    /// items.
+    /// items (and a row that is showing, if asked).
     /// </summary>
-    public static async Task<List<RecyclerView.ViewHolder>> Rows(IMvxViewModel page, int listId)
+    public static async Task<List<RecyclerView.ViewHolder>> Rows(IMvxViewModel page, int listId, Func<IMvxRecyclerViewHolder, bool> showing = null)
     {
         var current = (FragmentActivity)(page == ApplianceList ? _launcher : Platform.CurrentActivity);
         Android.Views.View FragmentView() => current.SupportFragmentManager.Fragments.FirstOrDefault(f => (f as IMvxView)?.ViewModel == page)?.View;
@@ -262,19 +262,20 @@ internal static class BleAppUnderTest
         }
         MvxRecyclerView list = null;
         await Until(() => (list = FragmentView()?.FindViewById<MvxRecyclerView>(listId) ?? current.FindViewById<MvxRecyclerView>(listId)) != null, "the page has the list");
-        return await Rows(list);
+        return await Rows(list, showing);
     }
 
     /// <summary>
-    /// The list's rows once it shows each of its items.
+    /// The list's rows once it shows each of its items (and a row that is showing, if asked).
     /// </summary>
-    public static async Task<List<RecyclerView.ViewHolder>> Rows(RecyclerView list)
+    public static async Task<List<RecyclerView.ViewHolder>> Rows(RecyclerView list, Func<IMvxRecyclerViewHolder, bool> showing = null)
     {
         List<RecyclerView.ViewHolder> Shown()
         {
             var adapter = (MvxRecyclerAdapter)list.GetAdapter();
             var rows = Enumerable.Range(0, adapter.ItemCount).Select(list.FindViewHolderForAdapterPosition).ToList();
-            return rows.Count > 0 && Enumerable.Range(0, rows.Count).All(i => (rows[i] as IMvxRecyclerViewHolder)?.DataContext == adapter.GetItem(i)) ? rows : null;
+            return rows.Count > 0 && Enumerable.Range(0, rows.Count).All(i => (rows[i] as IMvxRecyclerViewHolder)?.DataContext == adapter.GetItem(i))
+                && (showing == null || rows.Cast<IMvxRecyclerViewHolder>().Any(showing)) ? rows : null;
         }
 
         List<RecyclerView.ViewHolder> rows = null;
