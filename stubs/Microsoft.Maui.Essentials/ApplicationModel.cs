@@ -29,10 +29,10 @@ namespace Microsoft.Maui.ApplicationModel
         void ShowSettingsUI();
     }
 
-    /// <summary>The started program: the host's package name, the entry assembly's name and version.</summary>
+    /// <summary>The started app: the host's package name, the name and version of its Application's assembly (its package), else of the program.</summary>
     public static class AppInfo
     {
-        private static AssemblyName Program => Assembly.GetEntryAssembly()?.GetName();
+        private static AssemblyName Program => (Platform.AppContext?.GetType().Assembly ?? Assembly.GetEntryAssembly())?.GetName();
 
         public static string PackageName => Platform.AppContext?.PackageName ?? Program?.Name;
         public static string Name => Program?.Name;

@@ -5,6 +5,7 @@ using Microsoft.Extensions.DependencyInjection;
 using Android.App;
 using Android.OS;
 using Android.Runtime;
+using Android.Widget;
 using AndroidX.Fragment.App;
 using AndroidX.RecyclerView.Widget;
 using AndroidX.ViewPager.Widget;
@@ -44,6 +45,10 @@ internal static class BleAppUnderTest
     /// The permissions disclosure the app showed at its first start.
     /// </summary>
     public static Activity FirstStartDisclosure { get; private set; }
+    /// <summary>
+    /// The release notes the app showed after it.
+    /// </summary>
+    public static Activity FirstStartNotes { get; private set; }
     private static readonly ConcurrentDictionary<string, Lazy<Task<IAppliance>>> Added = new();
     private static WebApplication _backend;
     private static ApplianceListActivity _launcher;
@@ -107,11 +112,38 @@ internal static class BleAppUnderTest
             Shown.Enqueue(e.ViewModel);
             if (e.ViewModel is Torvitec.App.Core.ViewModels.ProminentPermissionDisclosureViewModel)
                 FirstStartDisclosure ??= Platform.CurrentActivity;
+            if (e.ViewModel is CustomAlertViewModel)
+                FirstStartNotes ??= Platform.CurrentActivity;
         };
 
         _launcher = new ApplianceListActivity();
         instrumentation.CallActivityOnCreate(_launcher, null);
+        AnswerFirstStart().GetAwaiter().GetResult();
         return _launcher;
+    }
+
+    /// <summary>
+    /// The user of the fresh phone allows each permission the disclosure asks for, then confirms
+    /// the release notes, if they show.
+    /// </summary>
+    private static async Task AnswerFirstStart()
+    {
+        await Until(() => FirstStartDisclosure != null, "the permissions disclosure shows");
+        var disclosure = FirstStartDisclosure;
+        var asking = disclosure.FindViewById<TextView>(Resource.Id.TextViewTitle);
+        while (!disclosure.IsFinishing)
+        {
+            var permission = asking.Text;
+            new Handler(Looper.MainLooper).Post(() => disclosure.FindViewById<Button>(Resource.Id.GrantPermissionButton).PerformClick());
+            await Until(() => asking.Text != permission || disclosure.IsFinishing, "the disclosure asks the next permission");
+        }
+
+        for (var attempt = 0; attempt < 200 && FirstStartNotes == null; attempt++)
+            await Task.Delay(50);
+        if (FirstStartNotes == null)
+            return;
+        new Handler(Looper.MainLooper).Post(() => FirstStartNotes.FindViewById<Button>(Resource.Id.dialog_button_cancel).PerformClick());
+        await Until(() => Platform.CurrentActivity == _launcher, "the notes close");
     }
 
     /// <summary>
