@@ -6,6 +6,7 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Text.Json;
 using Android.Content;
 using Android.Content.PM;
 using Android.Content.Res;
@@ -589,15 +590,22 @@ namespace Android.Content
         public override ISharedPreferences GetSharedPreferences(string name, FileCreationMode mode) => HostState.Preferences(name);
         public override bool DeleteSharedPreferences(string name) => HostState.DeletePreferences(name);
 
-        /// <summary>A runtime permission is granted once the app has asked for it (RequestPermissions), as a user allowing it.</summary>
+        /// <summary>
+        /// A runtime permission is granted once the app has asked for it (RequestPermissions), as a user
+        /// allowing it, and stays granted at later starts (one per line in the app's folder).
+        /// </summary>
         public override Permission CheckSelfPermission(string permission)
         {
-            lock (HostState.Granted) return HostState.Granted.Contains(permission) ? Permission.Granted : Permission.Denied;
+            lock (HostState.Granted) return HostState.Granted.Value.Contains(permission) ? Permission.Granted : Permission.Denied;
         }
 
         internal static void Grant(IEnumerable<string> permissions)
         {
-            lock (HostState.Granted) HostState.Granted.UnionWith(permissions);
+            lock (HostState.Granted)
+            {
+                HostState.Granted.Value.UnionWith(permissions);
+                File.WriteAllLines(HostState.GrantedFile, HostState.Granted.Value);
+            }
         }
 
         private sealed class Host
@@ -605,7 +613,11 @@ namespace Android.Content
             private readonly Dictionary<string, Java.Lang.Object> _services = new Dictionary<string, Java.Lang.Object>();
             private readonly Dictionary<string, ISharedPreferences> _preferences = new Dictionary<string, ISharedPreferences>();
             public readonly List<(Context Context, BroadcastReceiver Receiver, IntentFilter Filter)> Registered = new List<(Context, BroadcastReceiver, IntentFilter)>();
-            public readonly HashSet<string> Granted = new HashSet<string>();
+            public readonly Lazy<HashSet<string>> Granted;
+
+            public Host() => Granted = new Lazy<HashSet<string>>(() => new HashSet<string>(File.Exists(GrantedFile) ? File.ReadAllLines(GrantedFile) : Array.Empty<string>()));
+
+            public string GrantedFile => Path.Combine(Directory("").AbsolutePath, "granted_permissions");
 
             public List<(Context Context, BroadcastReceiver Receiver, IntentFilter Filter)> Receivers(string action)
             {
@@ -650,7 +662,12 @@ namespace Android.Content
 
             public bool DeletePreferences(string name)
             {
-                lock (_preferences) return _preferences.Remove(name);
+                lock (_preferences)
+                {
+                    _preferences.Remove(name);
+                    File.Delete(Path.Combine(Directory("shared_prefs").AbsolutePath, name));
+                    return true;
+                }
             }
 
             public ISharedPreferences Preferences(string name)
@@ -658,7 +675,7 @@ namespace Android.Content
                 lock (_preferences)
                 {
                     if (!_preferences.TryGetValue(name, out var preferences))
-                        _preferences[name] = preferences = new SharedPreferences();
+                        _preferences[name] = preferences = new SharedPreferences(Path.Combine(Directory("shared_prefs").AbsolutePath, name));
                     return preferences;
                 }
             }
@@ -795,10 +812,23 @@ namespace Android.Content
         void Apply();
     }
 
-    /// <summary>Preferences kept in memory for the life of the process.</summary>
+    /// <summary>
+    /// Preferences kept in one file (a JSON object) in the app's folder: read when first asked for in a
+    /// process, written on Commit/Apply.
+    /// </summary>
     internal sealed class SharedPreferences : Java.Lang.Object, ISharedPreferences, ISharedPreferencesEditor
     {
         private readonly Dictionary<string, object> _values = new Dictionary<string, object>();
+        private readonly string _file;
+
+        public SharedPreferences(string file)
+        {
+            _file = file;
+            if (File.Exists(file))
+                foreach (var (key, value) in JsonSerializer.Deserialize<Dictionary<string, JsonElement>>(File.ReadAllText(file)))
+                    _values[key] = value.ValueKind switch { JsonValueKind.String => value.GetString(), JsonValueKind.Number => value.GetInt32(), JsonValueKind.Null => null, _ => value.GetBoolean() };
+        }
+
         private T Get<T>(string key, T defValue) { lock (_values) return _values.TryGetValue(key, out var v) && v is T t ? t : defValue; }
         private ISharedPreferencesEditor Put(string key, object value) { lock (_values) _values[key] = value; return this; }
         public string GetString(string key, string defValue) => Get(key, defValue);
@@ -812,8 +842,12 @@ namespace Android.Content
         public ISharedPreferencesEditor PutInt(string key, int value) => Put(key, value);
         public ISharedPreferencesEditor Remove(string key) { lock (_values) _values.Remove(key); return this; }
         public ISharedPreferencesEditor Clear() { lock (_values) _values.Clear(); return this; }
-        public bool Commit() => true;
-        public void Apply() { }
+        public bool Commit()
+        {
+            lock (_values) File.WriteAllText(_file, JsonSerializer.Serialize(_values));
+            return true;
+        }
+        public void Apply() => Commit();
     }
 }
 

@@ -1,6 +1,7 @@
-// Stand-in for Plugin.Settings (CrossSettings): a plain host keeping the values in memory for the
-// life of the process.
-using System.Collections.Concurrent;
+// Stand-in for Plugin.Settings (CrossSettings): as on a phone, the values are kept in the app's
+// default preferences (the Android host's, so they stay across starts).
+using Android.App;
+using Android.Content;
 using Plugin.Settings.Abstractions;
 
 namespace Plugin.Settings.Abstractions
@@ -21,14 +22,11 @@ namespace Plugin.Settings
 
     public class SettingsImplementation : ISettings
     {
-        private readonly ConcurrentDictionary<string, string> _values = new ConcurrentDictionary<string, string>();
+        private static ISharedPreferences Preferences =>
+            Application.Context.GetSharedPreferences(Application.Context.PackageName + "_preferences", FileCreationMode.Private);
 
-        public string GetValueOrDefault(string key, string defaultValue) => _values.TryGetValue(key, out var value) ? value : defaultValue;
+        public string GetValueOrDefault(string key, string defaultValue) => Preferences.GetString(key, defaultValue);
 
-        public bool AddOrUpdateValue(string key, string value)
-        {
-            _values[key] = value;
-            return true;
-        }
+        public bool AddOrUpdateValue(string key, string value) => Preferences.Edit().PutString(key, value).Commit();
     }
 }

@@ -103,9 +103,8 @@ internal static class BleAppUnderTest
 
         var instrumentation = new Instrumentation();
         var app = new MainApplication(IntPtr.Zero, JniHandleOwnership.DoNotTransfer);
-        // A freshly installed app: no files (appliances, keys) of an earlier run.
-        if (Directory.Exists(app.FilesDir.AbsolutePath))
-            Directory.Delete(app.FilesDir.AbsolutePath, true);
+        // A freshly installed app: no files (appliances, keys), preferences or grants of an earlier run.
+        Directory.GetParent(app.FilesDir.AbsolutePath).Delete(true);
         instrumentation.CallApplicationOnCreate(app);
         Mvx.IoCProvider.Resolve<IMvxNavigationService>().DidNavigate += (_, e) =>
         {

@@ -30,8 +30,8 @@ internal sealed class BlueControlUnderTest
     private static readonly Lazy<BlueControlUnderTest> Started = new(() =>
     {
         var app = new MainApplication(IntPtr.Zero, JniHandleOwnership.DoNotTransfer);
-        // A freshly installed app: no files of an earlier run.
-        Directory.Delete(app.FilesDir.AbsolutePath, true);
+        // A freshly installed app: no files, preferences or grants of an earlier run.
+        Directory.GetParent(app.FilesDir.AbsolutePath).Delete(true);
         Phone.CallApplicationOnCreate(app);
         Phone.CallActivityOnCreate(new SelectRoleActivity(), null);
         return new BlueControlUnderTest();
