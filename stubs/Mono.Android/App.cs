@@ -660,12 +660,14 @@ namespace Android.Content
                 }
             }
 
+            private string PreferencesFile(string name) => Path.Combine(Directory("shared_prefs").AbsolutePath, name);
+
             public bool DeletePreferences(string name)
             {
                 lock (_preferences)
                 {
                     _preferences.Remove(name);
-                    File.Delete(Path.Combine(Directory("shared_prefs").AbsolutePath, name));
+                    File.Delete(PreferencesFile(name));
                     return true;
                 }
             }
@@ -675,7 +677,7 @@ namespace Android.Content
                 lock (_preferences)
                 {
                     if (!_preferences.TryGetValue(name, out var preferences))
-                        _preferences[name] = preferences = new SharedPreferences(Path.Combine(Directory("shared_prefs").AbsolutePath, name));
+                        _preferences[name] = preferences = new SharedPreferences(PreferencesFile(name));
                     return preferences;
                 }
             }
