@@ -183,6 +183,12 @@ namespace SAL.BiSecur2Communication
                         command.BiSecur2Action.Equals(BiSecur2Action.LOCK_LATCH) ||
                         command.BiSecur2Action.Equals(BiSecur2Action.UNLOCK_LATCH))
                     {
+                        if ((object)command != (object)_lastCommand)
+                        {
+                            _lastCommand = command;
+                            _maxRetriesForCommand = new KeyValuePair<SuperBiSecur2Command, byte>(_lastCommand, 0);
+                        }
+
                         return SendMultipleCommandsSync(command);
                     }
                     else
@@ -227,6 +233,12 @@ namespace SAL.BiSecur2Communication
                         command.BiSecur2Action.Equals(BiSecur2Action.LOCK_LATCH) ||
                         command.BiSecur2Action.Equals(BiSecur2Action.UNLOCK_LATCH))
                     {
+                        if ((object)command != (object)_lastCommand)
+                        {
+                            _lastCommand = command;
+                            _maxRetriesForCommand = new KeyValuePair<SuperBiSecur2Command, byte>(_lastCommand, 0);
+                        }
+
                         await SendMultipleCommands(command);
                     }
                     else
@@ -372,6 +384,7 @@ namespace SAL.BiSecur2Communication
         /// </summary>
         public bool SendSingleCommandSync(CancellationTokenSource cancellationTokenSource, SuperBiSecur2Command command, EventHandler<EventArgs> okHandler, EventHandler<ErrorEventArgs> errorEventHandler)
         {
+            _onCommandSent.Reset();
             _remoteDevice.TxStream.Write(command.ToString(), null);
             _remoteDevice.TxStream.Flush();
 
@@ -382,7 +395,7 @@ namespace SAL.BiSecur2Communication
 
         /// <summary>
         /// Unlike the sync path, this does not query the mode first and relies on the cached _mode.
-        /// Only three impulses are sent, and the ventilation and latch actions get no control code.
+        /// Five impulses are sent, and the ventilation and latch actions get their control codes.
         /// </summary>
         private async Task SendMultipleCommands(SuperBiSecur2Command command)
         {
@@ -421,6 +434,14 @@ namespace SAL.BiSecur2Communication
                     SendSingleCommand(_cancellationTokenSource, SuperBiSecur2Command.BiSecur2SendInstruction(
                                           parameter.Remote, parameter.Automatic, Convert.ToInt32(parameter.Instruction.Substring(4, 2), 16), "05"),
                                       RxStream_OnDataReceived, Device_OnError);
+                await
+                    SendSingleCommand(_cancellationTokenSource, SuperBiSecur2Command.BiSecur2SendInstruction(
+                                          parameter.Remote, parameter.Automatic, Convert.ToInt32(parameter.Instruction.Substring(6, 2), 16), "05"),
+                                      RxStream_OnDataReceived, Device_OnError);
+                await
+                    SendSingleCommand(_cancellationTokenSource, SuperBiSecur2Command.BiSecur2SendInstruction(
+                                          parameter.Remote, parameter.Automatic, Convert.ToInt32(parameter.Instruction.Substring(8, 2), 16), "05"),
+                                      RxStream_OnDataReceived, Device_OnError);
             }
             else
             {
@@ -452,6 +473,18 @@ namespace SAL.BiSecur2Communication
                 {
                     controlCode = "05";
                 }
+                else if (command.BiSecur2Action.Equals(BiSecur2Action.SWITCH_VENTILATION_POSITION))
+                {
+                    controlCode = "06";
+                }
+                else if (command.BiSecur2Action.Equals(BiSecur2Action.LOCK_LATCH))
+                {
+                    controlCode = "A001";
+                }
+                else if (command.BiSecur2Action.Equals(BiSecur2Action.UNLOCK_LATCH))
+                {
+                    controlCode = "A000";
+                }
 
                 if (!string.IsNullOrEmpty(controlCode))
                 {
@@ -471,6 +504,7 @@ namespace SAL.BiSecur2Communication
         /// </summary>
         public async Task<bool> SendSingleCommand(CancellationTokenSource cancellationTokenSource, SuperBiSecur2Command command, EventHandler<EventArgs> okHandler, EventHandler<ErrorEventArgs> errorEventHandler)
         {
+            _onCommandSent.Reset();
             _remoteDevice.TxStream.Write(command.ToString(), null);
             _remoteDevice.TxStream.Flush();
 
@@ -536,8 +570,9 @@ namespace SAL.BiSecur2Communication
             if (e.Error.Code == 5)
             {
                 // The limit is reached only if the counted command is the same object as
-                // _lastCommand; otherwise the count restarts from this command.
-                if (_maxRetriesForCommand.Key != null && (object)_maxRetriesForCommand.Key == (object)_lastCommand && _maxRetriesForCommand.Value == BiSecur2Device.MAX_RETRIES)
+                // _lastCommand; otherwise the count restarts from this command. With no command to
+                // resend, the connection counts as lost.
+                if (_lastCommand == null || (_maxRetriesForCommand.Key != null && (object)_maxRetriesForCommand.Key == (object)_lastCommand && _maxRetriesForCommand.Value == BiSecur2Device.MAX_RETRIES))
                 {
                     OnConnectionLost();
                 }
