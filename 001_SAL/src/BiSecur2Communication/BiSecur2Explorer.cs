@@ -54,7 +54,7 @@ namespace SAL.BiSecur2Communication
                         handler => _remoteDeviceController.OnDiscoverFinished += handler,
                         () =>
                         {
-                            _remoteDevices.Clear();
+                            _remoteDevices = new DisposableCollection<BiSecur2Device>();
                             _remoteDeviceController.StartDiscovery();
                         },
                         handler => _remoteDeviceController.OnDiscoverFinished -= handler, System.Threading.CancellationToken.None);
