@@ -335,7 +335,7 @@ namespace SAL.BlueConnect.API.Devices
                 // Only the last command carries the result callback. It fires after the final
                 // batch completes and reads whatever all batches wrote to the cache. Every batch
                 // gets the error callback, so errorOccurred can fire more than once.
-                var getSelectedProperties = DeviceCommand.GetSelectedProperties(GetSelectedPropertiesAction, pareList, obj =>
+                var getSelectedProperties = DeviceCommand.GetSelectedProperties(GetSelectedPropertiesAction, new List<byte>(pareList), obj =>
                     callback?.Invoke(this, GetProperties())
                     );
                 if (errorOccurred != null)
