@@ -124,6 +124,7 @@ namespace SAL.BlueConnect.API.Devices
             setConnectionIdCommand.OnComplete += (sender, e) =>
             {
                 var engine = new EngineType(Cache.EngineClass, Cache.EngineType);
+                IsConnected = true;
                 BluetoothService.Engine = engine;
                 BluetoothService.DeviceMode = (ServiceMode)Cache.Mode;
 
@@ -183,6 +184,7 @@ namespace SAL.BlueConnect.API.Devices
         }
         private void RemoteDevice_OnDisconnected(object sender, EventArgs e)
         {
+            IsConnected = false;
             this.InternalDisconnect(false);
         }
 
@@ -328,12 +330,14 @@ namespace SAL.BlueConnect.API.Devices
             // hear about it either way.
             actionSequence.OnSequenceFailed += (sender, e) =>
             {
+                IsConnected = false;
                 this.BluetoothService.DeviceMode = ServiceMode.NONE;
                 OnDeviceDisconnected?.Invoke(this, EventArgs.Empty);
             };
 
             actionSequence.OnSequenceComplete += (sender, e) =>
             {
+                IsConnected = false;
                 this.BluetoothService.DeviceMode = ServiceMode.NONE;
                 OnDeviceDisconnected?.Invoke(this, EventArgs.Empty);
             };
