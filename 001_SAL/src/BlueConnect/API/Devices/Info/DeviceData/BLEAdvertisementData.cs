@@ -73,9 +73,8 @@ namespace SAL.BlueConnect.API.Devices.Info.DeviceData
             ManufacturerCode = BitConverter.ToUInt16(data, 0);
             ManufacturerCodeString = "0x" + BitConverter.ToString(data, 0, MANUFACTURER_LENGTH).Replace("-", "");
 
-            // Only 3 bytes are required here, but the device id read below needs 4; a 3 byte array
-            // makes BitConverter throw.
-            if (data.Length < MANUFACTURER_LENGTH + 1)
+            // The device id read below needs 4 bytes.
+            if (data.Length < MANUFACTURER_LENGTH + DEVICE_CLASS_LENGTH)
             {
                 return;
             }
