@@ -132,7 +132,7 @@ namespace SAL.BlueConnect.API.Devices.Info.DeviceData.DeviceService
         protected virtual void ParseData(byte[] data)
         {
             // Fewer than 9 bytes leaves every property at its default, including a null Error and
-            // DeviceEngine, so ToString then throws on DeviceEngine.
+            // DeviceEngine.
             if (data.Length < 9)
             {
                 return;
@@ -186,7 +186,7 @@ namespace SAL.BlueConnect.API.Devices.Info.DeviceData.DeviceService
                 "" + Error +
                 ",\nGatePositionState=\"" + PositionState +
                 "\",\nGateOpeningProgress=\"" + OpeningProgressState.ToString("F1") +
-                "\",\nDeviceEngine=\"" + DeviceEngine.DeviceEngine +
+                "\",\nDeviceEngine=\"" + DeviceEngine?.DeviceEngine +
                 "\",\nMaintenanceRequired=\"" + MaintenanceRequired +
                 "\", " +
              // part 4
