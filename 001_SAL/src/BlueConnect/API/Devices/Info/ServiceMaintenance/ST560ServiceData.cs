@@ -14,7 +14,7 @@ namespace SAL.BlueConnect.API.Devices.Info.ServiceMaintenance
 		#region ctor
 
 		/// <summary>
-		/// Reached through the base constructor, which drops isLastMonthError before
+		/// Reached through the base constructor, which passes isLastMonthError on to
 		/// CreateTimeStamp.
 		/// </summary>
 		protected internal ST560ServiceData(byte serviceType, uint value, bool isLastMonthError = false) : base(serviceType, value, isLastMonthError) { }

@@ -45,8 +45,8 @@ namespace SAL.BlueConnect.API.Devices.Info.ServiceMaintenance
 		#region ctor
 
 		/// <summary>
-		/// isLastMonthError is not forwarded to CreateTimeStamp, which therefore always decodes
-		/// with false.
+		/// isLastMonthError is forwarded to CreateTimeStamp, which uses it to decode the
+		/// timestamp.
 		/// </summary>
 		protected ServiceData(byte serviceType, uint value, bool isLastMonthError = false)
 		{
@@ -55,7 +55,7 @@ namespace SAL.BlueConnect.API.Devices.Info.ServiceMaintenance
 
 			// A virtual call from the constructor: overrides run before any derived constructor
 			// body.
-			CreateTimeStamp(this.ServiceType, this.Value);
+			CreateTimeStamp(this.ServiceType, this.Value, isLastMonthError);
 		}
 
 		protected ServiceData(ServiceType serviceType, uint value) : this((byte)serviceType, value) { }
