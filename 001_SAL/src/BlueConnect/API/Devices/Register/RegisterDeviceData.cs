@@ -251,7 +251,7 @@ namespace SAL.BlueConnect.API.Devices.Register
 			SerialNumber.SerialNo = ConcatForQrVersion2(SerialNumber.SerialNo, fourthFragmentOfSn, 7);
 
 			// <<< ParseDataForVersion1 + ParseDataForVersion2 + QrCodeVersion1 Ende.
-			if (_qrCodeContent.Length <= pos + 2)
+			if (_qrCodeContent.Length < pos + 2)
 				return;
 
 			// Get CustomerID
