@@ -76,14 +76,15 @@ namespace SAL.BlueConnect.API.Keys
         {
             AuthenticationKey registerKey = this.RegistrationKeyForDevice(device.DeviceId);
 
-            _dataCache.RegistrationKey = registerKey.Data;
-
             if (registerKey == null || registerKey.Data == null)
             {
                 OnErrorOccured(this, new KeyChainErrorEventArgs(
                                             KeyChainError.KEY_CREATION_FAILED, 
                                             "No RegisterKey for Device"));
+                return;
             }
+
+            _dataCache.RegistrationKey = registerKey.Data;
                 
             // The device first receives the register key and then the root registration, in this
             // order, in one sequence.
@@ -681,7 +682,7 @@ namespace SAL.BlueConnect.API.Keys
                 if (string.IsNullOrEmpty(e)) return;
 
                 JContainer accessTokenObj = JsonConvert.DeserializeObject(e) as JContainer;
-                accessToken = accessTokenObj["success"]["token"].ToString();
+                accessToken = accessTokenObj?.SelectToken("success.token")?.ToString() ?? string.Empty;
                 source.Cancel();
             };
             _transferManager.OnDataReceived += dataReceivedHandler;
@@ -751,11 +752,20 @@ namespace SAL.BlueConnect.API.Keys
 
                 // The keys are imported into the cache before the same JSON is deserialized again
                 // as the result.
-                await ImportKeys(e);
+                try
+                {
+                    await ImportKeys(e);
 
-                _transferManager.OnDataReceived -= dataReceivedHandler;
-                exchange = JsonConvert.DeserializeObject<KeyChainExchange>(e);
-                tcs.TrySetResult(exchange);
+                    _transferManager.OnDataReceived -= dataReceivedHandler;
+                    exchange = JsonConvert.DeserializeObject<KeyChainExchange>(e);
+                    tcs.TrySetResult(exchange);
+                }
+                catch (Exception ex)
+                {
+                    OnErrorOccured(this, new KeyChainErrorEventArgs(
+                        KeyChainError.KEY_EXCHANGE_FAILED, ex.Message));
+                    tcs.TrySetException(ex);
+                }
             };
             _transferManager.OnDataReceived += dataReceivedHandler;
             EventHandler<ErrorEventArgs> errorHandler = null;
@@ -774,7 +784,7 @@ namespace SAL.BlueConnect.API.Keys
                                               );
             await _transferManager.SendRequest(request);
             
-            return tcs.Task.Result;
+            return await tcs.Task;
         }
 
         public async Task<string> ExchangeRootAccessKey(Guid deviceID, string deviceName,
