@@ -314,6 +314,10 @@ namespace SAL.BlueConnect.Cache
             }
             // The in-memory list is rebuilt from storage, so the loaded keys carry the new device
             // id. Key objects held from before this call are no longer in Keys.
+            foreach (AuthenticationKey oldKey in Keys)
+            {
+                oldKey.PropertyChanged -= Key_PropertyChanged;
+            }
             Keys.Clear();
             FillClasses();
             return updatedKeys;
@@ -533,9 +537,9 @@ namespace SAL.BlueConnect.Cache
                         key = new PublicRegistrationKey(info, Guid.Parse(record.GetString("KeyID")), firstCreate, record.GetByteArray("KeyData"), state);
                         break;
                     default:
-                        // A KeyType value with no case here ends the whole load. Records after it
-                        // are not turned into keys.
-                        return;
+                        // A KeyType value with no case here is skipped. Records after it are still
+                        // turned into keys.
+                        continue;
                 }
                 // Removing the handler before adding it keeps the key subscribed exactly once.
                 // Without it, each property change would write the key to storage more than once.
