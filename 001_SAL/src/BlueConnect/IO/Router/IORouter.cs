@@ -261,9 +261,9 @@ namespace SAL.BlueConnect.IO.Router
                     break;
             }
 
-            // With result SUCCESS and Context.Result SUCCESS, dispatchSequenceComplete runs twice
-            // here, since this method has no completed flag.
-            if (Context.Result == IORouterResult.SUCCESS)
+            // With result SUCCESS, completion has already been dispatched above, so it is not
+            // dispatched again here.
+            if (result != IORouterResult.SUCCESS && Context.Result == IORouterResult.SUCCESS)
                 Context.ActionSequence.dispatchSequenceComplete();
         }
 
