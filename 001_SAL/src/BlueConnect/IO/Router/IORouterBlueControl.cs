@@ -47,9 +47,7 @@ namespace SAL.BlueConnect.IO.Router
 
         public override bool Send(IOActionSequence sequence)
         {
-            // The sequence is replaced even when the call is rejected as busy, which discards the
-            // pending commands and handlers of the running sequence.
-            Context.ActionSequence = new IOActionSequence(sequence);
+            // The sequence is replaced only when the call is accepted.
             // A sequence starting with BLUECONTROL_DISABLE_NOTIFICATIONS never opens a connection
             // from the disconnected state and is rejected.
             if (
@@ -66,6 +64,7 @@ namespace SAL.BlueConnect.IO.Router
             {
                 // The device queues are registered before the send trigger so the sending state
                 // works on the device of this sequence.
+                Context.ActionSequence = new IOActionSequence(sequence);
                 Context.RegisterRxQueue(Context.ActionSequence.Device.RxQueue);
                 Context.RegisterTxStream(Context.ActionSequence.Device.TxStream);
                 Context.Trigger("SendAction_BlueControl");
@@ -73,6 +72,7 @@ namespace SAL.BlueConnect.IO.Router
             }
             else if (ActiveState is BlueControlSendingReceivingState)
             {
+                Context.ActionSequence = new IOActionSequence(sequence);
                 Context.Trigger("SendAction_BlueControl");
                 return true;
             }
