@@ -27,7 +27,7 @@ namespace SAL.BlueConnect.IO.Router.States.BlueControl
         /// <summary>
         /// Indicates whether the buffered notification was completed
         /// </summary>
-        private bool _notificationCompleted;
+        private bool _notificationCompleted = true;
 
         /// <summary>
         /// transition to blue control receiving state
