@@ -109,10 +109,14 @@ namespace SAL.BlueConnect.IO.Router.States.BlueControl
                     return;
                 }
 
+                var timedOutCommand = Context.ActionSequence.IOCommands.FirstOrDefault();
                 Context.Trigger("ReceiveTimeout_BlueControl");
 
-                Context.ActionSequence.IOCommands.FirstOrDefault()?.TransitionToError(
+                // The trigger's transition empties the command list, so the timed-out command is
+                // reported here.
+                timedOutCommand?.TransitionToError(
                         new ErrorReport(302, IntExtensions.GetDescription(302))); /* 302: receive timeout */
+                timedOutCommand?.TryTransitionToFinal();
             };
             ReceiveTimer.OnComplete += _timeoutHandler;
             ReceiveTimer.Start();
