@@ -77,12 +77,10 @@ namespace SAL.BlueConnect.IO.Router.States.BlueControl
             if (CommandAvailable(Context))
             {
                 Context.Trigger("SendAction_BlueControl");
-                return;
             }
             else if (NotificationsAvailable(Context))
             {
                 Context.Trigger("NotificationsQueued_BlueControl");
-                return;
             }
             else if (Context.ActionSequence.IOCommands.Count == 0)
             {
@@ -90,8 +88,8 @@ namespace SAL.BlueConnect.IO.Router.States.BlueControl
                 Context.Router.NotifyFinished(IORouterResult.SUCCESS);
             }
 
-            // Reached only when nothing is left to send or process; the branches above return
-            // first.
+            // Reached on every branch, once the next step has started or the router is idle
+            // again.
             nextCommand?.TryTransitionToFinal(); /* set to least restrictive because action has been already successful */
         }
 
