@@ -67,7 +67,8 @@ namespace SAL.BlueConnect.IO.Router.States
                     if (context.ActionSequence.IOCommands.Count == 0)
                         context.ActionSequence.CancelActionSequence(IORouterResult.FAILED_ACTION_SEQ, new UTIL.StateReportHandling.ErrorReport(200,"FAILED_ACTION_SEQ"));
                 }),
-                new Transition<IORouterContext>(new ReConnectState(), "Disconnected")
+                new Transition<IORouterContext>(new ReConnectState(), "Disconnected"),
+                new Transition<IORouterContext>(new ReConnectState(), "ReConnect")
             };
         }
 
