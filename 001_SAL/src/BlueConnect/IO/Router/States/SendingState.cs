@@ -66,12 +66,13 @@ namespace SAL.BlueConnect.IO.Router.States
             IOActionCommand ioCommand = Context.ActionSequence.IOCommands[0];
             ioCommand.TransitionToInProgress();
             DeviceAction action = ioCommand.Command.Action;
-            // DELAY sends nothing itself but still goes on to write below, after the trigger moved
+            // DELAY sends nothing itself and returns once the trigger has moved
             // on to ReceivingState.
             if( action == DeviceAction.DELAY )
             {
                 Context.ActionSequence.Device.RxQueue.StartUpdates();
                 Context.Trigger("SendSuccess");
+                return;
             }
             IOBase ioBase = Context.Router.IoServiceByAction(action);
             initWatchdog(Context);
