@@ -20,9 +20,9 @@ namespace SAL.BlueConnect.IO.Signed.reader.Notifications
         internal override IOResponseState ReadStream(RemoteDevice device, Stream stream)
         {
             BinaryReader reader = new BinaryReader(stream);
-            // More than 14 bytes must remain. Otherwise the notification fails and the cached
+            // At least 14 bytes must remain. Otherwise the notification fails and the cached
             // version is left unchanged.
-            if (stream.Length - stream.Position <= CMD_SIZE)
+            if (stream.Length - stream.Position < CMD_SIZE)
                 return new IOResponseState(false);
 
             byte[] readingBytes = reader.ReadBytes(CMD_SIZE);
