@@ -318,6 +318,12 @@ namespace SAL.DynamicStorage
                 Guid.TryParse(value.ToString(), out guidValue);
                 value = guidValue;
             }
+            else if (info.PropertyType == typeof(DateTime) && value is string)
+            {
+                DateTime dateValue;
+                DateTime.TryParse((string) value, out dateValue);
+                value = dateValue;
+            }
             else if (SerializableDataTypes.Contains(info.PropertyType))
             {
                 value = SerializationFactory.DeserializeValue(info.PropertyType, value);
