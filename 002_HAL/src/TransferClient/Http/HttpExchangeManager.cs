@@ -116,6 +116,7 @@ namespace HAL.TransferClient.Http
             device.Connect();
             if (device.IsConnected)
             {
+                if (!ConnectedDevices.Contains(device)) ConnectedDevices.Add(device);
                 OnDeviceConnected.Invoke(this, new ExchangeDeviceConnectionEventArgs(device));
             }
         }
@@ -125,6 +126,7 @@ namespace HAL.TransferClient.Http
             device.Disconnect();
             if (!device.IsConnected)
             {
+                ConnectedDevices.Remove(device);
                 OnDeviceDisconnected.Invoke(this, new ExchangeDeviceConnectionEventArgs(device));
             }
         }
