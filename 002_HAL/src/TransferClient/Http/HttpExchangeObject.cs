@@ -42,10 +42,10 @@ namespace HAL.TransferClient.Http
             switch (Type)
             {
                 case HttpRestType.GET:
-                    result = GetDataAsync(data).Result;
+                    result = Task.Run(() => GetDataAsync(data)).Result;
                     break;
                 case HttpRestType.POST:
-                    result = PostDataAsync(data).Result;
+                    result = Task.Run(() => PostDataAsync(data)).Result;
                     break;
             }
 
