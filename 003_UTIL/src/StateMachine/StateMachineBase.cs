@@ -82,6 +82,8 @@ namespace UTIL.StateMachine
 			}
 			//we will now process all triggers
 			this.IsProcessingTriggers = true;
+			try
+			{
 
 			//As long as we have triggers, we will process all of them
 			while (this.bufferedTriggers.Count > 0)
@@ -138,8 +140,12 @@ namespace UTIL.StateMachine
 				}
 			}
 
-			//not more triggers to process
-			this.IsProcessingTriggers = false;
+			}
+			finally
+			{
+				//not more triggers to process
+				this.IsProcessingTriggers = false;
+			}
 			return true;
 		}
 	}
