@@ -96,6 +96,7 @@ namespace UTIL.Timer
         public void Start()
         {
             _nativeTimer.Start();
+            Running = true;
         }
 
         /// <summary>
@@ -108,6 +109,7 @@ namespace UTIL.Timer
             {
                 _nativeTimer.Stop();
             }
+            Running = false;
             CurrentCount = 0;
         }
 
@@ -121,6 +123,8 @@ namespace UTIL.Timer
             if (_nativeTimer != null)
             {
                 _nativeTimer.OnElapsed -= NativeTimer_OnTimerElepsed;
+                Stop();
+                (_nativeTimer as IDisposable)?.Dispose();
             }
         }
 
