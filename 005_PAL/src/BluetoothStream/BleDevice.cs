@@ -121,8 +121,10 @@ namespace PAL.BluetoothStream
             // triggers Dispose.
             _halCentral.OnDeviceConnected -= Central_OnDeviceConnected;
             _halCentral.OnDeviceFailedToConnect -= Central_OnDeviceFailedToConnect;
-            // Clears the list without disposing the services in it.
-            services.Clear();
+            // Clearing disposes the services, which switches their updates off; after the link has
+            // dropped there is no connection to do that on, so they are left as they are.
+            if (IsConnected)
+                services.Clear();
             Log.Debug("Disconnect called via Library");
             _halCentral.DisconnectDevice(_halDevice);
             return this;
@@ -159,6 +161,7 @@ namespace PAL.BluetoothStream
             // characteristics.
             var service = new BleService(this, e.Service);
             service.OnCharacteristicFound += Service_OnCharacteristicFound;
+            services.Add(service);
             OnServiceFound(this, new ServiceFoundEventArgs(this, service));
             service.StartScan();
         }
