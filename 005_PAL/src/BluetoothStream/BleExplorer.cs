@@ -86,6 +86,7 @@ public class BleExplorer {
         var nDevice = new BleDevice(_hal_Central, e.Device);
         nDevice.OnServiceFound += Device_OnServiceFound;
         nDevice.OnCharacteristicFound += Service_OnCharacteristicFound;
+        Devices.Add(nDevice);
 
         OnDeviceFound(this,new DeviceFoundEventArgs(nDevice));
     }
