@@ -14,6 +14,7 @@ namespace PAL.BluetoothStream;
 class BleRemoteDevice : RemoteDevice {
     private readonly BleDevice _device;
     private          byte[]    _data;
+    private readonly EventHandler<CharacteristicFoundEventArgs> _onCharacteristicFound;
 
     private NotifingQueue<MemoryStream> _rxQueue   = NotifingQueue<MemoryStream>.Empty;
     private NotifingStream              _txStream  = NotifingStream.Emtpy;
@@ -32,7 +33,7 @@ class BleRemoteDevice : RemoteDevice {
         _device = device;
         // The rx id is checked first; if rx and tx share one id, only the queue is set and
         // OnTxReady is never raised.
-        _device.OnCharacteristicFound += (sender, e) => {
+        _onCharacteristicFound = (sender, e) => {
             if (e.Characteristic.Id == rxId) {
                 _rxQueue = e.Characteristic.Queue;
                 OnRxReady(this, EventArgs.Empty);
@@ -41,20 +42,13 @@ class BleRemoteDevice : RemoteDevice {
                 OnTxReady(this, EventArgs.Empty);
             }
         };
+        _device.OnCharacteristicFound += _onCharacteristicFound;
 
         // Connection events are forwarded with the BleDevice's own sender, not this wrapper.
-        _device.OnConnect += (sender, e) => {
-            OnConnected(sender, e);
-        };
-        _device.OnDisconnect += (sender, e) => {
-            OnDisconnected(sender, e);
-        };
-        _device.OnConnectFailed += (sender, e) => {
-            OnConnectFailed(sender, e);
-        };
-        _device.OnSignalStrengthChanged += (sender, e) => {
-            OnSignalStrengthChanged(sender, e);
-        };
+        _device.OnConnect += _device_OnConnect;
+        _device.OnDisconnect += _device_OnDisconnect;
+        _device.OnConnectFailed += _device_OnConnectFailed;
+        _device.OnSignalStrengthChanged += _device_OnSignalStrengthChanged;
         _data = advertisementData;
         _device.OnAdvertisementChanged += _device_OnAdvertisementChanged;
     }
@@ -116,17 +110,33 @@ class BleRemoteDevice : RemoteDevice {
 
 
     public override void Dispose() {
-        // These remove the event delegates themselves, not the lambdas added in the constructor,
-        // which stay attached to the device.
-        _device.OnConnect -= OnConnected;
-        _device.OnDisconnect -= OnDisconnected;
-        _device.OnConnectFailed -= OnConnectFailed;
-        _device.OnSignalStrengthChanged -= OnSignalStrengthChanged;
+        // These remove the handlers added in the constructor.
+        _device.OnCharacteristicFound -= _onCharacteristicFound;
+        _device.OnConnect -= _device_OnConnect;
+        _device.OnDisconnect -= _device_OnDisconnect;
+        _device.OnConnectFailed -= _device_OnConnectFailed;
+        _device.OnSignalStrengthChanged -= _device_OnSignalStrengthChanged;
         _device.OnAdvertisementChanged -= _device_OnAdvertisementChanged;
     }
 
     private void _device_OnAdvertisementChanged(object? sender, byte[] e) {
         BroadcastData = e;
+    }
+
+    private void _device_OnConnect(object? sender, EventArgs e) {
+        OnConnected(sender, e);
+    }
+
+    private void _device_OnDisconnect(object? sender, EventArgs e) {
+        OnDisconnected(sender, e);
+    }
+
+    private void _device_OnConnectFailed(object? sender, EventArgs e) {
+        OnConnectFailed(sender, e);
+    }
+
+    private void _device_OnSignalStrengthChanged(object? sender, int e) {
+        OnSignalStrengthChanged(sender, e);
     }
 
     public override void Connect(int rate) {
