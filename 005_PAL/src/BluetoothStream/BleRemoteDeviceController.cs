@@ -28,10 +28,10 @@ public class BleRemoteDeviceController : RemoteDeviceController {
         rxCharId  = rxId;
         txCharId  = txId;
 
-        // Found devices are reported through OnDeviceFound only; nothing here adds them to
-        // Devices.
+        // Found devices are added to Devices and reported through OnDeviceFound.
         _explorer.OnDeviceFound += (sender, e) => {
             var nDevice = e.Device.AsRemoteDevice(rxCharId, txCharId, e.Device.Advertisement);
+            _devices.Add(nDevice);
             e.Device.OnAdvertisementChanged += Device_OnAdvertisementChanged;
             OnDeviceFound(sender, new RemoteDeviceEventArgs(nDevice));
         };
