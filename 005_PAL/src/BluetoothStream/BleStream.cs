@@ -91,9 +91,9 @@ public class BleStream : NotifingStream, IDisposable {
     }
 
     /// <summary>
-    /// Appends the value at the current position, then steps back by its length so the next Read
-    /// returns the new bytes; with position 4 and a 3-byte value, bytes land at 4..6 and the
-    /// position returns to 4.
+    /// Appends the value at the end of the buffer and keeps the read position, so unread bytes are
+    /// returned before the new ones; with position 4, length 6 and a 3-byte value, bytes land at
+    /// 6..8 and the position stays at 4.
     /// </summary>
     private void Characteristic_OnValueUpdated(object? sender, CharacteristicEventArgs e) {
         if (e.GattStatus != GATT_STATUS.GATT_SUCCESS) {
@@ -105,9 +105,10 @@ public class BleStream : NotifingStream, IDisposable {
         }
 
         var data = e.Characteristic.Value;
+        var readPos = buffer.Position;
+        buffer.Seek(0, SeekOrigin.End);
         buffer.Write(data,0,data.Length);
-        var writePos = buffer.Position - data.Length;
-        buffer.Position = writePos;
+        buffer.Position = readPos;
         OnDataReceived(this, EventArgs.Empty);
     }
 
