@@ -84,6 +84,13 @@ namespace PAL.SeriellStream
         {
             _comPort.OnComPortExchangeServicesDiscovered -= _comPort_OnComPortExchangeServicesDiscovered;
             _comPort.OnErrorOccured -= _comPort_OnErrorOccured;
+            foreach (var service in _seriellStreamComServices)
+            {
+                service.OnSeriellStreamComExchangeFound -= SeriellStreamService_OnSeriellStreamComExchangeFound;
+                service.OnErrorOccurred -= SeriellStreamService_OnErrorOccurred;
+            }
+            _seriellStreamComServices.Clear();
+            _comPort.CloseConnection();
         }
 
         /// <summary>
@@ -94,9 +101,9 @@ namespace PAL.SeriellStream
         {
             var bytes = new byte[16];
             var torvitecService = Encoding.ASCII.GetBytes(comPort);
-            // A port name longer than 16 characters makes BlockCopy throw, since the destination
-            // has only 16 bytes.
-            Buffer.BlockCopy(torvitecService, 0, bytes, 0, torvitecService.Length);
+            // A port name longer than 16 characters is cut to its first 16 bytes, since the
+            // destination has only 16 bytes.
+            Buffer.BlockCopy(torvitecService, 0, bytes, 0, Math.Min(torvitecService.Length, bytes.Length));
             return new Guid(bytes);
         }
 
@@ -112,24 +119,31 @@ namespace PAL.SeriellStream
             // Handlers are detached before clearing so old services no longer write into this
             // device's streams.
             _seriellStreamComServices.Clear();
-            // Blocks on the connect task; when it yields false, nothing is discovered and
+            // Awaits the connect task; when it yields false, nothing is discovered and
             // OnConnected is not raised.
-            if (_comPort.TryToConnectAsync(rate).Result)
+            try
             {
-                var services = await _comPort.DiscoverExchangeServiceAsync();
-                foreach (var serialService in services)
+                if (await _comPort.TryToConnectAsync(rate))
                 {
-                    var service = new SeriellStreamComService(serialService);
-                    service.OnSeriellStreamComExchangeFound += SeriellStreamService_OnSeriellStreamComExchangeFound;
-                    service.OnErrorOccurred += SeriellStreamService_OnErrorOccurred;
+                    var services = await _comPort.DiscoverExchangeServiceAsync();
+                    foreach (var serialService in services)
+                    {
+                        var service = new SeriellStreamComService(serialService);
+                        service.OnSeriellStreamComExchangeFound += SeriellStreamService_OnSeriellStreamComExchangeFound;
+                        service.OnErrorOccurred += SeriellStreamService_OnErrorOccurred;
 
-                    _seriellStreamComServices.Add(service);
-                    // Each service is subscribed before discovery starts so an exchange found at
-                    // once is not missed.
-                    await service.StartStreamDiscovery();
+                        _seriellStreamComServices.Add(service);
+                        // Each service is subscribed before discovery starts so an exchange found at
+                        // once is not missed.
+                        await service.StartStreamDiscovery();
+                    }
+                    // Raised only after discovery has been started on every service.
+                    OnConnected(this, EventArgs.Empty);
                 }
-                // Raised only after discovery has been started on every service.
-                OnConnected(this, EventArgs.Empty);
+            }
+            catch (Exception)
+            {
+                OnConnectFailed(this, EventArgs.Empty);
             }
         }
 
