@@ -128,7 +128,7 @@ namespace PAL.StorageInterface.Interfaces
       else //Or filter failed
       {
         // When this filter's own comparison fails, the AND filters are skipped and the method
-        // still returns true below.
+        // returns false.
         if(ValidateThis(value))
         {
           foreach(var item in AndFilter)
@@ -140,10 +140,13 @@ namespace PAL.StorageInterface.Interfaces
             }
           }
         }
+        else
+        {
+          return false;
+        }
       }
 
-      // Returns true whenever no AND filter rejected the record, even if this filter's own
-      // comparison failed.
+      // Returns true when this filter's own comparison matched and no AND filter rejected the record.
       return true; //You are an storage filter item approved! Or not.. in this case you are all approved
     }
 
