@@ -233,7 +233,7 @@ namespace PAL.StorageInterface.SQLite
           }
           else if (type == typeof(float) || type == typeof(decimal) || type == typeof(Double))
           {
-            whereArgs[item] = _dbManager.CreateDbValue(record.GetFloat(item));
+            whereArgs[item] = _dbManager.CreateDbValue(Convert.ToDouble(record.Get<object>(item)));
           }
           else if (type == typeof(Guid))
           {
@@ -423,8 +423,8 @@ namespace PAL.StorageInterface.SQLite
       int rowsAffected = 0;
       if (resultSet.Count == 0) //INSERT? 
       {
-        // Inserts oldColumns, not newColumns, so the values written are the old record's.
-        rowsAffected = _dbManager.GenerateAndExecuteInsertStatement(newRecord.Table.Name, oldColumns);
+        // Inserts newColumns, so the values written are the new record's.
+        rowsAffected = _dbManager.GenerateAndExecuteInsertStatement(newRecord.Table.Name, newColumns);
       }
       else //UPDATE? 
       {
@@ -433,9 +433,9 @@ namespace PAL.StorageInterface.SQLite
 
       if (rowsAffected > 0) //Neuen sqlite Datensatz holen (weiß nicht ob wichtig)
       {
-        // Selects with no filter, so every row of the table is read. Each row overwrites the same
-        // keys, so the returned record holds the last row, not necessarily the updated one.
-        sqlStatement = _dbManager.GenerateSelectStatement(newRecord.Table.Name, null);
+        // Selects the rows matching the new record's non-null values. Each row overwrites the same
+        // keys, so the returned record holds the last matching row.
+        sqlStatement = _dbManager.GenerateSelectStatement(newRecord.Table.Name, newColumns);
 
         IList<IDictionary<string, DbValue>> recordSet = _dbManager.ArrayDictForSql(sqlStatement);
         SQLiteStorageRecord returnRecord = new SQLiteStorageRecord(newRecord.Table); ;
