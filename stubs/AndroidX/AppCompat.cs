@@ -268,6 +268,8 @@ namespace AndroidX.Lifecycle
                 Dispatch(observer, typeof(Event.OnStartAttribute));
         }
 
+        public void RemoveObserver(ILifecycleObserver observer) => _observers.RemoveAll(r => !r.TryGetTarget(out var held) || held == observer);
+
         /// <summary>ON_START or ON_STOP: each observer's methods marked with that event are called.</summary>
         internal void MoveTo(bool started)
         {

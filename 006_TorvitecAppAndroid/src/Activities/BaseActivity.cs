@@ -46,6 +46,7 @@ namespace Torvitec.App.Android.Activities
         }
 
         protected BaseActivity(System.IntPtr ptr, global::Android.Runtime.JniHandleOwnership ownership)
+            : base(ptr, ownership)
         {
             LeakDetection.Default.Track(this);
         }
@@ -121,6 +122,8 @@ namespace Torvitec.App.Android.Activities
         protected override void OnDestroy()
         {
             base.OnDestroy();
+
+            ProcessLifecycleOwner.Get().Lifecycle.RemoveObserver(this);
 
             // Dispose runs only when the activity is really finishing, not when it is destroyed
             // for a configuration change.
