@@ -55,7 +55,7 @@ namespace Torvitec.App.Android.Adapters
             // 7 gives footer 0.
             if (viewPosition >= (HeaderCount + base.ItemCount))
             {
-                return _footersSource.ElementAt(GetFooterViewPosition(viewPosition));
+                return _footersSource.ElementAt(viewPosition - base.ItemCount - HeaderCount);
             }
 
             // Item index is shifted back by the header count, so position 2 is item 0.
@@ -153,15 +153,14 @@ namespace Torvitec.App.Android.Adapters
                         LogTrace($"Notifying header range changed at {GetHeaderViewPosition(e.NewStartingIndex)} for {e.NewItems.Count} items");
                         NotifyItemRangeChanged(GetHeaderViewPosition(e.NewStartingIndex), e.NewItems.Count);
                         break;
-                    // Move looks up positions in the current source, so it relies on the
-                    // collection already holding the new order.
+                    // Move uses the old and new starting indexes reported by the event.
                     case NotifyCollectionChangedAction.Move:
                         for (int i = 0; i < e.NewItems.Count; i++)
                         {
                             object oldItem = e.OldItems[i];
                             object newItem = e.NewItems[i];
-                            LogTrace($"Notifying header item moved from {GetHeaderViewPosition(oldItem)} to {GetHeaderViewPosition(newItem)}");
-                            NotifyItemMoved(GetHeaderViewPosition(oldItem), GetHeaderViewPosition(newItem));
+                            LogTrace($"Notifying header item moved from {GetHeaderViewPosition(e.OldStartingIndex + i)} to {GetHeaderViewPosition(e.NewStartingIndex + i)}");
+                            NotifyItemMoved(GetHeaderViewPosition(e.OldStartingIndex + i), GetHeaderViewPosition(e.NewStartingIndex + i));
                         }
                         break;
                     case NotifyCollectionChangedAction.Reset:
@@ -206,7 +205,7 @@ namespace Torvitec.App.Android.Adapters
         /// </summary>
         protected virtual int GetFooterViewPosition(int index)
         {
-            return index - base.ItemCount - HeaderCount;
+            return index + base.ItemCount + HeaderCount;
         }
 
         protected virtual int GetFooterViewPosition(object item)
@@ -240,8 +239,8 @@ namespace Torvitec.App.Android.Adapters
                         {
                             object oldItem = e.OldItems[i];
                             object newItem = e.NewItems[i];
-                            LogTrace($"Notifying footer item moved from {GetFooterViewPosition(oldItem)} to {GetFooterViewPosition(newItem)}");
-                            NotifyItemMoved(GetFooterViewPosition(oldItem), GetFooterViewPosition(newItem));
+                            LogTrace($"Notifying footer item moved from {GetFooterViewPosition(e.OldStartingIndex + i)} to {GetFooterViewPosition(e.NewStartingIndex + i)}");
+                            NotifyItemMoved(GetFooterViewPosition(e.OldStartingIndex + i), GetFooterViewPosition(e.NewStartingIndex + i));
                         }
                         break;
                     case NotifyCollectionChangedAction.Reset:
@@ -336,8 +335,8 @@ namespace Torvitec.App.Android.Adapters
                         {
                             object oldItem = e.OldItems[i];
                             object newItem = e.NewItems[i];
-                            int oldPosition = GetViewPosition(oldItem);
-                            int newPosition = GetViewPosition(newItem);
+                            int oldPosition = e.OldStartingIndex + i + HeaderCount;
+                            int newPosition = e.NewStartingIndex + i + HeaderCount;
                             LogTrace($"Notifying item moved from {oldPosition} to {newPosition}");
                             NotifyItemMoved(oldPosition, newPosition);
                         }
