@@ -47,7 +47,7 @@ namespace AndroidX.Fragment.App
             for (; _stage < stage; _stage++)
                 if (_stage == Created) OnStart(); else OnResume();
             for (; _stage > stage; _stage--)
-                if (_stage == Resumed) OnPause(); else if (_stage == Started) OnStop(); else OnDestroy();
+                if (_stage == Resumed) OnPause(); else if (_stage == Started) OnStop(); else { OnDestroyView(); OnDestroy(); }
             _childFragmentManager?.MoveTo(stage);
         }
 
@@ -58,6 +58,7 @@ namespace AndroidX.Fragment.App
         public virtual void OnResume() { }
         public virtual void OnPause() { }
         public virtual void OnStop() { }
+        public virtual void OnDestroyView() { }
         public virtual void OnDestroy() { }
         public string GetString(int resId) => Context?.GetString(resId);
     }

@@ -52,6 +52,19 @@ namespace Torvitec.App.Android.Fragments
             CreateBindings();
         }
 
+        public override void OnDestroyView()
+        {
+            if (_disposables != null)
+            {
+                foreach (var disposable in _disposables)
+                {
+                    disposable.Dispose();
+                }
+                _disposables = null;
+            }
+            base.OnDestroyView();
+        }
+
         protected virtual void UpdateViewReferences()
         {
         }
