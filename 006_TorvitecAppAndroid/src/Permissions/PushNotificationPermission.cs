@@ -9,8 +9,8 @@ using Torvitec.App.Core.Services.Permissions;
 namespace Torvitec.App.Android.Permissions
 {
     /// <summary>
-    /// Notification posting permission; it exists only from API 33, and this class applies no
-    /// version branch of its own.
+    /// Notification posting permission; it exists only from API 33, so below that it is
+    /// reported as granted.
     /// </summary>
     public class PushNotificationPermission : BasePlatformPermission, IPushNotificationPermission
     {
@@ -26,10 +26,12 @@ namespace Torvitec.App.Android.Permissions
         }
 
         /// <summary>
-        /// These overrides only delegate, so they behave exactly like the base platform permission.
+        /// These overrides delegate to the base platform permission from API 33 onwards.
         /// </summary>
         public override Task<PermissionStatus> CheckStatusAsync()
         {
+            if (global::Android.OS.Build.VERSION.SdkInt < global::Android.OS.BuildVersionCodes.Tiramisu)
+                return Task.FromResult(PermissionStatus.Granted);
             return base.CheckStatusAsync();
         }
 
@@ -40,6 +42,8 @@ namespace Torvitec.App.Android.Permissions
 
         public override Task<PermissionStatus> RequestAsync()
         {
+            if (global::Android.OS.Build.VERSION.SdkInt < global::Android.OS.BuildVersionCodes.Tiramisu)
+                return Task.FromResult(PermissionStatus.Granted);
             return base.RequestAsync();
         }
     }
