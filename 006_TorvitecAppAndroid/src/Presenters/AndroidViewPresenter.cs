@@ -33,6 +33,18 @@ namespace Torvitec.App.Android.Presenters
             return new MvxNavigateEventArgs((fragment as IMvxFragmentView)?.ViewModel, mode);
         }
 
+        protected override void OnFragmentChanged(AndroidX.Fragment.App.FragmentTransaction ft, AndroidX.Fragment.App.Fragment fragment, MvxFragmentPresentationAttribute attribute, MvxViewModelRequest request)
+        {
+            base.OnFragmentChanged(ft, fragment, attribute, request);
+            AfterNavigate?.Invoke(this, MvxNavigateEventArgsForFragment(fragment, NavigationMode.Show));
+        }
+
+        protected override void OnFragmentPopped(AndroidX.Fragment.App.FragmentTransaction ft, AndroidX.Fragment.App.Fragment fragment, MvxFragmentPresentationAttribute attribute)
+        {
+            base.OnFragmentPopped(ft, fragment, attribute);
+            AfterClose?.Invoke(this, MvxNavigateEventArgsForFragment(fragment, NavigationMode.Close));
+        }
+
 
         /// <summary>
         /// Finishes the first living activity whose view model is the same instance; only when none
