@@ -103,6 +103,18 @@ public sealed class DefaultDeviceDiscoverer : SafeDisposable, IDeviceDiscoverer
         _scanListener?.Dispose();
         // Cleared so a repeated dispose does not dispose the listener twice.
         _scanListener = null;
+        lock (_devices)
+        {
+            // Only trackers of devices still in proximity are live; the others were disposed on loss.
+            foreach (var device in _devices)
+            {
+                var tracker = GetTracker(device.DeviceId);
+                if (tracker == null) continue;
+                tracker.DeviceLost -= OnTrackerLostDevice;
+                tracker.Dispose();
+            }
+            _trackers.Clear();
+        }
     }
 
     private void OnDeviceExplorerFoundDevice(
