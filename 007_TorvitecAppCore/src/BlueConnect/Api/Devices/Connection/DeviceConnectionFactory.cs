@@ -114,6 +114,12 @@ namespace Torvitec.App.Core.BlueConnect.Api.Devices.Connection
 					return await connectionOpener.ConfigureAwait(false);
 				}
 
+				// A find left over from an earlier attempt would end the wait below at once.
+				if (_deviceFoundSignal.IsSet)
+				{
+					_deviceFoundSignal.Wait();
+				}
+
 				// Discovery and its subscription are disposed when the method leaves, so scanning
 				// stops after the second attempt or on failure.
 				using var discoverer = _discovery.StartDiscovery();
@@ -131,6 +137,11 @@ namespace Torvitec.App.Core.BlueConnect.Api.Devices.Connection
 			catch (OperationCanceledException) when (timeoutToken.IsCancellationRequested)
 			{
 				throw new DeviceNotFoundException("Unable to find the device");
+			}
+			catch (OperationCanceledException) when (cancellationToken.IsCancellationRequested)
+			{
+				// Cancelled by the caller's own token.
+				throw;
 			}
 			catch (FormatException ex)
 			{
