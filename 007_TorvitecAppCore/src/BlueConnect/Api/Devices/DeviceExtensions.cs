@@ -99,6 +99,7 @@ namespace Torvitec.App.Core.BlueConnect.Api.Devices
             // Either the disconnected event or the error callback completes the task; whichever
             // runs first nulls the local, so the other becomes a no-op.
             var completion = new Torvitec.Core.Threading.Tasks.TaskCompletionSource();
+            var task = completion.Task;
 
             EventHandler handler = (s, e) =>
             {
@@ -121,9 +122,9 @@ namespace Torvitec.App.Core.BlueConnect.Api.Devices
 
             // The handler is removed once the task finishes, on success or failure, so the device
             // never holds a reference to a completed source.
-            completion.Task.ContinueWith(_ => device.OnDeviceDisconnected -= handler, TaskScheduler.Default);
+            task.ContinueWith(_ => device.OnDeviceDisconnected -= handler, TaskScheduler.Default);
 
-            return completion.Task;
+            return task;
         }
 
         /// <summary>
