@@ -72,7 +72,7 @@ namespace Torvitec.App.Core.BlueConnect.Api.Devices.Mocking
         /// </summary>
         public  event EventHandler OnDeviceDisconnectedProxy;
         
-        public T Device { get; }
+        public T Device => _device;
 
         /// <summary>
         /// Announces a disconnect without touching the wrapped device, so IsConnected still reports
