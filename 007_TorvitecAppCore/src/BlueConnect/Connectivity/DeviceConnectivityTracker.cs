@@ -122,9 +122,9 @@ public sealed class DeviceConnectivityTracker : MvxNotifyPropertyChanged, IFreez
         }
 
         _frozen = false;
-        // Reschedules from the current timestamp; if the deadline has already passed, no timer is
-        // set and IsConnected stays as it was until the next update.
-        ScheduleDisconnection();
+        // Re-evaluates from the current timestamp and availability; a passed deadline reports
+        // disconnected, otherwise the timer is rescheduled.
+        UpdateIsConnectedState();
     }
 
     public void NotifyIsInProximity(IDeviceProximityState state)
