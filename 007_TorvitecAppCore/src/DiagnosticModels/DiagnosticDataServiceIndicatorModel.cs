@@ -23,8 +23,8 @@ namespace Torvitec.App.Core.DiagnosticModels
     public class DiagnosticsDataServiceIndicatorModel : BaseDiagnosticsDataItemModel
     {
         /// <summary>
-        /// MinValue marks a limit the chosen type does not use. ServiceNecessary treats such a
-        /// limit as reached, because both comparisons hold for MinValue.
+        /// MinValue marks a limit the chosen type does not use. ServiceNecessary ignores such a
+        /// limit.
         /// </summary>
         private readonly long _doorcyclesUntilMaintenance = long.MinValue;
         private readonly DateTime _nextMaintenanceTimeStamp = DateTime.MinValue;
@@ -81,9 +81,10 @@ namespace Torvitec.App.Core.DiagnosticModels
 
         [JsonIgnore]
         public bool ServiceNecessary {
-            // True when either limit is reached: the due time is now or past, or no door cycles
+            // True when either used limit is reached: the due time is now or past, or no door cycles
             // remain.
-            get => (this.NextMaintenanceTimeStamp - DateTime.Now <= TimeSpan.Zero) || this.DoorcyclesUntilMaintenance <= 0;
+            get => (this.NextMaintenanceTimeStamp != DateTime.MinValue && this.NextMaintenanceTimeStamp - DateTime.Now <= TimeSpan.Zero)
+                || (this.DoorcyclesUntilMaintenance != long.MinValue && this.DoorcyclesUntilMaintenance <= 0);
         }
 
         public DiagnosticsDataServiceIndicatorType DiagnosticsServiceIndicatorType { get; private set; }
