@@ -9,8 +9,8 @@ using MvvmCross;
 namespace Torvitec.App.Core.DiagnosticModels
 {
 	/// <summary>
-	/// List row for the last learning trip. Main and description texts are built on each read from
-	/// the localized strings and the stored type, time and cycle count.
+	/// List row for the last learning trip. Unless given to the text constructor, main and description
+	/// texts are built on each read from the localized strings and the stored type, time and cycle count.
 	/// </summary>
 	[JsonDerivedType(typeof(DiagnosticsLearningTripItemModel), nameof(DiagnosticsLearningTripItemModel))]
 	public class DiagnosticsLearningTripItemModel : BaseDiagnosticsDataItemModel
@@ -63,6 +63,10 @@ namespace Torvitec.App.Core.DiagnosticModels
 		{
 			get
 			{
+				if (_mainText != null)
+				{
+					return _mainText;
+				}
 				// Any type other than Force gets the track text.
 				if (LearningTrip == LearningTripType.Force)
 				{
@@ -81,6 +85,10 @@ namespace Torvitec.App.Core.DiagnosticModels
 		{
 			get
 			{
+				if (_discriptionText != null)
+				{
+					return _discriptionText;
+				}
 				// Example: with the time label "Time" and the cycles label "Cycles", a trip at
 				// 1200 cycles gives "Time: <short date and time>, Cycles: 1200". The date uses the
 				// "g" pattern of the current culture.
@@ -104,8 +112,8 @@ namespace Torvitec.App.Core.DiagnosticModels
 
         #region Additional Constructors
         /// <summary>
-        /// The texts stored here are never read by MainText or DiscriptionText, which always build
-        /// their text from LearningTrip, the timestamp and the cycle count.
+        /// The texts stored here are returned by MainText and DiscriptionText in place of the text
+        /// built from LearningTrip, the timestamp and the cycle count.
         /// </summary>
         public DiagnosticsLearningTripItemModel(string mainText, string discriptionText, DiagnosticsDataRepresentationType diagnosticsDataRepresentationType)
         : base(DiagnosticsDataType.LearningTrip)
