@@ -131,9 +131,12 @@ namespace Torvitec.App.Core.DiagnosticModels
                 }
                 else
                 {
-					// On the text path, TimeStamp keeps its default value, so a non-empty
-					// description passed to that constructor is never shown. Instead the row shows
-					// the default date. The format follows the current culture.
+					// A non-null _discriptionText comes only from the text constructor. The other
+					// constructors show the timestamp. The format follows the current culture.
+					if (_discriptionText != null)
+					{
+						return _discriptionText;
+					}
 					return TimeStamp.ToString();
 				}
 			}
