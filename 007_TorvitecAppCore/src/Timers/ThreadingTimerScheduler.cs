@@ -24,18 +24,20 @@ namespace Torvitec.App.Core.Timers
             Guard.That<ArgumentException>(delay > TimeSpan.Zero, "You have to pass a positive, non-zero timespan", nameof(delay));
 
             var source = new CancellationTokenSource();
-            // The combined token is cancelled by ScheduleToken.Cancel or by the caller's token,
-            // whichever comes first.
-            cancellationToken = source.Token.LinkWith(cancellationToken);
+            // The token is cancelled by ScheduleToken.Cancel or by the caller's token, whichever
+            // comes first. The caller's token lets go of it once the callback has run or the
+            // timer is cancelled.
+            var callerRegistration = cancellationToken.Register(source.Cancel);
+            cancellationToken = source.Token;
 
             lock (_timers)
             {
                 var boundCallback = invocation.Bind(cancellationToken);
                 // A period of Timeout.InfiniteTimeSpan makes the timer fire exactly once.
-                var timer = new TimerRef<Action>(OnTimerFinished, boundCallback, delay, Timeout.InfiniteTimeSpan);
+                var timer = new TimerRef<Action>(OnTimerFinished, () => { try { boundCallback(); } finally { callerRegistration.Dispose(); } }, delay, Timeout.InfiniteTimeSpan);
 
                 // Cancelling disposes the timer and removes it from _timers.
-                cancellationToken.Register(OnTimerShouldBeCancelled, timer);
+                cancellationToken.Register(state => { callerRegistration.Dispose(); OnTimerShouldBeCancelled(state); }, timer);
                 _timers.Add(timer);
             }
 
