@@ -14,10 +14,10 @@ namespace Torvitec.BlueControl.Core.DeviceApi.Data
     public class ControlVersion : IComparable<ControlVersion>, IEquatable<ControlVersion>
     {
         /// <summary>
-        /// Two digits, any single character, then two letters. A match that takes over one second
+        /// Two digits, a dot, then two letters. A match that takes over one second
         /// throws RegexMatchTimeoutException.
         /// </summary>
-        private static readonly Regex Validator = new Regex(@"^\d\d.[a-zA-Z]{2}$", RegexOptions.Compiled, TimeSpan.FromSeconds(1));
+        private static readonly Regex Validator = new Regex(@"^\d\d\.[a-zA-Z]{2}$", RegexOptions.Compiled, TimeSpan.FromSeconds(1));
 
         public ControlVersion(string version)
         {
