@@ -71,9 +71,10 @@ public class InAppMessageDetailViewModel : PageViewModel<InAppMessageParameter>,
   private Uri ExtractUrlFromText(string text)
   {
     // Only the first tag counts. The text between "[URL: " (with one space) and the next "]" must
-    // form an absolute URI, or the Uri constructor throws. A text without the tag yields null.
+    // form an absolute URI, or null is returned. A text without the tag yields null.
     Match match = new Regex("\\[URL: (.*?)\\]").Match(text);
-    return match.Success ? new Uri(match.Groups[1].Value) : (Uri) null;
+    Uri uri;
+    return match.Success && Uri.TryCreate(match.Groups[1].Value, UriKind.Absolute, out uri) ? uri : (Uri) null;
   }
 }
 }
