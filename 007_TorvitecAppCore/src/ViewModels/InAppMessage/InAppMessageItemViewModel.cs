@@ -57,12 +57,12 @@ public class InAppMessageItemViewModel : BaseItemViewModel, IEquatable<InAppMess
     this._inAppMessageModel = inAppMessageModel;
     this._navigationService = mvxNavigationService;
     // For HTML texts, only the first <b>...</b> span is shown as the preview; for "<html><b>Door
-    // open</b>...</html>" it shows "Door open". The "<html>" check ignores case, but the bold
-    // pattern does not. Without a match, Captures[0] throws.
+    // open</b>...</html>" it shows "Door open". The "<html>" check and the bold pattern both
+    // ignore case. Without a match, the whole text is shown.
     if (this._inAppMessageModel.Text.ToLower().Contains("<html>"))
     {
-      Match match = new Regex("(?:<b>)(.*?)(?:<\\/b>)").Match(this._inAppMessageModel.Text);
-      this.Text = match.Groups[1].Captures[0].Value;
+      Match match = new Regex("(?:<b>)(.*?)(?:<\\/b>)", RegexOptions.IgnoreCase).Match(this._inAppMessageModel.Text);
+      this.Text = match.Success ? match.Groups[1].Captures[0].Value : this._inAppMessageModel.Text;
     }
     else
       this.Text = this._inAppMessageModel.Text;
