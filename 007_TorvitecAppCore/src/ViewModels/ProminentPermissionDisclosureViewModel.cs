@@ -34,6 +34,7 @@ public class ProminentPermissionDisclosureViewModel : MvxViewModel<ProminentPerm
     private IList<BubbleViewModel> _stateBubbleViewModelList = new List<BubbleViewModel>();
     private ProminentPermissionDisclosureParameter? _viewModelParameter;
     private IDisposable? _subscribeApplicationResumedMessage;
+    private Task? _checkPermissionsTask;
 
     public ProminentPermissionDisclosureViewModel(
         IMvxNavigationService navigationService,
@@ -57,14 +58,14 @@ public class ProminentPermissionDisclosureViewModel : MvxViewModel<ProminentPerm
     }
 
     /// <summary>
-    /// Returns to the caller at the first await, so the permission list and bubbles fill in after
-    /// Prepare returns.
+    /// Starts the permission check, so the permission list and bubbles fill in after Prepare
+    /// returns; ViewAppearing waits for that check to finish.
     /// </summary>
-    public override async void Prepare(ProminentPermissionDisclosureParameter parameter)
+    public override void Prepare(ProminentPermissionDisclosureParameter parameter)
     {
         _viewModelParameter = parameter;
 
-        await CheckPermissionsAlreadyGranted(_viewModelParameter.PermissionRequests).ConfigureAwait(false);
+        _checkPermissionsTask = CheckPermissionsAlreadyGranted(_viewModelParameter.PermissionRequests);
 
     }
 
@@ -77,16 +78,21 @@ public class ProminentPermissionDisclosureViewModel : MvxViewModel<ProminentPerm
                 _showablePermissionRequests.Add(permission);
         }
 
-        // One inactive bubble per shown permission, so bubble indexes match request indexes.
+        // One inactive bubble per shown permission, so bubble indexes match request indexes. The
+        // list is filled before the view gets it, since this may run off the main thread.
+        var bubbles = new List<BubbleViewModel>();
         foreach (var anyItem in _showablePermissionRequests)
         {
-            StateBubbleViewModelList.Add(new BubbleViewModel(false));
+            bubbles.Add(new BubbleViewModel(false));
         }
+        StateBubbleViewModelList = bubbles;
     }
 
-    public override void ViewAppearing()
+    public override async void ViewAppearing()
     {
         base.ViewAppearing();
+        if (_checkPermissionsTask != null)
+            await _checkPermissionsTask;
         UpdateView();
 
         // Closes without showing anything when no listed permission is mandatory and denied ones
