@@ -45,6 +45,7 @@ namespace Torvitec.BleApp.Android.Activities
 
         protected override void UpdateViewReferences()
         {
+            CloseButton = SafeFindViewById<ImageButton>(Resource.Id.CloseButton);
             FailureLabel = SafeFindViewById<TextView>(Resource.Id.FailureLabel);
             KeyNameInputLayout = SafeFindViewById<TextInputLayout>(Resource.Id.KeyNameInputLayout);
             KeyNameInputField = SafeFindViewById<TextInputEditText>(Resource.Id.KeyNameInputField);
