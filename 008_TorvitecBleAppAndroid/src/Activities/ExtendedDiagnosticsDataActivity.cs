@@ -77,6 +77,7 @@ namespace Torvitec.BleApp.Android.Activities
             base.UpdateViewReferences();
 
             NoDataView = SafeFindViewById<ViewGroup>(Resource.Id.no_data_view);
+            NoDataImageView = SafeFindViewById<ImageView>(Resource.Id.no_data_no_data_imageview);
             // Busy indicator and mask use the platform ids Progress and Mask, not app ids, so the
             // layout has to declare them with the android: prefix.
             BusyIndicator = SafeFindViewById<ProgressBar>(global::Android.Resource.Id.Progress);
