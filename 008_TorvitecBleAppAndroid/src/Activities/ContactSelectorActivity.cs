@@ -1,6 +1,7 @@
 using Android.Runtime;
 using Android.Widget;
 using AndroidX.AppCompat.Widget;
+using SearchView = AndroidX.AppCompat.Widget.SearchView;
 using Torvitec.App.Android.Activities;
 using Torvitec.App.Android.Adapters;
 using Torvitec.App.Core.Binding.BindingContext;

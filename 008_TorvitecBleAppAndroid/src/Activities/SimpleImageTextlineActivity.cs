@@ -8,6 +8,7 @@ using Torvitec.App.Core.Binding.BindingContext;
 using Torvitec.App.Core.ViewModels.SimpleImageTextline;
 using Torvitec.BleApp.Android.Views.RecyclerViewHelper;
 using AndroidX.AppCompat.Widget;
+using SearchView = AndroidX.AppCompat.Widget.SearchView;
 using MvvmCross.Binding.BindingContext;
 using MvvmCross.DroidX.RecyclerView;
 using MvvmCross.Platforms.Android.Presenters.Attributes;
