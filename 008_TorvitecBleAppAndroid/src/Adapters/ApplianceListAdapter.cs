@@ -117,7 +117,7 @@ namespace Torvitec.BleApp.Android.Adapters
             // returned unchanged.
             if (viewHolder is ApplianceViewHolder applianceViewHolder)
             {
-                applianceViewHolder.LayoutInflater = _layoutInflater;
+                applianceViewHolder.LayoutInflater = _layoutInflater ?? global::Android.Views.LayoutInflater.From(view.Context);
                 // Copies the handlers currently attached to Click and LongClick. Handlers added to
                 // the adapter later do not reach holders that already exist.
                 viewHolder.Click += Click;
