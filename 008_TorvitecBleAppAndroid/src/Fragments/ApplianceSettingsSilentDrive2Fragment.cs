@@ -382,8 +382,7 @@ namespace Torvitec.BleApp.Android.Fragments
 		{
 			_renameDeviceInteractionSubscription?.Dispose();
 			_renameDeviceInteractionSubscription = null;
-			_changeGateTypeInteraction?.DisposeIfDisposable();
-			_changeGateTypeInteraction = null;
+			ChangeGateTypeInteraction = null;
 		}
 
 		/// <summary>
