@@ -225,8 +225,10 @@ namespace Torvitec.BleApp.Android.Fragments
 
         public override void OnDestroy()
         {
-            // Detaches the interaction handler so the view model no longer calls back into a
+            // Detaches the interaction handlers so the view model no longer calls back into a
             // destroyed fragment.
+            DirectWarningInteraction = null;
+
             if (!IsDetached)
             {
                 SelectValueInteraction = null;
