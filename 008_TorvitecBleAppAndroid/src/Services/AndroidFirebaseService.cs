@@ -46,9 +46,12 @@ namespace Torvitec.BleApp.Android.Services
             #region Test_accounts
             string userEmail;
 
-            // Nothing in the shown code assigns this field, so this call needs it to be set before
-            // a message arrives.
-            userEmail = await _userAuthenticationService.LoginName().ConfigureAwait(false);
+            // Nothing in the shown code assigns this field, so the service is resolved when it is
+            // missing; without one the user is treated as a normal account.
+            var authService = _userAuthenticationService;
+            if (authService == null && MvvmCross.Mvx.IoCProvider != null)
+                MvvmCross.Mvx.IoCProvider.TryResolve<IUserAuthenticationService>(out authService);
+            userEmail = authService == null ? string.Empty : await authService.LoginName().ConfigureAwait(false);
           
             bool isTestAccess;
             isTestAccess = userEmail.StartsWith(TestAccountEmail, StringComparison.OrdinalIgnoreCase);
@@ -97,7 +100,8 @@ namespace Torvitec.BleApp.Android.Services
 
                                     // Falls back to a new service built on the application context
                                     // when none is registered.
-                                    var success = MvvmCross.Mvx.IoCProvider.TryResolve<AndroidNotificationService>(out notiService);
+                                    var success = MvvmCross.Mvx.IoCProvider != null
+                                        && MvvmCross.Mvx.IoCProvider.TryResolve<AndroidNotificationService>(out notiService);
 
                                     if (!success)
                                         notiService = new AndroidNotificationService(this.Application.ApplicationContext);
