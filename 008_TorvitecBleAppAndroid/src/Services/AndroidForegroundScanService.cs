@@ -58,12 +58,12 @@ namespace Torvitec.BleApp.Android.Services
       }
 
       /// <summary>
-      /// Intent.Action is read without a null check, so a restart with no intent or an intent with
-      /// no action throws here. Unknown actions are ignored.
+      /// A restart with no intent or an intent with no action matches no branch. Unknown actions are
+      /// ignored.
       /// </summary>
       public override StartCommandResult OnStartCommand(Intent intent, StartCommandFlags flags, int startId)
       {
-            if (intent.Action.Equals("torvitec.bleapp.android.START_SERVICE"))
+            if (intent?.Action == "torvitec.bleapp.android.START_SERVICE")
             {
                 if (isScanning)
                 {
@@ -75,7 +75,7 @@ namespace Torvitec.BleApp.Android.Services
                     _log.Debug("Foreground service started.");
                 }
             }
-            else if (intent.Action.Equals("torvitec.bleapp.android.STOP_SERVICE"))
+            else if (intent?.Action == "torvitec.bleapp.android.STOP_SERVICE")
             {
                 // Leaves the foreground and requests a stop first. The scan is then released here,
                 // because OnDestroy only clears the flag and does not dispose the listener.
@@ -84,12 +84,12 @@ namespace Torvitec.BleApp.Android.Services
                 StopScan();
                 _log.Debug("Foreground service has been stopped.");
             }
-            else if (intent.Action.Equals("torvitec.bleapp.android.PAUSE_SERVICE"))
+            else if (intent?.Action == "torvitec.bleapp.android.PAUSE_SERVICE")
             {
                 StopScan();
                 _log.Debug("Foreground service has been paused.");
             }
-            else if (intent.Action.Equals("torvitec.bleapp.android.RESUME_SERVICE"))
+            else if (intent?.Action == "torvitec.bleapp.android.RESUME_SERVICE")
             {
                 StartScan();
                 _log.Debug("Foreground service has been resumed.");
