@@ -109,7 +109,7 @@ namespace Torvitec.BleApp.Android.Views.RecyclerViewHelper
         /// </summary>
         public bool OnItemMoved(int fromPosition, int toPosition)
         {
-            NotifyItemMoved(fromPosition, toPosition);
+            NotifyItemRangeChanged(Math.Min(fromPosition, toPosition), Math.Abs(toPosition - fromPosition) + 1);
 
             _mDragStartListener.OnItemMoved(fromPosition, toPosition);
 
