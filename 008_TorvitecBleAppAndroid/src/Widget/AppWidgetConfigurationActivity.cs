@@ -212,6 +212,9 @@ namespace Torvitec.BleApp.Android.Widget
                 createWidgetButton.Click -= _onButtonClick;
                 _onButtonClick = (s, e) =>
                 {
+                    if (_selectedChannel == null)
+                        return;
+
                     // The layout given by the provider info decides which receiver class gets the
                     // click intent, and which view the intent is attached to.
                     switch (widgetProviderInfo.InitialLayout)
@@ -362,12 +365,10 @@ namespace Torvitec.BleApp.Android.Widget
                         return false;
                     }).Select(channel => channel.ToInstance());
 
-                    // If no channel matches, _knownChannelsForSelectedDevice keeps whatever it
-                    // held before, which is null on the first selection.
-                    if (filteredList?.Count() != 0)
-                    {
-                        _knownChannelsForSelectedDevice = filteredList!.ToList();
-                    }
+                    // If no channel matches, _knownChannelsForSelectedDevice becomes an empty list
+                    // and no channel stays selected from the previous device.
+                    _knownChannelsForSelectedDevice = filteredList?.ToList() ?? new List<IChannel>();
+                    _selectedChannel = null;
                 }
                 catch (Exception ds)
                 {
