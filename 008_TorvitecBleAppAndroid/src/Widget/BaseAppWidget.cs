@@ -15,6 +15,9 @@ namespace Torvitec.BleApp.Android.Widget
     {
         private AndroidWidgetCommandStateMachine _androidWidgetCommandStateMachine = null;
 
+        // Shared across receiver instances, since each broadcast gets a new one.
+        private static int _commandBusy = 0;
+
         private Guid deviceId;
         private DeviceAction deviceAction;
         private int widgetId;
@@ -130,7 +133,7 @@ namespace Torvitec.BleApp.Android.Widget
                 Log.Error("test", deviceAction.ToString());
                 
                 // Start Statemachine here!
-                if (_androidWidgetCommandStateMachine == null)
+                if (_androidWidgetCommandStateMachine == null && System.Threading.Interlocked.CompareExchange(ref _commandBusy, 1, 0) == 0)
                 {
                     // timer dependency register before widget state machine is started
                     try
@@ -169,6 +172,7 @@ namespace Torvitec.BleApp.Android.Widget
             // Deregister event and dispose statemachine
             _androidWidgetCommandStateMachine.OnStateMachineFinished -= OnAndroidWidgetStateMachineFinished;
             _androidWidgetCommandStateMachine.Dispose();
+            System.Threading.Interlocked.Exchange(ref _commandBusy, 0);
 
             base.Dispose();
         }
@@ -201,6 +205,7 @@ namespace Torvitec.BleApp.Android.Widget
                 _androidWidgetCommandStateMachine.OnStateMachineFinished -= OnAndroidWidgetStateMachineFinished;
                 _androidWidgetCommandStateMachine.Dispose();
                 _androidWidgetCommandStateMachine = null;
+                System.Threading.Interlocked.Exchange(ref _commandBusy, 0);
                 
                 Log.Error("test", "Finish Disposing");
             }
