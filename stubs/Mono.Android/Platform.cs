@@ -297,6 +297,7 @@ namespace Android.Appwidget
         public int[] GetAppWidgetIds(ComponentName provider) => Array.Empty<int>();
         public AppWidgetProviderInfo GetAppWidgetInfo(int appWidgetId) => new AppWidgetProviderInfo();
         public void UpdateAppWidget(int appWidgetId, Android.Widget.RemoteViews views) { }
+        public void PartiallyUpdateAppWidget(int appWidgetId, Android.Widget.RemoteViews views) { }
     }
 
     public class AppWidgetProviderInfo : Java.Lang.Object

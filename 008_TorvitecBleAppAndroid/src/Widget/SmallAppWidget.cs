@@ -25,6 +25,7 @@ namespace Torvitec.BleApp.Android.Widget
     {
         public override void OnUpdate(Context context, AppWidgetManager appWidgetManager, int[] appWidgetIds)
         {
+            base.OnUpdate(context, appWidgetManager, appWidgetIds);
             foreach (int id in appWidgetIds)
             {
 
@@ -57,11 +58,10 @@ namespace Torvitec.BleApp.Android.Widget
                 }
                 
 
-                // This view is pushed before base.OnUpdate runs for the same ids.
-                appWidgetManager.UpdateAppWidget(id, smallView);
+                // This view is merged after base.OnUpdate has run for the same ids.
+                appWidgetManager.PartiallyUpdateAppWidget(id, smallView);
 
             }
-            base.OnUpdate(context, appWidgetManager, appWidgetIds);
         }
 
         public override void OnReceive(Context context, Intent intent)
