@@ -28,8 +28,8 @@ namespace Torvitec.BleApp.Android.Widget.StateMachine
     public class AndroidWidgetContext : ExternalCommandContextBase, IDisposable
     {
         /// <summary>
-        /// Set only when InitializeBLE completed every registration. Dispose tears down the shared
-        /// registrations only in that case.
+        /// Set only when InitializeBLE completed every step and registered the IoC provider itself.
+        /// Dispose tears down the shared registrations only in that case.
         /// </summary>
         bool isRegisterInWidget;
         public AndroidWidgetContext(Context context) : base(ChannelExecutionSource.Widget)
@@ -78,7 +78,8 @@ namespace Torvitec.BleApp.Android.Widget.StateMachine
                 var _mvxIocProvider = MvxIoCProvider.Initialize(null);
 
 
-                if (!Mvx.IoCProvider.CanResolve<IMvxIoCProvider>())
+                var registeredProvider = !Mvx.IoCProvider.CanResolve<IMvxIoCProvider>();
+                if (registeredProvider)
                 {
                     Mvx.IoCProvider.RegisterSingleton(_mvxIocProvider);
                 }
@@ -106,8 +107,8 @@ namespace Torvitec.BleApp.Android.Widget.StateMachine
                     Mvx.IoCProvider.RegisterSingleton<IPathProvider>(new Torvitec.App.Android.Services.AndroidPathProvider(AndroidContext));
                 }
                 // Reached only if no step threw. On an exception the message is logged and the
-                // flag stays false.
-                isRegisterInWidget = true;
+                // flag stays false. It is set only if this context registered the IoC provider.
+                isRegisterInWidget = registeredProvider;
             }
             catch (Exception ex)
             {
