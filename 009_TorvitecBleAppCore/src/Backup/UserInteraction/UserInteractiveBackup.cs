@@ -65,7 +65,7 @@ namespace Torvitec.BleApp.Core.Backup.UserInteraction
 
         /// <summary>
         /// Returns true only after a successful or up-to-date backup, or with the outcome of the
-        /// different-device restore. Every other state, and any exception, ends in false.
+        /// different-device overwrite prompt. Every other state, and any exception, ends in false.
         /// </summary>
         protected async Task<bool> Backup(bool force = false)
         {
@@ -88,7 +88,7 @@ namespace Torvitec.BleApp.Core.Backup.UserInteraction
                         return true;
 
                     case OperationResultState.SkippedDifferentDevice:
-                        return await RestoreFromDifferentDevice(result.RemoteOrigin)
+                        return await BackupOverwritingFromDifferentDevice(result.RemoteOrigin)
                                         .ConfigureAwait(continueOnCapturedContext: false);
 
                     case OperationResultState.Unavailable:
