@@ -1,4 +1,6 @@
 using System;
+using System.Collections.Concurrent;
+using System.Collections.Generic;
 using System.Threading.Tasks;
 using System.Timers;
 using Timer = System.Timers.Timer;
@@ -32,6 +34,7 @@ namespace Torvitec.BleApp.Core.ExternalCommandStatemachine.States
         #region Fields
         protected Timer _timer;
         protected ElapsedEventHandler _timeoutHandler;
+        private readonly ConcurrentDictionary<ExternalCommandContextBase, Tuple<Timer, ElapsedEventHandler>> _contextTimers = new ConcurrentDictionary<ExternalCommandContextBase, Tuple<Timer, ElapsedEventHandler>>();
         #endregion
 
         #region Properties
@@ -57,42 +60,42 @@ namespace Torvitec.BleApp.Core.ExternalCommandStatemachine.States
             catch (Exception e)
             {
             }
-            _timer = new Timer(2000);
+            var timer = new Timer(2000);
+            ElapsedEventHandler timeoutHandler = null;
+            Tuple<Timer, ElapsedEventHandler> entry = null;
             // The handler stops and detaches the timer before triggering, so one elapse leads to
             // one "NotFound".
-            _timeoutHandler += (sender, e) =>
+            timeoutHandler = (sender, e) =>
             {
-                _timer?.Stop();
-                if (_timer != null)
-                {
-                    _timer.Elapsed -= _timeoutHandler;
-                    _timeoutHandler = null;
-                }
+                timer.Stop();
+                timer.Elapsed -= timeoutHandler;
                 TimeoutTrigger(Context);
                 Log.Error("test",$"{GetHashCode()}ScanningState -- ScanningTimeout Received");
                
-                _timer?.Dispose();
-                _timer = null;
+                timer.Dispose();
+                ((ICollection<KeyValuePair<ExternalCommandContextBase, Tuple<Timer, ElapsedEventHandler>>>)_contextTimers)
+                    .Remove(new KeyValuePair<ExternalCommandContextBase, Tuple<Timer, ElapsedEventHandler>>(Context, entry));
                 
             };
-            _timer.Elapsed += _timeoutHandler;
+            entry = Tuple.Create(timer, timeoutHandler);
+            _contextTimers[Context] = entry;
+            timer.Elapsed += timeoutHandler;
             Log.Error("test", "Add TimeoutHandler");
-            _timer.Start();
+            timer.Start();
         }
 
         public override void Exit(ExternalCommandContextBase context)
         {
             base.Exit(context);
            
-            // After a timeout the handler has already set _timer to null, so on that path Exit
+            // After a timeout the handler has already removed this context's timer, so on that path Exit
             // neither disposes again nor calls StopScanning.
-            if(_timer != null)
+            Tuple<Timer, ElapsedEventHandler> entry;
+            if(_contextTimers.TryRemove(context, out entry))
             {
-                _timer?.Stop();
-                _timer.Elapsed -= _timeoutHandler;
-                _timeoutHandler = null;
-                _timer?.Dispose();
-                _timer          = null;
+                entry.Item1.Stop();
+                entry.Item1.Elapsed -= entry.Item2;
+                entry.Item1.Dispose();
                 context.StopScanning();
                 Log.Error("test", "Remove TimeoutHandler");
             }
