@@ -82,7 +82,7 @@ internal class DefaultKeyImporter : IKeyImporting
     {
       // The name is chosen in order: the payload's appliance name, then the device name, then
       // Unnamed.
-      applianceName = exchange.ApplianceName;
+      applianceName = exchange.ApplianceName ?? (ApplianceName)importedDevice.DeviceName;
     }
     catch (InvalidApplianceNameException)
     {
