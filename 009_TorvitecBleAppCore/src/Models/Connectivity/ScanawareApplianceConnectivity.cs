@@ -87,9 +87,10 @@ namespace Torvitec.BleApp.Core.Models.Connectivity
                 return;
             }
 
-            // Only IsConnected is copied into the snapshot. Gate and battery state keep whatever
-            // the snapshot already held.
+            // IsConnected, gate and battery state are copied into the snapshot.
             _staticInstance.IsConnected = _trackingInstance.IsConnected;
+            _staticInstance.GateState = _trackingInstance.GateState;
+            _staticInstance.BatteryStateModel = _trackingInstance.BatteryStateModel;
             SetCurrentInstance(_staticInstance);
 
             // The tracking instance is frozen after the switch, so its changes no longer reach
@@ -115,6 +116,11 @@ namespace Torvitec.BleApp.Core.Models.Connectivity
 
         public void Dispose()
         {
+            _deviceScanStateChangeMessageSubscription?.Dispose();
+            if (_current != null)
+            {
+                _current.PropertyChanged -= OnPropertyChanged;
+            }
         }
 
         private void OnDeviceScanStateChanged(DeviceScanStateChangeMessage message)
