@@ -135,9 +135,9 @@ public class TrackingApplianceConnectivity : MvxNotifyPropertyChanged, IFreezabl
         if (!_frozen)
             return;
         _frozen = false;
-        // Only rearms the timer from the current window. If the window has already lapsed, no
-        // timer is set.
-        ScheduleDisconnection();
+        // Re-evaluates the state, which rearms the timer or marks the appliance disconnected if
+        // the window has already lapsed.
+        UpdateIsConnectedState();
     }
 
     private void OnApplianceIsInProximity(ApplianceInProximityMessage message)
