@@ -76,9 +76,9 @@ namespace Torvitec.BleApp.Core.Models
             else
             {
                 _errors = new List<BaseDiagnosticsDataItemModel>();
-                _errors.Add(new DiagnosticsServiceErrorDataItemModel("Unbekannter Fehler", "12.10.2019 um 15:54 Uhr", DiagnosticsDataRepresentationType.ERROR7));
-                _errors.Add(new DiagnosticsServiceErrorDataItemModel("Unbekannter Fehler", "12.10.2019 um 15:54 Uhr", DiagnosticsDataRepresentationType.ERROR6));
-                _errors.Add(new DiagnosticsServiceErrorDataItemModel("Unbekannter Fehler:Dieser Fehler ist uns nicht bekannt.", "12.10.2019 um 15:54 Uhr", DiagnosticsDataRepresentationType.ERROR6));
+                _errors.Add(new DiagnosticsServiceErrorDataItemModel("Unbekannter Fehler", "12.10.2019 um 15:54 Uhr", DiagnosticsDataRepresentationType.ERROR));
+                _errors.Add(new DiagnosticsServiceErrorDataItemModel("Unbekannter Fehler", "12.10.2019 um 15:54 Uhr", DiagnosticsDataRepresentationType.ERROR));
+                _errors.Add(new DiagnosticsServiceErrorDataItemModel("Unbekannter Fehler:Dieser Fehler ist uns nicht bekannt.", "12.10.2019 um 15:54 Uhr", DiagnosticsDataRepresentationType.ERROR));
 
                 _diagnosticsDataHints = new List<BaseDiagnosticsDataItemModel>();
                 _diagnosticsDataHints.Add(new DiagnosticsDataHintItemModel(480, 3988, 9));
