@@ -33,6 +33,10 @@ namespace Torvitec.BleApp.Core.Models
         {
             get
             {
+                if (_mainText != null)
+                {
+                    return _mainText;
+                }
                 // Any type other than FORCE shows the track text.
                 if (_learningTripType == LearningTripType.FORCE)
                 {
@@ -49,6 +53,10 @@ namespace Torvitec.BleApp.Core.Models
         {
             get
             {
+                if (_discriptionText != null)
+                {
+                    return _discriptionText;
+                }
                 // The "g" format is the current culture's short date and time, so the text differs
                 // per locale.
                 return Strings.DiagnosticsTime + ": " + TimeStampAtLearninigTrip.ToString("g") + ", "
