@@ -69,7 +69,7 @@ namespace Torvitec.BleApp.Core.Models
 		public bool IsAffectingContingent()
 		{
             // All other states return false.
-            return State == SharingState.Rejected || State == SharingState.Retrieved;
+            return State == SharingState.Retrieved;
 		}
     }
 }
