@@ -444,6 +444,7 @@ namespace Torvitec.BleApp.Core.Services.Common
                 if (!tasks.Contains(false))
                 {
                     await SaveCommonDataForAnalyticDataUpdatesAsync(false);
+                    return true;
                 }
             }
 
@@ -820,10 +821,10 @@ namespace Torvitec.BleApp.Core.Services.Common
                     OperatingHours = diagnosticsDataSet.OperatingHours,
                     OperatingHoursSinceMaintenance = diagnosticsDataSet.OperatingHoursSinceMaintenance,
                     PowerOnCounter = diagnosticsDataSet.PowerOnCounter,
-                    ReLearningTripForceDoorCycyles = learningForceTrip.DoorcyclesAtLearningTrip,
-                    ReLearningTripForceTimeStamp = learningForceTrip.TimeStampAtLearningTrip,
-                    ReLearningTripPositionDoorCycyles = learningPositionTrip.DoorcyclesAtLearningTrip,
-                    ReLearningTripPositionTimeStamp = learningPositionTrip.TimeStampAtLearningTrip,
+                    ReLearningTripForceDoorCycyles = learningForceTrip == null ? default : learningForceTrip.DoorcyclesAtLearningTrip,
+                    ReLearningTripForceTimeStamp = learningForceTrip == null ? default : learningForceTrip.TimeStampAtLearningTrip,
+                    ReLearningTripPositionDoorCycyles = learningPositionTrip == null ? default : learningPositionTrip.DoorcyclesAtLearningTrip,
+                    ReLearningTripPositionTimeStamp = learningPositionTrip == null ? default : learningPositionTrip.TimeStampAtLearningTrip,
                     EngineType = diagnosticsDataSet.EngineType
                 };
             return _amplitude.SendOperatorDiagnosticDataEventAsync(diagnosticsDataProperty);
