@@ -19,6 +19,7 @@ namespace Torvitec.BleApp.Core.Services.Common
 	{
 		private readonly IDynamicStorageManager<PersistableCommonData> _commonDataStorageManager;
 		private readonly IMvxMessenger _messageBus;
+		private readonly MvxSubscriptionToken _authenticationStatusToken;
 		
 		/// <summary>
 		/// Initializes a new instance of the <see cref="MissingLoginService"/> class.
@@ -33,7 +34,7 @@ namespace Torvitec.BleApp.Core.Services.Common
 			_commonDataStorageManager = commonDataStorageManager;
 			_messageBus = messageBus;
 			
-			_messageBus.Subscribe<AuthenticationStatusMessage>(OnAuthenticationStatusChanged);
+			_authenticationStatusToken = _messageBus.Subscribe<AuthenticationStatusMessage>(OnAuthenticationStatusChanged);
 		}
 		
 		/// <inheritdoc />
