@@ -89,10 +89,10 @@ namespace Torvitec.BleApp.Core.Services
             Guard.NotNull(appliance, nameof(appliance));
             Guard.NotNull(key, nameof(key));
 
-            // This query is deferred. Each enumeration runs it again against the current storage.
-            IEnumerable<Torvitec.BleApp.Core.Models.Persistance.PersistableKeyInfo> keyInfos = from info in _keyInfoStorage.Get()
+            // ToArray takes a snapshot before the removal loop, so the loop and the message use the same entries.
+            IEnumerable<Torvitec.BleApp.Core.Models.Persistance.PersistableKeyInfo> keyInfos = (from info in _keyInfoStorage.Get()
                                                                   where IsRelevantKeyInfo(info, appliance.DeviceId, key.Id)
-                                                                  select info;
+                                                                  select info).ToArray();
             foreach (Torvitec.BleApp.Core.Models.Persistance.PersistableKeyInfo keyInfo in keyInfos)
             {
                 var entry = keyInfo;
