@@ -39,11 +39,12 @@ namespace Torvitec.BlueControl.Core.Permissions
         public IReadOnlyList<Permission> Disabled => ForStatus(PermissionStatus.Disabled);
 
         /// <summary>
-        /// True only when every permission has the single status Granted; an empty collection
-        /// yields false.
+        /// True when every permission has the single status Granted, or when the collection is
+        /// empty.
         /// </summary>
-        public bool AreAllGranted => _permissionLookup.Count == 1 &&
-                                     _permissionLookup.First().Key == PermissionStatus.Granted;
+        public bool AreAllGranted => _permissionLookup.Count == 0 ||
+                                     (_permissionLookup.Count == 1 &&
+                                      _permissionLookup.First().Key == PermissionStatus.Granted);
 
         public PermissionStatus StatusFor(Permission permission)
         {

@@ -91,8 +91,7 @@ namespace Torvitec.BlueControl.Core.Permissions
             var status = await PermissionStatusCollection.ForPermissions(requiredPermissions, _permissionRequester)
                 .ConfigureAwait(false);
 
-            // An empty set is not reported as granted, because AreAllGranted needs exactly one
-            // status group.
+            // An empty set is reported as granted, as EnsureHasPermissionsAsync does.
             return status.AreAllGranted;
         }
 

@@ -33,10 +33,10 @@ namespace Torvitec.App.Core.Services.Permissions
         public IReadOnlyList<BasePermission> Disabled => ForStatus(PermissionStatus.Disabled);
 
         /// <summary>
-        /// True only when every permission has the single status Granted; an empty collection
-        /// yields false.
+        /// True when every permission has the single status Granted, or when the collection is
+        /// empty.
         /// </summary>
-        public bool AreAllGranted => _permissionLookup.Count == 1 && _permissionLookup.First().Key == PermissionStatus.Granted;
+        public bool AreAllGranted => _permissionLookup.Count == 0 || (_permissionLookup.Count == 1 && _permissionLookup.First().Key == PermissionStatus.Granted);
 
         public PermissionStatus StatusFor(BasePermission permission)
         {

@@ -104,8 +104,7 @@ namespace Torvitec.App.Core.Services.Permissions
             Guard.NotNull(permission, nameof(permission));
 
             // Only the permissions relevant to the current platform and version are checked. A set
-            // with none of them left is reported as granted if AreAllGranted holds for an empty
-            // collection.
+            // with none of them left is reported as granted.
             var status = await PermissionStatusCollection.ForPermissions(RelevantPermissionsInSet(permission)
                 .Select(attr => attr.Permission))
                 .ConfigureAwait(false);

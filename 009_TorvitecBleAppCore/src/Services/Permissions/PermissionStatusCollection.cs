@@ -34,7 +34,7 @@ namespace Torvitec.BleApp.Core.Services.Permissions
         public IReadOnlyList<BasePermission> Disabled => ForStatus(PermissionStatus.Disabled);
 
         /// <inheritdoc />
-        public bool AreAllGranted => _permissionLookup.Count == 1 && _permissionLookup.First().Key == PermissionStatus.Granted;
+        public bool AreAllGranted => _permissionLookup.Count == 0 || (_permissionLookup.Count == 1 && _permissionLookup.First().Key == PermissionStatus.Granted);
 
 
         /// <inheritdoc />
