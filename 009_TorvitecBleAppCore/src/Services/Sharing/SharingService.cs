@@ -123,6 +123,11 @@ namespace Torvitec.BleApp.Core.Services.Sharing
                     _logger.LogError($"FormatException: {ex.Message} . Stack: {ex.StackTrace} . Email Message {configuration} . Uristring {testString}");
                     completion.SetException(new MailClientNotFoundException());
                 }
+                catch (Exception ex)
+                {
+                    _logger.LogError($"Sharing Service: {ex.Message} . Stack: {ex.StackTrace}");
+                    completion.SetException(ex);
+                }
             });
             return completion.Task;
         }
