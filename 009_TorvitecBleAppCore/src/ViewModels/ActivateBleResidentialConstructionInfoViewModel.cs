@@ -25,6 +25,7 @@ namespace Torvitec.BleApp.Core.ViewModels
         private string _cancelText;
         private CancellationTokenSource _cancellationTokenSource;
         private CancellationToken _cancellationToken;
+        private Task _imageTask;
 
         public ActivateBleResidentialConstructionInfoViewModel(
             IMvxExtendedNavigationService navigationService,
@@ -50,8 +51,13 @@ namespace Torvitec.BleApp.Core.ViewModels
         public override void ViewAppeared()
         {
             base.ViewAppeared();
+            if (_imageTask != null && !_imageTask.IsCompleted)
+            {
+                return;
+            }
+
             // Runs on the thread pool because the loop blocks with Thread.Sleep.
-            Task.Run(() =>
+            _imageTask = Task.Run(() =>
             {
                 ChangeImageView(_cancellationToken);
             }, _cancellationToken);
