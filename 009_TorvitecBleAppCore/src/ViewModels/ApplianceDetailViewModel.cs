@@ -392,11 +392,10 @@ namespace Torvitec.BleApp.Core.ViewModels
                     .Navigate<CreateAdminKeyViewModel, ApplianceParameter, CreateKeyResult>(parameter)
                     .ConfigureAwait(false);
 
-                // CanAddAdmin is still computed from the current _keyCollection here, before
-                // LoadKeys replaces it.
-                await RaisePropertyChanged(() => CanAddAdmin).ConfigureAwait(false);
-
                 LoadKeys();
+
+                // CanAddAdmin is computed from the _keyCollection that LoadKeys just rebuilt.
+                await RaisePropertyChanged(() => CanAddAdmin).ConfigureAwait(false);
             }
             catch (TaskCanceledException)
             {
@@ -465,12 +464,17 @@ namespace Torvitec.BleApp.Core.ViewModels
         private void DoRemoveKey(AuthenticationKey key)
         {
             // Deletes from the key chain first; the list item is removed only if one represents
-            // the key, so an unknown key leaves the list as is.
+            // the key, and the list and header are then rebuilt from storage.
             _keyChainService.DeleteKey(_appliance, key);
             var listItem = Keys.FirstOrDefault(vm => vm.Represents(key));
 
             if (listItem != null)
                 Keys.Remove(listItem);
+
+            LoadKeys();
+            _ = RaisePropertyChanged(() => CanAddAdmin);
+            _ = RaisePropertyChanged(() => HasRootAccess);
+            _ = RaisePropertyChanged(() => CanEditAdminSettings);
         }
 
         private Task TriggerShowDeviceSettings()
