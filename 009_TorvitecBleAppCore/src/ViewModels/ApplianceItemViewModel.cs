@@ -124,7 +124,7 @@ namespace Torvitec.BleApp.Core.ViewModels
             _connectivity.WeakSubscribe(OnIsConnectedChanged);
 
             SetChannelViewModels(_appliance.Channels);
-            DeviceChannels.All(c => c.IsEnabled = ChannelsAreVisible);
+            DeviceChannels.ForEach(c => c.IsEnabled = ChannelsAreVisible);
             _knownDeviceUpdatedSubscription = _appliancesService.WeakSubscribe<IAppliancesService, ApplianceUpdatedEventArgs>(
                 "KnownDeviceUpdated",
                 OnKnownDeviceUpdated);
@@ -152,13 +152,13 @@ namespace Torvitec.BleApp.Core.ViewModels
         /// </summary>
         private void OnKnownDeviceUpdated(object sender, ApplianceUpdatedEventArgs e)
         {
-            if (UserAccessLevelInformation.AccessLevel != UserAccessLevel.NoValidKeys &&
+            if ((UserAccessLevelInformation?.AccessLevel ?? UserAccessLevel.NoValidKeys) != UserAccessLevel.NoValidKeys &&
                 IsConnected && State != ViewState.AllRight)
             {
                 State = ViewState.AllRight;
             }
 
-            if (UserAccessLevelInformation.AccessLevel == UserAccessLevel.NoValidKeys &&
+            if ((UserAccessLevelInformation?.AccessLevel ?? UserAccessLevel.NoValidKeys) == UserAccessLevel.NoValidKeys &&
                 State != ViewState.NoValdiKey)
             {
                 State = ViewState.NoValdiKey;
@@ -224,7 +224,7 @@ namespace Torvitec.BleApp.Core.ViewModels
                     case ViewState.AllRight:
                         return string.Empty;
                     case ViewState.NoValdiKey:
-                        return _userAccessLevelInformation.Summary;
+                        return _userAccessLevelInformation?.Summary ?? string.Empty;
                     case ViewState.OutOfBleRange:
                         return Strings.DeviceNotInRange;
                 }
