@@ -241,7 +241,7 @@ namespace Torvitec.BleApp.Core.ViewModels
             }
             if (await _permissionService.IsPermissionGranted(PermissionSetTelnoTra.BluetoothScan).ConfigureAwait(false) == false)
             {
-                return PlatformServiceName.NotificationService;
+                return PlatformServiceName.AppSettings;
             }
             // Technically already handled, but who knows...
             return PlatformServiceName.LocationService;
