@@ -249,8 +249,9 @@ namespace Torvitec.BleApp.Core.ViewModels
             var properties = Settings.BackingStorageKindForValue(values.Identifier);
 
             PersistSettingsAsync(properties)
-                .ContinueWith(_ =>
+                .ContinueWith(t =>
                 {
+                    t.GetAwaiter().GetResult();
                     RaisePropertyChanged(() => RelayFunctionValue);
                     RaisePropertyChanged(() => RelayHoldingTimeValue);
                     RaisePropertyChanged(() => Category);
