@@ -34,6 +34,7 @@ namespace Torvitec.BleApp.Core.ViewModels
         private ICommand _triggerReloadDeviceLog;
         private IAppliance _appliance;
         private bool haveData = false;
+        private IProgressDialog _loadingDialog;
 
         protected DeviceLogItemListViewModel.ViewState _state;
 
@@ -162,7 +163,8 @@ namespace Torvitec.BleApp.Core.ViewModels
             try
             {
                 this.haveData = true;
-                _userDialogs.Loading().Show();
+                _loadingDialog = _userDialogs.Loading();
+                _loadingDialog.Show();
                 // The root key check comes before the service call, so no log is requested without
                 // a valid root key. Its exception selects the no-root message.
                 this.EnsureHasRootKey(_appliance.DeviceId);
@@ -173,7 +175,7 @@ namespace Torvitec.BleApp.Core.ViewModels
             {
                 this.OnDeviceLogItemInfoLoadError(ex);
                 this.haveData = false;
-                _userDialogs.Loading().Hide();
+                _loadingDialog?.Hide();
             }
         }
         
@@ -193,13 +195,13 @@ namespace Torvitec.BleApp.Core.ViewModels
                
                 State = ViewState.ShowData;
                 this.RaiseAllPropertiesChanged();
-                _userDialogs.Loading().Hide();
+                _loadingDialog?.Hide();
                 
             }
             else 
             {
                 State = ViewState.NoData;
-                _userDialogs.Loading().Hide();
+                _loadingDialog?.Hide();
             }
 
             // Clears an earlier error so HasErrorMessage turns false after a successful reload.
