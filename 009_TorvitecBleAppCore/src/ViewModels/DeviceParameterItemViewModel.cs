@@ -322,7 +322,8 @@ namespace Torvitec.BleApp.Core.ViewModels
                     // for the PersistingToDevice state.
                     await DoLoadSettingsFromDeviceAsync(false).ConfigureAwait(false);
 
-                    OnDeviceSettingsPersisted();
+                    if (State != ViewState.LoadError)
+                        OnDeviceSettingsPersisted();
                 }
                 catch (Exception ex)
                 {
@@ -553,12 +554,18 @@ namespace Torvitec.BleApp.Core.ViewModels
             }
         }
 
+        private IProgressDialog _loadingDialog;
+
         void ShowLoadingIfBusy()
         {
+            _loadingDialog?.Hide();
+            _loadingDialog = null;
+
             if (Busy)
-                _userDialogs.Loading(BusyLabel).Show();
-            else
-                _userDialogs.Loading().Hide();
+            {
+                _loadingDialog = _userDialogs.Loading(BusyLabel);
+                _loadingDialog.Show();
+            }
         }
 
         /// <summary>

@@ -97,7 +97,8 @@ namespace Torvitec.BleApp.Core.ViewModels
                     await Task.Delay(150);
                     await DoLoadSettingsFromDeviceAsync(false).ConfigureAwait(false);
 
-                    OnDeviceSettingsPersisted();
+                    if (State != ViewState.LoadError)
+                        OnDeviceSettingsPersisted();
                 }
                 catch (Exception ex)
                 {
