@@ -408,6 +408,8 @@ namespace Torvitec.BleApp.Core.ViewModels
             // The start and end messages bracket the device interaction around both remove and
             // block.
             _messageBus.Publish<DeviceInteractionMessage>(new DeviceInteractionMessage(this, true));
+            try
+            {
             // ShareState is compared as text, so UpdateShareState must have set it before this
             // runs; it starts out null. An unshared key is only removed through the parent, while
             // any other state blocks it on the device first.
@@ -419,7 +421,11 @@ namespace Torvitec.BleApp.Core.ViewModels
             {
                 await DoBlockAsync(cancellationToken).ConfigureAwait(false);
             }
-            _messageBus.Publish<DeviceInteractionMessage>(new DeviceInteractionMessage(this, false));
+            }
+            finally
+            {
+                _messageBus.Publish<DeviceInteractionMessage>(new DeviceInteractionMessage(this, false));
+            }
         }
 
         private async Task DoBlockAsync(CancellationToken cancellationToken)
