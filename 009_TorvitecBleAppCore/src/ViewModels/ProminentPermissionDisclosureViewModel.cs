@@ -39,6 +39,8 @@ namespace Torvitec.BleApp.Core.ViewModels
 
         private IList<BubbleViewModel> _stateBubbleViewModelList = new List<BubbleViewModel>();
 
+        private Task _checkPermissionsTask = Task.CompletedTask;
+
         public ProminentPermissionDisclosureViewModel(IMvxNavigationService navigationService, IPermissionsService permissionsService)
         {
             Guard.NotNull(navigationService, nameof(navigationService));
@@ -48,9 +50,10 @@ namespace Torvitec.BleApp.Core.ViewModels
 
         public override async void Prepare(ProminentPermissionDisclosureParameter parameter)
         {
-            // Prepare does not wait for this async void call, so ViewAppeared can run before the
-            // status checks have filled the request list.
-            await CheckPermissionsAlreadyGranted(parameter.PermissionRequests).ConfigureAwait(false);
+            // Prepare does not wait for this async void call, so the task is kept and ViewAppeared
+            // waits for the status checks to fill the request list.
+            _checkPermissionsTask = CheckPermissionsAlreadyGranted(parameter.PermissionRequests);
+            await _checkPermissionsTask.ConfigureAwait(false);
         }
 
         private async Task CheckPermissionsAlreadyGranted(IList<ProminentAndroidPermissionDisclosureModel> permissionRequests)
@@ -74,6 +77,7 @@ namespace Torvitec.BleApp.Core.ViewModels
         public override async void ViewAppeared()
         {
             base.ViewAppeared();
+            await _checkPermissionsTask;
             await UpdateView().ConfigureAwait(false);
 
             // When every remaining request is skippable the screen closes straight away after the
