@@ -357,7 +357,10 @@ public abstract class SettingsPersistanceBaseViewModel<TSettings, TParameter> : 
 
                     await DoLoadSettingsFromDeviceAsync(false).ConfigureAwait(false);
 
-                    OnDeviceSettingsPersisted();
+                    if (State != ViewState.LoadError)
+                    {
+                        OnDeviceSettingsPersisted();
+                    }
                 }
                 catch (Exception exception)
                 {
