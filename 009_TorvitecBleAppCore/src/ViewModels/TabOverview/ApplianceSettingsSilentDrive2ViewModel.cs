@@ -245,7 +245,7 @@ namespace Torvitec.BleApp.Core.ViewModels.TabOverview
 				Settings.RawSettings.TryGetValue(_appliance.GetMenuGroupForMenuNumber(input.Item2), out secondSetting);
 				// A pair becomes one item only when both of its menu groups returned values. If
 				// either is empty, the pair is left out.
-				if (firstSetting.Any() && secondSetting.Any())
+				if (firstSetting != null && secondSetting != null && firstSetting.Any() && secondSetting.Any())
 				{
 					var firstMenuDevice = _appliance.GetMenuForMenuNumber(input.Item1);
 					var secondMenuDevice = _appliance.GetMenuForMenuNumber(input.Item2);
@@ -269,7 +269,7 @@ namespace Torvitec.BleApp.Core.ViewModels.TabOverview
 			{
 				var featureSetting = new SortedSet<short>();
 				Settings.RawSettings.TryGetValue(_appliance.GetMenuGroupForMenuNumber(input), out featureSetting);
-				if (featureSetting.Any())
+				if (featureSetting != null && featureSetting.Any())
 				{
 					var device = _appliance.GetMenuForMenuNumber(input);
 					device.SetConfiguredPropertyParameter((int)featureSetting.First());
