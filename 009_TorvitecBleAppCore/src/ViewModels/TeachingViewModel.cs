@@ -213,7 +213,7 @@ namespace Torvitec.BleApp.Core.ViewModels
             // The continuation runs on the default (thread pool) scheduler, not the caller's
             // context. Cancelling PageCancellationToken ends teaching and the continuation then
             // closes the page.
-            _appliancesService.TeachNewDeviceAsync(_qrCode, PageCancellationToken).ContinueWith(OnNewDeviceTeachedAsync, TaskScheduler.Default);
+            _appliancesService.TeachNewDeviceAsync(_qrCode, PageCancellationToken).ContinueWith(OnNewDeviceTeachedAsync, TaskScheduler.Default).Unwrap().InterceptFailures();
         }
 
         /// <summary>
@@ -263,7 +263,7 @@ namespace Torvitec.BleApp.Core.ViewModels
                 else if (prod == Product.ROLLMATIC_2 && task.Result.Device.GetKindOfDevice() != DeviceKind.SilentDrive2)
                 {
                     TransitionToFailure(Strings.TeachingFailedRollmaticTorvitec);
-                    _showResetDriveBleHint = true;
+                    ShowResetDriveBleHint = true;
                 }
                 else if (task.Result.Device?.GetKindOfDevice() == DeviceKind.SilentDrive2)
                 {
@@ -271,7 +271,7 @@ namespace Torvitec.BleApp.Core.ViewModels
                     // SilentDrive steps instead of the Supramatic ones.
                     TransitionToFailure(Strings.TeachingFailedSilentdrive2Torvitec);
                     _deviceIsSilentDrive = true;
-                    _showResetDriveBleHint = true;
+                    ShowResetDriveBleHint = true;
                 }
                 else
                 {
@@ -306,7 +306,7 @@ namespace Torvitec.BleApp.Core.ViewModels
                         TransitionToFailure(Strings.TeachingFailedResidential);
                     }
                     // Every product reaching this branch also offers reset guidance.
-                    _showResetDriveBleHint = true;
+                    ShowResetDriveBleHint = true;
                 }
 
                 return;
@@ -321,8 +321,16 @@ namespace Torvitec.BleApp.Core.ViewModels
             // user never confirms a name. ChooseDeviceName later renames it.
             string name = DefaultNameForDevice(_teachedDevice, task.Result.CustomerID);
 
-            await CreateApplianceAsync(name)
-                    .ConfigureAwait(false);
+            try
+            {
+                await CreateApplianceAsync(name)
+                        .ConfigureAwait(false);
+            }
+            catch (Exception e)
+            {
+                TransitionToFailure(UserfacingExceptions.Message(e));
+                return;
+            }
 
             TransitionToSuccess(Strings.TeachingSuccessful);
         }
@@ -363,7 +371,7 @@ namespace Torvitec.BleApp.Core.ViewModels
                 {
                     if (DeviceClassConstants.Supramatic4ProductIDs.Contains(ex.Device.BluetoothService.ServiceState.Data.SerialNumber.ProductID) || ex.Device.BluetoothService.Product == Product.ROLLMATIC_2)
                     {
-                        _showBleActivationHint = true;
+                        ShowBleActivationHint = true;
                     }
                 }
             }
