@@ -1,6 +1,7 @@
 using System.ComponentModel;
 using System.Reflection;
 using System.Runtime.CompilerServices;
+using System.Threading;
 
 #nullable enable
 
@@ -77,6 +78,7 @@ public sealed class
     private readonly TPropertyType          _value;
 
     private Action? _continuation;
+    private volatile bool _completed;
 
     public PropertyChangeAwaiter (
         INotifyPropertyChanged instance,
@@ -91,7 +93,8 @@ public sealed class
         _value = value;
 
         // Subscribing in the constructor means an event raised between construction and
-        // OnCompleted finds no continuation yet; the handler still unsubscribes in that case.
+        // OnCompleted finds no continuation yet; OnCompleted then sees it completed and resumes
+        // at once.
         PropertyChangedReflection.SubscribePropertyChangedEvent (
             _instance,
             OnPropertyChanged);
@@ -116,7 +119,8 @@ public sealed class
                 _instance,
                 OnPropertyChanged);
 
-            _continuation?.Invoke ();
+            _completed = true;
+            Interlocked.Exchange (ref _continuation, null)?.Invoke ();
         }
     }
 
@@ -135,7 +139,12 @@ public sealed class
 
     public void OnCompleted (Action continuation)
     {
-        _continuation = continuation;
+        Interlocked.Exchange (ref _continuation, continuation);
+
+        if (_completed)
+        {
+            Interlocked.Exchange (ref _continuation, null)?.Invoke ();
+        }
     }
 
     /// <summary>
