@@ -59,14 +59,17 @@ namespace Torvitec.Core.Threading.Tasks {
     /// waits until timeout or forever with -1.
     /// </summary>
     public static async Task WaitUntil(bool condition, int frequency = 25, int timeout = -1) {
+      var cts = new CancellationTokenSource();
       var wt = Task.Run(async () => {
-        while (!condition)
+        while (!condition && !cts.IsCancellationRequested)
           await Task.Delay(frequency).ConfigureAwait(false);
       });
 
       // Whichever task finishes first decides; when the delay wins, TimeoutException is thrown.
-      if (wt != await Task.WhenAny(wt, Task.Delay(timeout)).ConfigureAwait(false))
+      if (wt != await Task.WhenAny(wt, Task.Delay(timeout)).ConfigureAwait(false)) {
+        cts.Cancel();
         throw new TimeoutException();
+      }
     }
   }
 }
