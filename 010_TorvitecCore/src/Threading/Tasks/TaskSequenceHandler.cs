@@ -23,28 +23,35 @@ namespace Torvitec.Core.Threading.Tasks {
       if (_isRunning)
         return;
 
-      // StartNew with an async lambda returns the outer task, which completes at the first await
-      // inside, not when the sequence ends.
+      // StartNew with an async lambda returns an outer task; Unwrap gives a task that completes
+      // when the sequence ends.
       await Task.Factory.StartNew(() => ExecuteTasks(token), token, TaskCreationOptions.LongRunning,
-        TaskScheduler.Default).ConfigureAwait(false);
+        TaskScheduler.Default).Unwrap().ConfigureAwait(false);
     }
 
     /// <summary>
-    /// The running flag is only reset on success; an exception or cancellation leaves it true.
+    /// The running flag is reset when the run ends, whether it succeeds, fails or is cancelled.
     /// </summary>
     private async Task ExecuteTasks(CancellationToken token) {
       _isRunning = true;
+      try {
       // This semaphore is local to each run, so it does not serialize separate runs.
       var s = new SemaphoreSlim(1);
       await s.WaitAsync(token).ConfigureAwait(false);
       // Queued factories stay in the list, so each run executes all of them again.
-      foreach (var task in _queue) {
+      List<Func<Task>> snapshot;
+      lock (_queue) {
+        snapshot = new List<Func<Task>>(_queue);
+      }
+      foreach (var task in snapshot) {
         token.ThrowIfCancellationRequested();
         await task().ConfigureAwait(false);
       }
 
       s.Release();
-      _isRunning = false;
+      } finally {
+        _isRunning = false;
+      }
     }
   }
 }
