@@ -143,12 +143,12 @@ namespace Forms.UI.Controls.ViewModels
             {
                 SetProperty(ref _position, value);
 
-                // Last is checked before first, so a one-slide list at 0 hides Next and shows
-                // Back. An empty list gives Count - 1 = -1, so 0 falls to the first-slide branch.
+                // Last is checked before first, so a one-slide list at 0 hides Next and also
+                // hides Back. An empty list gives Count - 1 = -1, so 0 falls to the first-slide branch.
                 if (LastPositionReached())
                 {
                     NextButtonVisible = false;
-                    BackButtonVisible = true;
+                    BackButtonVisible = !FirstPositionReached();
                 }
                 else if (FirstPositionReached())
                 {
