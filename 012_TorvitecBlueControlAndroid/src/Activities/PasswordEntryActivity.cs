@@ -139,6 +139,9 @@ namespace Torvitec.BlueControl.Android.Activities
                       .TwoWay();
             bindingSet.Bind(SupportActionBar).For(v => v.Title)
                       .To(vm => vm.ToolbarTitle);
+            bindingSet.Bind(this).For(v => v.ErrorOccurredInteraction)
+                      .To(vm => vm.ErrorOccurredInteraction)
+                      .OneWay();
 
             // None of the bindings above take effect until Apply is called.
             bindingSet.Apply();
