@@ -168,7 +168,7 @@ namespace Torvitec.BlueControl.Android.Presenters
                 {
                     activity.Finish();
                     // A short pause between finishes, also on the fallback path when none match.
-                    await Task.Delay(100).ConfigureAwait(false);
+                    await Task.Delay(100);
                 }
             }
 
