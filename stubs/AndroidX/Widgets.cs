@@ -71,6 +71,7 @@ namespace AndroidX.RecyclerView.Widget
         public void SetLayoutManager(LayoutManager layout) => _layoutManager = layout;
         private LayoutManager _layoutManager;
         public void AddItemDecoration(ItemDecoration decor) { }
+        public void GetDecoratedBoundsWithMargins(View view, Android.Graphics.Rect outBounds) { }
         public int GetChildAdapterPosition(View child) => (child.Tag as ViewHolder)?.AdapterPosition ?? -1;
         public ViewHolder FindViewHolderForAdapterPosition(int position) => position >= 0 && position < _holders.Count ? _holders[position] : null;
 
@@ -105,6 +106,7 @@ namespace AndroidX.RecyclerView.Widget
         public abstract class ItemDecoration : Java.Lang.Object
         {
             public virtual void GetItemOffsets(Android.Graphics.Rect outRect, View view, RecyclerView parent, State state) { }
+            public virtual void OnDraw(Android.Graphics.Canvas c, RecyclerView parent, State state) { }
         }
         public class State : Java.Lang.Object { }
     }

@@ -33,6 +33,7 @@ namespace Android.Views
         public bool LongClickable { get; set; }
         public string ContentDescription { get; set; }
         public float Alpha { get; set; } = 1;
+        public float TranslationX { get; set; }
         public float TranslationY { get; set; }
         public float Elevation { get; set; }
         public float Rotation { get; set; }

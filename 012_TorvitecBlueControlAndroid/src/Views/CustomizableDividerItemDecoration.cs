@@ -47,5 +47,26 @@ namespace Torvitec.BlueControl.Android.Views
 
             base.GetItemOffsets(outRect, view, parent, state);
         }
+
+        public override void OnDraw(Canvas c, RecyclerView parent, RecyclerView.State state)
+        {
+            // Items left without an offset have no room for a divider, so theirs is clipped away.
+            c.Save();
+            var bounds = new Rect();
+            var itemCount = parent.GetAdapter().ItemCount;
+            for (var i = 0; i < parent.ChildCount; i++)
+            {
+                var child = parent.GetChildAt(i);
+                var position = parent.GetChildAdapterPosition(child);
+                if ((!ShowFirstDivider && position < 1) || (!ShowLastDivider && position == itemCount - 1))
+                {
+                    parent.GetDecoratedBoundsWithMargins(child, bounds);
+                    bounds.Offset((int)System.Math.Round(child.TranslationX), (int)System.Math.Round(child.TranslationY));
+                    c.ClipRect(bounds, Region.Op.Difference);
+                }
+            }
+            base.OnDraw(c, parent, state);
+            c.Restore();
+        }
     }
 }
