@@ -49,7 +49,7 @@ namespace Torvitec.BlueControl.Android.Views
             set {
 
                 _hasError = value;
-                Background = value ? defaultShape : errorShape;
+                Background = value ? errorShape : defaultShape;
             }
         }
 
