@@ -68,6 +68,7 @@ namespace Torvitec.BlueControl.Core.Commands
         private async Task ExecuteWithConnectionAsync(IDeviceConnection connection)
         {
             Guard.NotNull(connection, nameof(connection));
+            Result = true;
 
             try
             {
