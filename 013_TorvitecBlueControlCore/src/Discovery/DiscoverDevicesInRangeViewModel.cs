@@ -155,9 +155,9 @@ namespace Torvitec.BlueControl.Core.Discovery
                     await Task.Delay(DelayMockDiscovery, PageCancellationToken)
                     .ContinueWith(_ =>
                     {
-                        // Runs on the default task scheduler, not the UI thread, so the collection
-                        // is changed off the UI thread here.
-                        AddMocksToDeviceList();
+                        // Runs on the default task scheduler, so the collection change is passed
+                        // to the UI thread here.
+                        InvokeOnMainThread(AddMocksToDeviceList);
                     }, PageCancellationToken, TaskContinuationOptions.OnlyOnRanToCompletion, TaskScheduler.Default)
                             .ConfigureAwait(false);
                 }
@@ -196,10 +196,13 @@ namespace Torvitec.BlueControl.Core.Discovery
         private void OnDeviceFound(object sender, DeviceEventArgs e)
         {
             var device = e.Device;
-            if (ShouldInclude(device))
+            InvokeOnMainThread(() =>
             {
-                Include(device);
-            }
+                if (ShouldInclude(device))
+                {
+                    Include(device);
+                }
+            });
         }
 
         /// <summary>
@@ -268,11 +271,14 @@ namespace Torvitec.BlueControl.Core.Discovery
                 return;
             }
 
-            var labelItem = FindItemFor(device);
-            if (labelItem != null)
+            InvokeOnMainThread(() =>
             {
-                Remove(labelItem);
-            }
+                var labelItem = FindItemFor(device);
+                if (labelItem != null)
+                {
+                    Remove(labelItem);
+                }
+            });
         }
 
         private DeviceInRangeViewModel? FindItemFor(IDevice device)
