@@ -1,3 +1,4 @@
+using System.Linq;
 using Torvitec.Core;
 using MvvmCross.Localization;
 
@@ -13,7 +14,8 @@ namespace Torvitec.BlueControl.Core.Extensions.MvvmCross.LanguageBinder
             // The count is passed as the first format argument, so the text can show it as well as
             // choose by it.
             var key = settings.Evaluate(count);
-            return languageBinder.GetText(key, count, args);
+            var formatArgs = new object[] { count }.Concat(args ?? new object[0]).ToArray();
+            return languageBinder.GetText(key, formatArgs);
         }
     }
 }
