@@ -60,28 +60,29 @@ namespace Torvitec.BlueControl.Core.Loading.States
         {
             // Yields so the loader runs after TransitionTo has returned and released its lock,
             // rather than synchronously inside it.
+            var token = _pageDisappearing.Token;
             await Task.Yield();
 
             try
             {
                 // If the page hides, the machine moves to LoadingCancelled straight away, without
                 // waiting for the loader to notice the token.
-                _pageDisappearing.Token.Register(() =>
+                token.Register(() =>
                 {
                     TransitionTo(StateMachine.LoadingCancelled);
                     return;
                 });
 
-                var result = await _loader(intent, parameter, _pageDisappearing.Token).ConfigureAwait(continueOnCapturedContext: false);
+                var result = await _loader(intent, parameter, token).ConfigureAwait(continueOnCapturedContext: false);
 
                 // When cancelled, the registration has already moved the machine to
                 // LoadingCancelled. Reporting the result too would be an invalid transition.
-                if (!_pageDisappearing.Token.IsCancellationRequested)
+                if (!token.IsCancellationRequested)
                 {
                     TransitionTo(NextStateForResult(result), result);
                 }
             }
-            catch (OperationCanceledException)
+            catch (OperationCanceledException) when (token.IsCancellationRequested)
             {
                 // this is okay since the page will reappear and reload the content
                 return;
