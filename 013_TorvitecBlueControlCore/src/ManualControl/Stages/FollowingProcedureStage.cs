@@ -120,7 +120,15 @@ namespace Torvitec.BlueControl.Core.ManualControl.Stages
 				await _presentation.ShowAsync().ConfigureAwait(false);
 			}
 
-			_currentFollowingProcedure = await _context.StartFollowingProcedureAsync(request.TargetProcedureNumber, request.Value).ConfigureAwait(false);
+			try
+			{
+				_currentFollowingProcedure = await _context.StartFollowingProcedureAsync(request.TargetProcedureNumber, request.Value).ConfigureAwait(false);
+			}
+			catch
+			{
+				await ClosePresentationAsync().ConfigureAwait(false);
+				throw;
+			}
 
 			try
 			{
