@@ -87,7 +87,10 @@ namespace Torvitec.BlueControl.Core.Menus.Concept.Caching
             {
                 while (_cachedConcepts.Count > Size)
                 {
-                    _cachedConcepts.TryDequeue(out _);
+                    if (!_cachedConcepts.TryDequeue(out _))
+                    {
+                        break;
+                    }
                 }
             }
         }
