@@ -4,8 +4,8 @@ namespace Torvitec.BlueControl.Core.Menus.Concept.Caching
 {
     /// <summary>
     /// Invokes the reset callback on Dispose. The finalizer calls it as well, so without an
-    /// explicit Dispose the callback still runs later during garbage collection, and running it a
-    /// second time is not prevented.
+    /// explicit Dispose the callback still runs later during garbage collection; an explicit
+    /// Dispose keeps the finalizer from running it again.
     /// </summary>
     public class MenuConceptCachingOperation : IDisposable
     {
@@ -23,6 +23,7 @@ namespace Torvitec.BlueControl.Core.Menus.Concept.Caching
 
         public void Dispose()
         {
+            GC.SuppressFinalize(this);
             _resetCache?.Invoke();
         }
     }
