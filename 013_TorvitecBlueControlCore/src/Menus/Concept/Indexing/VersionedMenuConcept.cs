@@ -88,9 +88,11 @@ namespace Torvitec.BlueControl.Core.Menus.Concept.Indexing
         {
             unchecked
             {
-                // Hashes the list reference, not its contents.
+                // Hashes the versions in order, matching Equals.
                 return ((Filename != null ? Filename.GetHashCode() : 0) * 397)
-                       ^ (SupportedVersions != null ? SupportedVersions.GetHashCode() : 0);
+                       ^ (SupportedVersions != null
+                           ? SupportedVersions.Aggregate(17, (h, v) => h * 31 + EqualityComparer<ControlVersion>.Default.GetHashCode(v))
+                           : 0);
             }
         }
     }
