@@ -319,6 +319,8 @@ namespace Torvitec.BlueControl.Core.Menus.Concept.Input.Xml.V10
 				max = element.Attribute<short>("max");
 			if(element.Attributes("default").Any())
 				defaultValue = element.Attribute<short>("default");
+			else
+				defaultValue = min;
 			if(element.Attributes("unit").Any())
 				unit = (string)element.Attribute("unit");
 

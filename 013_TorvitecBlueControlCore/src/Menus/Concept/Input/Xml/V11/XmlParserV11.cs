@@ -280,6 +280,10 @@ namespace Torvitec.BlueControl.Core.Menus.Concept.Input.Xml.V11
             {
                 @default = element.Attribute<short>("default");
             }
+            else
+            {
+                @default = min;
+            }
             if (element.Attributes("unit").Any())
             {
                 unit = element.Attribute("unit", false, null);
