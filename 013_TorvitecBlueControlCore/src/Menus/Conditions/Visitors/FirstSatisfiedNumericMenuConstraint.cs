@@ -4,8 +4,8 @@ using Torvitec.BlueControl.Core.Menus.Concept;
 namespace Torvitec.BlueControl.Core.Menus.Conditions.Visitors
 {
     /// <summary>
-    /// Picks the last constraint whose condition holds, because each satisfied event overwrites the
-    /// previous one, and falls back to the first constraint.
+    /// Picks the first constraint whose condition holds, because later satisfied events in the same
+    /// visit are ignored, and falls back to the first constraint.
     /// </summary>
     public class FirstSatisfiedNumericMenuConstraint : INumericMenuConstraintProvider
     {
@@ -13,6 +13,7 @@ namespace Torvitec.BlueControl.Core.Menus.Conditions.Visitors
         private readonly IMenuLifecycle _lifecycle;
         private readonly INumericMenuConstraintProvider _fallback;
         private NumericMenuConstraint _current;
+        private bool _matchedInVisit;
 
         private readonly NumericMenuConstraintVisitor _visitor = new NumericMenuConstraintVisitor();
 
@@ -36,6 +37,7 @@ namespace Torvitec.BlueControl.Core.Menus.Conditions.Visitors
                 }
                 // The visit runs on every read, yet _current is never reset, so a constraint found
                 // earlier survives if none matches now.
+                _matchedInVisit = false;
                 _visitor.Visit(_menu, _lifecycle);
                 return _current ?? _fallback.Constraint;
             }
@@ -44,8 +46,9 @@ namespace Torvitec.BlueControl.Core.Menus.Conditions.Visitors
         private void OnConstraintSatisfied(object sender, NumericMenuConstraintSatisfiedEventArgs e)
         {
             // Only events for this menu instance count, compared by reference.
-            if (e.Menu == _menu)
+            if (e.Menu == _menu && !_matchedInVisit)
             {
+                _matchedInVisit = true;
                 _current = e.Constraint;
             }
         }
