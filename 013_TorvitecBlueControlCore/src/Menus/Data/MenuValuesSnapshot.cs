@@ -183,14 +183,14 @@ namespace Torvitec.BlueControl.Core.Menus.Data
         IEnumerator IEnumerable.GetEnumerator() => _values.GetEnumerator();
 
         /// <summary>
-        /// Because the difference is one-sided, a snapshot equals any superset of itself, so this
-        /// relation is not symmetric.
+        /// The difference is checked in both directions, so a snapshot does not equal a superset
+        /// of itself.
         /// </summary>
         public bool Equals(IMenuValuesSnapshot other)
         {
             Guard.NotNull(other, nameof(other));
 
-            return !MenuIndexesForValueDifferencesTo(other).Any();;
+            return !MenuIndexesForValueDifferencesTo(other).Any() && !other.Except(this).Any();
         }
 
         public override bool Equals(object obj)
