@@ -100,7 +100,7 @@ namespace Torvitec.BlueControl.Core.Menus.Info
         /// </summary>
         private IEnumerable<MenuInfo> Where(MenuInfoQuery query)
         {
-            return _menuInfos.Where(info => query.Numbers.Contains(info.Number));
+            return (_menuInfos ?? Enumerable.Empty<MenuInfo>()).Where(info => query.Numbers.Contains(info.Number));
         }
 
         private String CombinedTitle(IEnumerable<MenuInfo> infos)
