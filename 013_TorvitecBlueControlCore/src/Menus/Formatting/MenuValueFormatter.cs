@@ -64,9 +64,10 @@ namespace Torvitec.BlueControl.Core.Menus.Formatting
         {
             try
             {
-                // The value holds day times 100 plus month, so 2412 shows as "24.12."; year 1 is
-                // fixed only to form a date, and an invalid day or month shows "--".
-                var date = new DateOnly(1, value % 100, value / 100);
+                // The value holds day times 100 plus month, so 2412 shows as "24.12."; the leap
+                // year 4 is fixed only to form a date, so 29 February shows too, and an invalid
+                // day or month shows "--".
+                var date = new DateOnly(4, value % 100, value / 100);
                 return date.ToString("dd.MM.", CultureInfo.InvariantCulture);
             }
             catch (ArgumentOutOfRangeException)

@@ -132,7 +132,8 @@ namespace Torvitec.BlueControl.Core.Menus.Timing
 
             // Components are applied without persisting, so the menus are written once after all
             // parts are combined.
-            foreach (var timestamp in timestamps)
+            // The year is applied first, so the day and month are checked against the new year.
+            foreach (var timestamp in timestamps.OrderBy(t => t.Unit != TimestampUnit.Year))
                 SetComponentValue(timestamp, origin, false);
 
             SetMenuValues(origin);
@@ -308,9 +309,9 @@ namespace Torvitec.BlueControl.Core.Menus.Timing
             switch (timestamp.Unit)
             {
                 case TimestampUnit.Year:
-                    // Month and day are kept; changing the year from a leap year to a non-leap
-                    // year on 29 February makes DateOnly throw.
-                    SetDate(new DateOnly(timestamp, date.Month, date.Day), origin, persist);
+                    // Month and day are kept; on 29 February the day becomes the last day of the
+                    // month when the new year is not a leap year.
+                    SetDate(new DateOnly(timestamp, date.Month, Math.Min(date.Day, DateTime.DaysInMonth(timestamp, date.Month))), origin, persist);
                     break;
                 case TimestampUnit.DayAndMonth:
                     // The decoded pair is (day, month), matching the order used when encoding.
