@@ -269,7 +269,11 @@ namespace Torvitec.BlueControl.Core.ServiceAndMaintenance
                         .ConfigureAwait(false);
 
                     await DisconnectCommand.ExecuteAsync(Connection.Confirmation.None).ConfigureAwait(false);
+                    return;
                 }
+
+                _userDialogs.Toast(Strings.MenuChangesFailed);
+                RaiseIsModifiedPropertyChanged();
             }
             catch (ErrorException ex)
             {
