@@ -175,7 +175,7 @@ namespace Torvitec.BlueControl.Core.Sharing.ControlReport.Encode
 
             Sheet worksheet = new Sheet {
                 Id = workbookPart.GetIdOfPart(worksheetPart),
-                SheetId = _currentSheetId++,
+                SheetId = ++_currentSheetId,
                 Name = name
             };
 
@@ -449,7 +449,7 @@ namespace Torvitec.BlueControl.Core.Sharing.ControlReport.Encode
 
         private CellValues DetectCellType(string value)
         {
-            // With invariant culture and AllowThousands, "1,000" counts as a number. Leading and
+            // With invariant culture, text with a comma such as "1,000" is not a number. Leading and
             // trailing spaces and exponents such as "1e3" are also accepted.
             if (RepresentsDoubleValue(value))
             {
@@ -463,7 +463,7 @@ namespace Torvitec.BlueControl.Core.Sharing.ControlReport.Encode
 
         private static bool RepresentsDoubleValue(string value)
         {
-            return double.TryParse(value, NumberStyles.AllowDecimalPoint | NumberStyles.AllowExponent | NumberStyles.AllowLeadingSign | NumberStyles.AllowLeadingWhite | NumberStyles.AllowThousands | NumberStyles.AllowTrailingWhite, CultureInfo.InvariantCulture, out _);
+            return double.TryParse(value, NumberStyles.AllowDecimalPoint | NumberStyles.AllowExponent | NumberStyles.AllowLeadingSign | NumberStyles.AllowLeadingWhite | NumberStyles.AllowTrailingWhite, CultureInfo.InvariantCulture, out _);
         }
 
         private static bool RepresentsBooleanValue(string value)
