@@ -177,8 +177,10 @@ namespace Torvitec.BlueControl.Core.Sharing.ControlReport
                 var limit = maxMailUriLength - mailToBaseLength - email.Subject.Length -
                             email.To.Sum(x => x.Length) - email.Attachments.Sum(x => x.Length) - appendix.Length;
 
-                // The body keeps its first limit characters and then ends with the hint.
-                email.Body = body.Substring(0, limit).Insert(limit, appendix);
+                limit = Math.Max(0, limit);
+                // A body longer than the limit keeps its first limit characters and then ends with the hint.
+                if (body.Length > limit)
+                    email.Body = body.Substring(0, limit).Insert(limit, appendix);
             }
 
             try
