@@ -54,6 +54,10 @@ namespace Torvitec.BlueControl.Core.Sharing
                 {
                     completion.SetException(new MailClientNotFoundException());
                 }
+                catch (System.Exception ex)
+                {
+                    completion.SetException(ex);
+                }
             });
             
             return completion.Task;
