@@ -142,7 +142,7 @@ namespace Torvitec.BlueControl.Core.Templating.ViewModels
             // already been returned.
             if (viewFinishing && !this._hasResult)
             {
-                this.CloseCompletionSource?.SetResult(null);
+                this.CloseCompletionSource?.TrySetResult(null);
             }
 
             base.ViewDestroy(viewFinishing);
@@ -397,9 +397,9 @@ namespace Torvitec.BlueControl.Core.Templating.ViewModels
                 this._repository.Update(configuration);
             }
 
-            // Reloads so the list reflects the migrated configurations. This runs on the
-            // continuation thread, not on the main thread.
-            this.LoadTemplates();
+            // Reloads so the list reflects the migrated configurations. The reload is dispatched
+            // to the main thread because this runs on the continuation thread.
+            await this._mainThreadDispatcher.ExecuteOnMainThreadAsync(() => this.LoadTemplates(), true).ConfigureAwait(false);
         }
     }
 }
