@@ -213,6 +213,13 @@ namespace Torvitec.BlueControl.Core.Pipelining
                     }
                 }
             }
+            catch
+            {
+                // A callback that throws, such as one from ThrowOnFailure or ThrowOnCancel, ends the
+                // run here; the state is reset so the pipeline can be run again.
+                Shutdown();
+                throw;
+            }
             finally
             {
                 // Runs on every exit path, including the early returns and rethrows above.
@@ -248,13 +255,19 @@ namespace Torvitec.BlueControl.Core.Pipelining
             if (await _currentStage.TryCancelAsync().ConfigureAwait(false))
             {
                 // The loop acts on Cancelling only before the next stage starts.
-                _state = PipelineState.Cancelling;
+                if (_state == PipelineState.TryCancelling)
+                {
+                    _state = PipelineState.Cancelling;
+                }
 
                 return true;
             }
 
             // We failed at cancelling
-            _state = PipelineState.Running;
+            if (_state == PipelineState.TryCancelling)
+            {
+                _state = PipelineState.Running;
+            }
 
             // The stage refused, so the run carries on as if no request was made.
             return false;
