@@ -1,4 +1,5 @@
 using SAL.BlueConnect.API.Devices;
+using SAL.BlueConnect.API.Devices.Info;
 using SAL.BlueConnect.API.Devices.Register;
 
 namespace Protocol.Tests;
@@ -19,6 +20,15 @@ public class QrCodeTests
         Assert.Equal(440507000010000042UL, device.RegisterDeviceData.SerialNumber.SerialNo);
         Assert.Equal("TUlJQklq", device.RegistrationKey);
         Assert.Equal(Device.CreateDeviceIDFromSerialNo(440507000010000042UL, 2, 0x11), device.RegisterDeviceId);
+    }
+
+    [Fact]
+    public void VersionFourCodeEndingWithTheCustomerIdGivesTheCustomer()
+    {
+        var device = new RegisterDevice("040211" + "0000300" + "05" + "07" + "00001" + "0000042" + "02");
+
+        Assert.Equal(440507000010000042UL, device.RegisterDeviceData.SerialNumber.SerialNo);
+        Assert.Equal(CustomerID.Cymero, device.CustomerID);
     }
 
     [Theory]
