@@ -67,6 +67,18 @@ public class SignedIoTests
     }
 
     [Fact]
+    public void SoftwareVersionOfFourteenBytesIsReadIntoTheCache()
+    {
+        var cache = NewCache();
+        var payload = System.Text.Encoding.ASCII.GetBytes("V1.02.03 B0042");
+
+        var state = new SignedReader(cache).ReadPackage(RemoteDevice.Empty, KeyChainTests.Notification(SignedNotificationType.SOFTWARE_VERSION, payload));
+
+        Assert.True(state.LastResponsePackageReceived);
+        Assert.Equal("V1.02.03 B0042", cache.SoftwareVersionForDevice);
+    }
+
+    [Fact]
     public void ErrorNotificationCancelsTheSequenceWithItsCode()
     {
         var state = new SignedReader(NewCache()).ReadPackage(RemoteDevice.Empty, KeyChainTests.Notification(SignedNotificationType.USER_OR_OTK_INVALID, new byte[0]));
