@@ -9,6 +9,8 @@ using HAL.TransferClient.Interfaces;
 using PAL.TransferStream;
 using UTIL.DependencyService;
 
+[assembly: CollectionBehavior(DisableTestParallelization = true)] // DependencyService is static
+
 public class PalTransferManagerTests
 {
     [Fact]
