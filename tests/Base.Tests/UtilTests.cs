@@ -81,6 +81,25 @@ public class StateMachineTests
         Assert.Same(c, machine.Active);
         Assert.Equal(new[] { "tick", "changed a>a", "exit a", "enter b", "changed a>b", "exit b", "enter c", "changed b>c" }, ctx.Trace);
     }
+
+    [Fact]
+    public void A_throwing_condition_does_not_stop_later_triggers()
+    {
+        var ctx = new Ctx();
+        var idle = new State("idle");
+        var running = new State("running");
+        idle.Outgoing = new[]
+        {
+            new Transition<Ctx>(running, "check", c => throw new InvalidOperationException("broken")),
+            new Transition<Ctx>(running, "start"),
+        };
+        var machine = new Machine(idle, ctx);
+
+        Assert.Throws<InvalidOperationException>(() => machine.Fire("check"));
+        machine.Fire("start");
+
+        Assert.Same(running, machine.Active);
+    }
 }
 
 public class DependencyAndCipherTests
