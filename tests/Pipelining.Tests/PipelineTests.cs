@@ -4,6 +4,7 @@ using System.Threading.Tasks;
 using MvvmCross.Exceptions;
 using MvvmCross.IoC;
 using Torvitec.BlueControl.Core.Pipelining;
+using Torvitec.BlueControl.Core.Pipelining.Exceptions;
 using Torvitec.BlueControl.Core.Pipelining.Stages;
 
 namespace Pipelining.Tests
@@ -99,6 +100,19 @@ namespace Pipelining.Tests
             Assert.False(refused.Successful);
             Assert.IsType<RefusingStage>(Assert.Single(refused.FailedStages));
             Assert.Empty(payload);
+        }
+
+        [Fact]
+        public async Task ThrowOnFailure_RethrowsOnEveryRun_AndThePipelineCanRunAgain()
+        {
+            var pipeline = NewBuilder()
+                .UseConfiguration(new PipelineConfiguration(PipelineFailureHandling.Continue))
+                .Add<ThrowingStage>()
+                .ThrowOnFailure()
+                .Build();
+
+            await Assert.ThrowsAsync<StageFailedException>(() => pipeline.RunAsync());
+            await Assert.ThrowsAsync<StageFailedException>(() => pipeline.RunAsync());
         }
 
         [Fact]
