@@ -76,6 +76,20 @@ public class KeyJobTests
     }
 
     [Fact]
+    public async Task The_admin_key_page_closes_on_its_close_button()
+    {
+        var detail = await KeyTab();
+        await detail.TriggerAddNewAdminKeyCommand.ExecuteAsync();
+        var creation = await BleAppUnderTest.NextShown<CreateAdminKeyViewModel>();
+        Android.App.Activity page = null;
+        await BleAppUnderTest.Until(() => ((page = Microsoft.Maui.ApplicationModel.Platform.CurrentActivity) as MvvmCross.Views.IMvxView)?.ViewModel == creation, "the page shows");
+
+        new Handler(Looper.MainLooper).Post(() => page.FindViewById<ImageButton>(Resource.Id.CloseButton).PerformClick());
+
+        await BleAppUnderTest.Until(() => page.IsFinishing, "the page closes");
+    }
+
+    [Fact]
     public async Task A_one_time_key_shared_at_creation_is_blocked_on_the_operator()
     {
         var detail = await KeyTab();
