@@ -2,6 +2,7 @@ using Torvitec.App.Core.BlueConnect.Api.Devices.Mocking.Codes;
 using Torvitec.BleApp.Android;
 using Torvitec.BleApp.Android.Views.ViewHolders;
 using Torvitec.BleApp.Core.ViewModels;
+using Torvitec.BleApp.Core.ViewModels.DiagnosticsData;
 using Torvitec.BleApp.Core.ViewModels.TabOverview;
 
 namespace BleApp.Tests;
@@ -22,7 +23,8 @@ public class DiagnosticsJobTests
         await BleAppUnderTest.Until(() => !diagnostics.Busy, "the refresh ends");
         Assert.Null(diagnostics.ErrorMessage);
         Assert.Equal(12L, diagnostics.IncompleteDoorCycles);
-        Assert.Single(diagnostics.ServiceIndicators);
+        // The operator's maintenance limit is far from reached.
+        Assert.False(Assert.IsType<DiagnosticsItemServiceViewModel>(Assert.Single(diagnostics.ServiceIndicators)).ServiceNecessary);
         Assert.IsType<DiagnosticsItemViewHolder>(Assert.Single(await BleAppUnderTest.Rows(diagnostics, Resource.Id.service_indicators_recycler_view)));
     }
 
