@@ -1,3 +1,5 @@
+using DocumentFormat.OpenXml.Packaging;
+using DocumentFormat.OpenXml.Spreadsheet;
 using Torvitec.BlueControl.Core.ServiceAndMaintenance;
 using Xamarin.Essentials;
 using Strings = Torvitec.BlueControl.Core.Localization.Strings;
@@ -27,5 +29,24 @@ public class ControlReportJobTests
         Assert.Contains("<style>", html);
         Assert.Contains("function openTab", html);
         Assert.True(Assert.Single(written, f => f.Extension == ".xlsx").Length > 0);
+    }
+
+    [Fact]
+    public async Task The_excel_report_numbers_its_sheets_from_one()
+    {
+        var host = BlueControlUnderTest.Start();
+        await host.ScanAsServiceAsync("mock:control560:wa500fu:bestcase:teached");
+        var overview = (await host.WaitFor<ServiceAndMaintenanceViewModel>()).OverviewViewModel;
+        await BlueControlUnderTest.ShowAndLoad(overview);
+        var before = DateTime.Now.AddSeconds(-1);
+
+        await overview.ShareControlReportCommand.ExecuteAsync();
+
+        var excel = Assert.Single(new DirectoryInfo(FileSystem.CacheDirectory).GetFiles("Report_*.xlsx"), f => f.LastWriteTime >= before);
+        using var workbook = SpreadsheetDocument.Open(excel.FullName, false);
+        var sheetIds = workbook.WorkbookPart.Workbook.Sheets.Elements<Sheet>().Select(s => s.SheetId.Value).ToList();
+        Assert.NotEmpty(sheetIds);
+        Assert.All(sheetIds, id => Assert.True(id >= 1, $"sheet id {id}"));
+        Assert.Equal(sheetIds.Count, sheetIds.Distinct().Count());
     }
 }
