@@ -1,58 +1,51 @@
 using System;
-using System.Collections.Generic;
-using System.Threading;
-using Torvitec.App.Core.Interfaces;
-using Torvitec.App.Core.Models;
-using Torvitec.App.Core.Navigation;
-using MvvmCross;
 using MvvmCross.Navigation;
 using MvvmCross.ViewModels;
+using System.Threading;
+using Torvitec.App.Core.Navigation;
+using System.Collections.Generic;
+using MvvmCross;
+using Torvitec.App.Core.Interfaces;
+using Torvitec.App.Core.Models;
 
 namespace Torvitec.App.Core.ViewModels
 {
+    /// <inheritdoc />
     /// <summary>
-    /// Defines the page view model with an object as parameter type.
+    /// Defines the page view model without a parameter.
     /// </summary>
-    /// <seealso cref="PageViewModel" />
-    public abstract class PageViewModel<TParameter> : MvxViewModel<TParameter>, IDisposable, ITitled
+    /// <seealso cref="PageViewModel{TParameter}" />
+    public abstract class PageViewModel : MvxViewModel, IDisposable, ITitled
     {
 
         #region Fields
 
-        private string _title;
-        private string _caption;
+        /// <summary>
+        /// Initialized here rather than in the constructor, so Title and Caption are empty strings
+        /// from the start.
+        /// </summary>
+        private string _title = string.Empty;
+        private string _caption = string.Empty;
 
         protected readonly IDataAnalysisService _dataAnalysisService;
 
-        private readonly PageViewModelLifecycleHandler<TParameter> _lifecycleHandler;
-        private bool _disposed;
+        private readonly PageViewModelLifecycleHandler _lifecycleHandler;
+
 
         #endregion Fields
 
+        #region Properties
+
         public string Title
         {
-            get
-            {
-                return _title;
-            }
-
-            protected set
-            {
-                SetProperty(ref _title, value, nameof(Title));
-            }
+            get { return _title; }
+            protected set { SetProperty(ref _title, value); }
         }
 
         public string Caption
         {
-            get
-            {
-                return _caption;
-            }
-
-            protected set
-            {
-                SetProperty(ref _caption, value, nameof(Caption));
-            }
+            get { return _caption; }
+            protected set { SetProperty(ref _caption, value); }
         }
 
         public ICollection<IDisposable> Disposables
@@ -62,15 +55,12 @@ namespace Torvitec.App.Core.ViewModels
 
         protected CancellationToken PageCancellationToken => _lifecycleHandler.PageCancellationToken;
 
+        #endregion Properties
+
         #region Constructor
 
         protected PageViewModel()
         {
-            // Title and Caption start as empty strings, so bindings never see null before a page
-            // sets them.
-            Title = string.Empty;
-            Caption = string.Empty;
-
             // Taken from the global container where the app registers one (the first app does).
             Mvx.IoCProvider.TryResolve(out _dataAnalysisService);
             _lifecycleHandler = PageViewModelLifecycleHandler.Create(this);
@@ -91,8 +81,7 @@ namespace Torvitec.App.Core.ViewModels
             _lifecycleHandler.ViewAppearing();
             base.ViewAppearing();
 
-            // Recorded on every appearance under the runtime type name, so each derived page is
-            // reported separately.
+            // Counts one screen visit per appearance, keyed by the derived type's name.
             _dataAnalysisService?.CollectScreenVisit(GetType().Name);
         }
 
@@ -118,19 +107,11 @@ namespace Torvitec.App.Core.ViewModels
         {
             _lifecycleHandler.ViewDestroy(viewFinishing);
 
-            // Close is reported with the concrete page type, after the handler and before the base
-            // teardown.
             var navigationService = Mvx.IoCProvider.Resolve<IMvxExtendedNavigationService>();
+            // The navigation service learns of the close before base.ViewDestroy runs.
             navigationService.NotifyClose(GetType());
 
             base.ViewDestroy(viewFinishing);
-        }
-
-        public override void Prepare(TParameter parameter)
-        {
-            // Passes the parameter to the lifecycle handler only; derived pages call this through
-            // base.Prepare.
-            _lifecycleHandler.Prepare(parameter);
         }
 
         protected override void SaveStateToBundle(IMvxBundle bundle)
@@ -147,8 +128,10 @@ namespace Torvitec.App.Core.ViewModels
 
         #region IDisposable Support
 
+        private bool _disposed;
+
         /// <summary>
-        /// Called with false from the finalizer and with true from Dispose.
+        /// Receives false from the finalizer and true from the public Dispose.
         /// </summary>
         protected virtual void Dispose(bool disposing)
         {
@@ -162,8 +145,8 @@ namespace Torvitec.App.Core.ViewModels
 
         public void Dispose()
         {
-            // The flag makes repeated Dispose calls do nothing after the first. The parameterless
-            // handler Dispose runs only on this path, never from the finalizer.
+            // Only the first call disposes the handler; later calls skip this block and only
+            // repeat SuppressFinalize.
             if (!_disposed)
             {
                 _lifecycleHandler.Dispose();
