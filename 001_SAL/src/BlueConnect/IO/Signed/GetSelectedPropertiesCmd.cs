@@ -26,7 +26,7 @@ namespace SAL.BlueConnect.IO.Signed {
 
         public override void fillStream( BinaryWriter streamWriter ) {
             foreach(var prop in SelectedProperties) {
-                streamWriter.Write( (byte)prop );
+                streamWriter.Write( prop );
             }
         }
 

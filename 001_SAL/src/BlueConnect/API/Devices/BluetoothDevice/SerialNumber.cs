@@ -35,9 +35,9 @@ namespace SAL.BlueConnect.API.Devices.BluetoothDevice
 
                 Dictionary<byte, List<byte>> productIds = new Dictionary<byte, List<byte>>
                 {
-                    { (byte)DeviceClassConstants.WELTARIO_CLASS, DeviceClassConstants.WELTARIOProductIDs },
-                    { (byte)DeviceClassConstants.NORM_CLASS, DeviceClassConstants.NormProductIDs },
-                    { (byte)DeviceClassConstants.INDUSTRIE_CLASS, DeviceClassConstants.IndustryProductIDs}
+                    { DeviceClassConstants.WELTARIO_CLASS, DeviceClassConstants.WELTARIOProductIDs },
+                    { DeviceClassConstants.NORM_CLASS, DeviceClassConstants.NormProductIDs },
+                    { DeviceClassConstants.INDUSTRIE_CLASS, DeviceClassConstants.IndustryProductIDs}
                 };
 
                 foreach (KeyValuePair<byte, List<byte>> pairs in productIds)

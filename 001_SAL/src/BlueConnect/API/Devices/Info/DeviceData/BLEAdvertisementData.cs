@@ -94,7 +94,7 @@ namespace SAL.BlueConnect.API.Devices.Info.DeviceData
             SerialNumber.ProductID = temp[0];
 
             // ALTER CODE FÜR WELTARIO BLUETOOTH 1.0
-            if (SerialNumber.ProductClass == (byte)DeviceClassConstants.WELTARIO_CLASS && SerialNumber.ProductID == 1)
+            if (SerialNumber.ProductClass == DeviceClassConstants.WELTARIO_CLASS && SerialNumber.ProductID == 1)
             {
                 // WELTARIO with product id 1 uses the older layout with the serial number before the
                 // status byte, so the new layout must not be applied.
@@ -127,7 +127,7 @@ namespace SAL.BlueConnect.API.Devices.Info.DeviceData
             // flagged, with TelnoTra taking precedence; otherwise Service stays null.
             switch (SerialNumber.ProductClass)
             {
-                case (byte)DeviceClassConstants.NORM_CLASS:
+                case DeviceClassConstants.NORM_CLASS:
                     productType = ProductType.Supramatic_Serie_4;
                     // Unlisted OATS product ids keep the Supramatic default.
                     switch (SerialNumber.ProductID)
@@ -152,10 +152,10 @@ namespace SAL.BlueConnect.API.Devices.Info.DeviceData
                         Service = new BlueControlAvertisementService(DeviceServiceDataArray, productType);
                     }
                     break;
-                case (byte)DeviceClassConstants.WELTARIO_CLASS:
+                case DeviceClassConstants.WELTARIO_CLASS:
                     Service = new TelnoTraAdvertisementService(DeviceServiceDataArray, ProductType.WELTARIO);
                     break;
-                case (byte)DeviceClassConstants.INDUSTRIE_CLASS:
+                case DeviceClassConstants.INDUSTRIE_CLASS:
                     productType = ProductType.ST560;
                     switch (SerialNumber.ProductID)
                     {
@@ -198,7 +198,7 @@ namespace SAL.BlueConnect.API.Devices.Info.DeviceData
             Position += NEW_DATA_LENGTH;
 
             // ALTER CODE FÜR HCP3 W2 (USA)
-            if (SerialNumber.ProductClass == (byte)DeviceClassConstants.WELTARIO_CLASS && SerialNumber.ProductID == 2)
+            if (SerialNumber.ProductClass == DeviceClassConstants.WELTARIO_CLASS && SerialNumber.ProductID == 2)
             {
                 // Layout here: year (2 bytes), week (1), hardware version (1), serial (4), joined
                 // as decimal digits by ConcatUlong.
@@ -268,7 +268,7 @@ namespace SAL.BlueConnect.API.Devices.Info.DeviceData
 
             switch (SerialNumber.ProductClass)
             {
-                case (byte)DeviceClassConstants.NORM_CLASS:
+                case DeviceClassConstants.NORM_CLASS:
                     productType = ProductType.Supramatic_Serie_4;
                     if (SerialNumber.ProductID == 1)
                     {
@@ -284,10 +284,10 @@ namespace SAL.BlueConnect.API.Devices.Info.DeviceData
                         Service = new BlueControlAvertisementService(DeviceServiceDataArray, productType);
                     }
                     break;
-                case (byte)DeviceClassConstants.WELTARIO_CLASS:
+                case DeviceClassConstants.WELTARIO_CLASS:
                     Service = new TelnoTraAdvertisementService(DeviceServiceDataArray, ProductType.WELTARIO);
                     break;
-                case (byte)DeviceClassConstants.INDUSTRIE_CLASS:
+                case DeviceClassConstants.INDUSTRIE_CLASS:
                     productType = ProductType.ST560;
                     if (SerialNumber.ProductID == 1)
                     {

@@ -47,17 +47,17 @@ namespace SAL.BlueConnect.API.Devices.Info.DeviceData.DeviceService
             switch (productType)
             {
                 case ProductType.ST560:
-                    return new ST560BlueControlAdvertisementService((byte)DeviceClassConstants.INDUSTRIE_CLASS, serviceData);
+                    return new ST560BlueControlAdvertisementService(DeviceClassConstants.INDUSTRIE_CLASS, serviceData);
                 case ProductType.ST560_DOCK_LEVELLER:
-                    return new ST560DockLevellerBlueControlAdvertisementService((byte)DeviceClassConstants.INDUSTRIE_CLASS, serviceData);
+                    return new ST560DockLevellerBlueControlAdvertisementService(DeviceClassConstants.INDUSTRIE_CLASS, serviceData);
                 // ST545 has no own product class and falls through to the ST560 parser, as do
                 // unknown types.
                 case ProductType.ST545:
                     break;
                 default:
-                    return new ST560BlueControlAdvertisementService((byte)DeviceClassConstants.INDUSTRIE_CLASS, serviceData);
+                    return new ST560BlueControlAdvertisementService(DeviceClassConstants.INDUSTRIE_CLASS, serviceData);
             }
-            return new ST560BlueControlAdvertisementService((byte)DeviceClassConstants.INDUSTRIE_CLASS, serviceData);
+            return new ST560BlueControlAdvertisementService(DeviceClassConstants.INDUSTRIE_CLASS, serviceData);
         }
 
         /// <summary>

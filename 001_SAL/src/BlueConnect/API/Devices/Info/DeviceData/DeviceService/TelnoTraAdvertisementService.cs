@@ -36,17 +36,17 @@ namespace SAL.BlueConnect.API.Devices.Info.DeviceData.DeviceService
             switch (productType)
             {
                 case ProductType.WELTARIO:
-                    return new WeltarioTelnoTraAdvertisementService((byte)DeviceClassConstants.WELTARIO_CLASS, serviceData);
+                    return new WeltarioTelnoTraAdvertisementService(DeviceClassConstants.WELTARIO_CLASS, serviceData);
                 case ProductType.Supramatic_Serie_4:
-                    return new SupramaticTelnoTraAdvertisementService((byte)DeviceClassConstants.NORM_CLASS, serviceData);
+                    return new SupramaticTelnoTraAdvertisementService(DeviceClassConstants.NORM_CLASS, serviceData);
                 case ProductType.Rollmatic_2:
-                    return new Rollmatic2TelnoTraAdvertisementService((byte)DeviceClassConstants.NORM_CLASS, serviceData);
+                    return new Rollmatic2TelnoTraAdvertisementService(DeviceClassConstants.NORM_CLASS, serviceData);
                 case ProductType.ST560:
-                    return new ST560TelnoTraAdvertisementService((byte)DeviceClassConstants.INDUSTRIE_CLASS, serviceData);
+                    return new ST560TelnoTraAdvertisementService(DeviceClassConstants.INDUSTRIE_CLASS, serviceData);
             }
             // Unlisted types fall back to the WELTARIO parser, which receives the original array rather
             // than a copy.
-            return new WeltarioTelnoTraAdvertisementService((byte)DeviceClassConstants.WELTARIO_CLASS, data);
+            return new WeltarioTelnoTraAdvertisementService(DeviceClassConstants.WELTARIO_CLASS, data);
         }
 
         /// <summary>

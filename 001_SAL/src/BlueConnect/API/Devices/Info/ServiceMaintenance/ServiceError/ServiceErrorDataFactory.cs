@@ -24,7 +24,7 @@ namespace SAL.BlueConnect.API.Devices.Info.ServiceMaintenance.ServiceError
             // id, so it is decided before the record is built.
             bool isLastMonthError = TimeStampVersionValidator.IsTimeStampWithLastMonthError(productClass, productID);
 
-            if (productClass == (byte)DeviceClassConstants.INDUSTRIE_CLASS)
+            if (productClass == DeviceClassConstants.INDUSTRIE_CLASS)
             {
                 return new IndustrieServiceErrorData(serviceErrorStorage, productClass, isLastMonthError);
             }
@@ -40,7 +40,7 @@ namespace SAL.BlueConnect.API.Devices.Info.ServiceMaintenance.ServiceError
         /// </summary>
         public static IServiceErrorData CreateServiceErrorData(ServiceErrorStorage serviceErrorStorage, ServiceErrorCategory errorCategory, bool isLastMonthError, byte productclass)
         {
-            if(productclass == (byte)DeviceClassConstants.INDUSTRIE_CLASS)
+            if(productclass == DeviceClassConstants.INDUSTRIE_CLASS)
             {
                 return new IndustrieServiceErrorData(serviceErrorStorage, errorCategory, TorvitecDateTime.FromTorvitecTimeStamp(serviceErrorStorage.TimeStamp, isLastMonthError));
             }
@@ -53,7 +53,7 @@ namespace SAL.BlueConnect.API.Devices.Info.ServiceMaintenance.ServiceError
         /// </summary>
         public static IServiceErrorData CreateServiceErrorData(ServiceErrorStorage serviceErrorStorage, ServiceErrorCategory errorCategory, DateTime timeStamp, byte productClass)
         {
-            if (productClass == (byte)DeviceClassConstants.INDUSTRIE_CLASS)
+            if (productClass == DeviceClassConstants.INDUSTRIE_CLASS)
             {
                 return new IndustrieServiceErrorData(serviceErrorStorage, errorCategory, timeStamp);
             }
