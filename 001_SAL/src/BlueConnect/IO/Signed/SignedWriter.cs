@@ -31,10 +31,10 @@ namespace SAL.BlueConnect.IO.Signed
         public bool WriteNotification(RemoteDevice device, NotifingStream outStream, DeviceAction action, DeviceCommand command)
         {
             //Get IOAccessArea for ActionID's HighByte
-            byte actionHighByte = (byte)((UInt32)((UInt32)action & (UInt32)UInt32.Parse("00FF0000", System.Globalization.NumberStyles.AllowHexSpecifier)) >> 16);
+            byte actionHighByte = (byte)(((UInt32)action & UInt32.Parse("00FF0000", System.Globalization.NumberStyles.AllowHexSpecifier)) >> 16);
 
             //Get signedCommandId for ActionID's LowByte
-            UInt16 commandId = (UInt16)((UInt32)((UInt32)action & (UInt32)UInt32.Parse("0000FFFF", System.Globalization.NumberStyles.AllowHexSpecifier)));
+            UInt16 commandId = (UInt16)((UInt32)action & UInt32.Parse("0000FFFF", System.Globalization.NumberStyles.AllowHexSpecifier));
 
             if (actionHighByte != 0x01)
             {
