@@ -141,10 +141,10 @@ namespace SAL.BlueConnect.IO.Router.States.BlueControl
             {
                 _notificationCompleted = true;
                 buffer.Position = 0;
-                var reader1 = new BinaryReader(buffer);
+                var bufferReader = new BinaryReader(buffer);
 
                 // Routing uses the first byte of the assembled buffer, not of the latest chunk.
-                ioId = reader1.ReadByte();
+                ioId = bufferReader.ReadByte();
 
                 // ReadPackage must see the buffer from its start, including the id byte.
                 buffer.Position = 0;
@@ -162,11 +162,11 @@ namespace SAL.BlueConnect.IO.Router.States.BlueControl
                     buffer.Position = 0;
                 }
 
-                var n1 = io.ReadPackage(context.ActionSequence.Device, buffer);
+                var responseState = io.ReadPackage(context.ActionSequence.Device, buffer);
 
                 // An error outranks the last-response flag: a last package that carries an error
                 // takes the abort branch.
-                if (n1.LastResponsePackageReceived && !n1.SequenceErrorReceived)
+                if (responseState.LastResponsePackageReceived && !responseState.SequenceErrorReceived)
                 {
                     Log.Debug($"ActionSequence:{context.ActionSequence.ToString()}");
                     context.Trigger("ReceivedLastNotification_BlueControl");
@@ -175,15 +175,15 @@ namespace SAL.BlueConnect.IO.Router.States.BlueControl
                     notificationLength = 0;
                     ioId = 0;
                 }
-                else if (n1.SequenceErrorReceived)
+                else if (responseState.SequenceErrorReceived)
                 {
                     Log.Debug($"ActionSequence will be cancelled");
-                    context.ActionSequence.CancelActionSequence(IORouterResult.FAILED_ACTION_SEQ, n1.ResponseError);
+                    context.ActionSequence.CancelActionSequence(IORouterResult.FAILED_ACTION_SEQ, responseState.ResponseError);
                     context.Trigger("ReceiveAbort_BlueControl");
                     notificationLength = 0;
                     ioId = 0;
                 }
-                else if (n1.IsEventNotification)
+                else if (responseState.IsEventNotification)
                 {
                     Log.Debug($"Event Received");
                     context.Trigger("Event Received_BlueControl");
