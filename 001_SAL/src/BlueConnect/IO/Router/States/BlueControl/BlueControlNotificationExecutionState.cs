@@ -121,7 +121,7 @@ namespace SAL.BlueConnect.IO.Router.States.BlueControl
 
             // A new notification starts only after the previous one was completed. It drops
             // whatever the buffer still holds.
-            if (ioId == 3 && _notificationCompleted)
+            if (ioId == IORouter.IO_ID_CONFIGURATION && _notificationCompleted)
             {
                 notificationLength = reader.ReadUInt16();
                 buffer.SetLength(0);
