@@ -49,8 +49,7 @@ namespace SAL.BlueConnect.API.Keys {
 		/// <returns>The blocks information</returns>
 		protected internal override byte[] GetBlockInformation() {
 			// This key has no block data; the device receives an empty array.
-			byte[] userInfo	= new byte[0];
-			return userInfo;
+			return new byte[0];
 		}
 
 		protected override void AddKeyPropertiesToJsonExchange(KeyExchange exchange)
