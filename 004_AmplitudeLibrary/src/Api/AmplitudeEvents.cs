@@ -78,8 +78,7 @@ namespace AmplitudeLibrary.Api
             var jsonApp = JsonSerializer.Serialize(ApplicationProperties, _jsonSerializerSettings);
 
             // Values come back as JsonElement objects, not the original CLR types.
-            var extraProps = JsonSerializer.Deserialize<Dictionary<string, object>>(jsonApp);
-            return extraProps;
+            return JsonSerializer.Deserialize<Dictionary<string, object>>(jsonApp);
         }
 
         public string AsJson()

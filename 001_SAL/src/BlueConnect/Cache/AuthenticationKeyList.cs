@@ -82,8 +82,7 @@ namespace SAL.BlueConnect.Cache
 
             // Invalid keys are dropped, so this can return an empty list even when the device has
             // keys. The order follows the permission sort.
-            List<AuthenticationKey> result = list.FindAll(key => key.IsValid(now));
-            return result;
+            return list.FindAll(key => key.IsValid(now));
         }
 
         public List<AuthenticationKey> SortedList(Guid deviceId)
@@ -253,8 +252,7 @@ namespace SAL.BlueConnect.Cache
             StorageRecord record = _storage.CreateRecord(_tableDict[KEY_TABLE_NAME]);
             record.Set("DeviceID", deviceID.ToString());
             record.Set("KeyID", id.ToString());
-            bool success = _storage.DeleteRecord(record);
-            return success;
+            return _storage.DeleteRecord(record);
         }
 
         /// <summary>
