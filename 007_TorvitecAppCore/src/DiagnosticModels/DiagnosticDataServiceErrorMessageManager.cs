@@ -390,22 +390,22 @@ namespace Torvitec.App.Core.DiagnosticModels
     public DeviceError GetSupraMatic4ErrorFromErrorCodes(int mainGroupCode, int subGroupCode)
     {
       DeviceError deviceError = new DeviceError(mainGroupCode, subGroupCode);
-      Dictionary<int, string>? dictionary;
-      bool flag1 = this._mainErrorCodeMapping.TryGetValue(mainGroupCode, out string _);
-      bool flag2 = this._subErrorCodeMapping.TryGetValue(mainGroupCode, out dictionary);
+      Dictionary<int, string>? subGroupTexts;
+      bool hasMainGroupText = this._mainErrorCodeMapping.TryGetValue(mainGroupCode, out string _);
+      bool hasSubGroupTexts = this._subErrorCodeMapping.TryGetValue(mainGroupCode, out subGroupTexts);
       // As written, this makes SubGroupText always the empty string.
-      flag2 = false;
+      hasSubGroupTexts = false;
       string subGroupText;
-      if (flag2)
+      if (hasSubGroupTexts)
       {
         // The byte cast keeps only the low 8 bits, so 257 looks up sub code 1.
-        dictionary.TryGetValue((int) (byte) subGroupCode, out subGroupText);
-        if (!flag2)
+        subGroupTexts.TryGetValue((int) (byte) subGroupCode, out subGroupText);
+        if (!hasSubGroupTexts)
           subGroupText = "unbekannter Unterfehler";
       }
       else
         subGroupText = string.Empty;
-      if (flag1)
+      if (hasMainGroupText)
         deviceError.MainGroupText = this._mainErrorCodeMapping[mainGroupCode];
       else
         deviceError.MainGroupText = "unbekannter Fehler";
