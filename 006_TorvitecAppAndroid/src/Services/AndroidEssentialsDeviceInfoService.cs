@@ -103,11 +103,11 @@ namespace Torvitec.App.Android.Services
                         var context = (global::Android.Content.Context)Microsoft.Maui.ApplicationModel.Platform.CurrentActivity ?? (global::Android.Content.Context)Microsoft.Maui.ApplicationModel.Platform.AppContext;
                         _id = Settings.Secure.GetString(context.ContentResolver, Settings.Secure.AndroidId);
                     }
-                    catch (System.Exception ex2)
+                    catch (System.Exception ex)
                     {
                         // When this fails, the rejected serial value is returned, and it is cached
                         // unless it is blank.
-                        _logger.LogWarning("DeviceInfo", "Unable to get id: " + ex2.ToString());
+                        _logger.LogWarning("DeviceInfo", "Unable to get id: " + ex.ToString());
                     }
                 }
 
