@@ -100,7 +100,7 @@ namespace Torvitec.App.Android.Services
                     {
                         // The current activity is preferred, and the application context is used
                         // when there is none.
-                        var context = (global::Android.Content.Context)Microsoft.Maui.ApplicationModel.Platform.CurrentActivity ?? (global::Android.Content.Context)Microsoft.Maui.ApplicationModel.Platform.AppContext;
+                        var context = (global::Android.Content.Context)Microsoft.Maui.ApplicationModel.Platform.CurrentActivity ?? Microsoft.Maui.ApplicationModel.Platform.AppContext;
                         _id = Settings.Secure.GetString(context.ContentResolver, Settings.Secure.AndroidId);
                     }
                     catch (System.Exception ex)
