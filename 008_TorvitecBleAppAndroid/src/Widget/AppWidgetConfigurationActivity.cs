@@ -370,9 +370,9 @@ namespace Torvitec.BleApp.Android.Widget
                     _knownChannelsForSelectedDevice = filteredList?.ToList() ?? new List<IChannel>();
                     _selectedChannel = null;
                 }
-                catch (Exception ds)
+                catch (Exception ex)
                 {
-                    Log.Error("TelnoTra Widget", $"TorvitecWidget: DeviceSelected: {ds.Message} \n {ds.StackTrace}");
+                    Log.Error("TelnoTra Widget", $"TorvitecWidget: DeviceSelected: {ex.Message} \n {ex.StackTrace}");
                 }
 
                 // The channel adapter and OnChannelItemSelected both index the same list, so
