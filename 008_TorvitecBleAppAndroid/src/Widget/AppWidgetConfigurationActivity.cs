@@ -166,7 +166,7 @@ namespace Torvitec.BleApp.Android.Widget
                 channelSpinner = FindViewById<Spinner>(Resource.Id.spinnerChannels);
                 emptyView = FindViewById<View>(Resource.Id.widget_required_cancel);
                 var createWidgetButton = FindViewById<Button>(Resource.Id.widget_create);
-                var titleToolbar = (MaterialToolbar)FindViewById<MaterialToolbar>(Resource.Id.toolbar)!;
+                var titleToolbar = FindViewById<MaterialToolbar>(Resource.Id.toolbar)!;
                 TextView? textViewDevices = (TextView?)FindViewById(Resource.Id.textViewDevices);
                 TextView? textViewChannels = (TextView?)FindViewById(Resource.Id.textViewChannels);
 
@@ -299,7 +299,7 @@ namespace Torvitec.BleApp.Android.Widget
                 channelSpinner = FindViewById<Spinner>(Resource.Id.spinnerChannels);
                 emptyView = FindViewById<View>(Resource.Id.widget_required_cancel);
                 var cancelWidgetButton = FindViewById<Button>(Resource.Id.widget_create);
-                var titleToolbar = (MaterialToolbar)FindViewById<MaterialToolbar>(Resource.Id.toolbar)!;
+                var titleToolbar = FindViewById<MaterialToolbar>(Resource.Id.toolbar)!;
                 TextView? textViewDevices = (TextView?)FindViewById(Resource.Id.textViewDevices);
                 TextView? textViewChannels = (TextView?)FindViewById(Resource.Id.textViewChannels);
 
