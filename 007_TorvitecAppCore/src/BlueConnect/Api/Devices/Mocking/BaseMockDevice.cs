@@ -131,7 +131,7 @@ namespace Torvitec.App.Core.BlueConnect.Api.Devices.Mocking
             var data = ServiceState.Data.Data;
             // data[9] carries the position doubled, so halving it gives 0..127. For example, 40
             // becomes 20.
-            var position = (byte)data[9] / 2;
+            var position = data[9] / 2;
 
             // Set Position
             var positionState = PositionState.INTERMEDIATE_POSITION;
