@@ -14,7 +14,7 @@ namespace Torvitec.BleApp.Android.CustomBinding
     /// </summary>
     public class ConstraintLayoutBackgroundToBackgroundResourceBinding : MvxConvertingTargetBinding
     {
-        public ConstraintLayoutBackgroundToBackgroundResourceBinding(ConstraintLayout constraintLayout) : base((ConstraintLayout)constraintLayout)
+        public ConstraintLayoutBackgroundToBackgroundResourceBinding(ConstraintLayout constraintLayout) : base(constraintLayout)
         {
         }
 
