@@ -10,8 +10,7 @@ namespace Torvitec.App.Android.Converters
         protected override ISpanned Convert(string value, Type targetType, object parameter, CultureInfo culture)
         {
             // Legacy mode separates block elements with blank lines.
-            ISpanned formattedText = Html.FromHtml(value, FromHtmlOptions.ModeLegacy);
-            return formattedText;
+            return Html.FromHtml(value, FromHtmlOptions.ModeLegacy);
         }
     }
 }
