@@ -345,8 +345,7 @@ namespace Torvitec.BleApp.Android
 		protected override ILoggerProvider CreateLogProvider()
 		{
 			// use NLog
-			var loggerProvider = new NLogLoggerProvider();
-			return loggerProvider;
+			return new NLogLoggerProvider();
 		}
 
 		#endregion
