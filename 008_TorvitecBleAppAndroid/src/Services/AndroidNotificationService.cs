@@ -324,8 +324,7 @@ namespace Torvitec.BleApp.Android.Services
         private bool IsDarkTheme()
         {
             var nightModeFlags = Resources.Configuration.UiMode & global::Android.Content.Res.UiMode.NightMask;
-            bool isDarkTheme = nightModeFlags == global::Android.Content.Res.UiMode.NightYes;
-            return isDarkTheme;
+            return nightModeFlags == global::Android.Content.Res.UiMode.NightYes;
         }
     }
 }
