@@ -63,8 +63,7 @@ namespace Torvitec.BleApp.Android.AppCenter
                     fs.Read(buffer, 0, (int)MaxAttachmentSize);
                 }
 
-                var content = Encoding.UTF8.GetString(buffer);
-                return content;
+                return Encoding.UTF8.GetString(buffer);
             }
             catch (Exception)
             {
