@@ -68,7 +68,6 @@ public class TranslatedTabLayoutPresentationAttribute : MvxTabLayoutPresentation
     private static string Translate(string text)
     {
         // Resolved per call; fails if the language binder is not registered.
-        IMvxLanguageBinder lb = Mvx.IoCProvider!.Resolve<IMvxLanguageBinder>();
-        return lb.GetText(text);
+        return Mvx.IoCProvider!.Resolve<IMvxLanguageBinder>().GetText(text);
     }
 }
