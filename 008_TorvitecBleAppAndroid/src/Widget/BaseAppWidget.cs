@@ -110,7 +110,6 @@ namespace Torvitec.BleApp.Android.Widget
                 // Falls back to 0 when the extra is missing, which reads the preferences of widget
                 // id 0, an id that OnUpdate skips.
                 widgetId = intent.GetIntExtra("appWidgetId", 0);
-                int widgetId1 = widgetId;
 
                 Log.Error("test", widgetId.ToString());
 
