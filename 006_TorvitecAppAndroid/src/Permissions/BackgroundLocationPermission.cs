@@ -27,7 +27,7 @@ namespace Torvitec.App.Android.Permissions
 
         public override Task<PermissionStatus> CheckStatusAsync()
         {
-            if ((int)Build.VERSION.SdkInt < 29) // 29 = Build.VERSION_CODES.Q
+            if (Build.VERSION.SdkInt < BuildVersionCodes.Q)
             {
                 return new LocationAlways().CheckStatusAsync();
             }
@@ -41,7 +41,7 @@ namespace Torvitec.App.Android.Permissions
         /// </summary>
         public override void EnsureDeclared()
         {
-            if ((int)Build.VERSION.SdkInt >= 29) // 29 = Build.VERSION_CODES.Q
+            if (Build.VERSION.SdkInt >= BuildVersionCodes.Q)
             {
                 base.EnsureDeclared();
             }
@@ -55,7 +55,7 @@ namespace Torvitec.App.Android.Permissions
         /// </summary>
         public override Task<PermissionStatus> RequestAsync()
         {
-            if ((int)Build.VERSION.SdkInt < 29) // 29 = Build.VERSION_CODES.Q
+            if (Build.VERSION.SdkInt < BuildVersionCodes.Q)
             {
                 return new LocationAlways().RequestAsync();
             }
@@ -65,7 +65,7 @@ namespace Torvitec.App.Android.Permissions
 
         public override bool ShouldShowRationale()
         {
-            if ((int)Build.VERSION.SdkInt < 29) // 29 = Build.VERSION_CODES.Q
+            if (Build.VERSION.SdkInt < BuildVersionCodes.Q)
             {
                 return new LocationAlways().ShouldShowRationale();
             }

@@ -30,9 +30,9 @@ namespace Torvitec.App.Android.Permissions
         {
             // Three bands: API 28 and lower use always location, 29 and 30 use when-in-use
             // location, and 31 and higher use the Bluetooth permissions.
-            if ((int)Build.VERSION.SdkInt <= 30) // 30 = Build.VERSION_CODES.R
+            if (Build.VERSION.SdkInt <= BuildVersionCodes.R)
             {
-                if ((int)Build.VERSION.SdkInt <= 28) // 28 = Build.VERSION_CODES.P
+                if (Build.VERSION.SdkInt <= BuildVersionCodes.P)
                 {
                     return new LocationAlways().CheckStatusAsync();
                 }
@@ -48,9 +48,9 @@ namespace Torvitec.App.Android.Permissions
         /// </summary>
         public override void EnsureDeclared()
         {
-            if ((int)Build.VERSION.SdkInt <= 30) // 30 = Build.VERSION_CODES.R
+            if (Build.VERSION.SdkInt <= BuildVersionCodes.R)
             {
-                if ((int)Build.VERSION.SdkInt <= 28) // 28 = Build.VERSION_CODES.P
+                if (Build.VERSION.SdkInt <= BuildVersionCodes.P)
                 {
                     new LocationAlways().EnsureDeclared();
                 }
@@ -71,9 +71,9 @@ namespace Torvitec.App.Android.Permissions
         /// </summary>
         public override Task<PermissionStatus> RequestAsync()
         {
-            if ((int)Build.VERSION.SdkInt <= 30) // 30 = Build.VERSION_CODES.R
+            if (Build.VERSION.SdkInt <= BuildVersionCodes.R)
             {
-                if ((int)Build.VERSION.SdkInt <= 28) // 28 = Build.VERSION_CODES.P
+                if (Build.VERSION.SdkInt <= BuildVersionCodes.P)
                 {
                     return new LocationAlways().RequestAsync();
                 }
@@ -85,9 +85,9 @@ namespace Torvitec.App.Android.Permissions
 
         public override bool ShouldShowRationale()
         {
-            if ((int)Build.VERSION.SdkInt <= 30) // 30 = Build.VERSION_CODES.R
+            if (Build.VERSION.SdkInt <= BuildVersionCodes.R)
             {
-                if ((int)Build.VERSION.SdkInt <= 28) // 28 = Build.VERSION_CODES.P
+                if (Build.VERSION.SdkInt <= BuildVersionCodes.P)
                 {
                     return new LocationAlways().ShouldShowRationale();
                 }

@@ -40,7 +40,7 @@ namespace Torvitec.App.Android.Services
         /// Up to API 30, Bluetooth scanning depends on location permissions. From API 31, the
         /// BLUETOOTH_SCAN and BLUETOOTH_CONNECT runtime permissions replace them.
         /// </summary>
-        public bool RequiresLocationServices => (int)Build.VERSION.SdkInt <= 30 /* Android 11 */;
+        public bool RequiresLocationServices => Build.VERSION.SdkInt <= BuildVersionCodes.R;
 
         public bool BluetoothPermissionsGranted
         {

@@ -85,7 +85,7 @@ namespace Torvitec.App.Android.Services
             }
 
             // VibrationEffect exists only from API 26, so older versions use the pattern overload.
-            if ((int)Build.VERSION.SdkInt < 26 /* Android 8 */)
+            if (Build.VERSION.SdkInt < BuildVersionCodes.O)
             {
                 _vibrator.Vibrate(pattern, DontRepeat);
                 return;
