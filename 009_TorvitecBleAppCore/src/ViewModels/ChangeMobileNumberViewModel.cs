@@ -57,8 +57,8 @@ namespace Torvitec.BleApp.Core.ViewModels
           IMvxExtendedNavigationService navigationService,
           IUserAuthenticationService authenticationService)
         {
-            Guard.NotNull((object)navigationService, nameof(navigationService), (string)null);
-            Guard.NotNull((object)authenticationService, nameof(authenticationService), (string)null);
+            Guard.NotNull(navigationService, nameof(navigationService), null);
+            Guard.NotNull(authenticationService, nameof(authenticationService), null);
             this._navigationService = navigationService;
             this._authenticationService = authenticationService;
             this.Title = Strings.ChangeMobileNumber;
@@ -70,7 +70,7 @@ namespace Torvitec.BleApp.Core.ViewModels
             get
             {
                 IMvxAsyncCommand changeMobileNumberCommand;
-                if((changeMobileNumberCommand = this._changeMobileNumberCommand) == null) changeMobileNumberCommand = this._changeMobileNumberCommand = (IMvxAsyncCommand)new MvxAsyncCommand(new Func<Task>(this.ChangeMobileNumber), (Func<bool>)null, false);
+                if((changeMobileNumberCommand = this._changeMobileNumberCommand) == null) changeMobileNumberCommand = this._changeMobileNumberCommand = new MvxAsyncCommand(new Func<Task>(this.ChangeMobileNumber), null, false);
                 return changeMobileNumberCommand;
             }
         }
@@ -80,12 +80,12 @@ namespace Torvitec.BleApp.Core.ViewModels
             get
             {
                 IMvxAsyncCommand mobilePhoneNumberRegions;
-                if((mobilePhoneNumberRegions = this._showMobilePhoneNumberRegions) == null) mobilePhoneNumberRegions = this._showMobilePhoneNumberRegions = (IMvxAsyncCommand)new MvxAsyncCommand(new Func<Task>(this.ShowMobilePhoneNumberRegions), (Func<bool>)null, false);
+                if((mobilePhoneNumberRegions = this._showMobilePhoneNumberRegions) == null) mobilePhoneNumberRegions = this._showMobilePhoneNumberRegions = new MvxAsyncCommand(new Func<Task>(this.ShowMobilePhoneNumberRegions), null, false);
                 return mobilePhoneNumberRegions;
             }
         }
 
-        public IMvxInteraction<string> ChangeCallFinishedInteraction => (IMvxInteraction<string>)this._changeCallFinishedInteraction;
+        public IMvxInteraction<string> ChangeCallFinishedInteraction => _changeCallFinishedInteraction;
 
         public ConditionalNameEntryViewModel<MobileNumberWithoutCountry, int> MobileNumberEntry => this._mobileNumberEntry;
 
@@ -144,15 +144,15 @@ namespace Torvitec.BleApp.Core.ViewModels
             List<SimpleImageTextlineCellViewModel> list = countryRegionCodesAsync != null
                 ? countryRegionCodesAsync.Select((MobileNumberCountrySelectorModel c) => new SimpleImageTextlineCellViewModel()
                 {
-                    Image = new ReadOnlyCollection<byte>((IList<byte>)c.Flag.ToList()),
+                    Image = new ReadOnlyCollection<byte>(c.Flag.ToList()),
                     Textline = c.CountryName + " (" + c.CountryCode + ")"
                 }).OrderBy(c => c.Textline).ToList()
                 : null;
             List<SimpleImageTextlineCellViewModel> imageTextlineViewModels = list;
             this._simpleImageTextlineViewModelResultParameter = new SimpleImageTextlineViewModelResultParameter();
-            this._simpleImageTextlineViewModelResultParameter.SimpleImageTextlineParameter = new SimpleImageTextlineParameter(Strings.CountryCodeSelection, (IList<SimpleImageTextlineCellViewModel>)imageTextlineViewModels);
+            this._simpleImageTextlineViewModelResultParameter.SimpleImageTextlineParameter = new SimpleImageTextlineParameter(Strings.CountryCodeSelection, imageTextlineViewModels);
             this._simpleImageTextlineViewModelResultParameter.ViewModelResultEvent += new BaseViewModelResultParameter<SimpleImageTextlineResult>.ViewModelResultEventHandler(this._simpleImageTextlineViewModelResultParameter_ViewModelResultEvent);
-            await this._navigationService.Navigate<SimpleImageTextlineOverviewViewModel, SimpleImageTextlineViewModelResultParameter>(this._simpleImageTextlineViewModelResultParameter, (IMvxBundle)null, new CancellationToken()).ConfigureAwait(false);
+            await this._navigationService.Navigate<SimpleImageTextlineOverviewViewModel, SimpleImageTextlineViewModelResultParameter>(this._simpleImageTextlineViewModelResultParameter, null, new CancellationToken()).ConfigureAwait(false);
         }
 
         private void _simpleImageTextlineViewModelResultParameter_ViewModelResultEvent(
@@ -170,7 +170,7 @@ namespace Torvitec.BleApp.Core.ViewModels
             // Example: "Germany (49)" gives "49", without the "+".
             string textResult = countryCodeResult.TextResult.Substring(num1 + 1, num2 - num1 - 1);
             this._simpleImageTextlineViewModelResultParameter.ViewModelResultEvent -= new BaseViewModelResultParameter<SimpleImageTextlineResult>.ViewModelResultEventHandler(this._simpleImageTextlineViewModelResultParameter_ViewModelResultEvent);
-            this._simpleImageTextlineViewModelResultParameter = (SimpleImageTextlineViewModelResultParameter)null;
+            this._simpleImageTextlineViewModelResultParameter = null;
             this.SetMobilePhoneNumberRegionCodeWithFlag(textResult, imageTextlineViewModels[countryCodeResult.Index].Image);
         }
 
@@ -188,7 +188,7 @@ namespace Torvitec.BleApp.Core.ViewModels
             {
             }
             int countryCodeForRegion = Mvx.IoCProvider.Resolve<PhoneNumberUtil>().GetCountryCodeForRegion(currentRegion.ToUpperInvariant());
-            Country country = Country.Init().FirstOrDefault<Country>((Func<Country, bool>)(arg => arg.CountryCode == currentRegion.ToUpperInvariant()));
+            Country country = Country.Init().FirstOrDefault<Country>(arg => arg.CountryCode == currentRegion.ToUpperInvariant());
             using(MemoryStream destination = new MemoryStream())
             {
                 // The flag is loaded only for regions found in Country.Init(). Otherwise the flag
@@ -197,10 +197,10 @@ namespace Torvitec.BleApp.Core.ViewModels
                 if(country != null)
                 {
                     using(Stream stream = this.GetEmbeddedResourceByFileExtension(currentRegion.ToLowerInvariant() + ".svg.png").OpenStream())
-                        stream.CopyTo((Stream)destination);
+                        stream.CopyTo(destination);
                 }
                 // The code is passed without "+". SetMobilePhoneNumberRegionCodeWithFlag adds it.
-                this.SetMobilePhoneNumberRegionCodeWithFlag(countryCodeForRegion.ToString(), new ReadOnlyCollection<byte>((IList<byte>)destination.ToArray().ToList<byte>()));
+                this.SetMobilePhoneNumberRegionCodeWithFlag(countryCodeForRegion.ToString(), new ReadOnlyCollection<byte>(destination.ToArray().ToList<byte>()));
                 destination.Close();
                 destination.Dispose();
             }
@@ -213,7 +213,7 @@ namespace Torvitec.BleApp.Core.ViewModels
             // Kept with a leading "+", for example "+49", because ChangeMobileNumber prepends this
             // string directly to the entered digits.
             this.MobilePhoneNumberRegionCode = "+" + regionCode;
-            this.Flag = new ReadOnlyCollection<byte>((IList<byte>)flagImage);
+            this.Flag = new ReadOnlyCollection<byte>(flagImage);
         }
 
         /// <summary>
@@ -226,7 +226,7 @@ namespace Torvitec.BleApp.Core.ViewModels
             {
                 string str = regionCode;
                 if(string.IsNullOrEmpty(regionCode)) { throw new ArgumentNullException(nameof(regionCode), regionCode + " is null"); }
-                 return int.Parse(str.TrimStart('+'), (IFormatProvider)CultureInfo.InvariantCulture);
+                 return int.Parse(str.TrimStart('+'), CultureInfo.InvariantCulture);
             }
             catch(ArgumentNullException)
             {
@@ -247,7 +247,7 @@ namespace Torvitec.BleApp.Core.ViewModels
         /// InvalidImplementationException when there is none, so a missing flag image fails at
         /// construction.
         /// </summary>
-        private EmbeddedResource GetEmbeddedResourceByFileExtension(string fileExtension) => EmbeddedResource.Finder.InAssembly(Assembly.GetExecutingAssembly()).WithFileExtension(fileExtension).All.FirstOrDefault<EmbeddedResource>((Func<EmbeddedResource, bool>)(resource => resource.Name.EndsWith("." + fileExtension))) ?? throw new InvalidImplementationException("Unable to find an embedded resource with name " + fileExtension + ".");
+        private EmbeddedResource GetEmbeddedResourceByFileExtension(string fileExtension) => EmbeddedResource.Finder.InAssembly(Assembly.GetExecutingAssembly()).WithFileExtension(fileExtension).All.FirstOrDefault<EmbeddedResource>(resource => resource.Name.EndsWith("." + fileExtension)) ?? throw new InvalidImplementationException("Unable to find an embedded resource with name " + fileExtension + ".");
 
         /// <summary>
         /// Entry validation errors go to MobileNumberError and nothing is sent. Busy is cleared on
@@ -272,7 +272,7 @@ namespace Torvitec.BleApp.Core.ViewModels
                         // The message is raised before Close, so the view receives it while the
                         // page is still open.
                         this.TriggerChangeMobileNumberExecuted(Strings.ChangeMobileNumber);
-                        await this._navigationService.Close((IMvxViewModel)this, new CancellationToken()).ConfigureAwait(false);
+                        await this._navigationService.Close(this, new CancellationToken()).ConfigureAwait(false);
                     }
                     else
                         this.TriggerChangeMobileNumberExecuted(ApiCodeMessageProvider.MessageForApiCode(responseCode));
@@ -307,7 +307,7 @@ namespace Torvitec.BleApp.Core.ViewModels
             if(this._simpleImageTextlineViewModelResultParameter != null)
             {
                 this._simpleImageTextlineViewModelResultParameter.ViewModelResultEvent -= new BaseViewModelResultParameter<SimpleImageTextlineResult>.ViewModelResultEventHandler(this._simpleImageTextlineViewModelResultParameter_ViewModelResultEvent);
-                this._simpleImageTextlineViewModelResultParameter = (SimpleImageTextlineViewModelResultParameter)null;
+                this._simpleImageTextlineViewModelResultParameter = null;
             }
             base.Dispose(disposing);
         }
