@@ -39,8 +39,8 @@ namespace Torvitec.BleApp.Core.ViewModels
           IMvxExtendedNavigationService navigationService,
           IUserAuthenticationService authenticationService)
         {
-            Guard.NotNull((object)navigationService, nameof(navigationService));
-            Guard.NotNull((object)authenticationService, nameof(authenticationService));
+            Guard.NotNull(navigationService, nameof(navigationService));
+            Guard.NotNull(authenticationService, nameof(authenticationService));
             this._navigationService = navigationService;
             this._authenticationService = authenticationService;
             this.Title = Strings.ViewChangePassword;
@@ -56,7 +56,7 @@ namespace Torvitec.BleApp.Core.ViewModels
             }
         }
 
-        public IMvxInteraction<string> ChangeCallFinishedInteraction => (IMvxInteraction<string>)this._changeCallFinishedInteraction;
+        public IMvxInteraction<string> ChangeCallFinishedInteraction => _changeCallFinishedInteraction;
 
         public NameEntryViewModel<Password> OldPasswordEntry => this._oldPasswordEntry;
 
@@ -104,7 +104,7 @@ namespace Torvitec.BleApp.Core.ViewModels
                     if(responseCode == ApiResponseCode.ChangePasswordSucceeded)
                     {
                         this.TriggerChangePasswordExecuted(Strings.ChangePasswordSuccess);
-                        await this._navigationService.Close((IMvxViewModel)this, new CancellationToken()).ConfigureAwait(false);
+                        await this._navigationService.Close(this, new CancellationToken()).ConfigureAwait(false);
                     }
                     else
                         this.TriggerChangePasswordExecuted(ApiCodeMessageProvider.MessageForApiCode(responseCode));
@@ -130,7 +130,7 @@ namespace Torvitec.BleApp.Core.ViewModels
                 this.RepeatedPasswordError = Strings.PasswordsNotIdenticalError;
                 return false;
             }
-            this.RepeatedPasswordError = (string)null;
+            this.RepeatedPasswordError = null;
             return true;
         }
     }
