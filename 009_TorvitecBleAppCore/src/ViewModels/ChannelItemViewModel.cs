@@ -43,7 +43,7 @@ namespace Torvitec.BleApp.Core.ViewModels
             set
             {
                 this._channel.Priority = value;
-                this.RaisePropertyChanged<int>((System.Linq.Expressions.Expression<Func<int>>)(() => this.Priority));
+                this.RaisePropertyChanged<int>(() => this.Priority);
             }
         }
 
@@ -67,20 +67,20 @@ namespace Torvitec.BleApp.Core.ViewModels
 
         public bool IsVisible => this._channel.IsEnabled;
 
-        public IMvxAsyncCommand<ChannelExecutionSource> TriggerRelayCommand => this._triggerRelayCommand ?? (this._triggerRelayCommand = (IMvxAsyncCommand<ChannelExecutionSource>)new MvxAsyncCommand<ChannelExecutionSource>(new Func<ChannelExecutionSource, Task>(this.TriggerRelay)));
+        public IMvxAsyncCommand<ChannelExecutionSource> TriggerRelayCommand => this._triggerRelayCommand ?? (this._triggerRelayCommand = new MvxAsyncCommand<ChannelExecutionSource>(new Func<ChannelExecutionSource, Task>(this.TriggerRelay)));
 
         public ChannelItemViewModel(
           IChannel channel,
           IApplianceConnectivity connectivity,
           IMvxAsyncCommand<(IChannel Channel, ChannelExecutionSource ChannelExecutionSource)> triggeredRelay)
         {
-            Guard.NotNull((object)channel, nameof(channel), (string)null);
-            Guard.NotNull((object)connectivity, nameof(connectivity), (string)null);
-            Guard.NotNull((object)triggeredRelay, nameof(triggeredRelay), (string)null);
+            Guard.NotNull(channel, nameof(channel), null);
+            Guard.NotNull(connectivity, nameof(connectivity), null);
+            Guard.NotNull(triggeredRelay, nameof(triggeredRelay), null);
             this._channel = channel;
             this._connectivity = connectivity;
             this._forwardRelayTrigger = triggeredRelay;
-            ((INotifyPropertyChanged)this._connectivity).WeakSubscribe(new EventHandler<PropertyChangedEventArgs>(this.OnIsConnectedChanged));
+            _connectivity.WeakSubscribe(new EventHandler<PropertyChangedEventArgs>(this.OnIsConnectedChanged));
             this._gateState = this._connectivity.GateState;
             this.ResolveHighlightingState(this._gateState);
             this.IsParcelPosition = this._channel.Name.Equals(Strings.ChannelNameSilentdriveCHANNEL3);
@@ -160,7 +160,7 @@ namespace Torvitec.BleApp.Core.ViewModels
                 this._isHighlighted = true;
             else if(this._channel.Category == ChannelCategory.Light && !gateState.LightOn)
                 this._isHighlighted = false;
-            this.RaisePropertyChanged<bool>((System.Linq.Expressions.Expression<Func<bool>>)(() => this.IsHighlighted));
+            this.RaisePropertyChanged<bool>(() => this.IsHighlighted);
         }
 
         /// <summary>
@@ -171,7 +171,7 @@ namespace Torvitec.BleApp.Core.ViewModels
         {
             IApplianceConnectivity connectivity = this._connectivity;
             if(connectivity != null) { connectivity.DisposeIfDisposable(); }
-            this._connectivity = (IApplianceConnectivity)null;
+            this._connectivity = null;
         }
 
         /// <summary>
