@@ -183,8 +183,8 @@ namespace Torvitec.BleApp.Core.Services
                 try
                 {
                     // read the service data needed to calculate the thresholds
-                    var cycles = (uint)diagnosticsData.FirstOrDefault(s => s.ServiceType == SAL.BlueConnect.API.Devices.Info.ServiceMaintenance.Interfaces.ServiceType.COMPLETE_DOOR_CYCLES_SINCE_MAINTENANCE).Value;
-                    var opendays = (uint)diagnosticsData.FirstOrDefault(s => s.ServiceType == SAL.BlueConnect.API.Devices.Info.ServiceMaintenance.Interfaces.ServiceType.OPERATING_HOURS_SINCE_MAINTENANCE).Value;
+                    var cycles = diagnosticsData.FirstOrDefault(s => s.ServiceType == SAL.BlueConnect.API.Devices.Info.ServiceMaintenance.Interfaces.ServiceType.COMPLETE_DOOR_CYCLES_SINCE_MAINTENANCE).Value;
+                    var opendays = diagnosticsData.FirstOrDefault(s => s.ServiceType == SAL.BlueConnect.API.Devices.Info.ServiceMaintenance.Interfaces.ServiceType.OPERATING_HOURS_SINCE_MAINTENANCE).Value;
 
                     // read the maintenance menu group, the maintenance menu group controls the mode (i.e. cycles and/or days thresholds are valid)
                     uint maintenancemenu = (uint)properties[GetMaintenanceMenuGroupNumber(appliance)].FirstOrDefault();

@@ -617,7 +617,7 @@ namespace Torvitec.BleApp.Core.ViewModels
                 await _navigationService
                       .Navigate<CustomAlertViewModel, CustomAlertConfigParamter, bool>(
                           new CustomAlertConfigParamter(Strings.VersioninfoTitle, versionInfo.ReleaseNotes,
-                                                        Strings.CommonConfirm), (IMvxBundle)null)
+                                                        Strings.CommonConfirm), null)
                       .ConfigureAwait(false);
 
                 // Marked as shown only after the alert closes; if the sequence is cancelled before

@@ -126,7 +126,7 @@ namespace Torvitec.BleApp.Core.ViewModels
                 {
                     // Runs only after both entries passed IsValid. The ! assumes GetResult then
                     // returns a value.
-                    var result = await _authenticationService.UpdateEmailAdress((string)(NonemptyString)_newEmailEntry.GetResult()!, (string)(NonemptyString)_passwordEntry.GetResult()!).ConfigureAwait(false);
+                    var result = await _authenticationService.UpdateEmailAdress((string)_newEmailEntry.GetResult()!, (string)_passwordEntry.GetResult()!).ConfigureAwait(false);
                     // Busy is cleared before any message or navigation, and again in each catch,
                     // so the page never stays busy.
                     Busy = false;

@@ -178,7 +178,7 @@ namespace Torvitec.BleApp.Core.ViewModels
             DeviceLogValueID toggledChannel = this.GetDeviceLogValueID("ToggledChannel");
             // The channel is matched by ReadableChannelAction against the toggled id. With no
             // match, channel is null and the line shows an empty value.
-            IChannel channel = _appliance.Channels.FirstOrDefault(x => (ulong)x.ReadableChannelAction == (ulong)toggledChannel.ID);
+            IChannel channel = _appliance.Channels.FirstOrDefault(x => x.ReadableChannelAction == (ulong)toggledChannel.ID);
             logInformation += $"\n{Strings.DeviceLogToggledChannel}: {channel}";
 
             DeviceLogValueTime oldTime = this.GetDeviceLogValueTime("OldTime");
@@ -256,7 +256,7 @@ namespace Torvitec.BleApp.Core.ViewModels
             var otkId = this.GetDeviceLogValueID("OtkID");
 
             DeviceLogValueID toggledChannel = this.GetDeviceLogValueID("ToggledChannel");
-            IChannel channel = _appliance.Channels.FirstOrDefault(x => (ulong)x.ReadableChannelAction == (ulong)toggledChannel.ID);
+            IChannel channel = _appliance.Channels.FirstOrDefault(x => x.ReadableChannelAction == (ulong)toggledChannel.ID);
             logInformation += $"\n{Strings.DeviceLogToggledChannel}: {channel}";
 
             var keyName = this.GetKeyName((ushort)causingAdminId.ID, (byte)userId.ID, (ushort)otkId.ID, out bool isUserOnly);

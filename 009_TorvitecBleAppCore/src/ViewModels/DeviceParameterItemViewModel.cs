@@ -361,7 +361,7 @@ namespace Torvitec.BleApp.Core.ViewModels
             foreach(var rawSetting in rawSettings)
             {
                 if(rawSetting.Key== _deviceSettingsProperty.MenuGroup)
-                    _deviceSettingsProperty.SetConfiguredPropertyParameter((int)rawSetting.Value.First());
+                    _deviceSettingsProperty.SetConfiguredPropertyParameter(rawSetting.Value.First());
             }
 
             // A successful read clears any earlier error.

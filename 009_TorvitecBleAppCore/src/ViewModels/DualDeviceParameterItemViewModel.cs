@@ -116,10 +116,10 @@ namespace Torvitec.BleApp.Core.ViewModels
             foreach (var rawSetting in rawSettings)
             {
                 if (rawSetting.Key == _deviceSettingsProperty.MenuGroup)
-                    _deviceSettingsProperty.SetConfiguredPropertyParameter((int)rawSetting.Value.First());
+                    _deviceSettingsProperty.SetConfiguredPropertyParameter(rawSetting.Value.First());
 
                 if (rawSetting.Key == _secondDeviceSettingsProperty.MenuGroup)
-                    _secondDeviceSettingsProperty.SetConfiguredPropertyParameter((int)rawSetting.Value.First());
+                    _secondDeviceSettingsProperty.SetConfiguredPropertyParameter(rawSetting.Value.First());
             }
 
             ErrorMessage = null;

@@ -199,13 +199,13 @@ namespace Torvitec.BleApp.Core.ViewModels
             // when both are filled in.
             if (_contact.FirstEntry!.IsValid())
             {
-                receiverId = (string)(NonemptyString)_contact.FirstEntry.GetResult();
+                receiverId = (string)_contact.FirstEntry.GetResult();
                 receiverKind = TwoFactorReceiverKind.Email;
 
             }
             else
             {
-                receiverId = (string)(NonemptyString)_contact.SecondEntry!.GetResult();
+                receiverId = (string)_contact.SecondEntry!.GetResult();
                 receiverKind = TwoFactorReceiverKind.Sms;
             }
 

@@ -890,8 +890,8 @@ namespace Torvitec.BleApp.Core.Services.Common
                     SoftwareVersionDisplay = appliance.SoftwareVersionDisplay,
                     ErrorDescription = error.MainText ?? "",
                     TimeStamp = error.TimeStamp,
-                    MainError = (int) error.MainErrorGroup,
-                    SubError = (int) error.SubErrorGroup,
+                    MainError = error.MainErrorGroup,
+                    SubError = error.SubErrorGroup,
                     EngineType = diagnosticsDataSet.EngineType
                 };
                 errorEvents.Add(errorEvent);

@@ -188,7 +188,7 @@ namespace Torvitec.BleApp.Core.ViewModels.TabOverview
                 SelectableValueCollection values =  new SelectableValueCollection(new SelectableValueContainer(0, sender), null);
 
                 // Only granted gate types are offered, and the current one is marked as selected.
-                GenerateSelectableValueCollection(typeof(GateType), config.GrantedGateTypes, values, (object) config.GateType);
+                GenerateSelectableValueCollection(typeof(GateType), config.GrantedGateTypes, values, config.GateType);
 
                 _changeGateTypInteraction.Raise(values);
             }

@@ -252,8 +252,8 @@ namespace Torvitec.BleApp.Core.ViewModels.TabOverview
 					// SortedSet.First gives the smallest raw value of the group. For raw values
 					// {5, 12}, 5 is applied. The menu is seeded before the item view model is
 					// constructed from it.
-					firstMenuDevice.SetConfiguredPropertyParameter((int)firstSetting.First());
-					secondMenuDevice.SetConfiguredPropertyParameter((int)secondSetting.First());
+					firstMenuDevice.SetConfiguredPropertyParameter(firstSetting.First());
+					secondMenuDevice.SetConfiguredPropertyParameter(secondSetting.First());
 
 					var godItem = this._iocProvider.IoCConstruct<DualDeviceParameterItemViewModel>(new Dictionary<string, object>()
 					{
@@ -272,7 +272,7 @@ namespace Torvitec.BleApp.Core.ViewModels.TabOverview
 				if (featureSetting != null && featureSetting.Any())
 				{
 					var device = _appliance.GetMenuForMenuNumber(input);
-					device.SetConfiguredPropertyParameter((int)featureSetting.First());
+					device.SetConfiguredPropertyParameter(featureSetting.First());
 					var godItem =  this._iocProvider.IoCConstruct<DeviceParameterItemViewModel>(new Dictionary<string, object>()
 					{
 						["appliance"] = _appliance,
