@@ -141,14 +141,13 @@ namespace Torvitec.BleApp.Core.ViewModels
             // Each Textline has the form "CountryName (CountryCode)". The result handler reads the
             // code back from between the parentheses, so both places must keep this format. A null
             // list from the service is passed on as null.
-            List<SimpleImageTextlineCellViewModel> list = countryRegionCodesAsync != null
+            List<SimpleImageTextlineCellViewModel> imageTextlineViewModels = countryRegionCodesAsync != null
                 ? countryRegionCodesAsync.Select((MobileNumberCountrySelectorModel c) => new SimpleImageTextlineCellViewModel()
                 {
                     Image = new ReadOnlyCollection<byte>(c.Flag.ToList()),
                     Textline = c.CountryName + " (" + c.CountryCode + ")"
                 }).OrderBy(c => c.Textline).ToList()
                 : null;
-            List<SimpleImageTextlineCellViewModel> imageTextlineViewModels = list;
             this._simpleImageTextlineViewModelResultParameter = new SimpleImageTextlineViewModelResultParameter();
             this._simpleImageTextlineViewModelResultParameter.SimpleImageTextlineParameter = new SimpleImageTextlineParameter(Strings.CountryCodeSelection, imageTextlineViewModels);
             this._simpleImageTextlineViewModelResultParameter.ViewModelResultEvent += new BaseViewModelResultParameter<SimpleImageTextlineResult>.ViewModelResultEventHandler(this._simpleImageTextlineViewModelResultParameter_ViewModelResultEvent);
@@ -224,9 +223,8 @@ namespace Torvitec.BleApp.Core.ViewModels
         {
             try
             {
-                string str = regionCode;
                 if(string.IsNullOrEmpty(regionCode)) { throw new ArgumentNullException(nameof(regionCode), regionCode + " is null"); }
-                 return int.Parse(str.TrimStart('+'), CultureInfo.InvariantCulture);
+                 return int.Parse(regionCode.TrimStart('+'), CultureInfo.InvariantCulture);
             }
             catch(ArgumentNullException)
             {
