@@ -164,10 +164,10 @@ namespace Torvitec.BleApp.Core.ViewModels
             // Taken before the parameter is cleared below. The list is the sorted one shown on the
             // selection page, so the result Index matches it.
             IList<SimpleImageTextlineCellViewModel> imageTextlineViewModels = this._simpleImageTextlineViewModelResultParameter.SimpleImageTextlineParameter.SimpleImageTextlineViewModels;
-            int num1 = countryCodeResult.TextResult.IndexOf("(");
-            int num2 = countryCodeResult.TextResult.IndexOf(")");
+            int openingParenthesisIndex = countryCodeResult.TextResult.IndexOf("(");
+            int closingParenthesisIndex = countryCodeResult.TextResult.IndexOf(")");
             // Example: "Germany (49)" gives "49", without the "+".
-            string textResult = countryCodeResult.TextResult.Substring(num1 + 1, num2 - num1 - 1);
+            string textResult = countryCodeResult.TextResult.Substring(openingParenthesisIndex + 1, closingParenthesisIndex - openingParenthesisIndex - 1);
             this._simpleImageTextlineViewModelResultParameter.ViewModelResultEvent -= new BaseViewModelResultParameter<SimpleImageTextlineResult>.ViewModelResultEventHandler(this._simpleImageTextlineViewModelResultParameter_ViewModelResultEvent);
             this._simpleImageTextlineViewModelResultParameter = null;
             this.SetMobilePhoneNumberRegionCodeWithFlag(textResult, imageTextlineViewModels[countryCodeResult.Index].Image);
