@@ -166,10 +166,10 @@ namespace Torvitec.BleApp.Core.ViewModels
                     OnScanFailure(qrCode, ex);
                     return;
                 }
-                catch (ArgumentNullException ex2)
+                catch (ArgumentNullException ex)
                 {
-                    _logger.LogInformation(ex2, "Failed to resolve the qr code because it is null");
-                    OnScanFailure(qrCode, ex2);
+                    _logger.LogInformation(ex, "Failed to resolve the qr code because it is null");
+                    OnScanFailure(qrCode, ex);
                     return;
                 }
             }
