@@ -540,9 +540,9 @@ namespace Torvitec.BleApp.Core.ViewModels
             if (country != null)
             {
                 // Resource name is the lower-case region plus ".svg.png", e.g. "pt.svg.png".
-                using (Stream dstStream = GetEmbeddedResourceByFileExtension(currentRegion.ToLowerInvariant() + ".svg.png").OpenStream())
+                using (Stream flagStream = GetEmbeddedResourceByFileExtension(currentRegion.ToLowerInvariant() + ".svg.png").OpenStream())
                 {
-                    dstStream.CopyTo(memoryStream);
+                    flagStream.CopyTo(memoryStream);
                 }
             }
             SetMobilePhoneNumberRegionCodeWithFlag(countryCode.ToString(), new ReadOnlyCollection<byte>(memoryStream.ToArray().ToList()));
