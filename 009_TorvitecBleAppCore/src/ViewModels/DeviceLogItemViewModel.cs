@@ -101,35 +101,28 @@ namespace Torvitec.BleApp.Core.ViewModels
             switch (_deviceLogEntry.LogTag)
             {
                 case LogTag.REGISTER_ROOT:
-                   var logForRegisterRoot = LogForRegisterRoot();
-                    return logForRegisterRoot;
+                    return LogForRegisterRoot();
                     
                 case LogTag.RELAIS:
-                    var logForAction = LogForRelaisToggled();
-                    return logForAction;
+                    return LogForRelaisToggled();
                     
                 case LogTag.BLOCKED_ADMIN:
-                    var logForBlockedAdmin = LogForBlockedAdmin();
-                    return logForBlockedAdmin;
+                    return LogForBlockedAdmin();
                     
 
                 case LogTag.BLOCKED_USER:
                 case LogTag.BLOCKED_OTK:
-                    var logForBlockedUserOrOtk = LogForBlockedUserOrOTK();
-                    return logForBlockedUserOrOtk;
+                    return LogForBlockedUserOrOTK();
                     
 
                 case LogTag.EXECUTED_ADMIN_ACTION:
-                    var logForAdminAction = LogForAdminAction();
-                    return logForAdminAction;
+                    return LogForAdminAction();
                   
 
                 case LogTag.CLOCKTIME_CHANGED:
-                    var logForClocktimeChanged = LogForClocktimeChanged();
-                    return logForClocktimeChanged;
+                    return LogForClocktimeChanged();
                 case LogTag.IMPULS_WITH_CLOCK:
-                    var logForClocktimeChangelogForImpulseWithClocktimeChange = this.LogForImpulseWithClocktimeChange();
-                    return logForClocktimeChangelogForImpulseWithClocktimeChange;
+                    return this.LogForImpulseWithClocktimeChange();
                     
 
                 case LogTag.ACTION_REJECTED:
