@@ -134,9 +134,7 @@ namespace Torvitec.BleApp.Core.ViewModels.TabOverview
             
             // The locator builds the view model and passes the parameter to it, without
             // navigating.
-            var viewModel
-                 = _locator.Load(viewModelType, parameter, null, null, null);
-            return viewModel;
+            return _locator.Load(viewModelType, parameter, null, null, null);
         }
 
         private void CreateChildren()
