@@ -168,13 +168,13 @@ namespace Torvitec.BleApp.Core.ViewModels
         /// </summary>
         public byte ChannelRelayFunction
             => ChooseByChannel<byte>(
-                1,
-                3);
+                ValueIdentifier.Relay1Function,
+                ValueIdentifier.Relay2Function);
 
         public byte ChannelRelayHoldingTime
             => ChooseByChannel<byte>(
-                2,
-                4);
+                ValueIdentifier.Relay1HoldingTime,
+                ValueIdentifier.Relay2HoldingTime);
 
         private RelaySettings Relay
             =>  ChooseByChannel(
@@ -187,8 +187,8 @@ namespace Torvitec.BleApp.Core.ViewModels
         /// </summary>
         private byte CategoryIdentifier
             => ChooseByChannel<byte>(
-                254,
-                253);
+                ValueIdentifier.ChannelCategory1,
+                ValueIdentifier.ChannelCategory2);
 
         public RelayFunction RelayFunctionValue => Relay.Function;
 
@@ -210,8 +210,8 @@ namespace Torvitec.BleApp.Core.ViewModels
         {
             // Holding time for either channel can only be changed while CanEditChannelHoldingTime
             // is true.
-            if ((valueContainer.Identifier == 2
-                 || valueContainer.Identifier == 4)
+            if ((valueContainer.Identifier == ValueIdentifier.Relay1HoldingTime
+                 || valueContainer.Identifier == ValueIdentifier.Relay2HoldingTime)
                 && !CanEditChannelHoldingTime)
             {
                 // early return to prevent popup from appearing

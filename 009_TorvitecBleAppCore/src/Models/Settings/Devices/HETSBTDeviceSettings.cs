@@ -155,8 +155,8 @@ namespace Torvitec.BleApp.Core.Models.Settings.Devices
         {
             switch (identifier)
             {
-                case 254:
-                case 253:
+                case ValueIdentifier.ChannelCategory1:
+                case ValueIdentifier.ChannelCategory2:
                     return BackingStorageKind.Model;
                 default:
                     return BackingStorageKind.Device;
