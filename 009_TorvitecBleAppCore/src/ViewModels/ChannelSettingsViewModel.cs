@@ -18,6 +18,7 @@ using Torvitec.Core.Threading.Tasks;
 using Microsoft.Extensions.Logging;
 using MvvmCross.Commands;
 using MvvmCross.ViewModels;
+using SAL.BlueConnect.API.Devices;
 
 namespace Torvitec.BleApp.Core.ViewModels
 {
@@ -202,7 +203,7 @@ namespace Torvitec.BleApp.Core.ViewModels
         [MethodImpl(MethodImplOptions.AggressiveInlining)]
         private T ChooseByChannel<T>(params T[] options)
         {
-            var index = (int)_channel.Action - 65553;
+            var index = (int)_channel.Action - (int)DeviceAction.CHANNEL_1;
             return options[index];
         }
 
