@@ -22,9 +22,7 @@ public struct OperatorProperties : IOperatorEventProperties
         Type = type;
         // Class byte first, then id; swapping them changes the DeviceClass string reported for the
         // opener.
-        byte[] tmp = { productClass, productId };
-
-        DeviceClass = tmp.ToHexString();
+        DeviceClass = new[] { productClass, productId }.ToHexString();
         DeviceClassType = deviceClass;
     }
 }
