@@ -244,16 +244,13 @@ namespace Torvitec.BleApp.Core.ViewModels
             {
                 if (locked)
                 {
-                    var x = await _diagnosticsDataService.RefreshDiagnosticsDataSet(_appliance)
-                        .ConfigureAwait(false);
-                    OnDiagnosticsDataLoaded(x);
+                    OnDiagnosticsDataLoaded(await _diagnosticsDataService.RefreshDiagnosticsDataSet(_appliance)
+                        .ConfigureAwait(false));
                 }
                 else
                 {
-                    var x = await _diagnosticsDataService.RefreshDiagnosticsDataSet(_appliance)
-                        .ConfigureAwait(false);
-
-                    OnDiagnosticsDataLoaded(x);
+                    OnDiagnosticsDataLoaded(await _diagnosticsDataService.RefreshDiagnosticsDataSet(_appliance)
+                        .ConfigureAwait(false));
                 }
             }
             catch (Exception e)
