@@ -139,8 +139,7 @@ namespace Torvitec.BleApp.Core.Models.Settings.Devices
 
         protected SortedSet<short> SetFromEnumValue<T>(T value) where T : struct, IConvertible
         {
-            var v = ShortFromEnumValue(value);
-            return new SortedSet<short> { v };
+            return new SortedSet<short> { ShortFromEnumValue(value) };
         }
 
         /// <summary>
