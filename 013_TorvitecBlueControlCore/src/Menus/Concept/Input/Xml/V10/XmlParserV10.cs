@@ -308,8 +308,8 @@ namespace Torvitec.BlueControl.Core.Menus.Concept.Input.Xml.V10
 
 			// Defaults used when an attribute is absent: 0 to 9999, default equal to min, no unit.
 			// Values are not checked against each other here.
-			var min = (short)0;
-			var max = (short)9999;
+			var min = NumericMenu.DefaultAllowedRangeMinimum;
+			var max = NumericMenu.DefaultAllowedRangeMaximum;
 			var defaultValue = min;
 			var unit = string.Empty;
 

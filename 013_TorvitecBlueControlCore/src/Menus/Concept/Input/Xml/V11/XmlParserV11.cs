@@ -264,8 +264,8 @@ namespace Torvitec.BlueControl.Core.Menus.Concept.Input.Xml.V11
                 ConditionGroupFromElement(element.Element("conditiongroup"));
             // Values used when an attribute is absent. With none of them given, the range is 0 to
             // 9999 with a default of 0 and no unit.
-            short min = 0;
-            short max = 9999;
+            short min = NumericMenu.DefaultAllowedRangeMinimum;
+            short max = NumericMenu.DefaultAllowedRangeMaximum;
             short @default = min;
             string unit = String.Empty;
             if (element.Attributes("min").Any())
