@@ -9,10 +9,7 @@ namespace Torvitec.BlueControl.Core.IO.Xml
     {
         public static  XmlSerializer CreateSerializer<T>() where T: class
         {
-
-            var type = typeof(T);
-            var serializer = new XmlSerializer(type);
-            return serializer;
+            return new XmlSerializer(typeof(T));
         }
     }
 }

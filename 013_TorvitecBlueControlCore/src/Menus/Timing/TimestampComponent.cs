@@ -63,8 +63,7 @@ namespace Torvitec.BlueControl.Core.Menus.Timing
         {
             // No range check is done, so the result can overflow short; two-digit parts keep it at
             // most 9999.
-            var result = (short)(part1 * 100 + part2);
-            return result;
+            return (short)(part1 * 100 + part2);
         }
 
 

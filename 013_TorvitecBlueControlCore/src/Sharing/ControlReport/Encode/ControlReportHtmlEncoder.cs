@@ -102,8 +102,7 @@ namespace Torvitec.BlueControl.Core.Sharing.ControlReport.Encode
             using var stream = assembly.GetManifestResourceStream(filename);
             Guard.NotNull(stream, nameof(stream));
             using var reader = new StreamReader(stream);
-            var data = reader.ReadToEnd();
-            return data;
+            return reader.ReadToEnd();
         }
 
         private XHtml CreateHead()
