@@ -58,7 +58,7 @@ namespace Torvitec.BlueControl.Android.Views.ViewHolders
         {
             // Available maps to 1.0 alpha, unavailable to 0.5, so the row stays readable but looks
             // inactive.
-            var dareNegationConverter = new BooleanToFloatValueConverter(1.0f, 0.5f);
+            var alphaConverter = new BooleanToFloatValueConverter(1.0f, 0.5f);
             // Openable rows show the value in Primary, others in FontSecondary.
             var fontColorConverter = new GenericBooleanConverter<global::Android.Graphics.Color>(Colors.Primary.ToNativeColor(), Colors.FontSecondary.ToNativeColor());
             // Highlighted rows get the Primary20p tint, others plain White.
@@ -69,7 +69,7 @@ namespace Torvitec.BlueControl.Android.Views.ViewHolders
             // IsService is a nullable-or-bool compare; false or null leaves alpha untouched, so
             // non-service rows never dim even when IsAvailable is false.
             if (ViewModel.IsService == true)
-                set.Bind(Cell).For(c => c.Alpha).To(viewModel => viewModel.IsAvailable).WithConversion(dareNegationConverter).OneWay();
+                set.Bind(Cell).For(c => c.Alpha).To(viewModel => viewModel.IsAvailable).WithConversion(alphaConverter).OneWay();
 
             set.Bind(MenuNo).To(vm => vm.MenuNumber).WithConversion<MenuNumberToStringConverter>().OneWay();
             set.Bind(MenuName).To(vm => vm.Name).OneWay();
