@@ -56,7 +56,7 @@ namespace Torvitec.BlueControl.Android.Views.ViewHolders
         {
             // An unavailable entry is dimmed to half opacity (1.0 when available, 0.5 when not)
             // but can still be tapped if the user may open it.
-            var boolToOpacity = new BooleanToFloatValueConverter(1.0f, 0.5f);
+            var boolToOpacity = new BooleanToFloatValueConverter(Dimensions.AlphaActive, Dimensions.AlphaInactive);
             // Highlighted entries get the Primary20p background; all other entries get white.
             var boolToBackgroundColor = new GenericBooleanConverter<Color>(Colors.Primary20p.ToNativeColor(), Colors.White.ToNativeColor());
 

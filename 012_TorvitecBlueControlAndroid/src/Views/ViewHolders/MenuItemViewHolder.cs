@@ -58,7 +58,7 @@ namespace Torvitec.BlueControl.Android.Views.ViewHolders
         {
             // Available maps to 1.0 alpha, unavailable to 0.5, so the row stays readable but looks
             // inactive.
-            var alphaConverter = new BooleanToFloatValueConverter(1.0f, 0.5f);
+            var alphaConverter = new BooleanToFloatValueConverter(Dimensions.AlphaActive, Dimensions.AlphaInactive);
             // Openable rows show the value in Primary, others in FontSecondary.
             var fontColorConverter = new GenericBooleanConverter<global::Android.Graphics.Color>(Colors.Primary.ToNativeColor(), Colors.FontSecondary.ToNativeColor());
             // Highlighted rows get the Primary20p tint, others plain White.
