@@ -110,8 +110,7 @@ namespace Torvitec.BlueControl.Android.Fragments
         {
             // Continuations of awaiting callers run later instead of inline inside the lock or the
             // Android callback.
-            TaskCreationOptions options = TaskCreationOptions.RunContinuationsAsynchronously;
-            return new TaskCompletionSource<DateOnly>( options );
+            return new TaskCompletionSource<DateOnly>( TaskCreationOptions.RunContinuationsAsynchronously );
         }
         #endregion
 
