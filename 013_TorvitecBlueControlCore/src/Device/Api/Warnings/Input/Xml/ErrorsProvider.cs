@@ -62,12 +62,12 @@ namespace Torvitec.BlueControl.Core.Device.Api.Warnings.Input.Xml
             // "text" and "hint" below.
             var text = element.Attribute("text").Value;
             var subs = element.Elements().Where(e => e.Name == "sub").Select(SubErrorFromElement).ToList();
-            var erm = new MainError(number, text, subs);
+            var mainError = new MainError(number, text, subs);
             // Only the first placeholder is used, and any further ones are ignored.
             var placeholder = element.Elements().Where(e => e.Name == "placeholder").Select(PlaceholderFromElement).FirstOrDefault();
             if (placeholder != null)
-                erm.Placeholder = placeholder;
-            return erm;
+                mainError.Placeholder = placeholder;
+            return mainError;
         }
 
         private SubError SubErrorFromElement(XElement element)
