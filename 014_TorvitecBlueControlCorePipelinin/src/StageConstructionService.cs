@@ -17,7 +17,7 @@ namespace Torvitec.BlueControl.Core.Pipelining
             // container.
             var container = PrepareContainerFor<TStage>(ioCProvider, arguments);
 
-            return (IStage)container.IoCConstruct<TStage>();
+            return container.IoCConstruct<TStage>();
         }
 
         /// <summary>
