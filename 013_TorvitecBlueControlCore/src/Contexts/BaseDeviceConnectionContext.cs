@@ -45,7 +45,7 @@ namespace Torvitec.BlueControl.Core.Contexts
         {
             await base.DisposeAsync(disposing).ConfigureAwait(false);
             // The context owns the connection and disposes it with itself.
-            await ((IAsyncDisposable)Connection).DisposeAsync().ConfigureAwait(false);
+            await Connection.DisposeAsync().ConfigureAwait(false);
         }
 
         public Task Disconnect() => Connection.DisconnectAsync();

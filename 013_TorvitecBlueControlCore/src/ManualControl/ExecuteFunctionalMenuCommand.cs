@@ -54,7 +54,7 @@ namespace Torvitec.BlueControl.Core.ManualControl
 
             // Works on a clone with flushed changes, so the shared lifecycle is left untouched and
             // only this menu's value is marked as changed.
-            var lifecycle = ((IMenuWorkingContext) _context).Lifecycle.Clone();
+            var lifecycle = _context.Lifecycle.Clone();
             lifecycle.FlushChanges();
 
             lifecycle.Mark(parameter.ToMenuValue(), parameter.Origin);

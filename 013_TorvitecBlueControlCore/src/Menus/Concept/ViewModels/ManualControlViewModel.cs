@@ -49,7 +49,7 @@ namespace Torvitec.BlueControl.Core.Menus.Concept.ViewModels
         /// </summary>
         private void TriggerAbortLearningTrip()
         {
-            ((IMenuWorkingContext)Context).NavigateNext(this, NavigationMode.Cancel);
+            Context.NavigateNext(this, NavigationMode.Cancel);
         }
     }
 }
