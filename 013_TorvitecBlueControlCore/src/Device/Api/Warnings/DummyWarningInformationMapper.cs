@@ -21,7 +21,7 @@ namespace Torvitec.BlueControl.Core.Device.Api.Warnings
                 new WarningGroupInformation(mainGroup, "Die Kraftbegrenzung Tor-Auf hat angesprochen"),
                 new WarningGroupInformation(subGroup, "Nachlassende Federspannung Die Die Die Die Die Die Die Die Die Die Die Die Die Die Die Kraftbegrenzung Tor-Auf hat angesprochen Nachlassende Federspannung Die Kraftbegrenzung Tor-Auf hat angesprochen"),
                 occurredAt,
-                (WarningPriority)((mainGroup % 2) == 0 ? 0 : 1),
+                (mainGroup % 2) == 0 ? WarningPriority.Error : WarningPriority.Message,
                 "Unbedingt einen Wartungstermin vereinbaren"));
         }
     }
