@@ -1,6 +1,7 @@
 using Torvitec.BlueControl.Core.Filters;
 using Torvitec.BlueControl.Core.Menus.Concept.ViewModels;
 using Torvitec.BlueControl.Core.Menus.Concept.ViewModels.Filters;
+using Torvitec.BlueControl.Core.Menus.Wellknown;
 using System.Collections.Generic;
 using Torvitec.App.Core.BlueConnect.Api.Model;
 using System.Linq;
@@ -22,8 +23,8 @@ namespace Torvitec.BlueControl.Core.Menus.Filters
                 // list skips nothing.
                 _indexesOfMenusToSkip = alreadyFilledMenus
                                     .Select(config => new MenuIndex((byte)config.Index))
-                                    .Where(id => id != new MenuIndex(5) &&
-                                                    id != new MenuIndex(11))
+                                    .Where(id => id != new MenuIndex(WellknownMenuIndex.Montageart) &&
+                                                    id != new MenuIndex(WellknownMenuIndex.Betriebsart))
                                     .ToList();
             }
         }
