@@ -1,5 +1,6 @@
 using Torvitec.BlueControl.Core.Menus.Concept;
 using Torvitec.BlueControl.Core.Menus.Data;
+using Torvitec.BlueControl.Core.Menus.Wellknown;
 
 namespace Torvitec.BlueControl.Core.Menus.Stateful
 {
@@ -26,14 +27,14 @@ namespace Torvitec.BlueControl.Core.Menus.Stateful
             FunctionalListMenu menu)
         {
             // Parameter value 4 selects the restore-factory-settings function of the list menu.
-            return ForMenuAndValue(menu, 4);
+            return ForMenuAndValue(menu, WellknownParameterValues.ResetMenu.RestoreFactorySettings);
         }
 
         public static StatefulFunctionalListMenu ForResettingMaintenanceInterval(
             FunctionalListMenu menu)
         {
             // Parameter value 1 selects the reset-maintenance-interval function of the list menu.
-            return ForMenuAndValue(menu, 1);
+            return ForMenuAndValue(menu, WellknownParameterValues.ResetMenu.ResetMaintenanceInterval);
         }
     }
 }
