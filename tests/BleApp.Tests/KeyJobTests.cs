@@ -32,8 +32,10 @@ public class KeyJobTests
 
     private static async Task<KeyItemViewModel> Listed(ApplianceDetailViewModel detail, string name)
     {
-        await BleAppUnderTest.Until(() => detail.Keys.Any(k => k.Name == name), $"the key page lists {name}");
-        return detail.Keys.Single(k => k.Name == name);
+        // Read on the main thread, where the page reloads its keys.
+        KeyItemViewModel key = null;
+        await BleAppUnderTest.Until(() => (key = detail.Keys.SingleOrDefault(k => k.Name == name)) != null, $"the key page lists {name}");
+        return key;
     }
 
     [Fact]
