@@ -28,21 +28,9 @@ public class ControlReportJobTests
         var html = File.ReadAllText(Assert.Single(written, f => f.Extension == ".html").FullName);
         Assert.Contains("<style>", html);
         Assert.Contains("function openTab", html);
-        Assert.True(Assert.Single(written, f => f.Extension == ".xlsx").Length > 0);
-    }
-
-    [Fact]
-    public async Task The_excel_report_numbers_its_sheets_from_one()
-    {
-        var host = BlueControlUnderTest.Start();
-        await host.ScanAsServiceAsync("mock:control560:wa500fu:bestcase:teached");
-        var overview = (await host.WaitFor<ServiceAndMaintenanceViewModel>()).OverviewViewModel;
-        await BlueControlUnderTest.ShowAndLoad(overview);
-        var before = DateTime.Now.AddSeconds(-1);
-
-        await overview.ShareControlReportCommand.ExecuteAsync();
-
-        var excel = Assert.Single(new DirectoryInfo(FileSystem.CacheDirectory).GetFiles("Report_*.xlsx"), f => f.LastWriteTime >= before);
+        var excel = Assert.Single(written, f => f.Extension == ".xlsx");
+        Assert.True(excel.Length > 0);
+        // The workbook numbers its sheets from one, each once.
         using var workbook = SpreadsheetDocument.Open(excel.FullName, false);
         var sheetIds = workbook.WorkbookPart.Workbook.Sheets.Elements<Sheet>().Select(s => s.SheetId.Value).ToList();
         Assert.NotEmpty(sheetIds);
