@@ -7,6 +7,7 @@ using PAL.StorageInterface.Interfaces;
 using SAL.BlueConnect.API.Devices;
 using SAL.BlueConnect.API.Keys;
 using SAL.BlueConnect.Cache;
+using SAL.BlueConnect.IO.Router;
 using SAL.BlueConnect.IO.Signed;
 
 namespace Protocol.Tests;
@@ -85,5 +86,19 @@ public class SignedIoTests
 
         Assert.True(state.SequenceErrorReceived);
         Assert.Equal(0xff03, state.ResponseError.Code);
+    }
+
+    [Fact]
+    public void BlueControlRouterRaisesNotificationsEnabledOnlyWhenTheyAreTurnedOn()
+    {
+        var cache = NewCache();
+        var triggers = new List<object>();
+        var context = new IORouterBlueControlContext { SystemCache = cache };
+        context.OnTrigger += (_, trigger) => triggers.Add(trigger);
+
+        cache.NotificationsEnabled = true;
+        cache.NotificationsEnabled = false;
+
+        Assert.Equal(new object[] { IORouterBlueControlContext.TRIGGER_NOTIFICATION_ON_BLUECONTROL }, triggers);
     }
 }

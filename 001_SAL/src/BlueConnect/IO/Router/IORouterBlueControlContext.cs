@@ -64,12 +64,12 @@ namespace SAL.BlueConnect.IO.Router
         }
 
         /// <summary>
-        /// Unlike the base, this fires on any change to the notification property without checking
-        /// NotificationsEnabled.
+        /// As in the base, the trigger fires only when notifications are on; a change that turns
+        /// them off raises nothing.
         /// </summary>
         internal override void SystemCache_OnPropertyChanged(object sender, PropertyChangedEventArgs e)
         {
-            if (e.PropertyName == TRIGGER_NOTIFICATION_ON)
+            if (e.PropertyName == TRIGGER_NOTIFICATION_ON && SystemCache.NotificationsEnabled)
             {
                 Trigger(TRIGGER_NOTIFICATION_ON_BLUECONTROL);
             }
