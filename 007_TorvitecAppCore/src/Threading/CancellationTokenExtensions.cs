@@ -16,8 +16,11 @@ namespace Torvitec.App.Core.Threading
         public static CancellationToken LinkWith(this CancellationToken a, CancellationToken b)
         {
             // The returned token is cancelled when a or b is cancelled. Cancelling a does not
-            // cancel b, and cancelling b does not cancel a.
-            return CancellationTokenSource.CreateLinkedTokenSource(a, b).Token;
+            // cancel b, and cancelling b does not cancel a. Once cancelled, the linked source is
+            // disposed, which takes its registrations off a and b.
+            var source = CancellationTokenSource.CreateLinkedTokenSource(a, b);
+            source.Token.Register(source.Dispose);
+            return source.Token;
         }
     }
 }
