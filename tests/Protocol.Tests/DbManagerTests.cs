@@ -19,6 +19,7 @@ public class DbManagerTests
             ["Count"] = DbValueType.IntValue, ["Data"] = DbValueType.BlobValue,
         }));
         Assert.True(db.hasTable("keys"));
+        Assert.Equal(new List<string> { "RowID" }, db.GetPrimaryColumnNamesForTable("keys"));
         Assert.Equal(1, db.GenerateAndExecuteInsertStatement("keys", new Dictionary<string, DbValue>
         {
             ["RowID"] = db.CreateDbValue("a"), ["Name"] = db.CreateDbValue("O'Brien"),

@@ -865,8 +865,9 @@ namespace HAL.DbManager.Interfaces.SQLite
             foreach (var col in metadata)
             {
                 // table_info's pk is 0 for ordinary columns and the 1-based position within the
-                // primary key for key columns.
-                if ((int)col["pk"].nativeValueType! > 0)
+                // primary key for key columns. Pragma columns have no declared type, so it comes
+                // back as text.
+                if (Convert.ToInt32(col["pk"].nativeValueType) > 0)
                 {
                     result.Add(col["name"].ToString()!);
                 }
