@@ -20,6 +20,7 @@ public class DbManagerTests
         }));
         Assert.True(db.hasTable("keys"));
         Assert.Equal(new List<string> { "RowID" }, db.GetPrimaryColumnNamesForTable("keys"));
+        Assert.Equal(new List<int> { 0 }, db.GetPrimaryColumnIndexesforTable("keys"));
         Assert.Equal(1, db.GenerateAndExecuteInsertStatement("keys", new Dictionary<string, DbValue>
         {
             ["RowID"] = db.CreateDbValue("a"), ["Name"] = db.CreateDbValue("O'Brien"),

@@ -884,10 +884,10 @@ namespace HAL.DbManager.Interfaces.SQLite
 
             foreach (var col in metadata)
             {
-                if ((int)col["pk"].nativeValueType! > 0)
+                if (Convert.ToInt32(col["pk"].nativeValueType) > 0)
                 {
-                    // cid is the column's 0-based position in the table.
-                    result.Add((int)col["cid"].nativeValueType!);
+                    // cid is the column's 0-based position in the table, read back as text like pk.
+                    result.Add(Convert.ToInt32(col["cid"].nativeValueType));
                 }
             }
             return result;
