@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.IO;
 using HAL.DbManager.Interfaces;
 
@@ -42,5 +43,29 @@ public class DbManagerTests
         Assert.Empty(db.ArrayDictForSql(selectAll));
         Assert.True(DbManager.CloseConnection(path));
         Assert.Equal(ConnectionState.CLOSED, db.ConnectionState);
+    }
+
+    [Fact]
+    public void SQLiteManager_WritesADoubleWithAPointWhateverTheCulture()
+    {
+        var culture = CultureInfo.CurrentCulture;
+        CultureInfo.CurrentCulture = new CultureInfo("de-DE");
+        try
+        {
+            var path = Path.Combine(Path.GetTempPath(), "hal-" + Guid.NewGuid() + ".db");
+            var db = DbManager.CreateDbManager(DbManagerType.SQLite, path, "storage_master");
+            Assert.True(db.CreateTable("amounts", new Dictionary<string, DbValueType> { ["RowID"] = DbValueType.PrimaryKeyValue, ["Amount"] = DbValueType.DoubleValue }));
+            Assert.Equal(1, db.ExecuteStatement(db.GenerateInsertStatement("amounts", new Dictionary<string, DbValue>
+            {
+                ["RowID"] = db.CreateDbValue("a"), ["Amount"] = db.CreateDbValue(1.5),
+            }, true)));
+            var row = Assert.Single(db.ArrayDictForSql(db.GenerateSelectStatement("amounts", new List<string> { "*" })));
+            Assert.Equal(1.5, row["Amount"].GetValue<double>());
+            Assert.True(DbManager.CloseConnection(path));
+        }
+        finally
+        {
+            CultureInfo.CurrentCulture = culture;
+        }
     }
 }

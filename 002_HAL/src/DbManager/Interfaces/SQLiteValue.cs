@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using UTIL.Helper;
 
 namespace HAL.DbManager.Interfaces
@@ -32,8 +33,8 @@ namespace HAL.DbManager.Interfaces
                     return nativeValueType.ToString();
 
                 case DbValueType.DoubleValue:
-                    // Uses the current culture, so the decimal separator may be a comma.
-                    return Convert.ToDouble(nativeValueType).ToString().ToLower();
+                    // Invariant culture, so the decimal separator is always a point.
+                    return Convert.ToDouble(nativeValueType).ToString(CultureInfo.InvariantCulture).ToLower();
 
                 case DbValueType.IntValue:
                     return nativeValueType.ToString().ToLower();
