@@ -74,8 +74,7 @@ namespace HAL.TransferClient.Http
                 request.Method = "POST";
                 request.Timeout = 2000;
                 request.ServerCertificateValidationCallback += Request_ServerCertificateValidationCallback;
-                var requestStream = request.GetRequestStream();
-                requestStream.Write(data, 0, data.Length);
+                using (var requestStream = request.GetRequestStream()) requestStream.Write(data, 0, data.Length);
 
                 using (var response = await request.GetResponseAsync())
                 using (var stream = response.GetResponseStream())
