@@ -14,12 +14,14 @@ namespace HAL.TransferClient.Interfaces.Events
         public byte[] Result { get; }
 
 
-        public ExchangeDataObjectEventArgs(IExchangeDataObject exchangeObject, ExchangeStatus exchangeStatus, Object nativeExchangeStatus, byte[] result)
+        public ExchangeDataObjectEventArgs(IExchangeDataObject exchangeObject, ExchangeStatus exchangeStatus, Object nativeExchangeStatus, byte[] result, int exchangeProgress = 0, Guid exchangeRequestId = default)
         {
             ExchangeDataObject = exchangeObject;
             ExchangeStatus = exchangeStatus;
             NativeExchangeDataObject = nativeExchangeStatus;
             Result = result;
+            ExchangeProgress = exchangeProgress;
+            ExchangeRequestId = exchangeRequestId;
         }
     }
 }
