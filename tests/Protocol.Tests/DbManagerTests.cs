@@ -30,6 +30,8 @@ public class DbManagerTests
         var where = new Dictionary<string, DbValue> { ["RowID"] = db.CreateDbValue("a") };
         Assert.Equal(1, db.GenerateAndExecuteUpdateStatement("keys", new Dictionary<string, DbValue> { ["Count"] = db.CreateDbValue(4) }, where));
 
+        // a second row with the same key is refused, and the database still closes at the end
+        Assert.Equal(0, db.GenerateAndExecuteInsertStatement("keys", new Dictionary<string, DbValue> { ["RowID"] = db.CreateDbValue("a") }));
         // a failing statement reports -1 and releases the connection for the next one
         Assert.Equal(-1, db.ExecuteStatement("INSERT INTO missing VALUES (1)"));
 

@@ -776,6 +776,7 @@ namespace HAL.DbManager.Interfaces.SQLite
             }
             if (raw.sqlite3_step(stmt) != raw.SQLITE_DONE)
             {
+                raw.sqlite3_finalize(stmt);
                 Rollback();
                 return 0;
             }
@@ -842,6 +843,7 @@ namespace HAL.DbManager.Interfaces.SQLite
             }
             if (raw.sqlite3_step(stmt) != raw.SQLITE_DONE)
             {
+                raw.sqlite3_finalize(stmt);
                 Rollback();
                 return 0;
             }
