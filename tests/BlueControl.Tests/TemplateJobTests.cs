@@ -9,6 +9,7 @@ using Torvitec.BlueControl.Core.Device;
 using Torvitec.BlueControl.Core.Menus.Concept.ViewModels;
 using Torvitec.BlueControl.Core.Menus.Data;
 using Torvitec.BlueControl.Core.Sharing;
+using Torvitec.BlueControl.Core.Templating;
 using Torvitec.BlueControl.Core.Templating.ViewModels;
 using Xamarin.Essentials;
 using Strings = Torvitec.BlueControl.Core.Localization.Strings;
@@ -84,6 +85,17 @@ public class TemplateJobTests
         var imported = await host.WaitFor<TemplateConfigurationViewModel>();
         foreach (var index in new[] { MenuIndex.GateType, OperatingMode })
             Assert.Equal(1, ((ListMenuViewModel)imported.Menus.Single(m => m.MenuIndex == index)).MenuParameters.Single(p => p.IsSelected).Value);
+    }
+
+    [Fact]
+    public async Task A_file_without_templates_is_refused_before_any_login_is_asked_for()
+    {
+        var host = BlueControlUnderTest.Start();
+        Console.SetIn(new StringReader(""));
+
+        var status = await host.IoC.Resolve<ITemplateImportService>().ImportTemplateAsync("<templates/>");
+
+        Assert.Equal(TemplateImportStatus.Failure, status);
     }
 
     /// <summary>

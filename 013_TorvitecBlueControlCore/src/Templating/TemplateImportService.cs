@@ -113,15 +113,8 @@ namespace Torvitec.BlueControl.Core.Templating
                 }
             }
 
-            // Login is asked for only after every template decoded and matched a concept, so the
-            // user is never asked to log in for a file that would be rejected.
-            if (!await CheckIfAuthorized().ConfigureAwait(false))
-            {
-                return TemplateImportStatus.LoginCancelled;
-            }
-
             // Reached when decoding succeeded but produced no configurations. The user is told
-            // here after logging in, and no import screen is opened.
+            // here before any login is asked for, and no import screen is opened.
             if (!templateImportItems.Any())
             {
                 await _userDialogs
@@ -132,6 +125,13 @@ namespace Torvitec.BlueControl.Core.Templating
                       })
                       .ConfigureAwait(false);
                 return TemplateImportStatus.Failure;
+            }
+
+            // Login is asked for only after every template decoded and matched a concept, so the
+            // user is never asked to log in for a file that would be rejected.
+            if (!await CheckIfAuthorized().ConfigureAwait(false))
+            {
+                return TemplateImportStatus.LoginCancelled;
             }
 
             // Completes only when the import screen returns its result. The view model is kept so
