@@ -68,6 +68,23 @@ public class SettingsJobTests
         Assert.Equal(DateTime.Now.Year, await ValueAtAsync(settings.Context.Device, MenuIndex.Year));
     }
 
+    [Fact]
+    public async Task A_restore_point_restored_a_second_time_still_gives_its_values_back()
+    {
+        var (_, settings) = await OpenSettingsAsync();
+        var doorType = settings.Menus.Single(m => m.MenuIndex == MenuIndex.GateType);
+        var original = settings.Context.CurrentMenuValueAt(MenuIndex.GateType);
+        var point = settings.Context.RestoreManager.CreateRestorePoint();
+
+        for (var times = 0; times < 2; times++)
+        {
+            await doorType.UpdateValue((short)(1 - original), ValueOrigin.UserInitiated);
+            await settings.Context.RestoreManager.RestoreAsync(point);
+        }
+
+        Assert.Equal(original, settings.Context.CurrentMenuValueAt(MenuIndex.GateType));
+    }
+
     private static async Task<(BlueControlUnderTest, MaintenanceSettingsViewModel)> OpenSettingsAsync()
     {
         var host = BlueControlUnderTest.Start();

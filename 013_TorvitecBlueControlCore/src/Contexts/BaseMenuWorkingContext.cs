@@ -517,9 +517,8 @@ namespace Torvitec.BlueControl.Core.Contexts
         }
 
         /// <summary>
-        /// Returns false for a restore point this context did not create. After a restore the
-        /// cloned lifecycle becomes the live one, so further changes modify the stored clone
-        /// itself.
+        /// Returns false for a restore point this context did not create. A restore makes a clone
+        /// of the stored lifecycle the live one, so later changes leave the restore point as it was.
         /// </summary>
         public virtual Task<bool> RestoreAsync(IRestorePoint restorePoint)
         {
@@ -530,7 +529,7 @@ namespace Torvitec.BlueControl.Core.Contexts
 
             var lifecycle = _restorePoints[restorePoint].Lifecycle;
 
-            OverwriteLifecycle(lifecycle);
+            OverwriteLifecycle(lifecycle.Clone());
             RaiseMenusChanged();
 
             return Task.FromResult(true);
