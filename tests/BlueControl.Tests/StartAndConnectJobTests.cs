@@ -26,6 +26,16 @@ public class StartAndConnectJobTests
     }
 
     [Fact]
+    public async Task The_scanner_ends_initializing_once_its_permissions_are_checked()
+    {
+        var host = BlueControlUnderTest.Start();
+        await (await host.WaitFor<SelectRoleViewModel>()).ProceedAsOperatorCommand.ExecuteAsync();
+        var scanner = await host.WaitFor<ScanDataCodeAndConnectViewModel>();
+
+        await BlueControlUnderTest.Until(() => !scanner.IsInitializing, "the scanner ends initializing");
+    }
+
+    [Fact]
     public async Task A_code_that_names_no_control_is_refused_and_scanning_goes_on()
     {
         var host = BlueControlUnderTest.Start();

@@ -75,9 +75,6 @@ namespace Torvitec.BlueControl.Core.DataCodes.Scanning
 
             Title = TitleText;
 
-            // Fire and forget; the permission check clears IsInitializing when it completes.
-            CheckPermissions().InterceptFailures();
-
             BleAvailability.UpdateAsync().InterceptFailures();
 
             // After the native view was rebuilt without finishing, the previous state is kept and
@@ -92,6 +89,10 @@ namespace Torvitec.BlueControl.Core.DataCodes.Scanning
                 IsInitializing = true;
                 State = ScanState.Scanning;
             }
+
+            // Fire and forget, started after IsInitializing is set; the permission check clears
+            // IsInitializing when it completes.
+            CheckPermissions().InterceptFailures();
         }
 
         public override void ViewDestroy(bool viewFinishing = true)
