@@ -115,14 +115,14 @@ namespace Torvitec.BlueControl.Core.Menus.Conditions.Visitors
 			Guard.NotNull(menu, nameof(menu));
 			Guard.NotNull(lifecycle, nameof(lifecycle));
 
-			// The range check runs before the menu condition, so an out-of-range value is
-			// corrected even on a menu whose condition fails.
-			if (CheckAndVisitUnsatisfiedConstraint(menu, lifecycle))
+			// The menu condition runs before the range check, so a menu whose condition fails is
+			// treated as unsatisfied even when its value is out of range.
+			if (CheckAndVisitUnsatisfiedCondition(menu.Condition, menu, lifecycle))
 			{
 				return true;
 			}
 
-			if (CheckAndVisitUnsatisfiedCondition(menu.Condition, menu, lifecycle))
+			if (CheckAndVisitUnsatisfiedConstraint(menu, lifecycle))
 			{
 				return true;
 			}
