@@ -242,10 +242,11 @@ namespace Torvitec.BleApp.Android.Widget
                         //get new channel data for widget
                         int widgetChannelAction = AppWidgetHelper.LoadIntFromSharedPrefs(context, widgetId, AppWidgetSharedPreferencesKeys.PrefsPrefixChannelActionInt);
 
-                        // Matches on the channel action stored as an int. If no channel has that
-                        // action, the dereferences below throw. The outer catch then ends the
-                        // loop, so later widgets stay unchanged and no redraw happens.
+                        // Matches on the channel action stored as an int. A widget whose action
+                        // matches no channel of the device (unset or removed) is skipped, so the
+                        // later widgets are still updated and redrawn.
                         IChannel associatedChannel = appliance.Channels.FirstOrDefault(arg => ((int)arg.Action) == widgetChannelAction);
+                        if (associatedChannel == null) continue;
                         IChannelName c = appliance.Channels.FirstOrDefault(arg => ((int)arg.Action) == widgetChannelAction).Name;
 
                         // The stored icon is always the large variant.
