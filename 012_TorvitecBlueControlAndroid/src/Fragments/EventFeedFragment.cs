@@ -226,7 +226,7 @@ namespace Torvitec.BlueControl.Android.Fragments
                 new Torvitec.App.Android.Templates.Selectors.ViewHolderMapping<MenuHistoryEventViewModel, MenuHistoryEventViewHolder>(2131492902),
                 new Torvitec.App.Android.Templates.Selectors.ViewHolderMapping<DailyRidesEventViewModel, DailyRidesEventViewHolder>(2131492900),
                 new Torvitec.App.Android.Templates.Selectors.ViewHolderMapping<MaintenanceEventViewModel, MaintenanceEventViewHolder>(2131492901),
-                new Torvitec.App.Android.Templates.Selectors.ViewHolderMapping<EventSectionViewModel, EventSectionViewHolder>(2131492912),
+                new Torvitec.App.Android.Templates.Selectors.ViewHolderMapping<EventSectionViewModel, EventSectionViewHolder>(2131492903),
             };
 
             return mappingCollection;
