@@ -1,5 +1,13 @@
+using Android.App;
+using Android.Views;
+using Android.Widget;
+using AndroidX.Fragment.App;
+using AndroidX.ViewPager.Widget;
+using Torvitec.App.Android.Platform;
 using Torvitec.App.Core.BlueConnect.Api.Devices;
 using Torvitec.App.Core.BlueConnect.Api.Model;
+using Torvitec.BlueControl.Android;
+using Torvitec.BlueControl.Android.Fragments;
 using Torvitec.BlueControl.Core.Menus;
 using Torvitec.BlueControl.Core.Menus.Concept.ViewModels;
 using Torvitec.BlueControl.Core.Menus.Data;
@@ -83,6 +91,29 @@ public class SettingsJobTests
         }
 
         Assert.Equal(original, settings.Context.CurrentMenuValueAt(MenuIndex.GateType));
+    }
+
+    [Fact]
+    public async Task The_toolbar_indicator_shows_while_the_settings_reload()
+    {
+        var (_, settings) = await OpenSettingsAsync();
+        var phone = new Instrumentation();
+        FragmentActivity page = null;
+        // The user taps the settings tab.
+        phone.RunOnMainSync(() => (page = (FragmentActivity)NavigationLifecycle.GetTopActivity()).FindViewById<ViewPager>(Resource.Id.viewPager).CurrentItem = 2);
+        ProgressBar indicator = null;
+        await BlueControlUnderTest.Until(() =>
+        {
+            phone.RunOnMainSync(() => indicator = page.SupportFragmentManager.Fragments.OfType<MaintenanceSettingsFragment>().SingleOrDefault()?.View?
+                .FindViewById<ProgressBar>(2131296793));
+            return indicator != null;
+        }, "the settings tab shows");
+        await BlueControlUnderTest.Until(() => indicator.Visibility == ViewStates.Gone, "no indicator once loaded");
+
+        settings.LoadContentCommand.Execute(null);
+
+        await BlueControlUnderTest.Until(() => indicator.Visibility == ViewStates.Visible, "the indicator shows while reloading");
+        await BlueControlUnderTest.Until(() => settings.State.IsLoaded && indicator.Visibility == ViewStates.Gone, "and goes once reloaded");
     }
 
     private static async Task<(BlueControlUnderTest, MaintenanceSettingsViewModel)> OpenSettingsAsync()

@@ -120,6 +120,7 @@ namespace Torvitec.BlueControl.Android.Fragments
 
             ListOfMenusContainer = FindViewById<CoordinatorLayout>(Resource.Id.activity_listofmenu_container);
             RecyclerView = FindViewById<MvxRecyclerView>(Resource.Id.recyclerView);
+            ToolbarActivityIndicator = FindViewById<global::Android.Widget.ProgressBar>(2131296793);
             LoadingView = FindViewById<global::Android.Views.View>(Resource.Id.loading_view);
             FailureView = FindViewById<global::Android.Views.View>(Resource.Id.failure_view);
             EmptyView = FindViewById<global::Android.Views.View>(Resource.Id.emptyView);
@@ -173,8 +174,6 @@ namespace Torvitec.BlueControl.Android.Fragments
             MenuSearch.QueryTextChange += OnSearchQueryChanged;
 
             set.Bind(LoadingView).For(v => v.BindVisible()).To(vm => vm.State.IsInitiallyLoading);
-            // ToolbarActivityIndicator is never assigned in the code here, so this binding depends
-            // on the base class or the binding system coping with that.
             set.Bind(ToolbarActivityIndicator).For(v => v.BindVisible()).To(vm => vm.State.IsReloading);
             set.Bind(FailureView).For(v => v.BindVisible()).To(vm => vm.State.IsFailure);
             set.Bind(RetryButton).To(vm => vm.LoadContentCommand);
