@@ -1,10 +1,22 @@
+using Android.App;
+using Android.Bluetooth;
+using Android.Content;
 using Android.OS;
 using Android.Widget;
+using Microsoft.Maui.ApplicationModel;
+using MvvmCross.Navigation;
+using MvvmCross.Presenters.Hints;
 using SAL.BlueConnect.API.Keys;
 using Torvitec.App.Core.BlueConnect.Api.Devices.Mocking.Codes;
+using Torvitec.App.Core.Navigation;
 using Torvitec.BleApp.Android;
+using Torvitec.BleApp.Android.Activities;
 using Torvitec.BleApp.Android.Views.ViewHolders;
 using Torvitec.BleApp.Core;
+using Torvitec.BleApp.Core.Models;
+using Torvitec.BleApp.Core.Models.AppLinks;
+using Torvitec.BleApp.Core.Models.ViewModelParameters;
+using Torvitec.BleApp.Core.Services;
 using Torvitec.BleApp.Core.ViewModels;
 using Torvitec.BleApp.Core.ViewModels.TabOverview;
 
@@ -62,6 +74,34 @@ public class KeyJobTests
             new Handler(Looper.MainLooper).Post(() => menu.PerformClick());
             await BleAppUnderTest.Until(() => dialogs.ToString().Contains(Strings.KeyActionBlockDescription), "the block is asked");
         }));
+    }
+
+    [Fact]
+    public async Task The_list_still_notices_bluetooth_switched_off_after_a_key_invite_was_cancelled()
+    {
+        var appliance = await BleAppUnderTest.Appliance;
+        var key = await BleAppUnderTest.Resolve<IKeyChainService>().CreateNewUserKeyAsync(appliance, (KeyName)"Courier", DateTime.Now, DateTime.Now.AddDays(1), oneTimeKey: true);
+        var token = await BleAppUnderTest.Resolve<IKeyExchangeService>().CreateShareTokenForKeyAsync(appliance, key, "Courier");
+        await BleAppUnderTest.Resolve<IMvxNavigationService>().ChangePresentation(new MvxPopToRootPresentationHint());
+        var availability = BleAppUnderTest.ApplianceList.BleAvailability;
+        await BleAppUnderTest.Until(() => Platform.CurrentActivity is ApplianceListActivity && availability.IsFullyAvailable, "the list is on top");
+
+        // The invite link opens the key invite, which the user closes.
+        await BleAppUnderTest.Resolve<IMvxExtendedNavigationService>().Navigate<KeyFetchViewModel, AppLinkParameter>(new AppLinkParameter(new AppLink(WellknownAppLinkKind.SharedKey, new KeyInvite(token, "Courier", "Gate"))));
+        await (await BleAppUnderTest.NextShown<KeyInviteViewModel>()).CancelCommand.ExecuteAsync();
+        await BleAppUnderTest.Until(() => Platform.CurrentActivity is ApplianceListActivity, "the list is on top again");
+
+        var adapter = ((BluetoothManager)Application.Context.GetSystemService(Context.BluetoothService)).Adapter;
+        adapter.Disable();
+        try
+        {
+            await BleAppUnderTest.Until(() => !availability.IsFullyAvailable, "the list notices");
+        }
+        finally
+        {
+            adapter.Enable();
+        }
+        await BleAppUnderTest.Until(() => availability.IsFullyAvailable, "and notices it back on");
     }
 
     [Fact]

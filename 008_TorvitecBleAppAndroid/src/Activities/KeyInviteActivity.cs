@@ -167,12 +167,15 @@ namespace Torvitec.BleApp.Android.Activities
         }
 
         /// <summary>
-        /// Disposes the shared Bluetooth and location services resolved from the container, after
-        /// the base disposal; anything else holding those same instances loses them too.
+        /// Releases the Bluetooth and location receivers that OnResume registered at this screen
+        /// (disposing the shared services drops only their receivers; the next registration makes
+        /// new ones), after the base pause. The screen that resumes next, or this one again,
+        /// registers its own then; released any later (on destroy or by the finalizer), they
+        /// would take that screen's receivers with them.
         /// </summary>
-        protected override void Dispose(bool disposing)
+        protected override void OnPause()
         {
-            base.Dispose(disposing);
+            base.OnPause();
 
             Mvx.IoCProvider.Resolve<AndroidBluetoothLowEnergyAvailabilityService>().Dispose();
             var locationService = Mvx.IoCProvider.Resolve<AndroidLocationAvailabilityService>();
