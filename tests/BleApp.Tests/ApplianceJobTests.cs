@@ -2,11 +2,13 @@ using System.Collections.Concurrent;
 using AndroidX.ConstraintLayout.Widget;
 using AndroidX.RecyclerView.Widget;
 using MvvmCross.DroidX.RecyclerView;
+using Torvitec.App.Core.BlueConnect.Api;
 using Torvitec.App.Core.BlueConnect.Api.Devices;
 using Torvitec.App.Core.BlueConnect.Api.Devices.Mocking.Codes;
 using Torvitec.App.Core.Interfaces;
 using Torvitec.App.Core.Navigation;
 using Torvitec.BleApp.Core.Events;
+using Torvitec.BleApp.Core.Models;
 using Torvitec.BleApp.Android;
 using Torvitec.BleApp.Android.Views.ViewHolders;
 using Torvitec.BleApp.Core.Models.ViewModelParameters;
@@ -70,6 +72,15 @@ public class ApplianceJobTests
 
         Assert.All(stored, name => Assert.Equal("Einfahrt West", name));
         await BleAppUnderTest.Until(() => BleAppUnderTest.ApplianceList.Appliances.Any(i => i.Appliance.DeviceId == appliance.DeviceId && i.DeviceName == "Einfahrt West"), "the list shows the new name");
+    }
+
+    [Fact]
+    public void A_gate_mostly_open_shows_its_three_quarter_icon_and_one_barely_open_its_one_quarter_icon()
+    {
+        var mapping = new GateIconMapping();
+
+        Assert.Equal("ic_gate_state_3of4_wing", mapping.IconForGateRepresentation(GateRepresentation.FromGateState(GateType.Wing, new GateState(OpeningState.Intermediate, 80, false))));
+        Assert.Equal("ic_gate_state_1of4_wing", mapping.IconForGateRepresentation(GateRepresentation.FromGateState(GateType.Wing, new GateState(OpeningState.Intermediate, 20, false))));
     }
 
     [Fact]

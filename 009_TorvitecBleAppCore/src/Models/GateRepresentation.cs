@@ -87,7 +87,7 @@ namespace Torvitec.BleApp.Core.Models
         }
 
         /// <summary>
-        /// Bands: 0 Close, 1–33 ThreeQuarter, 34–66 Half, 67–99 OneQuarter, 100 Full. Values above
+        /// Bands: 0 Close, 1–33 OneQuarter, 34–66 Half, 67–99 ThreeQuarter, 100 Full. Values above
         /// 100 map to Half, and negative values reach the final Full.
         /// </summary>
         private GateIconCategory IconForGatePosition(GateType gateType, int position)
@@ -99,7 +99,7 @@ namespace Torvitec.BleApp.Core.Models
 
             if (position >= 67 && position <= 99)
             {
-                return GateIconCategory.OneQuarter;
+                return GateIconCategory.ThreeQuarter;
             }
 
             if ((position >= 34 && position <= 66) || position > 100)
@@ -109,7 +109,7 @@ namespace Torvitec.BleApp.Core.Models
 
             if (position >= 1 && position <= 33)
             {
-                return GateIconCategory.ThreeQuarter;
+                return GateIconCategory.OneQuarter;
             }
 
             if (position == 0)
