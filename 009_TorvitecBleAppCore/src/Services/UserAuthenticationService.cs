@@ -193,10 +193,13 @@ namespace Torvitec.BleApp.Core.Services
 
                     if (messagingResponse == CompletionState.Faulted)
                     {
+                        // The user is logged out again, so the login fails below.
                         await Logout(force: true);
                     }
-
-                    return loginResponse.Success.Code;
+                    else
+                    {
+                        return loginResponse.Success.Code;
+                    }
                 }
             }
             catch (ApiException apiEx)
