@@ -448,7 +448,7 @@ namespace Torvitec.BleApp.Core.ViewModels
         public override void ViewAppearing()
         {
             base.ViewAppearing();
-            if (_deviceInfo.Platform == DevicePlatform.iOS && _alreadyShown)
+            if (_deviceInfo.Platform == DevicePlatform.iOS && !_alreadyShown)
             {
                 LoadStartUp();
                 _alreadyShown = true;
