@@ -525,14 +525,18 @@ namespace Torvitec.BleApp.Core.Services
             Guard.NotNull(appliance, nameof(appliance));
             using (await _interactionLock.LockAsync().ConfigureAwait(false))
             {
-                int indexOfAppliance = _knownAppliances.IndexOf(appliance);
-                if (indexOfAppliance == -1)
+                // The known collection is changed under the monitor, as a found device changes it.
+                lock (_interactionLock)
                 {
-                    _logger.LogWarning($"Tried to remove non-persistent device with id {appliance.DeviceId}");
-                    throw new OperationFailedException("Can't delete the device");
-                }
+                    int indexOfAppliance = _knownAppliances.IndexOf(appliance);
+                    if (indexOfAppliance == -1)
+                    {
+                        _logger.LogWarning($"Tried to remove non-persistent device with id {appliance.DeviceId}");
+                        throw new OperationFailedException("Can't delete the device");
+                    }
 
-                _knownAppliances.RemoveAt(indexOfAppliance);
+                    _knownAppliances.RemoveAt(indexOfAppliance);
+                }
                 try
                 {
                     await _applianceRepository.RemoveAsync(appliance).ConfigureAwait(false);
