@@ -788,6 +788,16 @@ namespace Torvitec.BleApp.Core.Services
 
             using (await _interactionLock.LockAsync().ConfigureAwait(false))
             {
+                // A found device's update may have waited here while its appliance was deleted:
+                // it is not written back then.
+                lock (_interactionLock)
+                {
+                    if (!isSignificantChange && !_knownAppliances.Contains(appliance))
+                    {
+                        return;
+                    }
+                }
+
                 await _applianceRepository.PersistAsync(appliance).ConfigureAwait(false);
                 var changedChannels = new List<PersistableChannel>();
                 foreach (var channel in appliance.Channels.Where(c => c.Changed))
