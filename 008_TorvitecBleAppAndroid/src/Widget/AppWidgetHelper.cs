@@ -247,7 +247,7 @@ namespace Torvitec.BleApp.Android.Widget
                         // later widgets are still updated and redrawn.
                         IChannel associatedChannel = appliance.Channels.FirstOrDefault(arg => ((int)arg.Action) == widgetChannelAction);
                         if (associatedChannel == null) continue;
-                        IChannelName c = appliance.Channels.FirstOrDefault(arg => ((int)arg.Action) == widgetChannelAction).Name;
+                        IChannelName c = associatedChannel.Name;
 
                         // The stored icon is always the large variant.
                         AppWidgetHelper.SaveIntInSharedPrefs(context, widgetId, AppWidgetSharedPreferencesKeys.PrefsPrefixIconResourceInt, AppWidgetHelper.GetChannelImageResource(associatedChannel.Category, true));
