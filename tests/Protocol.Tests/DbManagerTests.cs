@@ -48,6 +48,16 @@ public class DbManagerTests
     }
 
     [Fact]
+    public void SQLiteManager_OpensABareFileNameInTheCurrentFolder()
+    {
+        var path = "hal-" + Guid.NewGuid() + ".db";
+        var db = DbManager.CreateDbManager(DbManagerType.SQLite, path, "storage_master");
+        Assert.Equal(ConnectionState.OPEN, db.ConnectionState);
+        Assert.True(DbManager.CloseConnection(path));
+        File.Delete(path);
+    }
+
+    [Fact]
     public void SQLiteManager_WritesADoubleWithAPointWhateverTheCulture()
     {
         var culture = CultureInfo.CurrentCulture;

@@ -255,8 +255,9 @@ namespace HAL.DbManager.Interfaces.SQLite
                     }
             }
 
-            // Only the parent folder is created here; SQLite creates the file itself.
-            if (!Directory.Exists(Path.GetDirectoryName(ConnectionString)))
+            // Only the parent folder is created here; SQLite creates the file itself. A bare file
+            // name has no folder part and opens in the current folder.
+            if (!String.IsNullOrEmpty(Path.GetDirectoryName(ConnectionString)) && !Directory.Exists(Path.GetDirectoryName(ConnectionString)))
             {
                 Directory.CreateDirectory(Path.GetDirectoryName(ConnectionString)!);
             }
