@@ -300,7 +300,7 @@ namespace PAL.StorageInterface.SQLite
       var resultSet = _dbManager.ArrayDictForSql(tableName, sqlStatement);
 
 
-      // The filter parameter is never applied; all rows are returned.
+      // Only the rows the filter accepts are returned; without a filter, all rows.
       StorageRecord[] returnRecords = new StorageRecord[resultSet.Count];
       int count = 0;
       foreach (var set in resultSet)
@@ -311,10 +311,15 @@ namespace PAL.StorageInterface.SQLite
           // Stores raw native values. Set drops keys the table lacks and the key "id".
           record.Set<object>(item.Key, item.Value.nativeValueType);
         }
+        if (filter != null && !filter.Execute(record))
+        {
+          continue;
+        }
         returnRecords[count] = record;
         count++;
       }
 
+      Array.Resize(ref returnRecords, count);
       return returnRecords;
     }
 

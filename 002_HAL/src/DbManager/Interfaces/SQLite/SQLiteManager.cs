@@ -612,9 +612,9 @@ namespace HAL.DbManager.Interfaces.SQLite
                         }
                         else if (metadata.ContainsKey(colName) && (metadata[colName] == typeof(int) || metadata[colName] == typeof(short) || metadata[colName] == typeof(long)))
                         {
-                            // short and long are read through sqlite3_column_int, which returns 32
-                            // bits.
-                            value = raw.sqlite3_column_int(stmt, i);
+                            // long is read through sqlite3_column_int64, so values past 32 bits
+                            // are kept; int and short through sqlite3_column_int.
+                            value = metadata[colName] == typeof(long) ? (object)raw.sqlite3_column_int64(stmt, i) : raw.sqlite3_column_int(stmt, i);
                         }
                         else if (metadata.ContainsKey(colName) && (metadata[colName] == typeof(string) || metadata[colName] == typeof(char)))
                         {
