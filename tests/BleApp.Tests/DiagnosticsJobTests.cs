@@ -1,4 +1,7 @@
 using Torvitec.App.Core.BlueConnect.Api.Devices.Mocking.Codes;
+using Torvitec.App.Core.DiagnosticModels;
+using Torvitec.App.Core.Interfaces;
+using Torvitec.BleApp.Core.Models.Persistance;
 using Torvitec.BleApp.Android;
 using Torvitec.BleApp.Android.Views.ViewHolders;
 using Torvitec.BleApp.Core.ViewModels;
@@ -26,6 +29,13 @@ public class DiagnosticsJobTests
         // The operator's maintenance limit is far from reached.
         Assert.False(Assert.IsType<DiagnosticsItemServiceViewModel>(Assert.Single(diagnostics.ServiceIndicators)).ServiceNecessary);
         Assert.IsType<DiagnosticsItemViewHolder>(Assert.Single(await BleAppUnderTest.Rows(diagnostics, Resource.Id.service_indicators_recycler_view)));
+
+        // The stored service data keep their dates.
+        var appliance = await BleAppUnderTest.ApplianceOf(code);
+        var stored = (await BleAppUnderTest.Resolve<IRepository<IAppliance>>().FetchAsync()).Single(a => a.DeviceId == appliance.DeviceId);
+        var rows = stored.UserConfiguration.DiagnosticsDataSetModel.ServiceData.Cast<DiagnosticsServiceDataItemModel>().ToList();
+        Assert.Contains(rows, r => r.GetTimestamp() != DateTime.MinValue);
+        Assert.All(rows, r => Assert.Equal(r.GetTimestamp().ToLongDateString(), r.DiscriptionText));
     }
 
     [Fact]

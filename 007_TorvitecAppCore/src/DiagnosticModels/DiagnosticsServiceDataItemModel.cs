@@ -24,22 +24,23 @@ namespace Torvitec.App.Core.DiagnosticModels
         public uint Value { get; set; }
 
         /// <summary>
-        /// Private, so System.Text.Json neither writes nor reads it. After a round trip
-        /// GetTimestamp returns DateTime.MinValue.
+        /// Written and read back with the row, which rebuilds its description from it.
         /// </summary>
-        private DateTime Timestamp { get; set; }
+        public DateTime Timestamp { get; set; }
 
 
         // JsonConstructor for Serializer
         [JsonConstructor]
-        public DiagnosticsServiceDataItemModel(ServiceType serviceType, uint value, DiagnosticsDataType diagnosticsDataType, DiagnosticsDataRepresentationType diagnosticsDataRepresentationType)
+        public DiagnosticsServiceDataItemModel(ServiceType serviceType, uint value, DiagnosticsDataType diagnosticsDataType, DiagnosticsDataRepresentationType diagnosticsDataRepresentationType, DateTime timestamp)
             : base(diagnosticsDataType)
         {
             ServiceType = serviceType;
             Value = value;
+            Timestamp = timestamp;
             // Example: a service type whose name is X with value 42 gives "X: 42". The description
-            // text stays null on this path.
+            // is the long date of the timestamp, as for a row read from the device.
             _mainText = serviceType.ToString() + ": " + value.ToString();
+            _discriptionText = timestamp.ToLongDateString();
             _diagnosticsDataRepresentationType = diagnosticsDataRepresentationType;
         }
 
@@ -107,8 +108,7 @@ namespace Torvitec.App.Core.DiagnosticModels
 
         #region Accessors
         /// <summary>
-        /// These accessors return the same values as the properties. Only GetTimestamp reaches the
-        /// private Timestamp.
+        /// These accessors return the same values as the properties.
         /// </summary>
         public ServiceType GetServiceType()
         {
