@@ -183,7 +183,7 @@ namespace Torvitec.BleApp.Android.Activities
             ErrorShadow = SafeFindViewById<ImageView>(Resource.Id.errorShadow);
             BusyIndicator = SafeFindViewById<ProgressBar>(global::Android.Resource.Id.Progress);
             BusyMask = SafeFindViewById<View>(16908334);
-            BusyLabel = SafeFindViewById<TextView>(2131296429);
+            BusyLabel = SafeFindViewById<TextView>(Resource.Id.busy_label);
         }
 
         #region Private Methods
