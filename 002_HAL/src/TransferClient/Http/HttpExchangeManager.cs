@@ -30,7 +30,7 @@ namespace HAL.TransferClient.Http
         
         public async Task<bool> StartDownload()
         {
-            var response = (HttpWebResponse)await Task.Factory.FromAsync(_webRequest.BeginGetResponse, _webRequest.EndGetResponse, null);
+            using var response = (HttpWebResponse)await Task.Factory.FromAsync(_webRequest.BeginGetResponse, _webRequest.EndGetResponse, null);
             return true;
         }
 
