@@ -31,14 +31,14 @@ namespace Torvitec.BleApp.Core.Models
         /// Main text joins the service type and counter, e.g. a value of 1500 gives "&lt;type&gt;:
         /// 1500"; the description is the long date of the timestamp.
         /// </summary>
-        public DiagnosticsServiceDataItemModel(IServiceData serviceData) : base(DiagnosticsDataType.ServiceData)
+        public DiagnosticsServiceDataItemModel(IServiceData serviceData) : base(DiagnosticsDataType.SERVICE_DATA)
         {
             _serviceType = serviceData.ServiceType;
             _value = serviceData.Value;
             _timestamp = serviceData.Timestamp;
             _mainText = serviceData.ServiceType.ToString() + ": " + serviceData.Value.ToString();
             _discriptionText = serviceData.Timestamp.ToLongDateString();
-            _diagnosticsDataRepresentationType = DiagnosticsDataRepresentationType.TextOnly;
+            _diagnosticsDataRepresentationType = DiagnosticsDataRepresentationType.INFO;
         }
 
         /// <summary>
@@ -46,21 +46,21 @@ namespace Torvitec.BleApp.Core.Models
         /// "timestamp" keys when reading an entry back.
         /// </summary>
         [Newtonsoft.Json.JsonConstructor]
-        public DiagnosticsServiceDataItemModel(ServiceType serviceType, uint value, DateTime timestamp) : base(DiagnosticsDataType.ServiceData)
+        public DiagnosticsServiceDataItemModel(ServiceType serviceType, uint value, DateTime timestamp) : base(DiagnosticsDataType.SERVICE_DATA)
         {
             _serviceType = serviceType;
             _value = value;
             _timestamp = timestamp;
             _mainText = serviceType.ToString() + ": " + value.ToString();
             _discriptionText = timestamp.ToLongDateString();
-            _diagnosticsDataRepresentationType = DiagnosticsDataRepresentationType.TextOnly;
+            _diagnosticsDataRepresentationType = DiagnosticsDataRepresentationType.INFO;
         }
 
         /// <summary>
         /// Text-only entry: service type, value and timestamp keep their default values here, so
         /// the getters below only carry meaning for the other two constructors.
         /// </summary>
-        public DiagnosticsServiceDataItemModel(string mainText, string discriptionText, DiagnosticsDataRepresentationType diagnosticsDataRepresentationType) : base(DiagnosticsDataType.ServiceData)
+        public DiagnosticsServiceDataItemModel(string mainText, string discriptionText, DiagnosticsDataRepresentationType diagnosticsDataRepresentationType) : base(DiagnosticsDataType.SERVICE_DATA)
         {
             Torvitec.Core.Guard.NotEmpty(mainText, "Primary String could not be empty.");
             Torvitec.Core.Guard.NotEmpty(discriptionText, "Secondary String could not be empty.");
@@ -158,23 +158,23 @@ namespace Torvitec.BleApp.Core.Models
         /// The error texts are looked up once here from the main and sub group codes; the looked-up
         /// error is not serialized.
         /// </summary>
-        public DiagnosticsServiceErrorDataItemModel(IServiceErrorData serviceErrorData) : base(DiagnosticsDataType.ServiceError)
+        public DiagnosticsServiceErrorDataItemModel(IServiceErrorData serviceErrorData) : base(DiagnosticsDataType.ERRORS)
         {
             _subErrorGroup = serviceErrorData.SubGroup;
             _mainErrorGroup = serviceErrorData.MainGroup;
             _timestamp = serviceErrorData.Timestamp;
             _error = DiagnosticDataServiceErrorMessageManager.SharedSupraMaticErrorMessageManager.GetSupraMatic4ErrorFromErrorCodes(serviceErrorData.MainGroup, serviceErrorData.SubGroup);
-            _diagnosticsDataRepresentationType = DiagnosticsDataRepresentationType.FatalError;
+            _diagnosticsDataRepresentationType = DiagnosticsDataRepresentationType.ERROR;
         }
 
         [Newtonsoft.Json.JsonConstructor]
-        public DiagnosticsServiceErrorDataItemModel(byte mainErrorGroup, byte subErrorGroup, DateTime timestamp) : base(DiagnosticsDataType.ServiceError)
+        public DiagnosticsServiceErrorDataItemModel(byte mainErrorGroup, byte subErrorGroup, DateTime timestamp) : base(DiagnosticsDataType.ERRORS)
         {
             _subErrorGroup = subErrorGroup;
             _mainErrorGroup = mainErrorGroup;
             _timestamp = timestamp;
             _error = DiagnosticDataServiceErrorMessageManager.SharedSupraMaticErrorMessageManager.GetSupraMatic4ErrorFromErrorCodes(mainErrorGroup, subErrorGroup);
-            _diagnosticsDataRepresentationType = DiagnosticsDataRepresentationType.FatalError;
+            _diagnosticsDataRepresentationType = DiagnosticsDataRepresentationType.ERROR;
 
         }
 
@@ -182,7 +182,7 @@ namespace Torvitec.BleApp.Core.Models
         /// Unlike the service entry, an empty description is allowed here and sets the flag that
         /// hides the timestamp.
         /// </summary>
-        public DiagnosticsServiceErrorDataItemModel(string mainText, string discriptionText, DiagnosticsDataRepresentationType diagnosticsDataRepresentationType) : base(DiagnosticsDataType.ServiceError)
+        public DiagnosticsServiceErrorDataItemModel(string mainText, string discriptionText, DiagnosticsDataRepresentationType diagnosticsDataRepresentationType) : base(DiagnosticsDataType.ERRORS)
         {
             Torvitec.Core.Guard.NotEmpty(mainText, "Primary String could not be empty.");
             Torvitec.Core.Guard.NotNull(diagnosticsDataRepresentationType, "Icon could not be empty.");

@@ -109,7 +109,7 @@ namespace Torvitec.BleApp.Core.Models
         {
             foreach(BaseDiagnosticsDataItemModel item in baseDiagnosticsDataItemModel)
             {
-                if(item.DiagnosticsDataType == DiagnosticsDataType.Error)
+                if(item.DiagnosticsDataType == DiagnosticsDataType.ERRORS)
                 {
                     if(item is DiagnosticsServiceErrorDataItemModel)
                     {

@@ -85,7 +85,7 @@ namespace Torvitec.BleApp.Core.Models
         /// Used by deserialization; the representation type is always NONE here.
         /// </summary>
         [JsonConstructor]
-        public DiagnosticsLearningTripItemModel(uint cycleValue, DateTime timeValue, LearningTripType learningTripType) : base(DiagnosticsDataType.LastLearningTrips)
+        public DiagnosticsLearningTripItemModel(uint cycleValue, DateTime timeValue, LearningTripType learningTripType) : base(DiagnosticsDataType.LEARNING_TRIP)
         {
             _learningTripType = learningTripType;
             _diagnosticsDataRepresentationType = DiagnosticsDataRepresentationType.NONE;
@@ -93,7 +93,7 @@ namespace Torvitec.BleApp.Core.Models
             _doorcyclesAtLearningTrip = cycleValue;
         }
 
-        public DiagnosticsLearningTripItemModel(string mainText, string discriptionText, DiagnosticsDataRepresentationType diagnosticsDataRepresentationType) : base(DiagnosticsDataType.LastLearningTrips)
+        public DiagnosticsLearningTripItemModel(string mainText, string discriptionText, DiagnosticsDataRepresentationType diagnosticsDataRepresentationType) : base(DiagnosticsDataType.LEARNING_TRIP)
         {
             Guard.NotEmpty(mainText, "Primary String could not be empty.");
             Guard.NotEmpty(discriptionText, "Secondary String could not be empty.");
