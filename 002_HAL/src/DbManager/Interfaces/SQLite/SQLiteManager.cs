@@ -257,9 +257,10 @@ namespace HAL.DbManager.Interfaces.SQLite
 
             // Only the parent folder is created here; SQLite creates the file itself. A bare file
             // name has no folder part and opens in the current folder.
-            if (!String.IsNullOrEmpty(Path.GetDirectoryName(ConnectionString)) && !Directory.Exists(Path.GetDirectoryName(ConnectionString)))
+            string? folder = Path.GetDirectoryName(ConnectionString);
+            if (!String.IsNullOrEmpty(folder) && !Directory.Exists(folder))
             {
-                Directory.CreateDirectory(Path.GetDirectoryName(ConnectionString)!);
+                Directory.CreateDirectory(folder);
             }
 
             // SQLITE_OPEN_CREATE is always added, so a missing file is created. FULLMUTEX keeps
